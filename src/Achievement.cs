@@ -1,0 +1,40 @@
+/// <summary>
+/// Numbered by position from 0; inserting or reordering shifts every later value.
+/// </summary>
+public enum Achievement
+{
+    Act1Complete,
+    Act2Complete,
+    Act3Complete,
+    Act4Complete,
+    EarlyAccessComplete,
+    MuseDashComplete,
+    LevelIntimatePerfect,
+    LevelOrientalInsomniacPerfect,
+    LevelSVTPerfect,
+    LevelSmokinPerfect,
+    LevelPomeranianPerfect,
+    LevelGardenPerfect,
+    LevelBoss2Perfect,
+    LevelLesmisPerfect,
+    LevelHeldbeatsPerfect,
+    LevelRollerdiscoPerfect,
+    LevelInsomniacHardPerfect,
+    LevelBeansHopperPerfect,
+    BeansHopperFail,
+    CoopAny,
+    FirstPerfect,
+    RhythmDogtor,
+    LevelSelectHeadache,
+    LevelSelectSpam,
+    LevelLuckyBreakCoopPerfect,
+    LevelInjuryPerfect,
+    LevelFreezeshotHA,
+    Eavesdropping,
+    LevelRhythmWeightlifterAny,
+    Act5Complete,
+    Act6Complete,
+    Act7Complete,
+    LevelHaileyDuetPerfect,
+    LevelMontagePerfect
+}

@@ -1,0 +1,5 @@
+using System; using System.Collections.Generic; using System.Linq; using System.Text; namespace RDLevelEditor { public class InspectorPanel_PulseCamera : InspectorPanel
+{
+
+}
+}

@@ -1,0 +1,9 @@
+namespace RDLevelEditor
+{
+	/// <summary>
+	/// No controls of its own.
+	/// </summary>
+	public class InspectorPanel_CallCustomMethod : InspectorPanel
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace RDLevelEditor
+{
+    /// <summary>
+    /// Adds nothing to the base inspector panel.
+    /// </summary>
+    public class InspectorPanel_InvertColors : InspectorPanel
+    {
+    }
+}

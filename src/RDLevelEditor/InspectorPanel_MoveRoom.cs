@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace RDLevelEditor
+{
+	/// <summary>
+	/// Uses only what the base panel gives.
+	/// </summary>
+	public class InspectorPanel_MoveRoom : InspectorPanel
+	{
+	}
+}

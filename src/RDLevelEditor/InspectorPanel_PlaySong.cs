@@ -1,0 +1,10 @@
+using UnityEngine.UI;
+namespace RDLevelEditor
+{
+	/// <summary>
+	/// Has no overrides and relies only on the base inspector behaviour.
+	/// </summary>
+	public class InspectorPanel_PlaySong : InspectorPanel
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace RDLevelEditor;
+
+/// <summary>
+/// No members of its own; behaviour comes from InspectorPanel.
+/// </summary>
+public class InspectorPanel_SetMainWindow : InspectorPanel
+{
+}

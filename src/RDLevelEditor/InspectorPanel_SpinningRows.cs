@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace RDLevelEditor
+{
+    public class InspectorPanel_SpinningRows : InspectorPanel
+    {
+    }
+}

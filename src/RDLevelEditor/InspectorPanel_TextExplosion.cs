@@ -1,0 +1,12 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace RDLevelEditor
+{
+	/// <summary>
+	/// Inspector panel for TextExplosion; it adds nothing to the base panel.
+	/// </summary>
+	public class InspectorPanel_TextExplosion : InspectorPanel
+	{
+	}
+}
