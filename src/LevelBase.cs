@@ -769,7 +769,7 @@ public class LevelBase : RDClass {
         RDLevelData? levelData;
         // Discard unknown values and assign values to their appropriate place
         try {
-            levelData = new RDLevelData(Json.Deserialize(newText) as Dictionary<string, object>);
+            levelData = new RDLevelData(Json.Deserialize(newText) as Dictionary<string, object>, true);
         } catch (Exception e) {
             Debug.Log($"Error loading level from text:\n{e.Message}\n\n{e.StackTrace}\n\n{newText}");
             return null;

@@ -282,7 +282,7 @@ public class Level_Boss2Booth : LevelBase
         failedLevel = true;
 
         RDClass.Vfx.Flash(-1, .5f);
-        RDClass.Vfx.ShakeCam();
+        RDClass.Vfx.ShakeCam(15, 10);
 
         RDClass.Vfx.KillFlashTextUIAnimations();
         // Realtime animation keeps the character animating even if game time is paused or slowed

@@ -124,7 +124,7 @@ public class Level_Boss2Hard : LevelBase
                 
                 // Vignette alpha is inverse to volume: full volume clears it, silence shows it
                 // fully.
-                this.scrVolumeTracker.Add(new scrVolumeTracker.RDSetter<float>(
+                scrVolumeTracker.Add(new scrVolumeTracker.RDSetter<float>(
                     delegate(float s)
                     {
                         RDClass.Vfx.SetVignetteAlpha(1 - s, 0);
@@ -132,7 +132,7 @@ public class Level_Boss2Hard : LevelBase
                     , 0, 1f);
                 
                 // Registered once at bar 1 and kept, so every later hit flashes the screen.
-                this.scrExecuteOnHit.Add(() =>
+                scrExecuteOnHit.Add(() =>
                 {
                     RDClass.Vfx.Flash(-1, 0.25f, 0.5f);
                 }, HitType.Hit);

@@ -254,7 +254,7 @@ public class Level_Montage2 : LevelBase
             _ => game.handController0
         };
 
-        scrHand scrHand = rightHand ? hand.rightArm : hand.leftArm;
+        RDArm scrHand = rightHand ? hand.rightArm : hand.leftArm;
         scrHand.ToggleCatching(on);
     }
 

@@ -264,7 +264,7 @@ public class Level_OpeningCreds : LevelBase
                 AddThemeFX(RDThemeFX.BassDropOnHit);
                 AddThemeFX(RDThemeFX.ShakeOnHeartBeat);
                 RDClass.Vfx.Flash();
-                MarginFlashFeedback();
+                MarginFlashFeedback(false);
                 ShowThemeBackgrounds(RDTheme.Matrix);
                 RDClass.Vfx.SetSpriteMode(SpriteMode.Silhouette, Color.white);
                 RDClass.Vfx.spriteGlowColor = Color.white.WithAlpha(1f);

@@ -20,14 +20,14 @@ public class Level_Rollerdisco : LevelBase
 		// Room 1 train sits at x 3000, one room's width along.
 		train.transform.LocalMoveX(3000f);
 		train.transform.LocalMoveY(130);
-		room1.SetRowContainerY(y: -30f);
+		room1.SetRowContainerY(amount: -30f);
 		train.SetNightMode(true);
 		
 		//ROOM 0
 		train2 = LoadLevelAsset<RDTrain>();
 		train2.transform.LocalMoveX(0);
 		train2.transform.LocalMoveY(130);
-		room0.SetRowContainerY(y: -30f);
+		room0.SetRowContainerY(amount: -30f);
 		// Room 0 copy keeps only the night sky: tracks, wheels and every other night sprite are
 		// hidden.
 		train2.tracks.gameObject.SetActive(false);

@@ -65,7 +65,7 @@ public class Level_SVT : LevelBase
 					}
 
 					SetAllHandsAdditiveColor(col3);
-					SetAllHandsBorderColor(col4.r, col4.g, col4.b, col4.a);
+					SetAllHandsBorderColor(col4.r, col4.g, col4.b, col4.a, 0);
 				}), 0.03f, 0.3f);
 				break;
 			// Slowdown is off for bars 9 to 11 and 16 to 18 and on from 12 and 19; these run in

@@ -58,7 +58,7 @@ public class RDKaleidoscope : MonoBehaviour {
 		}
 	}
 
-	public void SetColor(int index, Color color, float brightness) {
+	public void SetColor(int index, Color color, float brightness = 1f) {
 		// Indices past the material count are ignored.
 		if (index >= particleMats.Length) return;
 		

@@ -5,7 +5,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 
-public class RDRoom : RDBase
+public partial class RDRoom : RDBase
 {
 	private void UpdateRenderTextureQuadUVs()
 	{
@@ -18,17 +18,17 @@ public class RDRoom : RDBase
 		float scaleX = Mathf.Abs(renderQuadPivot.localScale.x);
 		float scaleY = Mathf.Abs(renderQuadPivot.localScale.y);
 		// Exactly one of the texture or the camera absorbs the pivot scale. Real scales the camera
-		// and leaves the texture whole, and FixedSize crops the texture with the camera at 1.
+		// and leaves the texture whole, and Center crops the texture with the camera at 1.
 		if (contentMode == ContentMode.Real)
 		{
 			quadMaterial.mainTextureScale = Vector2.one;
 			quadMaterial.mainTextureOffset = Vector2.zero;
 			rdCamera.customScale = new Vector2(scaleX, scaleY);
 		}
-		else if (contentMode == ContentMode.FixedSize)
+		else if (contentMode == ContentMode.Center)
 		{
 			quadMaterial.mainTextureScale = new Vector2(scaleX, scaleY);
-			// FixedSize samples only the centred part of the texture that matches the pivot scale.
+			// Center samples only the centred part of the texture that matches the pivot scale.
 			// With a scale of 0.5 the offset is 0.25, so the middle half is shown, and
 			// yOffsetVisible shifts it vertically.
 			quadMaterial.mainTextureOffset = new Vector2((1f - scaleX) / 2f, (1f - scaleY) / 2f + yOffsetVisible);

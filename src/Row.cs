@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using DG.Tweening;
 using RDLevelEditor;
 using UnityEngine;
@@ -404,7 +405,7 @@ public class Row
 	{
 		get
 		{
-			Beat[] beats = scnGame.instance.beats;
+			List<Beat> beats = scnGame.instance.beats;
 			foreach (Beat beat in beats)
 			{
 				if (!(beat == null) && beat.rowID == id && playerBox.HitCheckBeat(0.4f, beat))
@@ -418,7 +419,7 @@ public class Row
 
 	public bool HasBeatsAutohitByHeldbeat(Beat heldBeat)
 	{
-		Beat[] beats = scnGame.instance.beats;
+		List<Beat> beats = scnGame.instance.beats;
 		foreach (Beat beat in beats)
 		{
 			// Counts beats whose input time falls between the held beat's input and release,

@@ -115,7 +115,7 @@ public class scnBase : RDBase
 		if (samuraiModeCheat.CheckCheatCode() && editor == null && !(this is scnGame || this is scnCLS))
 		{
 			RDString.samuraiMode = !RDString.samuraiMode;
-			scnBase.GoToScene(scnBase.currentSceneName);
+			scnBase.GoToScene(currentSceneName);
 		}
 
 		if (songOfTheSeaCheat.CheckCheatCode() && this is scnMenu)

@@ -354,10 +354,10 @@ public class scrVfxControl : RDBase
         flashTextUI = game.flashTextUI;
 
         // The HUD layer makes glitch and noise render on the HUD camera, and both start hidden.
-        fxGlitch = vfx.AddBgSingle("Glitch", new int[] { 0, 1 }, 60, -1, true);
+        fxGlitch = Vfx.AddBgSingle("Glitch", new int[] { 0, 1 }, 60, -1, true);
         fxGlitch.visible = false;
         fxGlitch.gameObject.layer = GC.GameHUDLayer;
-        fxNoise = vfx.AddBgSingle("Noise", new int[] { 52, 53, 54, 55 }, 60, -1, true);
+        fxNoise = Vfx.AddBgSingle("Noise", new int[] { 52, 53, 54, 55 }, 60, -1, true);
         fxNoise.visible = false;
         fxNoise.gameObject.layer = GC.GameHUDLayer;
     }
@@ -1526,7 +1526,7 @@ public class scrVfxControl : RDBase
                 text: text,
                 y: y,
                 beatsToTravel: beatsToTravel,
-                ease: Ease.Linear,
+                easeType: Ease.Linear,
                 randomOffset: 20f,
                 randomScale: 0f,
                 randomColors: false,
@@ -1541,7 +1541,7 @@ public class scrVfxControl : RDBase
                 text: text,
                 y: y,
                 beatsToTravel: beatsToTravel,
-                ease: ease,
+                easeType: ease,
                 randomOffset,
                 randomScale,
                 randomColors: randomColors,
@@ -1567,7 +1567,7 @@ public class scrVfxControl : RDBase
                             text: text,
                             y: RDHeight / 2,
                             beatsToTravel: Random.value * 1.5f + 0.5f,
-                            ease: Ease.Linear,
+                            easeType: Ease.Linear,
                             randomOffset: RDHeight,
                             randomScale: 2f,
                             randomColors: colorful,
@@ -1583,9 +1583,9 @@ public class scrVfxControl : RDBase
     {
         // Three layers scroll vertically at 1x, 2x and 3x speed with matching larger scales, which
         // gives parallax depth.
-        Background bg1 = vfx.AddBg("Matrix/0", _scrollx: 0 * speed, _scrolly: 1 * speed, room: room).SetBackgroundOrder(5).SetScale(0.75f).SetAlpha(alpha);
-        Background bg2 = vfx.AddBg("Matrix/1", _scrollx: 0 * speed, _scrolly: 2 * speed, room: room).SetBackgroundOrder(6).SetScale(1.50f).SetAlpha(alpha);
-        Background bg3 = vfx.AddBg("Matrix/2", _scrollx: 0 * speed, _scrolly: 3 * speed, room: room).SetBackgroundOrder(7).SetScale(2.25f).SetAlpha(alpha);
+        Background bg1 = Vfx.AddBg("Matrix/0", _scrollx: 0 * speed, _scrolly: 1 * speed, room: room).SetBackgroundOrder(5).SetScale(0.75f).SetAlpha(alpha);
+        Background bg2 = Vfx.AddBg("Matrix/1", _scrollx: 0 * speed, _scrolly: 2 * speed, room: room).SetBackgroundOrder(6).SetScale(1.50f).SetAlpha(alpha);
+        Background bg3 = Vfx.AddBg("Matrix/2", _scrollx: 0 * speed, _scrolly: 3 * speed, room: room).SetBackgroundOrder(7).SetScale(2.25f).SetAlpha(alpha);
 
         return new Background[] { bg1, bg2, bg3 };
     }
@@ -1599,7 +1599,7 @@ public class scrVfxControl : RDBase
         trans.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, resolution.x);
         trans.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, resolution.y);
 
-        camera.transform.LocalMoveY(vfx.RDHeight * 0.5f);
+        camera.transform.LocalMoveY(Vfx.RDHeight * 0.5f);
     }
 
     public static Vector2Int fullResolutionRenderTextureSize
@@ -1622,7 +1622,7 @@ public class scrVfxControl : RDBase
     {
         // Scale 0 means a render texture matching the screen at 16:9; any other scale multiplies
         // the 352x198 canvas, e.g. 2 gives 704x396.
-        Vector2Int size = scale == 0 ? fullResolutionRenderTextureSize : new Vector2Int(vfx.RDWidthInt * scale, vfx.RDHeightInt * scale);
+        Vector2Int size = scale == 0 ? fullResolutionRenderTextureSize : new Vector2Int(Vfx.RDWidthInt * scale, Vfx.RDHeightInt * scale);
         return CreateRenderTexture(size, name, depth);
     }
 
@@ -1833,7 +1833,7 @@ public class scrVfxControl : RDBase
         shader.enabled = true;
 
         shader.Threshold = threshold;
-        shader.masterAmount = intensity;
+        shader.MasterAmount = intensity;
         shader.KernelSize = kernelSize;
         // This tint is read as RGBA, unlike the BgColor overload, which reads ARGB.
         shader.Tint = RDUtils.RGBAToColor(tint);

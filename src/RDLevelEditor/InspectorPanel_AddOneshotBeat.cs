@@ -167,7 +167,7 @@ namespace RDLevelEditor
 			}
 			// Triangle is never picked here directly; it comes from the subdivision count below.
 			data.pulseType = useSubdiv.isOn ? OneshotPulseType.Square : heartshot.isOn ? OneshotPulseType.Heart : OneshotPulseType.None;
-			data.freezeBurnMode = freezeshot.isOn ? FreezeBurnMode.Freezeshot : burnshot.isOn ? FreezeBurnMode.Burnshot : FreezeBurnMode.None;
+			data.freezeBurnMode = freezeshot.isOn ? FreezeBurnMode.Freezeshot : burnshot.isOn ? FreezeBurnMode.Burnshot : FreezeBurnMode.Normal;
 			if (useSubdiv.isOn)
 			{
 				var subdiv = int.Parse(subdivisions.text);
@@ -231,7 +231,7 @@ namespace RDLevelEditor
 			var pos = timeline.GetPosXFromBarAndBeat(newData.barAndBeat);
 			pos += interval * cellWidth;
 			newData.barAndBeat = timeline.GetBarAndBeatWithPosX(pos);
-			var newControl = editor.CreateEventControl(newData);
+			var newControl = editor.CreateEventControl(newData, newData.defaultTab);
 			editor.SelectEventControl(newControl);
 			newControl.UpdateUI();
 			loopInterval.text = interval.ToString();
@@ -287,7 +287,7 @@ namespace RDLevelEditor
 				newData.delay = data.delay;
 				// The interval is copied only for freeze or burn beats with a delay, since that is
 				// the only case where it still affects a single beat.
-				if (newData.freezeBurnMode != FreezeBurnMode.None && newData.delay != 0)
+				if (newData.freezeBurnMode != FreezeBurnMode.Normal && newData.delay != 0)
 				{
 					newData.interval = data.interval;
 				}
@@ -299,7 +299,7 @@ namespace RDLevelEditor
 				newData.sound = RDUtils.IsNullOrEmpty(beatsound.text)
 					? null
 					: new SoundDataStruct(beatsound.text, 100, 100, 0, 0);
-				var newControl = editor.CreateEventControl(newData);
+				var newControl = editor.CreateEventControl(newData, newData.defaultTab);
 				var interval = i * data.interval;
 				// The beat is shifted after the control exists, then snapped through the x
 				// position so overflow rolls into later bars.

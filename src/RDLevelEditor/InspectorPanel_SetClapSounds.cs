@@ -15,9 +15,9 @@ namespace RDLevelEditor
             var ev = (LevelEvent_SetClapSounds) levelEvent; 
             foreach (var property in properties)
             {
-                if (property.name == nameof(LevelEvent_SetClapSounds.sound))
+                if (property.name == nameof(LevelEvent_SetClapSounds.p1Sound))
                     ((PropertyControl_Sound) property.control).SetMixerPath(
-                        ev.rowType == LevelEvent_SetClapSounds.SetClapSoundRowType.P1ClapEvents ? MixerPath.PlayerOneClapClassic : MixerPath.PlayerOneClapOneshot
+                        ev.rowType == RowType.Classic ? MixerPath.PlayerOneClapClassic : MixerPath.PlayerOneClapOneshot
                         );
                 property.UpdateUI(levelEvent);
             }
@@ -28,9 +28,9 @@ namespace RDLevelEditor
             var ev = (LevelEvent_SetClapSounds) levelEvent; 
             foreach (var property in properties)
             {
-                if (property.name == nameof(LevelEvent_SetClapSounds.sound))
+                if (property.name == nameof(LevelEvent_SetClapSounds.p1Sound))
                     ((PropertyControl_Sound) property.control).SetMixerPath(
-                        ev.rowType == LevelEvent_SetClapSounds.SetClapSoundRowType.P1ClapEvents ? MixerPath.PlayerOneClapClassic : MixerPath.PlayerOneClapOneshot
+                        ev.rowType == RowType.Classic ? MixerPath.PlayerOneClapClassic : MixerPath.PlayerOneClapOneshot
                         );
                 property.Save(levelEvent);
             }

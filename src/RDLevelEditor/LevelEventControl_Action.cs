@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using RDTools;
 using System;
-using static RDLevelEditor.LevelEvent_VFXPreset;
+using static RDLevelEditor.LevelEvent_SetVFXPreset;
 
 namespace RDLevelEditor
 {
@@ -50,7 +50,7 @@ namespace RDLevelEditor
 
                 Color color = _levelEvent.color.ToColor();
 
-                if (_levelEvent.backgroundType == LevelEvent_SetBackgroundColor.BackgroundType.Colored)
+                if (_levelEvent.backgroundType == BackgroundType.Color)
                 {
                     icon.color = Color.black;
 

@@ -221,7 +221,7 @@ namespace RDLevelEditor
 			// ends on the last pulse.
 			firstFreeBeat.pulse = 7 - GetLength();
 			firstFreeBeat.hold = hold;
-			editor.CreateEventControl(firstFreeBeat, recordHistory: false);
+			editor.CreateEventControl(firstFreeBeat, firstFreeBeat.defaultTab, skipSaveState: true);
 
 			for (var i = 1; i < GetLength(); i++)
 			{
@@ -238,7 +238,7 @@ namespace RDLevelEditor
 				
 				var newPulse = new LevelEvent_PulseFreeTimeBeat();
 				newPulse.CopyBasePropertiesFrom(this, true, true);
-				var control = editor.CreateEventControl(newPulse, recordHistory: false);
+				var control = editor.CreateEventControl(newPulse, newPulse.defaultTab, skipSaveState: true);
 				newPulse.action = PulseAction.Increment;
 				newPulse.hold = hold;
 				if (hold > 0 && setXs != SetXs.Off)
@@ -271,7 +271,7 @@ namespace RDLevelEditor
 				var freeSetRowXs = new LevelEvent_SetRowXs();
 				freeSetRowXs.CopyBasePropertiesFrom(this, true, true);
 				freeSetRowXs.pattern = setXs == SetXs.FourBeat ? "-x-x-x" : "-xx-xx";
-				editor.CreateEventControl(freeSetRowXs, recordHistory: false);
+				editor.CreateEventControl(freeSetRowXs, freeSetRowXs.defaultTab, skipSaveState: true);
 			}
 
 			// The classic beat is deleted only after every replacement has been created.

@@ -310,7 +310,7 @@ namespace RDLevelEditor
 					if (LevelEvent_Base.level.RowGetsBeat(this.row, row.id, this.tag) && row.rowCountingVoiceEnabled)
 					{
 						float countOffset = GetCountOffset();
-						this.scrExecuteOnCertainBeat.Add(delegate()
+						scrExecuteOnCertainBeat.Add(delegate()
 						{
 							row.ent.targetCharacterRowEnt.subdivisionSpotlightController.DoSubdiv(this.bar, this.beat, this.subdivisions);
 						}, this.beat - 1f - countOffset, null, false, false, LevelEventType.None);
@@ -424,7 +424,7 @@ namespace RDLevelEditor
 									}
 									// Copied per iteration so each callback keeps its own index.
 									int subdivIndex = j;
-									this.scrExecuteOnCertainBeat.Add(delegate()
+									scrExecuteOnCertainBeat.Add(delegate()
 									{
 										ent.targetCharacterRowEnt.subdivisionSpotlightController.AdvanceSubdiv(this.bar, this.beat, subdivIndex);
 									}, beatOffset + this.actualDelay + this.tick + this.boomOffset, null, false, false, LevelEventType.None);
@@ -437,7 +437,7 @@ namespace RDLevelEditor
 							LevelEvent_Base.level.AddBeatOneshot(i, this.beat - 1f, this.tick, this.pulseType, text, this.actualDelay, this.boomOffset, 0f, 1, 0, flag2, addSec2, num3);
 							if (this.pulseType == OneshotPulseType.Square)
 							{
-								this.scrExecuteOnCertainBeat.Add(delegate()
+								scrExecuteOnCertainBeat.Add(delegate()
 								{
 									ent.targetCharacterRowEnt.subdivisionSpotlightController.AdvanceSubdiv(this.bar, this.beat, 0);
 								}, this.actualDelay + this.tick + this.boomOffset, null, false, false, LevelEventType.None);
@@ -446,7 +446,7 @@ namespace RDLevelEditor
 						if (this.skipshot)
 						{
 							float num8 = flag ? (this.tick * (1f - 1f / (float)this.subdivisions)) : 0f;
-							this.scrExecuteOnCertainBeat.Add(delegate()
+							scrExecuteOnCertainBeat.Add(delegate()
 							{
 								float num9 = this.conductor.DurationBeatsToTime(this.beat, this.interval - num8, false);
 								ent.oneshotRowController.PlaySkipshotAnimation(num9);

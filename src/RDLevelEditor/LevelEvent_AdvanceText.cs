@@ -85,7 +85,7 @@ namespace RDLevelEditor
 						{
 							break;
 						}
-						using (HashSet<int>.Enumerator enumerator2 = levelEvent_FloatingText.currentIds.GetEnumerator())
+						using (IEnumerator<int> enumerator2 = ((IEnumerable<int>)levelEvent_FloatingText.currentIds).GetEnumerator())
 						{
 							while (enumerator2.MoveNext())
 							{

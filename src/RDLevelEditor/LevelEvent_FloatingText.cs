@@ -191,7 +191,7 @@ public class InspectorPanel_FloatingText : InspectorPanel
                     // carries overflowing beats into the next bar.
                     barAndBeat.beat += i + 1;
                     advText.barAndBeat = timeline.FixBarAndBeat(barAndBeat);
-                    editor.CreateEventControl(advText, Tab.Actions, normalize: false);
+                    editor.CreateEventControl(advText, Tab.Actions);
                 }
             }
         }
@@ -508,7 +508,7 @@ public class LevelEvent_FloatingText : LevelEvent_Base, IDurationHaver
                     bool isPeekMode = room != -1 && !game.rooms[room].peekWindowMode;
 
                     vfx.MakeLyrics(text, font, position, size, angle, color.ToColor(), room, generatedId, seconds, mode == FloatingTextMode.HideAbruptly,
-                        outlineColor.ToColor(), anchor, isPeekMode, hiddenWhenFallbackNarrationIsPlaying: !RDUtils.IsNullOrEmpty(tag)).AdvanceText();
+                        outlineColor.ToColor(), anchor, isPeekMode, hasTag: !RDUtils.IsNullOrEmpty(tag)).AdvanceText();
                 }
                 if (Narration.CheckCategoryEnabled(narrationCategory))
                 {
@@ -518,7 +518,7 @@ public class LevelEvent_FloatingText : LevelEvent_Base, IDurationHaver
                     //    Not scrubbing in the level editor
                     //    Narrate must be checked
                     //    OR Force Narrate Custom Levels is enabled (Floating Texts only)
-                    if (!conductor.isScrubbing && (narrate || Persistence.GetForceNarrateCustomLevels() && scnGame.levelToLoadSource == LevelSource.User))
+                    if (!conductor.isScrubbing && (narrate || Persistence.GetForceNarrateCustomLevels() && scnGame.levelToLoadSource == LevelSource.ExternalPath))
                     {
                         // The floating text could have rich text colors in the middle of the string.
                         // This will stagger the dictionary string splitting algorithm

@@ -234,11 +234,11 @@ namespace RDLevelEditor
 			{
 				string text2 = item + ".wav";
 				string text3 = item + ".ogg";
-				if (RDEditorUtils.FindClip(text2, false, true, text) == ClipExtraInfo.New)
+				if (RDEditorUtils.FindClip(text2, false, true, text) == RDAudioLoadType.New)
 				{
 					yield return RDEditorUtils.AudioClipFromFilename(text2, false, true, text);
 				}
-				else if (RDEditorUtils.FindClip(text3, false, true, text) == ClipExtraInfo.New)
+				else if (RDEditorUtils.FindClip(text3, false, true, text) == RDAudioLoadType.New)
 				{
 					yield return RDEditorUtils.AudioClipFromFilename(text3, false, true, text);
 				}

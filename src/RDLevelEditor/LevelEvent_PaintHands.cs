@@ -32,7 +32,7 @@ namespace RDLevelEditor
 		] public Ease ease { get; set; } = Ease.Linear;
 		
 		public bool EnableDurationIf() => duration > 0;
-		public bool EnableBorderColorIf() => border != BorderType.NoBorder;
+		public bool EnableBorderColorIf() => border != BorderType.None;
 		public bool EnableBorderPulseIf() => EnableBorderColorIf() && (borderPulse ?? false);
 		public bool EnableTintColorIf() => tint;
 
@@ -49,7 +49,7 @@ namespace RDLevelEditor
 			{
 				// Clear colours turn off the border or tint when it is disabled, and still tween
 				// from the current colour.
-				var borderCol = border != BorderType.NoBorder ? borderColor.ToColor() : Color.clear;
+				var borderCol = border != BorderType.None ? borderColor.ToColor() : Color.clear;
 				var tintCol = tint ? tintColor.ToColor() : Color.clear;
 				// Percent becomes a 0 to 1 alpha: 100 gives 1.0.
 				float opacityVal = opacity * 0.01f;
@@ -77,7 +77,7 @@ namespace RDLevelEditor
 				ent.TweenColor(thisBorderCol, tintColor, durationTime, ease);
 				#pragma warning restore CS0618
 				ent.TweenOpacity(opacityVal, durationTime, ease);
-				if (border != BorderType.NoBorder)
+				if (border != BorderType.None)
 				{
 					if (borderPulse is { } p)
 					{

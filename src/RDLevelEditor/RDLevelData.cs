@@ -7,7 +7,7 @@ using System;
 
 namespace RDLevelEditor
 {
-    public class RDLevelData
+    public partial class RDLevelData
     {
         public static StringBuilder encode = new StringBuilder(100000);
         public static StringBuilder eventEncode = new StringBuilder(1000);
@@ -116,7 +116,7 @@ namespace RDLevelEditor
                     debugOut += $"{key}: {dictionary3[key]} | ";
                 LevelEvent_Base levelEvent_Base = null;
                 //Hide experimental events
-                if ((levelEvent_Base is LevelEvent_WindowResize) && scnGame.levelToLoadSource == LevelToLoad.FromFile && !RDBase.isDev)
+                if ((levelEvent_Base is LevelEvent_WindowResize) && scnGame.levelToLoadSource == LevelSource.ExternalPath && !RDBase.isDev)
                     continue;
                 string typeName = dictionary3["type"] as string;
                 string typeString = "RDLevelEditor.LevelEvent_" + typeName;

@@ -110,7 +110,7 @@ namespace RDLevelEditor
         {
             foreach (var room in rooms) RunOnBeat(() =>
             {
-                if (backgroundType == BackgroundType.FlatColor)
+                if (backgroundType == BackgroundType.Color)
                 {
                     var c = color.ToColor();
                     c.r *= c.a;

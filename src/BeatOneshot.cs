@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class BeatOneshot : Beat
+{
+	public List<BeatOneshot> subdivBuddies;
+}

@@ -1,0 +1,5 @@
+public enum FollowBeatType
+{
+	None,
+	HeadbobStyle
+}

@@ -1,0 +1,8 @@
+public enum Hand
+{
+	Left,
+	Right,
+	Both,
+	Player1,
+	Player2
+}

@@ -1,0 +1,10 @@
+public enum HandAction
+{
+	Show,
+	Hide,
+	Return,
+	GrabBlue,
+	GrabPurple,
+	GrabRed,
+	GrabTeal
+}

@@ -1,0 +1,8 @@
+public enum HandUpdateType
+{
+	LeftHand,
+	RightHand,
+	BothHands,
+	LeftHandShort,
+	RightHandShort
+}

@@ -1,0 +1,6 @@
+public enum HeartExplodeType
+{
+	GatherAndCeil,
+	Instant,
+	Disabled
+}

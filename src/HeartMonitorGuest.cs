@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+public class HeartMonitorGuest : MonoBehaviour
+{
+	public void Setup(GuestData guest)
+	{
+		throw new NotImplementedException("gap");
+	}
+}

@@ -1,0 +1,12 @@
+public enum HitType
+{
+	Hit,
+	EarlyOnly,
+	LateOnly,
+	Miss,
+	JustMiss,
+	BigMiss,
+	MissCompletely,
+	AnyMiss,
+	UNKNOWN
+}

@@ -1,0 +1,8 @@
+public enum LetterMovementType
+{
+	None,
+	Shake,
+	Wave,
+	Rainbow,
+	Swirl
+}

@@ -1,0 +1,5 @@
+public enum LevelPlayMode
+{
+	BothModes,
+	TwoPlayerOnly
+}

@@ -1,0 +1,9 @@
+using System;
+
+public static class LevelSelector
+{
+	public static Type GetLevelTypeFromEnum(Level level)
+	{
+		return Type.GetType("Level_" + level);
+	}
+}

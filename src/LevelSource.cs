@@ -1,0 +1,8 @@
+public enum LevelSource
+{
+	InternalPath,
+	LevelSelect,
+	ExternalPath,
+	CutscenesPath,
+	User
+}

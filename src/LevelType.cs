@@ -1,0 +1,9 @@
+public enum LevelType
+{
+	Regular,
+	Intro,
+	Tutorial,
+	Boss,
+	Cutscene,
+	Disabled
+}

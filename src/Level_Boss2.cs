@@ -1,0 +1,4 @@
+public class Level_Boss2 : LevelBase
+{
+	public static bool passedCheckpoint;
+}

@@ -1,0 +1,4 @@
+public class Level_InsomniacHard : LevelBase
+{
+	public static bool hasGlitched;
+}

@@ -1,0 +1,26 @@
+public enum NarrationActionName
+{
+	Empty = 0,
+	Up,
+	Down,
+	ToConfirm,
+	ToConfirmReturn,
+	ToCancelSpace,
+	ToClose,
+	ToOpen,
+	ToExit,
+	ToStart,
+	ToGoBack,
+	ToChangeValue,
+	ToChangeHorizontal,
+	ToChangePlayerMode,
+	ToNavigateVertical,
+	ToHighContrast,
+	ForLevelSpeedSlider,
+	ForGuestCreditsList,
+	ForGuestCredits,
+	ForColor,
+	ForStartButtonDown,
+	ForStartButtonUp,
+	Repeat = 1 << 8
+}

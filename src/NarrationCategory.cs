@@ -1,0 +1,7 @@
+public enum NarrationCategory
+{
+	Description,
+	Navigation,
+	Notification,
+	Subtitles
+}

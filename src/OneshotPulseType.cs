@@ -1,0 +1,8 @@
+public enum OneshotPulseType
+{
+	Wave,
+	Square,
+	Triangle,
+	Heart,
+	None
+}

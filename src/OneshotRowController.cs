@@ -1,0 +1,14 @@
+using System;
+using UnityEngine;
+
+public class OneshotRowController : MonoBehaviour
+{
+	public OneshotWaveManager waveManager;
+	public float waveHeightMultiplier = 1f;
+	public float waveWidthMultiplier = 1f;
+
+	public void PlaySkipshotAnimation(float duration)
+	{
+		throw new NotImplementedException("gap");
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class OneshotWaveManager : MonoBehaviour
+{
+	public WaveType waveType;
+}

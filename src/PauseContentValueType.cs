@@ -1,0 +1,15 @@
+public enum PauseContentValueType
+{
+	None,
+	ModeChanger,
+	String,
+	Int,
+	Bool,
+	LanguageLocalization,
+	Resolution,
+	Defibrillator,
+	WindowMovement,
+	AccessibilityScope,
+	NarrationReportPosition,
+	DiscordPresence
+}

@@ -1,0 +1,11 @@
+public enum Platform
+{
+	Windows,
+	Mac,
+	Linux,
+	Android,
+	iOS,
+	Switch,
+	WebGL,
+	Xbox
+}

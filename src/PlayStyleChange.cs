@@ -1,0 +1,10 @@
+public enum PlayStyleChange
+{
+	Normal,
+	OnNextBar,
+	Immediately,
+	ExtraImmediately,
+	Prolong,
+	Loop,
+	BeatLoopOnly
+}

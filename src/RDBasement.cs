@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class RDBasement : RDEnvironment
+{
+	public GameObject paige;
+	public GameObject typingIan;
+}

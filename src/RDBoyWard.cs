@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RDBoyWard : MonoBehaviour
+{
+	public GameObject windowGirl;
+}

@@ -1,0 +1,6 @@
+public enum RDButtonState
+{
+	IsDown,
+	WentDown,
+	WentUp
+}

@@ -1,0 +1,7 @@
+public static class RDC
+{
+	public static bool booth;
+	public static WindowMovement windowMovement;
+
+	public static RDConstants data => RDConstants.data;
+}

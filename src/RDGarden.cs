@@ -1,0 +1,9 @@
+using System;
+
+public class RDGarden : RDEnvironment
+{
+	public void SetNightMode(bool night)
+	{
+		throw new NotImplementedException("gap");
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RDGirlWard : MonoBehaviour
+{
+	public GameObject windowBoy;
+}

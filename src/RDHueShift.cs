@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RDHueShift : MonoBehaviour
+{
+	public float Hue;
+}

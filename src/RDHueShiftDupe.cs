@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RDHueShiftDupe : MonoBehaviour
+{
+	public float Hue;
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace RDLevelEditor
+{
+	public class ColorAttribute : Attribute
+	{
+		public bool alignToLeft;
+	}
+}

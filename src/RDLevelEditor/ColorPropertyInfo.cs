@@ -1,0 +1,7 @@
+namespace RDLevelEditor
+{
+	public class ColorPropertyInfo : BasePropertyInfo
+	{
+		public bool hasAlpha;
+	}
+}

@@ -1,0 +1,11 @@
+namespace RDLevelEditor
+{
+	public enum CustomSoundType
+	{
+		CueSound,
+		MusicSound,
+		BeatSound,
+		HitSound,
+		OtherSound
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace RDLevelEditor
+{
+	public class EnumInfoAttribute : Attribute
+	{
+		public EnumInfoAttribute(bool allowNull = false)
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace RDLevelEditor
+{
+	public class EnumPropertyInfo : BasePropertyInfo
+	{
+		public Type enumType;
+	}
+}

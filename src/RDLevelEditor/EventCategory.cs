@@ -1,0 +1,16 @@
+namespace RDLevelEditor
+{
+	public enum EventCategory
+	{
+		Gameplay,
+		RowFX,
+		CamFX,
+		VisualFX,
+		Environment,
+		Text,
+		Utility,
+		Song,
+		Sounds,
+		None
+	}
+}

@@ -1,0 +1,9 @@
+namespace RDLevelEditor
+{
+	public enum FreezeBurnMode
+	{
+		Normal,
+		Freezeshot,
+		Burnshot
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace RDLevelEditor
+{
+	public class HandAttribute : Attribute
+	{
+		public HandAttribute(string labelKey = null)
+		{
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace RDLevelEditor
+{
+	public enum HandExtent
+	{
+		Short
+	}
+}

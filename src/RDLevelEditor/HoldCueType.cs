@@ -1,0 +1,9 @@
+namespace RDLevelEditor
+{
+	public enum HoldCueType
+	{
+		Auto,
+		Early,
+		Late
+	}
+}

@@ -1,0 +1,6 @@
+namespace RDLevelEditor
+{
+	public interface IDurationHaver
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace RDLevelEditor
+{
+	public class ImageAttribute : Attribute
+	{
+		public ImageAttribute(bool multiple = false, string labelKey = null)
+		{
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace RDLevelEditor
+{
+	public class IntPropertyInfo : BasePropertyInfo
+	{
+	}
+}

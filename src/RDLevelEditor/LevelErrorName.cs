@@ -1,0 +1,10 @@
+namespace RDLevelEditor
+{
+	public enum LevelErrorName
+	{
+		None,
+		LevelSettingsNull,
+		LevelDataNull,
+		LevelEventsNull
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace RDLevelEditor
+{
+	public class LevelEventPropertyAttribute : Attribute
+	{
+		public bool ShowProperty { get; set; } = true;
+	}
+}

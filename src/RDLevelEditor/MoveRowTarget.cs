@@ -1,0 +1,9 @@
+namespace RDLevelEditor
+{
+	public enum MoveRowTarget
+	{
+		WholeRow,
+		Character,
+		Heart
+	}
+}

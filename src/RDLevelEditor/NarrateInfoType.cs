@@ -1,0 +1,11 @@
+namespace RDLevelEditor
+{
+	public enum NarrateInfoType
+	{
+		Connect,
+		Update,
+		Disconnect,
+		Online,
+		Offline
+	}
+}

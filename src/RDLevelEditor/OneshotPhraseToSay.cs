@@ -1,0 +1,36 @@
+namespace RDLevelEditor
+{
+	public enum OneshotPhraseToSay
+	{
+		SayReaDyGetSetGoNew,
+		SayGetSetGo,
+		SayReaDyGetSetOne,
+		SayGetSetOne,
+		JustSayRea,
+		JustSayDy,
+		JustSayGet,
+		JustSaySet,
+		JustSayAnd,
+		JustSayGo,
+		JustSayStop,
+		JustSayAndStop,
+		SaySwitch,
+		SayWatch,
+		SayListen,
+		Count1,
+		Count2,
+		Count3,
+		Count4,
+		Count5,
+		Count6,
+		Count7,
+		Count8,
+		Count9,
+		Count10,
+		SayReadyGetSetGo,
+		JustSayReady,
+		JustSayOne,
+		JustSayGetAndStop,
+		JustSayOneAndStop
+	}
+}

@@ -1,0 +1,12 @@
+namespace RDLevelEditor
+{
+	public enum OverrideExpression
+	{
+		Neutral,
+		Happy,
+		Barely,
+		Missed,
+		Prehit,
+		Beep
+	}
+}

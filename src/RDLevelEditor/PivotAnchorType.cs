@@ -1,0 +1,11 @@
+namespace RDLevelEditor
+{
+	public enum PivotAnchorType
+	{
+		LeftEdge,
+		RightEdge,
+		BottomEdge,
+		TopEdge,
+		None
+	}
+}

@@ -1,0 +1,9 @@
+namespace RDLevelEditor
+{
+	public enum PlayerMode
+	{
+		OneOrTwoPlayers,
+		OnePlayer,
+		TwoPlayers
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace RDLevelEditor
+{
+	public class PropertyHelpAttribute : Attribute
+	{
+		public PropertyHelpAttribute(string key)
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace RDLevelEditor
+{
+	public class PropertyToggleGroupAttribute : Attribute
+	{
+		public PropertyToggleGroupAttribute(bool vertical = false, string labelKey = null)
+		{
+		}
+	}
+}

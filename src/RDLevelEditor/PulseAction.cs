@@ -1,0 +1,10 @@
+namespace RDLevelEditor
+{
+	public enum PulseAction
+	{
+		Increment,
+		Decrement,
+		Custom,
+		Remove
+	}
+}

@@ -1,0 +1,7 @@
+namespace RDLevelEditor
+{
+	public class RDAudioLoadResult
+	{
+		public RDAudioLoadType type;
+	}
+}

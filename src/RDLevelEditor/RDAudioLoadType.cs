@@ -1,0 +1,8 @@
+namespace RDLevelEditor
+{
+	public enum RDAudioLoadType
+	{
+		New,
+		SuccessExternalClipLoaded
+	}
+}

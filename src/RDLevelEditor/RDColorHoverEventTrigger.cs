@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace RDLevelEditor
+{
+	public class RDColorHoverEventTrigger : RDEventTrigger
+	{
+		public Color exitColor;
+	}
+}

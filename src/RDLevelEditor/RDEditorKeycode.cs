@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace RDLevelEditor
+{
+	public class RDEditorKeycode
+	{
+		public KeyCode key;
+		public bool shift;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine.UI;
+
+namespace RDLevelEditor
+{
+	public class RDInputField : InputField
+	{
+		public bool isNullableField;
+	}
+}

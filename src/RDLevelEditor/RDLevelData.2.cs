@@ -1,0 +1,7 @@
+namespace RDLevelEditor
+{
+	public partial class RDLevelData
+	{
+		public const int currentVersion = 65;
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace RDLevelEditor
+{
+	public class ReorderRoomsAttribute : Attribute
+	{
+		public ReorderRoomsAttribute(bool windows = false)
+		{
+		}
+	}
+}

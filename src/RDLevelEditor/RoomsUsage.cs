@@ -1,0 +1,11 @@
+namespace RDLevelEditor
+{
+	public enum RoomsUsage
+	{
+		NotUsed,
+		OneRoom,
+		ManyRooms,
+		OneRoomOrOnTop,
+		ManyRoomsAndOnTop
+	}
+}

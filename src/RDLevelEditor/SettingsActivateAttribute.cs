@@ -1,0 +1,11 @@
+using System;
+
+namespace RDLevelEditor
+{
+	public class SettingsActivateAttribute : Attribute
+	{
+		public SettingsActivateAttribute(string methodName)
+		{
+		}
+	}
+}

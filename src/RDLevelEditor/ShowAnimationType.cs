@@ -1,0 +1,9 @@
+namespace RDLevelEditor
+{
+	public enum ShowAnimationType
+	{
+		FullAnimation,
+		InstantWithEffects,
+		InstantNoEffects
+	}
+}

@@ -1,0 +1,9 @@
+namespace RDLevelEditor
+{
+	public enum SimpleDuration
+	{
+		Short,
+		Medium,
+		Long
+	}
+}

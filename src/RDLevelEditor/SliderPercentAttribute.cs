@@ -1,0 +1,8 @@
+using System;
+
+namespace RDLevelEditor
+{
+	public class SliderPercentAttribute : Attribute
+	{
+	}
+}

@@ -1,0 +1,13 @@
+namespace RDLevelEditor
+{
+	public enum SpinningRowsAction
+	{
+		Rotate,
+		ConstantRotation,
+		WavyRotation,
+		Split,
+		Merge,
+		Connect,
+		Disconnect
+	}
+}

@@ -1,0 +1,10 @@
+namespace RDLevelEditor
+{
+	public enum SpriteBlendType
+	{
+		None,
+		Additive,
+		Multiply,
+		Invert
+	}
+}

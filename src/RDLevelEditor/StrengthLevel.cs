@@ -1,0 +1,9 @@
+namespace RDLevelEditor
+{
+	public enum StrengthLevel
+	{
+		Low,
+		Medium,
+		High
+	}
+}

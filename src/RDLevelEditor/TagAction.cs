@@ -1,0 +1,12 @@
+namespace RDLevelEditor
+{
+	public enum TagAction
+	{
+		Run,
+		RunAll,
+		Enable,
+		Disable,
+		EnableAll,
+		DisableAll
+	}
+}

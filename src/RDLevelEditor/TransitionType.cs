@@ -1,0 +1,9 @@
+namespace RDLevelEditor
+{
+	public enum TransitionType
+	{
+		Smooth,
+		Instant,
+		Full
+	}
+}

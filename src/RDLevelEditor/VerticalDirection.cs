@@ -1,0 +1,7 @@
+namespace RDLevelEditor
+{
+	public enum VerticalDirection
+	{
+		Down
+	}
+}

@@ -1,0 +1,11 @@
+namespace RDLevelEditor
+{
+	public enum WindowDancePreset
+	{
+		Move,
+		Sway,
+		Wrap,
+		Ellipse,
+		ShakePer
+	}
+}

@@ -1,0 +1,9 @@
+namespace RDLevelEditor
+{
+	public enum WindowNameAction
+	{
+		Rename,
+		Append,
+		Reset
+	}
+}

@@ -1,0 +1,6 @@
+public enum RDPresetColors
+{
+	Peach,
+	Teal,
+	Orange
+}

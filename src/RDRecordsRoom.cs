@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class RDRecordsRoom : MonoBehaviour
+{
+	public tk2dSprite background;
+
+	public tk2dSprite foreground;
+}

@@ -1,0 +1,8 @@
+public enum RDSortingLayer
+{
+	Default,
+	Background,
+	BackgroundB,
+	BackgroundParticles,
+	Foreground
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace RDTools
+{
+	public class RDBaseDll : MonoBehaviour
+	{
+		public static void printes(object o)
+		{
+		}
+	}
+}

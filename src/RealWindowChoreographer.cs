@@ -1,0 +1,4 @@
+public class RealWindowChoreographer : WindowChoreographer
+{
+	public static float WindowedSwitchTime = 0.5f;
+}

@@ -1,0 +1,4 @@
+public static class RichPresence
+{
+	public static long UserId = -1;
+}

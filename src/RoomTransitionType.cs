@@ -1,0 +1,7 @@
+public enum RoomTransitionType
+{
+	Show,
+	Hide,
+	KeepVisible,
+	KeepHidden
+}

@@ -1,0 +1,7 @@
+public enum RotatingVoxelMode
+{
+	Heart,
+	BrokenHeart,
+	Baseball,
+	ZenGarden
+}

@@ -1,0 +1,5 @@
+public enum RowType
+{
+	Classic,
+	Oneshot
+}

@@ -1,0 +1,7 @@
+public enum RowVisibilityMode
+{
+	Visible,
+	Hidden,
+	OnlyRow,
+	OnlyCharacter
+}

@@ -1,0 +1,5 @@
+public enum ShadowRowStyle
+{
+	Individualistic,
+	NoShadowRows
+}

@@ -1,0 +1,4 @@
+public static class SpeedrunValues
+{
+	public static string currentLevel;
+}

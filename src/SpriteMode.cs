@@ -1,0 +1,7 @@
+public enum SpriteMode
+{
+	None,
+	Glow,
+	Outline,
+	Silhouette
+}

@@ -1,0 +1,9 @@
+using System;
+
+public static class SteamWorkshop
+{
+	public static void Initialize()
+	{
+		throw new NotImplementedException("gap");
+	}
+}

@@ -1,0 +1,7 @@
+public enum SwingBeatType
+{
+	Default = 0,
+	Normal = 1,
+	LegacySwinging = 3,
+	Swinging = 4
+}

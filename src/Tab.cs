@@ -1,0 +1,9 @@
+public enum Tab
+{
+	Song,
+	Rows,
+	Actions,
+	Rooms,
+	Sprites,
+	Windows
+}

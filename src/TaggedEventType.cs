@@ -1,0 +1,6 @@
+public enum TaggedEventType
+{
+	All,
+	OnlySound,
+	OnlyEvents
+}

@@ -1,0 +1,6 @@
+public enum TextFont
+{
+	Auto,
+	Flash,
+	Vector
+}

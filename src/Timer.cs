@@ -1,0 +1,10 @@
+using System;
+using DG.Tweening;
+
+public static class Timer
+{
+	public static void Add(TweenCallback callback, float delay, bool ignoreTimeScale = false)
+	{
+		throw new NotImplementedException("gap");
+	}
+}

@@ -1,0 +1,6 @@
+public enum WindowMovement
+{
+	None,
+	OneScreen,
+	Full
+}

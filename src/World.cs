@@ -1,0 +1,7 @@
+public enum World
+{
+	Game,
+	LevelSelect,
+	Calibration,
+	Tutorial
+}

@@ -1,0 +1,4 @@
+public class scnCalibration : scnBase
+{
+	public static string nextSceneName;
+}

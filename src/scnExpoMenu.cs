@@ -1,0 +1,8 @@
+public class scnExpoMenu : scnBase
+{
+	public IntroMenu introMenu;
+
+	public string defaultInstructions;
+
+	public bool startAfreshSelected;
+}

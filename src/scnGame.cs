@@ -1,0 +1,358 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using RDLevelEditor;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class scnGame : scnBase
+{
+	public class HitInfo
+	{
+		public OffsetType offsetType;
+	}
+
+	public new static scnGame instance => scnBase.instance as scnGame;
+
+	public static string currentLevelPath;
+
+	public static string internalIdentifier;
+
+	public static LevelSource levelToLoadSource;
+
+	public static float levelSpeed = 1f;
+
+	public static bool attemptToLoadTutorial;
+
+	public static bool forceNextTimeStartImmediately;
+
+	public static bool pauseBlocked;
+
+	public static int lastBarDiedAt;
+
+	public static DefibMode p1DefibMode;
+
+	public static DefibMode p2DefibMode;
+
+	public static List<float> p1HitTimes = new List<float>();
+
+	public static List<float> p2HitTimes = new List<float>();
+
+	public LevelBase currentLevel;
+
+	public string levelIdentifier;
+
+	public Row[] rows;
+
+	public RDRoom[] rooms;
+
+	public List<Beat> beats = new List<Beat>();
+
+	public bool[] beatAlarm;
+
+	public List<HitInfo> allHitOffsets = new List<HitInfo>();
+
+	public List<HitInfo>[] rowsHitOffsets;
+
+	public List<int> rowSortOrder = new List<int>();
+
+	public List<GameObject> renderTextureQuads = new List<GameObject>();
+
+	public scrHandController handController0;
+
+	public scrHandController handController1;
+
+	public scrHandController handController2;
+
+	public scrHandController handController3;
+
+	public scrHandController handControllerOnTop;
+
+	public HPBarController hpController;
+
+	public MistakesManager mistakesManager;
+
+	public Rankscreen rankscreen;
+
+	public LEDSign statusText;
+
+	public WindowChoreographer windowChoreographer;
+
+	public SimulateWD simulateWD;
+
+	public TopCamera topCamera;
+
+	public WindowCamera windowCamera;
+
+	public UICamera uiCamera;
+
+	public AudioListener listener;
+
+	public Canvas canvas;
+
+	public GameObject customBackground;
+
+	public GameObject maskFlash;
+
+	public Image frontOfAllOverlay;
+
+	public Text flashTextUI;
+
+	public Text textMask;
+
+	public RawImage textMaskTexture;
+
+	public Text syncText;
+
+	public MultiplayerAppearance multiplayerAppearance;
+
+	public GameState gameState;
+
+	public ShadowRowStyle shadowRowStyle;
+
+	public Color flashBorderColor;
+
+	public int shadowIdBeatOffset;
+
+	public int roomScale;
+
+	public int barToSkipToOnSlash;
+
+	public int barToScrubTo;
+
+	public int leftFinger = -1;
+
+	public int rightFinger = -1;
+
+	public float visualSpeed = 1f;
+
+	public float oneshotSlowdownMultiplier = 1f;
+
+	public float syncHitRemainingTime;
+
+	public bool paused;
+
+	public bool playing;
+
+	public bool started;
+
+	public bool levelFinishedLoading;
+
+	public bool ignoreInput;
+
+	public bool nurseCount;
+
+	public bool levelIsQuittable;
+
+	public bool levelIsRestartable;
+
+	public bool levelIsSkippable;
+
+	public bool showAbsoluteOffsets;
+
+	public bool skippedLastSkippableCutscene;
+
+	public bool windowDancing;
+
+	public bool windowDanceEventCalled;
+
+	public static float GetHitMargin(RDPlayer player)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public IEnumerator StartTheGame(float speed, string status)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void MakeRow(RowType rowType, int row, float rowLength, Character character, RDPlayer player = RDPlayer.P1, RDPlayer player2 = RDPlayer.P1, int rowToMimic = -1, bool mimicsRow = false, int room = 0, bool start = true, SoundData sound = null, string customCharacterName = null, bool flag = false)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void DeleteRow(int row, float time = 0f, bool effects = true, bool flag = false)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void RepositionRowsAndStrips(bool instant = true)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void ReviveDeadRows()
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void ChangeRowPlayers(bool onePlayerMode, RDPlayer[] players, float beat, int flag, bool flashingOnBeat, bool warningFlashes, Character[] cpuMarkers)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void ChangeRowPlayers(bool onePlayerMode, RDPlayer[] players, bool flag, int flag2, bool flashingOnBeat, float beat, bool warningFlashes, Character[] cpuMarkers)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void ChangeRowPlayersImmediately(bool onePlayerMode, RDPlayer[] players, float beat, int flag, bool flashingOnBeat, bool warningFlashes, Character[] cpuMarkers)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void EnsureSwitchPlayersState()
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void OnChangedPlayerMode()
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void AddBeat(int rowID, float startBeat, float tick = 999f, SwingBeatType beatType = SwingBeatType.Normal, float customSwing = 0f, float holdTime = 0f, int length = 7, SoundData sound = null)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void AddBeatHold(int rowID, float startBeat, float tick, float hold, int length, SoundData sound)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public Beat AddBeatFreeFlex(int rowID, int[] pulseIndexes, float[] beats, float[] releaseBeats)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public BeatOneshot AddBeatOneshot(int rowID, float startBeat, float tick, OneshotPulseType pulseType, string customHitSound, float delay, float delayBeatOffset, float visualFreezeBeatOverride, int subdivCount, int subdivIndex, bool isBurnshot, float holdDuration, float holdCueOffset)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void OnBeat(int id, bool flag = false, SoundData sound = null)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void OffBeat(int id)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void OnBeatClassic(int id, int rowID, float startBeat, float tick, int cycleFreq, SwingBeatType beatType, bool offOtherBeats, float customSwing = 0f)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void OnBeatOneshotAndBeep(int id, int rowID, float startBeat, float tick, float delay, bool flag, bool flag2)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void ChangeLoopOneshotSimple(int rowID, float delay, float tick, bool flag = false, bool flag2 = true)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void KillOneshot(int rowID, float beat)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void StopBeats(bool flag = false)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public string GetPlayerHandPopSound(bool hand1)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public scrHandController GetHandControllerFromInt(int room)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public HandUpdateType GetP1HandUpdateType(bool isShort)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public HandUpdateType GetP2HandUpdateType(bool isShort)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void OnMistakeOrHeal(float offset, float weight, RowEntity mistakeEntity = null, bool recordMistake = false, RDPlayer playerID = RDPlayer.P1)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void FlashBorderFeedback(bool heal)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void AddLevelDeath()
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void FailLevel(RowEntity ent)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void FailLevelLite()
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void WinLevel()
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void SkipLevel()
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void Restart(bool fromCheckpoint)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void Quit()
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void TogglePauseGame()
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void SetGameState(GameState state, float delay)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void SetSlowdown(float multiplier)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void SetVisualSpeed(float speed)
+	{
+		throw new NotImplementedException("gap");
+	}
+
+	public void MoveWorldSpaceToRoom(int room)
+	{
+		throw new NotImplementedException("gap");
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+public class scrPasteToRenderTex : MonoBehaviour
+{
+	public void Reset()
+	{
+		throw new NotImplementedException("gap");
+	}
+}

@@ -1,0 +1,17 @@
+// Stand-in for Steamworks.NET (SteamAPI, SteamApps): answers as when Steam is not running.
+namespace Steamworks
+{
+	public static class SteamAPI
+	{
+		public static bool Init() => false;
+	}
+
+	public static class SteamApps
+	{
+		public static bool GetCurrentBetaName(out string pchName, int cchNameBufferSize)
+		{
+			pchName = "";
+			return false;
+		}
+	}
+}

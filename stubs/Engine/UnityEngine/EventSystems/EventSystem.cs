@@ -1,0 +1,219 @@
+// Stand-in for UnityEngine.EventSystems: the event system turns the input device's clicks into pointer and selection events on UI objects.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.UI;
+
+namespace UnityEngine.EventSystems
+{
+	public interface IEventSystemHandler
+	{
+	}
+
+	public interface IPointerDownHandler : IEventSystemHandler
+	{
+		void OnPointerDown(PointerEventData eventData);
+	}
+
+	public interface IPointerUpHandler : IEventSystemHandler
+	{
+		void OnPointerUp(PointerEventData eventData);
+	}
+
+	public interface IPointerClickHandler : IEventSystemHandler
+	{
+		void OnPointerClick(PointerEventData eventData);
+	}
+
+	public interface IScrollHandler : IEventSystemHandler
+	{
+		void OnScroll(PointerEventData eventData);
+	}
+
+	public interface ISelectHandler : IEventSystemHandler
+	{
+		void OnSelect(BaseEventData eventData);
+	}
+
+	public interface IDeselectHandler : IEventSystemHandler
+	{
+		void OnDeselect(BaseEventData eventData);
+	}
+
+	public class BaseEventData
+	{
+		public BaseEventData(EventSystem eventSystem)
+		{
+		}
+	}
+
+	public class PointerEventData : BaseEventData
+	{
+		public enum InputButton
+		{
+			Left,
+			Right,
+			Middle
+		}
+
+		public Vector2 position;
+		public InputButton button;
+		public int pointerId;
+		public bool dragging;
+
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+		{
+		}
+	}
+
+	public struct RaycastResult
+	{
+		public GameObject gameObject;
+	}
+
+	public class UIBehaviour : MonoBehaviour
+	{
+		protected virtual void OnEnable()
+		{
+		}
+
+		protected virtual void OnDisable()
+		{
+		}
+
+		public virtual bool IsActive() => isActiveAndEnabled;
+	}
+
+	public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
+	{
+		public virtual void OnPointerDown(PointerEventData eventData)
+		{
+		}
+
+		public virtual void OnPointerUp(PointerEventData eventData)
+		{
+		}
+
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+		}
+
+		public virtual void OnPointerEnter(PointerEventData eventData)
+		{
+		}
+
+		public virtual void OnPointerExit(PointerEventData eventData)
+		{
+		}
+
+		public virtual void OnBeginDrag(PointerEventData eventData)
+		{
+		}
+
+		public virtual void OnDrag(PointerEventData eventData)
+		{
+		}
+
+		public virtual void OnEndDrag(PointerEventData eventData)
+		{
+		}
+	}
+
+	public class EventSystem : UIBehaviour
+	{
+		public static EventSystem current;
+		static EventSystem made;
+
+		public GameObject currentSelectedGameObject { get; private set; }
+
+		internal static void Ensure()
+		{
+			if (current != null || made != null)
+				return;
+			GameObject go = new GameObject("EventSystem");
+			DontDestroyOnLoad(go);
+			made = go.AddComponent<EventSystem>();
+		}
+
+		protected override void OnEnable()
+		{
+			if (current == null)
+				current = this;
+		}
+
+		protected override void OnDisable()
+		{
+			if (current == this)
+				current = null;
+		}
+
+		void Update()
+		{
+			if (current != this || (!Input.GetMouseButtonDown(0) && Input.clickedObject == null))
+				return;
+			PointerEventData data = new PointerEventData(this) { position = Input.mousePosition };
+			GameObject target = Input.clickedObject;
+			if (target == null)
+			{
+				List<RaycastResult> hits = new List<RaycastResult>();
+				RaycastAll(data, hits);
+				target = hits.Count > 0 ? hits[0].gameObject : null;
+			}
+			if (target == null)
+			{
+				SetSelectedGameObject(null);
+				return;
+			}
+			Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+			Selectable selectable = Handler<ISelectHandler>(target)?.GetComponent<Selectable>();
+			SetSelectedGameObject(selectable != null && selectable.IsInteractable() ? selectable.gameObject : null);
+			Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+			Send<IPointerClickHandler>(target, h => h.OnPointerClick(data));
+		}
+
+		static IEnumerable<T> Handlers<T>(GameObject go)
+		{
+			return go.GetComponents<Component>().Where(c => !(c is Behaviour b) || b.isActiveAndEnabled).OfType<T>();
+		}
+
+		static GameObject Handler<T>(GameObject go)
+		{
+			for (Transform t = go.transform; t != null; t = t.parent)
+				if (Handlers<T>(t.gameObject).Any())
+					return t.gameObject;
+			return null;
+		}
+
+		static void Send<T>(GameObject go, System.Action<T> call)
+		{
+			GameObject handler = Handler<T>(go);
+			if (handler != null)
+				foreach (T h in Handlers<T>(handler).ToList())
+					call(h);
+		}
+
+		public void SetSelectedGameObject(GameObject selected)
+		{
+			if (selected == currentSelectedGameObject)
+				return;
+			BaseEventData data = new BaseEventData(this);
+			GameObject old = currentSelectedGameObject;
+			currentSelectedGameObject = selected;
+			if (old != null)
+				foreach (IDeselectHandler h in Handlers<IDeselectHandler>(old).ToList())
+					h.OnDeselect(data);
+			if (selected != null)
+				foreach (ISelectHandler h in Handlers<ISelectHandler>(selected).ToList())
+					h.OnSelect(data);
+		}
+
+		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+		{
+			raycastResults.Clear();
+			Graphic.active.RemoveAll(g => g == null);
+			raycastResults.AddRange(Graphic.active
+				.Where(g => g.Hit(eventData.position))
+				.OrderByDescending(g => g, Comparer<Graphic>.Create(Graphic.CompareDepth))
+				.Select(g => new RaycastResult { gameObject = g.gameObject }));
+		}
+	}
+}

@@ -1,0 +1,129 @@
+// The player: the host's program start. Runs the startup methods and the first scene, feeds the input script, prints the scene.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace Player
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+			string scene = "scnLogo", inputFile = null;
+			float seconds = -1f;
+			bool print = false;
+			for (int i = 0; i < args.Length; i++)
+			{
+				switch (args[i])
+				{
+					case "--scene": scene = args[++i]; break;
+					case "--seconds": seconds = float.Parse(args[++i], CultureInfo.InvariantCulture); break;
+					case "--input": inputFile = args[++i]; break;
+					case "--open": FileDialogAnswers.openPath = args[++i]; break;
+					case "--save": FileDialogAnswers.savePath = args[++i]; break;
+					case "--print": print = true; break;
+				}
+			}
+			if (inputFile != null) EngineWorld.beforeUpdate = InputScript(File.ReadAllLines(inputFile));
+			EngineWorld.sceneBuilt = go => typeof(SceneSetup).GetMethod(go.name, BindingFlags.Static | BindingFlags.Public)?.Invoke(null, new object[] { go });
+			EngineWorld.RunStartupMethods(scene);
+			while (!Application.quitRequested && (seconds < 0f || Time.unscaledTime < seconds - 1e-4f))
+				EngineWorld.Step();
+			EngineWorld.Quit();
+			if (print) PrintScene();
+			return 0;
+		}
+
+		static Action InputScript(string[] lines)
+		{
+			var actions = new List<(float time, string[] words)>();
+			foreach (string line in lines)
+			{
+				string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+				if (words.Length >= 2 && !line.TrimStart().StartsWith("#"))
+					actions.Add((float.Parse(words[0], CultureInfo.InvariantCulture), words.Skip(1).ToArray()));
+			}
+			actions = actions.OrderBy(a => a.time).ToList();
+			int next = 0;
+			bool releaseClick = false;
+			return () =>
+			{
+				if (releaseClick) Input.Release(KeyCode.Mouse0);
+				releaseClick = false;
+				for (; next < actions.Count && actions[next].time <= Time.unscaledTime + 1e-4f; next++)
+				{
+					string verb = actions[next].words[0], rest = actions[next].words.Length > 1 ? actions[next].words[1] : "";
+					switch (verb)
+					{
+						case "down": Input.Press(Enum.Parse<KeyCode>(rest, true)); break;
+						case "up": Input.Release(Enum.Parse<KeyCode>(rest, true)); break;
+						case "type": Input.inputString += rest; break;
+						case "click":
+							string[] xy = rest.Split(' ');
+							if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x) && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
+								Input.mousePosition = new Vector3(x, y, 0f);
+							else
+							{
+								Input.clickedObject = GameObject.Find(rest);
+								if (Input.clickedObject == null) Console.WriteLine("[Error] click: no active object " + rest);
+							}
+							Input.Press(KeyCode.Mouse0);
+							releaseClick = true;
+							break;
+						default: Console.WriteLine("[Error] input: unknown action " + verb); break;
+					}
+				}
+			};
+		}
+
+		static void PrintScene()
+		{
+			foreach (GameObject root in Object.FindObjectsOfType<GameObject>().Where(g => g.transform.parent == null))
+				Print(root.transform, root.name);
+		}
+
+		static void Print(Transform t, string path)
+		{
+			if (!t.gameObject.activeSelf) return;
+			Vector3 p = t.position;
+			string line = FormattableString.Invariant($"{path} ({p.x:0.##}, {p.y:0.##}, {p.z:0.##})");
+			foreach (Component c in t.GetComponents<Component>())
+				if (Read(c, "enabled") is not false)
+					line += Shows(c);
+			Console.WriteLine(line);
+			foreach (Transform child in t)
+				Print(child, path + "/" + child.name);
+		}
+
+		static string Shows(Component c)
+		{
+			string s = "";
+			if (Read(c, "text") is string text && text != "") s += " text=\"" + text.Replace("\n", "\\n") + "\"";
+			if (Read(c, "color") is Color color && color != Color.white && color != default) s += " color=" + color;
+			if (Read(c, "sprite") is Object sprite && sprite != null) s += " sprite=" + sprite.name;
+			if (Read(c, "fillAmount") is float fill && fill != 1f) s += FormattableString.Invariant($" fill={fill:0.###}");
+			return s;
+		}
+
+		static object Read(object o, string member)
+		{
+			try
+			{
+				Type t = o.GetType();
+				PropertyInfo p = t.GetProperty(member, BindingFlags.Instance | BindingFlags.Public);
+				if (p != null && p.GetIndexParameters().Length == 0) return p.GetValue(o);
+				return t.GetField(member, BindingFlags.Instance | BindingFlags.Public)?.GetValue(o);
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+	}
+}
