@@ -1,10 +1,12 @@
-using System;
+using DG.Tweening;
 using UnityEngine;
 
 public class BpmAnimationManager : MonoBehaviour
 {
+	public float bpm;
+
 	public void SetBpm(float bpm, float delay)
 	{
-		throw new NotImplementedException("gap");
+		DOVirtual.DelayedCall(delay, () => this.bpm = bpm);
 	}
 }

@@ -1,15 +1,16 @@
-using System;
 using UnityEngine;
 
 public class CLSAnimation : MonoBehaviour
 {
+	public bool playing;
+
 	public void Play()
 	{
-		throw new NotImplementedException("gap");
+		playing = true;
 	}
 
 	public void Stop()
 	{
-		throw new NotImplementedException("gap");
+		playing = false;
 	}
 }

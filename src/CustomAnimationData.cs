@@ -16,7 +16,13 @@ public struct CustomAnimationData
 
 	public void Setup(string json, Texture2D mainTexture, Texture2D outlineTexture, Texture2D glowTexture, Texture2D freezeTexture)
 	{
-		throw new NotImplementedException("gap");
+		this.mainTexture = mainTexture;
+		clips = new Dictionary<string, CustomAnimation.Clip>();
+		jsonErrors = new List<JsonError>();
+		if (json != null)
+		{
+			LoadFromJson(json);
+		}
 	}
 
 	public void LoadFromJson(string json)

@@ -1,10 +1,12 @@
-using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 public class HeartMonitorGuest : MonoBehaviour
 {
+	public Text label;
+
 	public void Setup(GuestData guest)
 	{
-		throw new NotImplementedException("gap");
+		label.text = RDString.Get("enum.GuestType." + guest.type) + " " + guest.name;
 	}
 }

@@ -1,4 +1,5 @@
 public enum LevelState
 {
-	Passed
+	Passed,
+	NotPassed
 }

@@ -1,19 +1,33 @@
 using System;
+using System.Linq;
 using RDLevelEditor;
+using UnityEngine;
 
 public static class Narration
 {
+	public static string instructions;
+
+	static bool enabled;
+
 	public static bool IsAvailable => throw new NotImplementedException("gap");
-	public static bool IsEnabled => throw new NotImplementedException("gap");
+	public static bool IsEnabled => enabled;
 
 	public static void LoadNarration(bool playFeedback = true)
 	{
-		throw new NotImplementedException("gap");
+		enabled = Persistence.GetNarration();
+		if (playFeedback)
+		{
+			PlayNarrationFeedback(enabled);
+		}
 	}
 
 	public static void ForceNarrationOn(bool save)
 	{
-		throw new NotImplementedException("gap");
+		enabled = true;
+		if (save)
+		{
+			Persistence.SetNarration(true);
+		}
 	}
 
 	public static void ToggleSAPI(bool on)
@@ -28,32 +42,52 @@ public static class Narration
 
 	public static bool CheckCategoryEnabled(NarrationCategory category)
 	{
-		throw new NotImplementedException("gap");
+		switch (category)
+		{
+			case NarrationCategory.Subtitles:
+				return IsEnabled && Persistence.GetNarrateSubtitles();
+			case NarrationCategory.Description:
+				return IsEnabled && Persistence.GetNarrateDescriptions();
+			default:
+				return IsEnabled;
+		}
 	}
 
 	public static void Say(string text, NarrationCategory category, bool interrupt = true, params NarrationActionName[] actions)
 	{
-		throw new NotImplementedException("gap");
+		Say(text, category, -1, -1, ElementType.None, null, null, interrupt, actions);
 	}
 
 	public static void Say(string text, NarrationCategory category, int itemIndex, int itemsLength, ElementType elementType, object value, string description, bool interrupt, params NarrationActionName[] actions)
 	{
-		throw new NotImplementedException("gap");
+		if (!CheckCategoryEnabled(category) || string.IsNullOrEmpty(text))
+		{
+			return;
+		}
+		string speech = string.Join(", ", new[]
+		{
+			text,
+			value?.ToString(),
+			elementType == ElementType.None ? null : elementType.ToString(),
+			itemIndex < 0 || itemsLength <= 0 ? null : $"{itemIndex} / {itemsLength}",
+			description
+		}.Where(part => !string.IsNullOrEmpty(part)));
+		Debug.Log($"Narration{(interrupt ? "" : " (queued)")}: {speech}");
 	}
 
 	public static void Set(string text, int itemIndex, int itemsLength, ElementType elementType, string value = null, string description = null, bool interrupt = false)
 	{
-		throw new NotImplementedException("gap");
+		Say(text, NarrationCategory.Navigation, itemIndex, itemsLength, elementType, value, description, interrupt);
 	}
 
 	public static void Set(string text, ElementType elementType, int itemsLength)
 	{
-		throw new NotImplementedException("gap");
+		Set(text, -1, itemsLength, elementType);
 	}
 
 	public static void SetInstructions(string text, params NarrationActionName[] actions)
 	{
-		throw new NotImplementedException("gap");
+		instructions = text;
 	}
 
 	public static void NarrateRowInfo(Row row, NarrateInfoType infoType, bool soundOnly, bool narrateSkipBeats, string customPattern, bool skipsUnstable, RDPlayer customPlayer, int? customRowLength)

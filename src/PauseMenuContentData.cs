@@ -14,7 +14,7 @@ public class PauseMenuContentData
 	public bool needsConfirmation;
 
 	public static Resolution[] AvailableResolutions => throw new NotImplementedException("gap");
-	public static WindowMovement[] WindowMovements => throw new NotImplementedException("gap");
+	public static WindowMovement[] WindowMovements => (WindowMovement[])Enum.GetValues(typeof(WindowMovement));
 
 	public bool CurrentBoolValue => throw new NotImplementedException("gap");
 	public string CurrentStringValue => throw new NotImplementedException("gap");

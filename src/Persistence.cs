@@ -1,100 +1,191 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using GDMiniJSON;
 using UnityEngine;
 
 public static class Persistence
 {
 	public class Prefs
 	{
-		public void Save() => throw new NotImplementedException("gap");
+		public readonly string fileName;
+		public Dictionary<string, object> values = new Dictionary<string, object>();
+
+		public Prefs(string fileName)
+		{
+			this.fileName = fileName;
+		}
+
+		public string FilePath => Path.Combine(DataPath, fileName);
+
+		public void Load()
+		{
+			values = new Dictionary<string, object>();
+			if (!File.Exists(FilePath))
+			{
+				Debug.Log($"Persistence: no {fileName} yet, starting with defaults");
+				return;
+			}
+			if (Json.Deserialize(File.ReadAllText(FilePath)) is Dictionary<string, object> loaded)
+			{
+				values = loaded;
+				return;
+			}
+			Debug.LogWarning($"Persistence: {fileName} could not be read, starting with defaults");
+		}
+
+		public void Save()
+		{
+			File.WriteAllText(FilePath, Json.Serialize(values));
+		}
+
+		public T Get<T>(string key, T defaultValue)
+		{
+			if (!values.TryGetValue(key, out object value))
+			{
+				return defaultValue;
+			}
+			if (typeof(T).IsEnum)
+			{
+				return (T)Enum.ToObject(typeof(T), Convert.ToInt64(value));
+			}
+			return (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
+		}
+
+		public void Set(string key, object value)
+		{
+			values[key] = value;
+		}
 	}
 
-	public static Prefs generalPrefs = new Prefs();
+	public static Prefs generalPrefs = new Prefs("settings.json");
 	public static ArmSkin[,] skins;
 	public static int currentSlotIndex;
 
-	public static string DataPath => throw new NotImplementedException("gap");
+	public static string DataPath => Application.persistentDataPath;
 
-	public static void Load() => throw new NotImplementedException("gap");
-	public static void SaveAll() => throw new NotImplementedException("gap");
+	public static void Load()
+	{
+		generalPrefs.Load();
+		skins = new ArmSkin[1, 2] { { new ArmSkin { fileName = "armSkinP1" }, new ArmSkin { fileName = "armSkinP2" } } };
+	}
 
-	public static void GetCalibrationValues(out float calibrationV, out float calibrationI, out float calibrationIP2, out float latency) => throw new NotImplementedException("gap");
-	public static void SetCalibrationValues(float calibrationV, float calibrationI, float calibrationIP2, float latency) => throw new NotImplementedException("gap");
-	public static Rank GetLevelRank(Level level) => throw new NotImplementedException("gap");
-	public static void SetLevelRank(string levelIdentifier, Rank rank, bool passed, bool save) => throw new NotImplementedException("gap");
-	public static LevelState GetStateFromLevel(Level level) => throw new NotImplementedException("gap");
+	public static void SaveAll()
+	{
+		generalPrefs.Save();
+	}
+
+	static T Get<T>(string key, T defaultValue) => generalPrefs.Get(key, defaultValue);
+
+	static void Set(string key, object value) => generalPrefs.Set(key, value);
+
+	public static void GetCalibrationValues(out float calibrationV, out float calibrationI, out float calibrationIP2, out float latency)
+	{
+		calibrationV = Get("calibrationV", (float)RDCalibration.NotSet);
+		calibrationI = Get("calibrationI", (float)RDCalibration.NotSet);
+		calibrationIP2 = Get("calibrationIP2", calibrationI);
+		latency = Get("latency", (float)RDCalibration.NotSet);
+	}
+
+	public static void SetCalibrationValues(float calibrationV, float calibrationI, float calibrationIP2, float latency)
+	{
+		Set("calibrationV", calibrationV);
+		Set("calibrationI", calibrationI);
+		Set("calibrationIP2", calibrationIP2);
+		Set("latency", latency);
+	}
+
+	public static void SetLatencyValue(float value) => Set("latency", value);
+
+	public static int GetVolume(string name) => Get(name + "Volume", name == "Global" || name == "Ambience" ? 7 : 10);
+	public static bool GetMuteInBackground() => Get("muteInBackground", false);
+	public static bool GetNarration() => Get("narration", false);
+	public static bool GetNarrateSubtitles() => Get("narrateSubtitles", true);
+	public static bool GetNarrateDescriptions() => Get("narrateDescriptions", true);
+
+	public static Rank GetLevelRank(Level level) => Rank.FromString(Get("rank." + level, ""));
+	public static void SetLevelRank(string levelIdentifier, Rank rank, bool passed, bool save)
+	{
+		Set("rank." + levelIdentifier, rank.ToString());
+		if (save)
+		{
+			SaveAll();
+		}
+	}
+	public static LevelState GetStateFromLevel(Level level) => GetLevelRank(level).passed ? LevelState.Passed : LevelState.NotPassed;
 	public static int GetLevelScore(string levelName) => throw new NotImplementedException("gap");
 
 	public static AccessibilityScope GetAccessibilityScope() => throw new NotImplementedException("gap");
 	public static int GetBackgroundDimming() => throw new NotImplementedException("gap");
 	public static bool GetCustomButtonFlag() => throw new NotImplementedException("gap");
-	public static bool GetDefaultResolution() => throw new NotImplementedException("gap");
-	public static bool GetDidCalibration() => throw new NotImplementedException("gap");
+	public static bool GetDefaultResolution() => Get("defaultResolution", false);
+	public static bool GetDidCalibration() => Get("didCalibration", false);
 	public static DiscordPresence GetDiscordPresence() => throw new NotImplementedException("gap");
-	public static bool GetErrorMargins() => throw new NotImplementedException("gap");
+	public static bool GetErrorMargins() => Get("errorMargins", false);
 	public static FeatureSet GetFeatureSet() => throw new NotImplementedException("gap");
-	public static bool GetFirstTimePlaying() => throw new NotImplementedException("gap");
+	public static bool GetFirstTimePlaying() => Get("firstTimePlaying", true);
 	public static int GetFlashIntensity() => throw new NotImplementedException("gap");
 	public static bool GetForceDesktopFeatureSet() => throw new NotImplementedException("gap");
-	public static bool GetForceFirstTimeSetup() => throw new NotImplementedException("gap");
+	public static bool GetForceFirstTimeSetup() => Get("forceFirstTimeSetup", false);
 	public static bool GetForceNarrateCustomLevels() => throw new NotImplementedException("gap");
-	public static bool GetFrameOffsets() => throw new NotImplementedException("gap");
-	public static bool GetHasWindowDanceChangedResolution() => throw new NotImplementedException("gap");
-	public static bool GetIanDesktopLogin() => throw new NotImplementedException("gap");
-	public static bool GetInstantDialogue() => throw new NotImplementedException("gap");
+	public static bool GetFrameOffsets() => Get("frameOffsets", false);
+	public static bool GetHasWindowDanceChangedResolution() => Get("hasWindowDanceChangedResolution", false);
+	public static bool GetIanDesktopLogin() => Get("ianDesktopLogin", false);
+	public static bool GetInstantDialogue() => Get("instantDialogue", false);
 	public static bool GetIsFullscreen() => throw new NotImplementedException("gap");
-	public static SystemLanguage GetLanguage() => throw new NotImplementedException("gap");
-	public static bool GetOBSFirstDetected() => throw new NotImplementedException("gap");
-	public static bool GetPaigeEnding() => throw new NotImplementedException("gap");
-	public static bool GetReducePixelFontUsage() => throw new NotImplementedException("gap");
+	public static SystemLanguage GetLanguage() => Get("language", SystemLanguage.English);
+	public static bool GetOBSFirstDetected() => Get("obsFirstDetected", false);
+	public static bool GetPaigeEnding() => Get("paigeEnding", false);
+	public static bool GetReducePixelFontUsage() => Get("reducePixelFontUsage", false);
 	public static int GetRenderTextureScale() => throw new NotImplementedException("gap");
 	public static int GetResolutionHeight() => throw new NotImplementedException("gap");
 	public static int GetResolutionScale() => throw new NotImplementedException("gap");
 	public static int GetResolutionWidth() => throw new NotImplementedException("gap");
 	public static bool GetSawWindowTab() => throw new NotImplementedException("gap");
-	public static bool GetShowStartupWarnings() => throw new NotImplementedException("gap");
-	public static bool GetSwapP1AndP2Controls() => throw new NotImplementedException("gap");
+	public static bool GetShowStartupWarnings() => Get("showStartupWarnings", true);
+	public static bool GetSwapP1AndP2Controls() => Get("swapP1AndP2Controls", false);
 	public static bool GetSwitchFlag() => throw new NotImplementedException("gap");
-	public static bool GetVSync() => throw new NotImplementedException("gap");
-	public static WindowMovement GetWindowMovement() => throw new NotImplementedException("gap");
+	public static bool GetVSync() => Get("vSync", true);
+	public static WindowMovement GetWindowMovement() => Get("windowMovement", WindowMovement.None);
 	public static bool GetWindowTabEnabled() => throw new NotImplementedException("gap");
 	public static int GetWindowXPosition() => throw new NotImplementedException("gap");
 	public static int GetWindowYPosition() => throw new NotImplementedException("gap");
 
 	public static void SetAccessibilityScope(AccessibilityScope value) => throw new NotImplementedException("gap");
-	public static void SetAmbienceVolume(int value) => throw new NotImplementedException("gap");
+	public static void SetAmbienceVolume(int value) => Set("AmbienceVolume", value);
 	public static void SetAudibleSkipBeats(bool value) => throw new NotImplementedException("gap");
 	public static void SetBackgroundDimming(int value) => throw new NotImplementedException("gap");
 	public static void SetBeatsoundPitchMode(bool value) => throw new NotImplementedException("gap");
 	public static void SetBeatsoundPitchVariance(int value) => throw new NotImplementedException("gap");
-	public static void SetBeatsoundsVolume(int value) => throw new NotImplementedException("gap");
-	public static void SetCountingVoiceVolume(int value) => throw new NotImplementedException("gap");
-	public static void SetCuesoundsVolume(int value) => throw new NotImplementedException("gap");
-	public static void SetDefaultResolution(bool value) => throw new NotImplementedException("gap");
-	public static void SetDialogueVolume(int value) => throw new NotImplementedException("gap");
-	public static void SetDidCalibration(bool value) => throw new NotImplementedException("gap");
+	public static void SetBeatsoundsVolume(int value) => Set("BeatsoundsVolume", value);
+	public static void SetCountingVoiceVolume(int value) => Set("CountingVoiceVolume", value);
+	public static void SetCuesoundsVolume(int value) => Set("CuesoundsVolume", value);
+	public static void SetDefaultResolution(bool value) => Set("defaultResolution", value);
+	public static void SetDialogueVolume(int value) => Set("DialogueVolume", value);
+	public static void SetDidCalibration(bool value) => Set("didCalibration", value);
 	public static void SetExtraDifficultyOptions(bool value) => throw new NotImplementedException("gap");
-	public static void SetFeedbackVolume(int value) => throw new NotImplementedException("gap");
+	public static void SetFeedbackVolume(int value) => Set("FeedbackVolume", value);
 	public static void SetFlashIntensity(int value) => throw new NotImplementedException("gap");
 	public static void SetForceDesktopFeatureSet(bool value) => throw new NotImplementedException("gap");
-	public static void SetForceFirstTimeSetup(bool value) => throw new NotImplementedException("gap");
+	public static void SetForceFirstTimeSetup(bool value) => Set("forceFirstTimeSetup", value);
 	public static void SetForceNarrateCustomLevels(bool value) => throw new NotImplementedException("gap");
 	public static void SetForceSAPINarration(bool value) => throw new NotImplementedException("gap");
-	public static void SetGameplayVolume(int value) => throw new NotImplementedException("gap");
-	public static void SetGlobalVolume(int value) => throw new NotImplementedException("gap");
+	public static void SetGameplayVolume(int value) => Set("GameplayVolume", value);
+	public static void SetGlobalVolume(int value) => Set("GlobalVolume", value);
 	public static void SetHasWindowDanceChangedResolution(bool value) => throw new NotImplementedException("gap");
-	public static void SetHitsoundsVolume(int value) => throw new NotImplementedException("gap");
-	public static void SetIanDesktopLogin(bool value) => throw new NotImplementedException("gap");
-	public static void SetInterfaceVolume(int value) => throw new NotImplementedException("gap");
-	public static void SetLatencyValue(float value) => throw new NotImplementedException("gap");
+	public static void SetHitsoundsVolume(int value) => Set("HitsoundsVolume", value);
+	public static void SetIanDesktopLogin(bool value) => Set("ianDesktopLogin", value);
+	public static void SetInterfaceVolume(int value) => Set("InterfaceVolume", value);
 	public static void SetLevelSelectReportPosition(ReportPosition value) => throw new NotImplementedException("gap");
-	public static void SetMusicVolume(int value) => throw new NotImplementedException("gap");
-	public static void SetMuteInBackground(bool value) => throw new NotImplementedException("gap");
-	public static void SetNarrateDescriptions(bool value) => throw new NotImplementedException("gap");
-	public static void SetNarrateSubtitles(bool value) => throw new NotImplementedException("gap");
-	public static void SetNarration(bool value) => throw new NotImplementedException("gap");
-	public static void SetOBSFirstDetected(bool value) => throw new NotImplementedException("gap");
+	public static void SetMusicVolume(int value) => Set("MusicVolume", value);
+	public static void SetMuteInBackground(bool value) => Set("muteInBackground", value);
+	public static void SetNarrateDescriptions(bool value) => Set("narrateDescriptions", value);
+	public static void SetNarrateSubtitles(bool value) => Set("narrateSubtitles", value);
+	public static void SetNarration(bool value) => Set("narration", value);
+	public static void SetOBSFirstDetected(bool value) => Set("obsFirstDetected", value);
 	public static void SetOtherMenusReportPosition(ReportPosition value) => throw new NotImplementedException("gap");
-	public static void SetPaigeEnding(bool value) => throw new NotImplementedException("gap");
+	public static void SetPaigeEnding(bool value) => Set("paigeEnding", value);
 	public static void SetPanningInvert(bool value) => throw new NotImplementedException("gap");
 	public static void SetPanningStrength(int value) => throw new NotImplementedException("gap");
 	public static void SetPanningStrength2P(int value) => throw new NotImplementedException("gap");
@@ -103,6 +194,6 @@ public static class Persistence
 	public static void SetSawWindowTab(bool value) => throw new NotImplementedException("gap");
 	public static void SetSpeechRate(int value) => throw new NotImplementedException("gap");
 	public static void SetSpeechVolume(int value) => throw new NotImplementedException("gap");
-	public static void SetSwapP1AndP2Controls(bool value) => throw new NotImplementedException("gap");
-	public static void SetWindowMovement(WindowMovement value) => throw new NotImplementedException("gap");
+	public static void SetSwapP1AndP2Controls(bool value) => Set("swapP1AndP2Controls", value);
+	public static void SetWindowMovement(WindowMovement value) => Set("windowMovement", value);
 }

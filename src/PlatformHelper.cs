@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class PlatformHelper
@@ -8,5 +7,5 @@ public class PlatformHelper
 	public UnityPlayerWindow playerWindow;
 	public float scalingFactor = 1f;
 
-	public Vector2Int WindowDanceResolution => throw new NotImplementedException("gap");
+	public Vector2Int WindowDanceResolution => new Vector2Int(Screen.currentResolution.width, Screen.currentResolution.height);
 }

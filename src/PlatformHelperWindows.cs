@@ -3,6 +3,11 @@ using UnityEngine;
 
 public class PlatformHelperWindows : PlatformHelper
 {
+	public PlatformHelperWindows()
+	{
+		playerWindow = WindowChoreographer.playerWindow = new UnityPlayerWindow();
+	}
+
 	public Resolution GetCurrentMonitorResolution(IntPtr window)
 	{
 		throw new NotImplementedException("gap");

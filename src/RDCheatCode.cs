@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public static class RDCheatCode
@@ -12,9 +11,26 @@ public static class RDCheatCode
 			this.code = code;
 		}
 
+		int progress;
+
 		public bool CheckCheatCode()
 		{
-			throw new NotImplementedException("gap");
+			if (!Input.anyKeyDown)
+			{
+				return false;
+			}
+			if (!Input.GetKeyDown(code[progress]))
+			{
+				progress = Input.GetKeyDown(code[0]) ? 1 : 0;
+				return false;
+			}
+			progress++;
+			if (progress < code.Length)
+			{
+				return false;
+			}
+			progress = 0;
+			return true;
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using DG.Tweening;
 using UnityEngine;
+using UnityEngine.Audio;
 
 public class RDConstants : ScriptableObject
 {
@@ -11,7 +12,21 @@ public class RDConstants : ScriptableObject
 		public Sprite sprite;
 	}
 
-	public static RDConstants data => throw new NotImplementedException("gap");
+	static RDConstants _data;
+
+	public static RDConstants data
+	{
+		get
+		{
+			if (_data == null)
+			{
+				_data = Instantiate(CreateInstance<RDConstants>());
+			}
+			return _data;
+		}
+	}
+
+	public AudioMixer audioMixer;
 
 	public GameObject rewiredManager;
 	public GameObject narration;

@@ -4,6 +4,8 @@ public class RDInputType
 
 	public virtual bool Main(RDButtonState state) => false;
 
+	public virtual bool Press(RDButtonState state) => false;
+
 	public virtual bool Left(RDButtonState state) => false;
 
 	public virtual bool Right(RDButtonState state) => false;

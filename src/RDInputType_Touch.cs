@@ -5,7 +5,7 @@ using UnityEngine;
 /// buttons that record the frame they were pressed or released; finger touches are read separately
 /// per player.
 /// </summary>
-public class RDInputType_Touch : RDInputType
+public partial class RDInputType_Touch : RDInputType
 {
 	public RDInputType_Touch(int schemeIndex)
 	{

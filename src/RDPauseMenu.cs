@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -31,29 +32,69 @@ public class RDPauseMenu : MonoBehaviour
 
 	public bool usingOptionDetail;
 
+	public PauseMenuMode modePrefab;
+
+	public RectTransform modesContainer;
+
+	readonly Dictionary<PauseModeName, PauseMenuMode> modes = new Dictionary<PauseModeName, PauseMenuMode>();
+
+	PauseMenuMode CurrentMode => modes.TryGetValue(currentModeName, out PauseMenuMode mode) ? mode : null;
+
 	public void Initialize()
 	{
-		throw new NotImplementedException("gap");
+		foreach (PauseMenuModeData modeData in pauseMenuData.modes)
+		{
+			PauseMenuMode mode = Instantiate(modePrefab, modesContainer);
+			mode.Initialize(this, modeData, pauseMenuData);
+			mode.gameObject.SetActive(false);
+			modes[modeData.name] = mode;
+		}
+		gameObject.SetActive(false);
 	}
 
 	public void Show()
 	{
-		throw new NotImplementedException("gap");
+		showing = true;
+		inputsLocked = false;
+		gameObject.SetActive(true);
+		toggleVisibility?.Invoke(true);
+		StartCoroutine(ChangeMode(firstModeName));
 	}
 
 	public void Hide()
 	{
-		throw new NotImplementedException("gap");
+		showing = false;
+		CurrentMode?.gameObject.SetActive(false);
+		gameObject.SetActive(false);
+		toggleVisibility?.Invoke(false);
 	}
 
 	public void ShowAnimated(bool usesLevelDetail, bool movingForward, bool playSFX)
 	{
-		throw new NotImplementedException("gap");
+		usingOptionDetail = usesLevelDetail;
+		detailDescription.gameObject.SetActive(usesLevelDetail);
+		detailValue.gameObject.SetActive(usesLevelDetail);
 	}
 
 	public IEnumerator ChangeMode(PauseModeName modeName, bool goingBack = false)
 	{
-		throw new NotImplementedException("gap");
+		PauseMenuMode previous = CurrentMode;
+		if (!modes.TryGetValue(modeName, out PauseMenuMode mode))
+		{
+			yield break;
+		}
+		if (previous != null && previous != mode)
+		{
+			previous.Hide(goingBack);
+			if (!goingBack)
+			{
+				mode.lastModeName = currentModeName;
+			}
+		}
+		currentModeName = modeName;
+		mode.gameObject.SetActive(true);
+		mode.Show(false, goingBack);
+		yield return new WaitForSecondsRealtime(PauseMenuMode.ChangeModeAnimationDuration);
 	}
 
 	public void UpdateCurrentMode()
@@ -63,12 +104,13 @@ public class RDPauseMenu : MonoBehaviour
 
 	public void UpdateLevelDetail(string description, string value, bool needsConfirmation)
 	{
-		throw new NotImplementedException("gap");
+		detailDescription.text = description;
+		detailValue.text = value;
 	}
 
 	public string GetSettingDetailValue(PauseMenuContentData contentData, PauseModeContentArrows contentArrows)
 	{
-		throw new NotImplementedException("gap");
+		return contentArrows != null ? contentArrows.valueText.text : "";
 	}
 
 	public void PlayStaticAnimation(float duration)
@@ -79,5 +121,30 @@ public class RDPauseMenu : MonoBehaviour
 	public void GoToScene(string sceneName)
 	{
 		throw new NotImplementedException("gap");
+	}
+
+	private void Update()
+	{
+		PauseMenuMode mode = CurrentMode;
+		if (!showing || inputsLocked || mode == null)
+		{
+			return;
+		}
+		if (RDInput.upPress)
+		{
+			mode.CurrentContentIndex--;
+		}
+		else if (RDInput.downPress)
+		{
+			mode.CurrentContentIndex++;
+		}
+		else if (RDInput.leftPress || RDInput.rightPress)
+		{
+			mode.ChangeContentValue(RDInput.rightPress ? 1 : -1, Input.GetKey(KeyCode.LeftShift));
+		}
+		else if (RDInput.anyPlayerPress)
+		{
+			StartCoroutine(mode.SelectContent());
+		}
 	}
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using GDMiniJSON;
 using UnityEngine;
 
 public static class RDString
@@ -15,12 +17,21 @@ public static class RDString
 
 	public static Font currentLanguageFont;
 
+	static Dictionary<string, object> strings = new Dictionary<string, object>();
+
 	public static bool isCJK => language == SystemLanguage.Chinese || language == SystemLanguage.ChineseSimplified
 		|| language == SystemLanguage.ChineseTraditional || language == SystemLanguage.Japanese || language == SystemLanguage.Korean;
 
 	public static void Setup()
 	{
-		throw new NotImplementedException("gap");
+		language = Persistence.GetLanguage();
+		strings = LoadStrings(language) ?? LoadStrings(SystemLanguage.English);
+		UpdateFontPack();
+	}
+
+	static Dictionary<string, object> LoadStrings(SystemLanguage language)
+	{
+		return Json.Deserialize(Resources.Load<TextAsset>("Strings/" + language)?.text) as Dictionary<string, object>;
 	}
 
 	public static void ChangeLanguage(SystemLanguage newLanguage, bool reload)
@@ -30,22 +41,24 @@ public static class RDString
 
 	public static void UpdateFontPack()
 	{
-		throw new NotImplementedException("gap");
+		currentFontPack = isCJK ? RDConstants.data.chineseTradFontPack : RDConstants.data.latinFontPack;
+		currentLanguageFont = currentFontPack.font;
 	}
 
 	public static string Get(string key)
 	{
-		throw new NotImplementedException("gap");
+		return GetWithCheck(key, out _);
 	}
 
 	public static string GetWithCheck(string key, out bool exists)
 	{
-		throw new NotImplementedException("gap");
+		exists = strings.TryGetValue(key, out object text);
+		return exists ? (string)text : key;
 	}
 
 	public static string GetJoined(params string[] keys)
 	{
-		throw new NotImplementedException("gap");
+		return string.Join(" ", Array.ConvertAll(keys, Get));
 	}
 
 	public static string GetEnumValue<T>(T value)
@@ -55,16 +68,26 @@ public static class RDString
 
 	public static Font GetAppropiateFontForString(string text)
 	{
-		throw new NotImplementedException("gap");
+		return GetAppropiateFontPackForString(text).font;
 	}
 
 	public static Font GetAppropiateFlashFontForString(string text)
 	{
-		throw new NotImplementedException("gap");
+		return GetAppropiateFontPackForString(text).flashFont.font;
 	}
 
+	/// <summary>
+	/// Text with CJK characters takes the Chinese pack; any other text takes the Latin pack.
+	/// </summary>
 	public static FontPack GetAppropiateFontPackForString(string text)
 	{
-		throw new NotImplementedException("gap");
+		foreach (char c in text)
+		{
+			if (c >= '\u2E80' && c <= '\u9FFF' || c >= '\uAC00' && c <= '\uD7AF' || c >= '\uFF00' && c <= '\uFFEF')
+			{
+				return RDConstants.data.chineseTradFontPack;
+			}
+		}
+		return RDConstants.data.latinFontPack;
 	}
 }

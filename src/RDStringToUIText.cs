@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,11 +7,11 @@ public class RDStringToUIText : MonoBehaviour
 
 	public static void Apply(Text text)
 	{
-		throw new NotImplementedException("gap");
+		text.font = RDString.GetAppropiateFontForString(text.text);
 	}
 
 	public static void Apply(TextMesh textMesh, bool flash)
 	{
-		throw new NotImplementedException("gap");
+		textMesh.font = flash ? RDString.GetAppropiateFlashFontForString(textMesh.text) : RDString.GetAppropiateFontForString(textMesh.text);
 	}
 }

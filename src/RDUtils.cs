@@ -146,9 +146,12 @@ public static class RDUtils
 		throw new NotImplementedException("gap");
 	}
 
+	/// <summary>
+	/// Moves the colour toward white: 0 leaves it as it is, 1 goes halfway.
+	/// </summary>
 	public static Color WithLightnessBoost(this Color color, float lightness)
 	{
-		throw new NotImplementedException("gap");
+		return Color.Lerp(color, Color.white.WithAlpha(color.a), lightness * 0.5f);
 	}
 
 	public static bool WentDown(KeyCode key)
@@ -322,7 +325,7 @@ public static class RDUtils
 
 	public static AudioMixerGroup GetMixerGroup(string name)
 	{
-		throw new NotImplementedException("gap");
+		return RDConstants.data.audioMixer.FindMatchingGroups(name)[0];
 	}
 
 	public static float OverridePanFor2P(Row row, float pan)
@@ -342,7 +345,7 @@ public static class RDUtils
 
 	public static bool IsOBSActive()
 	{
-		throw new NotImplementedException("gap");
+		return new[] { "obs", "obs32", "obs64" }.Any(name => System.Diagnostics.Process.GetProcessesByName(name).Length > 0);
 	}
 
 	public static void ShowTutorialTheme(Color color, Color secondColor)
@@ -352,16 +355,33 @@ public static class RDUtils
 
 	public static void RevealInExplorer(string path)
 	{
-		throw new NotImplementedException("gap");
+		Application.OpenURL("file://" + path);
 	}
 
 	public static void SetDirectoryAttributes(string path)
 	{
-		throw new NotImplementedException("gap");
+		foreach (string file in Directory.GetFiles(path, "*", SearchOption.AllDirectories))
+		{
+			File.SetAttributes(file, FileAttributes.Normal);
+		}
 	}
 
-	public static Task<string> TryDeleteDirectory(string path, int attempts, int delayMilliseconds)
+	public static async Task<string> TryDeleteDirectory(string path, int attempts, int delayMilliseconds)
 	{
-		throw new NotImplementedException("gap");
+		string error = null;
+		for (int i = 0; i < attempts; i++)
+		{
+			try
+			{
+				Directory.Delete(path, true);
+				return null;
+			}
+			catch (Exception e)
+			{
+				error = e.Message;
+			}
+			await Task.Delay(delayMilliseconds);
+		}
+		return error;
 	}
 }

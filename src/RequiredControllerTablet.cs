@@ -1,20 +1,22 @@
-using System;
 using UnityEngine;
 
 public class RequiredControllerTablet : MonoBehaviour
 {
+	public bool highlighted;
+
 	public void Show(float speed, float delay, bool highlight)
 	{
-		throw new NotImplementedException("gap");
+		gameObject.SetActive(true);
+		highlighted = highlight;
 	}
 
 	public void Hide(float speed)
 	{
-		throw new NotImplementedException("gap");
+		gameObject.SetActive(false);
 	}
 
 	public void HighlightRequiredController()
 	{
-		throw new NotImplementedException("gap");
+		highlighted = true;
 	}
 }

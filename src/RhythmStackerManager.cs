@@ -1,4 +1,4 @@
-using System;
+using DG.Tweening;
 using UnityEngine;
 
 public class RhythmStackerManager : MonoBehaviour
@@ -7,6 +7,7 @@ public class RhythmStackerManager : MonoBehaviour
 
 	public void RestartExternal()
 	{
-		throw new NotImplementedException("gap");
+		StopAllCoroutines();
+		transform.DOKill();
 	}
 }

@@ -14,7 +14,9 @@ public class SleevePreview : RDBase {
 	}
 
 	public void SetArmSkin(ArmSkin armSkin) {
-		SetTexture(armSkin.drawing);
+		if (armSkin.drawing != null) {
+			SetTexture(armSkin.drawing);
+		}
 		SetHandColor(armSkin.skinColor);
 		SetSleeveColor(armSkin.sleeveColor);
 		SetNailsColor(armSkin.nailsColor);

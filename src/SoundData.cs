@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using RDLevelEditor;
 using UnityEngine;
 
 public class SoundData
@@ -90,16 +91,28 @@ public class SoundData
 		set => maxPitch = Mathf.RoundToInt(value * 100f);
 	}
 
-	public string conductorFilename => throw new NotImplementedException("gap");
+	public string conductorFilename => filename;
 
 	public bool IsExternalClip()
 	{
-		throw new NotImplementedException("gap");
+		return RDUtils.HasAudioFileExtension(filename);
 	}
 
+	/// <summary>
+	/// Loads an audio file from the level's folder into the level's prepared clips (null when it cannot be loaded), and
+	/// gives a song's offset to the conductor.
+	/// </summary>
 	public IEnumerator Prepare()
 	{
-		throw new NotImplementedException("gap");
+		externalClip = IsExternalClip();
+		if (externalClip && RDEditorUtils.FindClip(filename, isASong, false, "") == RDAudioLoadType.New)
+		{
+			yield return RDEditorUtils.AudioClipFromFilename(filename);
+		}
+		if (isASong)
+		{
+			scrConductor.instance.externalSoundData[conductorFilename] = new SongOffset(offset * 0.001f);
+		}
 	}
 
 	public void PlayImmediately(string mixerPath)
@@ -117,13 +130,31 @@ public class SoundData
 		throw new NotImplementedException("gap");
 	}
 
+	/// <summary>
+	/// The sound as flat pairs under its own keys, with no separator after the last.
+	/// </summary>
 	public string Encode(bool classicSound)
 	{
-		throw new NotImplementedException("gap");
+		return RDEditorUtils.EncodeString(filenameKey, filename, false) + RDEditorUtils.EncodeInt(volumeKey, volume, false) + RDEditorUtils.EncodeInt(pitchKey, pitch, false) + RDEditorUtils.EncodeInt(panKey, pan, false) + RDEditorUtils.EncodeInt(offsetKey, offset, true);
 	}
 
+	/// <summary>
+	/// Reads the keys that are there and keeps the rest; a sound without a used key is used.
+	/// </summary>
 	public void Decode(Dictionary<string, object> dict)
 	{
-		throw new NotImplementedException("gap");
+		if (dict.TryGetValue(filenameKey, out object value))
+			filename = value as string;
+		if (dict.TryGetValue(volumeKey, out value))
+			volume = Convert.ToInt32(value);
+		if (dict.TryGetValue(pitchKey, out value))
+			pitch = Convert.ToInt32(value);
+		if (dict.TryGetValue(panKey, out value))
+			pan = Convert.ToInt32(value);
+		if (dict.TryGetValue(offsetKey, out value))
+			offset = Convert.ToInt32(value);
+		if (dict.TryGetValue(keyGroupSubtype, out value))
+			groupSubtype = Enum.Parse<GameSoundType>((string)value);
+		used = !dict.TryGetValue(keyUsed, out value) || RDEditorUtils.DecodeBool(value);
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class SpriteAnimation : MonoBehaviour
@@ -9,11 +8,11 @@ public class SpriteAnimation : MonoBehaviour
 
 	public void Play()
 	{
-		throw new NotImplementedException("gap");
+		playing = true;
 	}
 
 	public void Stop()
 	{
-		throw new NotImplementedException("gap");
+		playing = false;
 	}
 }

@@ -1,4 +1,6 @@
 using System;
+using Steamworks;
+using UnityEngine;
 
 public static class SteamIntegration
 {
@@ -10,11 +12,11 @@ public static class SteamIntegration
 
 	public static void Setup()
 	{
-		throw new NotImplementedException("gap");
+		initialized = SteamAPI.Init();
 	}
 
 	public static void OpenConnection()
 	{
-		throw new NotImplementedException("gap");
+		Debug.Log(initialized ? "Steam: connected" : "Steam: not running");
 	}
 }

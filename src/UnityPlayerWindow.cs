@@ -3,9 +3,13 @@ using UnityEngine;
 
 public class UnityPlayerWindow
 {
+	public Vector2Int position;
+
+	public bool shown;
+
 	public Vector2Int GetPosition()
 	{
-		throw new NotImplementedException("gap");
+		return position;
 	}
 
 	public void SetPosition(Vector2Int position)
@@ -15,7 +19,9 @@ public class UnityPlayerWindow
 
 	public void ResetPosition(Vector2Int? size = null)
 	{
-		throw new NotImplementedException("gap");
+		Vector2Int windowSize = size ?? new Vector2Int(Screen.width, Screen.height);
+		Vector2Int monitor = PlatformHelper.instance.WindowDanceResolution;
+		position = new Vector2Int((monitor.x - windowSize.x) / 2, (monitor.y - windowSize.y) / 2);
 	}
 
 	public void SetViewSize(Vector2Int size)
@@ -30,6 +36,6 @@ public class UnityPlayerWindow
 
 	public void Show()
 	{
-		throw new NotImplementedException("gap");
+		shown = true;
 	}
 }

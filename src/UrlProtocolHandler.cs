@@ -1,14 +1,19 @@
 using System;
+using System.Linq;
 
 public static class UrlProtocolHandler
 {
+	public static string argument;
+
 	public static string GetArgument()
 	{
-		throw new NotImplementedException("gap");
+		string result = argument;
+		argument = null;
+		return result;
 	}
 
 	public static void SetupProtocol()
 	{
-		throw new NotImplementedException("gap");
+		argument = Environment.GetCommandLineArgs().Skip(1).FirstOrDefault(arg => arg.EndsWith("." + GC.LevelFileExtension) || arg.EndsWith("." + GC.RDZipFileExtension));
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using RDLevelEditor;
 using UnityEngine;
 using UnityEngine.UI;
@@ -161,9 +162,99 @@ public class scnGame : scnBase
 		throw new NotImplementedException("gap");
 	}
 
+	private new void Awake()
+	{
+		_instance = this;
+	}
+
+	private new void Start()
+	{
+		base.Start();
+		StartCoroutine(LoadLevel());
+	}
+
+	/// <summary>
+	/// Reads the level from its source unless one was given, loads its assets and starts it.
+	/// </summary>
+	private IEnumerator LoadLevel()
+	{
+		if (currentLevel == null)
+		{
+			levelIdentifier = levelToLoadSource == LevelSource.ExternalPath ? currentLevelPath : internalIdentifier;
+			currentLevel = LevelBase.InstantiateLevelClass(ReadLevelText() ?? "");
+			if (currentLevel == null)
+			{
+				yield break;
+			}
+		}
+		yield return currentLevel.LoadCustomAssets();
+		yield return currentLevel.LoadBigAssets();
+		levelFinishedLoading = true;
+		if (editor == null)
+		{
+			yield return StartTheGame(levelSpeed, "");
+		}
+	}
+
+	private static string ReadLevelText()
+	{
+		switch (levelToLoadSource)
+		{
+			case LevelSource.ExternalPath:
+				return File.Exists(currentLevelPath) ? File.ReadAllText(currentLevelPath) : null;
+			case LevelSource.CutscenesPath:
+				return Resources.Load<TextAsset>(PathForCutscene(internalIdentifier))?.text;
+			default:
+				return Resources.Load<TextAsset>("InternalLevels/" + internalIdentifier)?.text;
+		}
+	}
+
+	private new void Update()
+	{
+		base.Update();
+		if (!started)
+		{
+			return;
+		}
+		if (RDInput.cancelPress)
+		{
+			TogglePauseGame();
+		}
+		if (!paused)
+		{
+			currentLevel.Update();
+		}
+	}
+
+	public override void OnPreBar()
+	{
+		currentLevel.basePreactions();
+		currentLevel.preactions();
+	}
+
+	public override void OnNewBar()
+	{
+		base.OnNewBar();
+		currentLevel.baseActions();
+		currentLevel.actions();
+	}
+
+	/// <summary>
+	/// Waits for the level to load, then starts the conductor: bar 1 begins half a second later.
+	/// </summary>
 	public IEnumerator StartTheGame(float speed, string status)
 	{
-		throw new NotImplementedException("gap");
+		while (!levelFinishedLoading)
+		{
+			yield return null;
+		}
+		Debug.Log(FormattableString.Invariant($"Starting {levelIdentifier} at speed {speed}"));
+		p1HitTimes.Clear();
+		p2HitTimes.Clear();
+		Time.timeScale = speed;
+		started = playing = true;
+		currentLevel.OnLevelStartedBase();
+		conductor.StartConductor(speed, 0.5f);
 	}
 
 	public void MakeRow(RowType rowType, int row, float rowLength, Character character, RDPlayer player = RDPlayer.P1, RDPlayer player2 = RDPlayer.P1, int rowToMimic = -1, bool mimicsRow = false, int room = 0, bool start = true, SoundData sound = null, string customCharacterName = null, bool flag = false)
@@ -313,7 +404,7 @@ public class scnGame : scnBase
 
 	public void WinLevel()
 	{
-		throw new NotImplementedException("gap");
+		playing = false;
 	}
 
 	public void SkipLevel()
@@ -328,12 +419,33 @@ public class scnGame : scnBase
 
 	public void Quit()
 	{
-		throw new NotImplementedException("gap");
+		GoToLevelSelect();
 	}
 
 	public void TogglePauseGame()
 	{
-		throw new NotImplementedException("gap");
+		if (pauseBlocked && !paused)
+		{
+			return;
+		}
+		paused = !paused;
+		audioPaused = paused;
+		Time.timeScale = paused ? 0f : conductor.speed;
+		foreach (AudioSource song in new[] { conductor.currentSong, conductor.previousSong })
+		{
+			if (song == null)
+			{
+				continue;
+			}
+			if (paused)
+			{
+				song.Pause();
+			}
+			else
+			{
+				song.UnPause();
+			}
+		}
 	}
 
 	public void SetGameState(GameState state, float delay)

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,14 +19,35 @@ public class scnLevelSelect : scnBase
 
 	public bool controlsAreLocked;
 
+	public HeartMonitor heartMonitor;
+
+	private new void Awake()
+	{
+		base.Awake();
+		_instance = this;
+	}
+
+	private new void Start()
+	{
+		base.Start();
+		KeyValuePair<Level, LevelMetadata> level = GC.levelMetadata.First();
+		SelectableCharacter character = new GameObject(level.Key.ToString()).AddComponent<SelectableCharacter>();
+		character.levels[Difficulty.Normal] = level.Key;
+		character.portraitsNormal = level.Value.portraits ?? level.Value.characters;
+		character.bpmNormal = level.Value.bpm;
+		character.isBossLevel = level.Value.type == LevelType.Boss;
+		heartMonitor.Show(character, HeartMonitor.LevelSpeed.Normal, Difficulty.Normal);
+	}
+
 	public static void LevelSelectPlaySound(string sound, float volume = 1f, float pitch = 1f, float pan = 0f)
 	{
-		throw new NotImplementedException("gap");
+		scrConductor.PlayImmediately(sound, volume, RDUtils.GetMixerGroup("InterfaceSoundsParent"), pitch, pan);
 	}
 
 	public void GoToLevelSequence(string level)
 	{
-		throw new NotImplementedException("gap");
+		controlsAreLocked = true;
+		GoToLevel(level);
 	}
 
 	public void HidePauseMenu()

@@ -1,3 +1,8 @@
 public class scnMenu : scnBase
 {
+	private void Awake()
+	{
+		base.Awake();
+		scnBase._instance = this;
+	}
 }

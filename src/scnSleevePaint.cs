@@ -1042,7 +1042,7 @@ public class scnSleevePaint : scnBase
             if (colors32[i].a != (byte)0)
             {
                 printe("clearing");
-                tempUndo = texture.GetPixels();
+                undo = texture.GetPixels();
                 texture.SetPixels(clearColors);
                 texture.Apply();
                 return;

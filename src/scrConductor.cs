@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Audio;
 
@@ -53,6 +54,190 @@ public class scrConductor : MonoBehaviour
 
 	public Dictionary<string, SongOffset> externalSoundData;
 
+	public PlayStyleChange playStyle;
+
+	private List<BPMChange> barBpms = new List<BPMChange> { new BPMChange(0, 0f, LevelBase.DefaultBPM, 0f) };
+
+	private List<BPMChange> playingBpms = new List<BPMChange> { new BPMChange(0, 0f, LevelBase.DefaultBPM, 0f) };
+
+	private double dspSongZero;
+
+	public float speed = 1f;
+
+	private bool running;
+
+	private bool barStarted = true;
+
+	private void Awake()
+	{
+		instance = this;
+		SetBPM(LevelBase.DefaultBPM);
+	}
+
+	public void StartConductor(float speed, float delay)
+	{
+		this.speed = speed;
+		dspSongZero = AudioSettings.dspTime + delay;
+		visualPos = -delay * speed;
+		barNumberToGo = 1;
+		startOfNextBar = 0.0;
+		running = true;
+		PreBar(0.0);
+	}
+
+	private void Update()
+	{
+		if (!running)
+		{
+			return;
+		}
+		if (AudioListener.pause)
+		{
+			dspSongZero += Time.unscaledDeltaTime;
+			return;
+		}
+		Advance((AudioSettings.dspTime - dspSongZero) * speed);
+	}
+
+	/// <summary>
+	/// Runs the prebars, bars and scheduled actions due by the song time now, in time order, each at its own time.
+	/// </summary>
+	public void Advance(double now)
+	{
+		while (running)
+		{
+			double nextBar = startOfNextBar + TimeAtBeat(barBpms, crotchetsPerBar);
+			double barTime = barStarted ? Math.Max(startOfNextBar, nextBar - 60.0 / barBpms[barBpms.Count - 1].bpm) : startOfNextBar;
+			double actionTime = scrExecuteOnCertainBeat.NextTime();
+			double t = Math.Min(barTime, actionTime);
+			if (t > now)
+			{
+				break;
+			}
+			visualPos = Math.Max(visualPos, t);
+			Refresh();
+			if (actionTime < barTime)
+			{
+				scrExecuteOnCertainBeat.RunNext();
+			}
+			else if (barStarted)
+			{
+				PreBar(nextBar);
+			}
+			else
+			{
+				NewBar();
+			}
+		}
+		visualPos = Math.Max(visualPos, now);
+		Refresh();
+	}
+
+	private void PreBar(double start)
+	{
+		barNumber = playStyle is PlayStyleChange.Loop or PlayStyleChange.Prolong ? Math.Max(barNumber, 1) : barNumberToGo;
+		startOfNextBar = start;
+		barBpms = new List<BPMChange> { new BPMChange(barNumber, 0f, barBpms[barBpms.Count - 1].bpm, 0f) };
+		barStarted = false;
+		Call(scnBase.instance.OnPreBar);
+	}
+
+	private void NewBar()
+	{
+		barStarted = true;
+		barNumberUpdateOnBar = barNumber;
+		barNumberToGo = barNumber + 1;
+		startOfNextBarRefreshOnlyOnBar = startOfNextBar;
+		playingBpms = barBpms;
+		isScrubbingRefreshOnBar = isScrubbing;
+		Debug.Log(FormattableString.Invariant($"Bar {barNumber} at {startOfNextBar:0.###} s: {bpm} BPM, {crotchetsPerBar} crotchets"));
+		Call(scnBase.instance.OnNewBar);
+	}
+
+	private static void Call(Action action)
+	{
+		try
+		{
+			action();
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+		}
+	}
+
+	private void Refresh()
+	{
+		currentBeat = TimeToBeatRefreshOnBar(visualPos - startOfNextBarRefreshOnlyOnBar);
+		if (barStarted)
+		{
+			BPMChange change = playingBpms.FindLast(c => c.beat <= currentBeat) ?? playingBpms[0];
+			bpm = change.bpm;
+			crotchet = unscaledCrotchet = 60f / bpm;
+		}
+	}
+
+	public static double TimeAtBeat(List<BPMChange> bpms, float beat)
+	{
+		BPMChange change = bpms.FindLast(c => c.beat <= beat) ?? bpms[0];
+		return change.time + (beat - change.beat) * 60.0 / change.bpm;
+	}
+
+	public static float BeatAtTime(List<BPMChange> bpms, double time)
+	{
+		BPMChange change = bpms.FindLast(c => c.time <= time) ?? bpms[0];
+		return change.beat + (float)((time - change.time) * change.bpm / 60.0);
+	}
+
+	/// <summary>
+	/// The song time of a beat counted from the start of the bar being prepared, or with onBar of the bar playing.
+	/// </summary>
+	public double SongTime(float beat, bool onBar)
+	{
+		return onBar ? startOfNextBarRefreshOnlyOnBar + TimeAtBeat(playingBpms, beat) : startOfNextBar + TimeAtBeat(barBpms, beat);
+	}
+
+	public double DspTime(double songTime)
+	{
+		return dspSongZero + songTime / speed;
+	}
+
+	private static void PutBpm(List<BPMChange> bpms, int bar, float beat, float newBpm)
+	{
+		bpms.RemoveAll(c => Mathf.Abs(c.beat - beat) < 0.001f);
+		bpms.Add(new BPMChange(bar, beat, newBpm, 0f));
+		bpms.Sort((a, b) => a.beat.CompareTo(b.beat));
+		for (int i = 1; i < bpms.Count; i++)
+		{
+			bpms[i].time = bpms[i - 1].time + (bpms[i].beat - bpms[i - 1].beat) * 60f / bpms[i - 1].bpm;
+		}
+	}
+
+	/// <summary>
+	/// A level's own file first, else the game's clip in the folder.
+	/// </summary>
+	private AudioClip FindClip(string sound, string folder)
+	{
+		LevelBase level = (scnBase.instance as scnGame)?.currentLevel;
+		if (level != null && level.preparedAudioClips.TryGetValue(sound, out AudioClip clip))
+		{
+			return clip;
+		}
+		return Singleton<AudioManager>.Instance.FindOrLoadAudioClip(folder + sound);
+	}
+
+	private AudioSource MakeSource(string sound, string folder, float volume, AudioMixerGroup group, float pitch, float pan)
+	{
+		AudioSource source = new GameObject(sound).AddComponent<AudioSource>();
+		source.transform.SetParent(transform);
+		source.clip = FindClip(sound, folder);
+		source.volume = volume;
+		source.pitch = pitch * speed;
+		source.panStereo = pan;
+		source.outputAudioMixerGroup = group;
+		return source;
+	}
+
 	public static void LoadSavedAudioSettings()
 	{
 		throw new NotImplementedException("gap");
@@ -60,17 +245,22 @@ public class scrConductor : MonoBehaviour
 
 	public static AudioSource PlayImmediately(string sound, float volume = 1f, AudioMixerGroup mixerGroup = null, float pitch = 1f, float pan = 0f, bool flag = false, bool flag2 = false, bool flag3 = false)
 	{
-		throw new NotImplementedException("gap");
+		AudioClip clip = Singleton<AudioManager>.Instance.FindOrLoadAudioClip(GC.InternalSoundEffectsFolder + sound);
+		AudioSource source = AudioManager.PlayExternal(clip, AudioSettings.dspTime, volume, false, mixerGroup);
+		source.name = sound;
+		source.pitch = pitch;
+		source.panStereo = pan;
+		return source;
 	}
 
 	public static AudioSource PlayImmediatelyIgnoringTimeScale(string sound, float volume, AudioMixerGroup mixerGroup, float pitch = 1f, float pan = 0f)
 	{
-		throw new NotImplementedException("gap");
+		return PlayImmediately(sound, volume, mixerGroup, pitch, pan);
 	}
 
 	public static AudioSource PlayImmediatelyLevelEditor(string sound, AudioMixerGroup mixerGroup, float volume, float pitch)
 	{
-		throw new NotImplementedException("gap");
+		return PlayImmediately(sound, volume, mixerGroup, pitch);
 	}
 
 	public static void PlayFeedback(GameSoundType soundType, float volume, AudioMixerGroup mixerGroup)
@@ -78,73 +268,110 @@ public class scrConductor : MonoBehaviour
 		throw new NotImplementedException("gap");
 	}
 
+	/// <summary>
+	/// Plays a sound at a time in seconds from the start of the bar being prepared.
+	/// </summary>
 	public AudioSource PlayBeat(string sound, float time, float volume = 1f, AudioMixerGroup instrument = null, float minPitch = 1f, float maxPitch = 1f, float pan = 0f, float offset = 0f, bool flag = false, bool flag2 = false)
 	{
-		throw new NotImplementedException("gap");
+		AudioSource source = MakeSource(sound, GC.InternalSoundEffectsFolder, volume, instrument, UnityEngine.Random.Range(minPitch, maxPitch), pan);
+		source.PlayScheduled(DspTime(startOfNextBar + time + offset));
+		Destroy(source.gameObject, (float)(startOfNextBar + time - visualPos) / speed + (source.clip != null ? source.clip.length : 0f) + 1f);
+		return source;
 	}
 
 	public AudioSource PlayBeatInCrotchets(string sound, float beat, float volume = 1f, AudioMixerGroup group = null, float pitch = 1f, float pan = 0f)
 	{
-		throw new NotImplementedException("gap");
+		return PlayBeat(sound, BeatToTime(beat), volume, group, pitch, pitch, pan);
 	}
 
+	/// <summary>
+	/// Starts a song so that its offset (from the level's song data) falls on the song time now.
+	/// </summary>
 	public AudioSource PlaySong(string song, AudioMixerGroup group, float pitch = 1f, float pan = 0f, bool loop = false, float volume = 1f)
 	{
-		throw new NotImplementedException("gap");
+		if (oneSongAtATime && currentSong != null)
+		{
+			currentSong.Stop();
+		}
+		AudioSource source = MakeSource(song, "Music/", volume * GlobalSongVolume, group, pitch, pan);
+		source.loop = loop;
+		float offset = externalSoundData != null && externalSoundData.TryGetValue(song, out SongOffset songOffset) ? songOffset.offset : 0f;
+		source.PlayScheduled(DspTime(visualPos) - offset / source.pitch);
+		Debug.Log(FormattableString.Invariant($"Song {song} ({(source.clip != null ? source.clip.length : 0f):0.###} s) from {offset:0.###} s"));
+		return source;
 	}
 
 	public void PlayNoSong()
 	{
-		throw new NotImplementedException("gap");
+		currentSong?.Stop();
+		currentSong = null;
 	}
 
 	public void StopSong(float duration)
 	{
-		throw new NotImplementedException("gap");
+		AudioSource song = currentSong;
+		if (song == null)
+		{
+			return;
+		}
+		song.DOKill();
+		song.DOFade(0f, duration).OnComplete(song.Stop);
 	}
 
 	public void FadeSong(float volume, float duration)
 	{
-		throw new NotImplementedException("gap");
+		currentSong?.DOFade(volume * GlobalSongVolume, duration);
 	}
 
+	/// <summary>
+	/// Sets the tempo from the current beat of the bar (its start while the bar is being prepared).
+	/// </summary>
 	public void SetBPM(float newBpm, bool flag = false)
 	{
-		throw new NotImplementedException("gap");
+		bpm = newBpm;
+		crotchet = unscaledCrotchet = 60f / bpm;
+		PutBpm(barBpms, barNumber, barStarted && running ? BeatAtTime(barBpms, visualPos - startOfNextBar) : 0f, newBpm);
 	}
 
 	public void AddBPMChange(float beat, float newBpm)
 	{
-		throw new NotImplementedException("gap");
+		PutBpm(barBpms, barNumber, beat, newBpm);
 	}
 
+	/// <summary>
+	/// Loop and Prolong repeat the bar until another style is set; the others go on to barNumberToGo after it (the next bar
+	/// unless the level sets another).
+	/// </summary>
 	public void SetPlayStyle(PlayStyleChange playStyle, bool flag = false)
 	{
-		throw new NotImplementedException("gap");
+		this.playStyle = playStyle;
 	}
 
 	public void Freeze(PlayStyleChange playStyle)
 	{
-		throw new NotImplementedException("gap");
+		SetPlayStyle(playStyle);
 	}
 
+	/// <summary>
+	/// Seconds from the start of the bar being prepared to a beat counted from 0.
+	/// </summary>
 	public float BeatToTime(float beat, bool flag = true)
 	{
-		throw new NotImplementedException("gap");
+		return (float)TimeAtBeat(barBpms, beat);
 	}
 
 	public float TimeToBeatRefreshOnBar(double time)
 	{
-		throw new NotImplementedException("gap");
+		return BeatAtTime(playingBpms, time);
 	}
 
 	public float DurationBeatsToTime(float durationBeats)
 	{
-		throw new NotImplementedException("gap");
+		return durationBeats * crotchet;
 	}
 
 	public float DurationBeatsToTime(float startBeat, float durationBeats, bool flag = true)
 	{
-		throw new NotImplementedException("gap");
+		return (float)(TimeAtBeat(barBpms, startBeat + durationBeats) - TimeAtBeat(barBpms, startBeat));
 	}
 }

@@ -1,16 +1,68 @@
 using System;
+using System.Collections.Generic;
 using RDLevelEditor;
 using UnityEngine;
 
+/// <summary>
+/// Actions waiting for a beat; the conductor runs them in song-time order.
+/// </summary>
 public class scrExecuteOnCertainBeat : MonoBehaviour
 {
+	private static readonly List<scrExecuteOnCertainBeat> queue = new List<scrExecuteOnCertainBeat>();
+
+	public Action action;
+
+	public double time;
+
+	/// <summary>
+	/// The beat counts from 0 at the start of the bar being prepared, or with onBar of the bar playing; a negative beat runs at once.
+	/// </summary>
 	public static scrExecuteOnCertainBeat Add(Action action, float beat, string group = null, bool flag = false, bool onBar = false, LevelEventType eventType = LevelEventType.None)
 	{
-		throw new NotImplementedException("gap");
+		scrConductor conductor = scrConductor.instance;
+		scrExecuteOnCertainBeat entry = conductor.gameObject.AddComponent<scrExecuteOnCertainBeat>();
+		entry.action = action;
+		entry.time = beat < 0f ? double.NegativeInfinity : conductor.SongTime(beat, onBar);
+		queue.Add(entry);
+		return entry;
+	}
+
+	public static double NextTime()
+	{
+		queue.RemoveAll(e => e == null);
+		return queue.Count == 0 ? double.PositiveInfinity : First().time;
+	}
+
+	private static scrExecuteOnCertainBeat First()
+	{
+		scrExecuteOnCertainBeat first = queue[0];
+		foreach (scrExecuteOnCertainBeat e in queue)
+		{
+			if (e.time < first.time)
+			{
+				first = e;
+			}
+		}
+		return first;
+	}
+
+	public static void RunNext()
+	{
+		scrExecuteOnCertainBeat entry = First();
+		entry.Remove();
+		try
+		{
+			entry.action();
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+		}
 	}
 
 	public void Remove()
 	{
-		throw new NotImplementedException("gap");
+		queue.Remove(this);
+		Destroy(this);
 	}
 }

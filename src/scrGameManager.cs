@@ -22,13 +22,25 @@ public class scrGameManager : MonoBehaviour
 
 	public List<InvisibleEntity> invisibleEntityPool = new List<InvisibleEntity>();
 
+	private void Awake()
+	{
+		instance = this;
+	}
+
+	static readonly string[] volumeNames = { "Global", "Music", "Gameplay", "Interface", "Dialogue", "Ambience", "Beatsounds", "Hitsounds", "CountingVoice", "Cuesounds", "Feedback" };
+
 	public static void LoadSavedVolumes()
 	{
-		throw new NotImplementedException("gap");
+		foreach (string name in volumeNames)
+		{
+			int volume = Persistence.GetVolume(name);
+			RDConstants.data.audioMixer.SetFloat(name + "Volume", volume > 0 ? 20f * (float)Math.Log10(volume / 10f) : -80f);
+		}
+		muteInBackground = Persistence.GetMuteInBackground();
 	}
 
 	public static void ToggleFullMute(bool mute)
 	{
-		throw new NotImplementedException("gap");
+		RDConstants.data.audioMixer.SetFloat("MasterVolume", mute ? -80f : 0f);
 	}
 }

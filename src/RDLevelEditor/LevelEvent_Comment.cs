@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace RDLevelEditor
@@ -11,6 +12,23 @@ namespace RDLevelEditor
 
 		[JsonProperty]
 		public ColorOrPalette color { get; set; } = Color.white;
+
+		/// <summary>
+		/// A comment shows on the tab it was made on, so its tab is saved with it.
+		/// </summary>
+		public override string Encode()
+		{
+			return base.Encode() + ", " + RDEditorUtils.EncodeString("tab", tab.ToString(), true);
+		}
+
+		public override void Decode(Dictionary<string, object> dict)
+		{
+			base.Decode(dict);
+			if (dict.TryGetValue("tab", out object value))
+			{
+				tab = RDEditorUtils.DecodeEnum<Tab>((string)value);
+			}
+		}
 
 		public (Color backgroundColor, Color textColor, Color outlineColor) GetCommentColors(bool editing)
 		{

@@ -1,6 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,32 +13,180 @@ namespace RDLevelEditor
 	public static class RDEditorUtils
 	{
 		public static int IndentationLevel;
-		public static string Indentation => throw new NotImplementedException("gap");
-		public static string OpenDictionary(string key = null, bool isLastValue = false) => throw new NotImplementedException("gap");
-		public static string CloseDictionary(bool isLastValue) => throw new NotImplementedException("gap");
-		public static string OpenArray(string key, bool isLastValue) => throw new NotImplementedException("gap");
-		public static string CloseArray(bool isLastValue) => throw new NotImplementedException("gap");
-		public static string EncodeKeyValue(string key, string encodedValue, bool isLastValue) => throw new NotImplementedException("gap");
-		public static string EncodeString(string key, string value, bool isLastValue) => throw new NotImplementedException("gap");
-		public static string EncodeUnicodeString(string key, string value) => throw new NotImplementedException("gap");
-		public static string EncodeInt(string key, int value, bool isLastValue) => throw new NotImplementedException("gap");
-		public static string EncodeFloat(string key, float value, bool isLastValue = false) => throw new NotImplementedException("gap");
-		public static string EncodeSoundArray(string key, SoundData[] sounds, bool classicSound = false) => throw new NotImplementedException("gap");
-		public static string EscapeTextForJSON(string text) => throw new NotImplementedException("gap");
-		public static bool DecodeBool(object value) => throw new NotImplementedException("gap");
-		public static float DecodeFloat(object value) => throw new NotImplementedException("gap");
-		public static string DecodeString(string value) => throw new NotImplementedException("gap");
-		public static string DecodeColor(string value, bool withAlpha) => throw new NotImplementedException("gap");
-		public static T DecodeEnum<T>(string value) where T : struct, Enum => throw new NotImplementedException("gap");
-		public static SoundData[] DecodeSoundArray(object value) => throw new NotImplementedException("gap");
+		public static string Indentation => new string('\t', IndentationLevel);
+		public static string OpenDictionary(string key = null, bool isLastValue = false) => (key == null ? "" : Indentation + "\"" + key + "\":" + Environment.NewLine) + Indentation + "{" + Environment.NewLine;
+		public static string CloseDictionary(bool isLastValue) => Indentation + (isLastValue ? "}" : "},") + Environment.NewLine;
+		public static string OpenArray(string key, bool isLastValue) => Indentation + "\"" + key + "\":" + Environment.NewLine + Indentation + "[" + Environment.NewLine;
+		public static string CloseArray(bool isLastValue) => Indentation + (isLastValue ? "]" : "],") + Environment.NewLine;
+		public static string EncodeKeyValue(string key, string encodedValue, bool isLastValue) => "\"" + key + "\": " + encodedValue + (isLastValue ? "" : ", ");
+		public static string EncodeString(string key, string value, bool isLastValue) => EncodeKeyValue(key, EncodeValue(value ?? ""), isLastValue);
+		public static string EncodeUnicodeString(string key, string value) => EncodeString(key, value, true);
+		public static string EncodeInt(string key, int value, bool isLastValue) => EncodeKeyValue(key, EncodeValue(value), isLastValue);
+		public static string EncodeFloat(string key, float value, bool isLastValue = true) => EncodeKeyValue(key, EncodeValue(value), isLastValue);
+
+		public static string EncodeSoundArray(string key, SoundData[] sounds, bool classicSound = false)
+		{
+			return EncodeKeyValue(key, "[" + string.Join(", ", sounds.Select(s => "{" + s.Encode(classicSound) + ", " + EncodeString(s.keyGroupSubtype, s.groupSubtype.ToString(), false) + EncodeKeyValue(s.keyUsed, EncodeValue(s.used), true) + "}")) + "]", true);
+		}
+
+		public static string EscapeTextForJSON(string text)
+		{
+			var sb = new StringBuilder();
+			foreach (char c in text ?? "")
+			{
+				sb.Append(c switch
+				{
+					'"' => "\\\"",
+					'\\' => "\\\\",
+					'\n' => "\\n",
+					'\r' => "\\r",
+					'\t' => "\\t",
+					< ' ' => "\\u" + ((int)c).ToString("x4"),
+					_ => c.ToString()
+				});
+			}
+			return sb.ToString();
+		}
+
+		/// <summary>
+		/// One value as level-file text: strings and enum names quoted, lowercase bools, invariant numbers, null, and
+		/// arrays, pairs (Float2, Vector2, FloatExpression2) and sounds in brackets and braces.
+		/// </summary>
+		public static string EncodeValue(object value)
+		{
+			switch (value)
+			{
+				case null:
+					return "null";
+				case string s:
+					return "\"" + EscapeTextForJSON(s) + "\"";
+				case bool b:
+					return b ? "true" : "false";
+				case Enum e:
+					return "\"" + e + "\"";
+				case IFormattable n when value is int or float or double or long:
+					return n.ToString(null, CultureInfo.InvariantCulture);
+				case Float2 f:
+					return "[" + (f.xUsed ? EncodeValue(f.x) : "null") + ", " + (f.yUsed ? EncodeValue(f.y) : "null") + "]";
+				case Vector2 v:
+					return "[" + EncodeValue(v.x) + ", " + EncodeValue(v.y) + "]";
+				case ColorOrPalette c:
+					return EncodeValue(c.ToString());
+				case FloatExpression e:
+					if (string.IsNullOrEmpty(e.exp))
+						return "null";
+					return float.TryParse(e.exp, NumberStyles.Float, CultureInfo.InvariantCulture, out float number) && EncodeValue(number) == e.exp ? e.exp : EncodeValue(e.exp);
+				case FloatExpression2 e2:
+					return "[" + EncodeValue(e2.x) + ", " + EncodeValue(e2.y) + "]";
+				case SoundDataStruct sound:
+					return sound.Encode("", true).Substring("\"\": ".Length);
+				case IEnumerable list:
+					return "[" + string.Join(", ", list.Cast<object>().Select(EncodeValue)) + "]";
+			}
+			throw new NotSupportedException("No level-file encoding for " + value.GetType());
+		}
+
+		/// <summary>
+		/// The reverse of EncodeValue, from what the JSON parser gives.
+		/// </summary>
+		public static object DecodeValue(Type type, object value, bool itsASong = false)
+		{
+			Type underlying = Nullable.GetUnderlyingType(type);
+			if (value == null && (underlying != null || !type.IsValueType))
+				return null;
+			type = underlying ?? type;
+			if (type == typeof(string))
+				return value as string ?? Convert.ToString(value, CultureInfo.InvariantCulture);
+			if (type == typeof(bool))
+				return DecodeBool(value);
+			if (type == typeof(int))
+				return Convert.ToInt32(value, CultureInfo.InvariantCulture);
+			if (type == typeof(float))
+				return DecodeFloat(value);
+			if (type.IsEnum)
+				return value is string name ? Enum.Parse(type, name) : Enum.ToObject(type, Convert.ToInt32(value));
+			if (type == typeof(ColorOrPalette))
+				return ColorOrPalette.FromString((string)value);
+			if (type == typeof(FloatExpression))
+				return new FloatExpression { exp = Convert.ToString(value, CultureInfo.InvariantCulture) };
+			if (type == typeof(SoundDataStruct))
+				return SoundDataStruct.Decode((Dictionary<string, object>)value, itsASong);
+			var items = (List<object>)value;
+			if (type == typeof(Float2))
+				return new Float2 { x = items[0] == null ? 0f : DecodeFloat(items[0]), y = items[1] == null ? 0f : DecodeFloat(items[1]), xUsed = items[0] != null, yUsed = items[1] != null };
+			if (type == typeof(Vector2))
+				return new Vector2(DecodeFloat(items[0]), DecodeFloat(items[1]));
+			if (type == typeof(FloatExpression2))
+				return new FloatExpression2 { x = (FloatExpression)DecodeValue(typeof(FloatExpression), items[0]), y = (FloatExpression)DecodeValue(typeof(FloatExpression), items[1]) };
+			Type elementType = type.GetElementType();
+			Array array = Array.CreateInstance(elementType, items.Count);
+			for (int i = 0; i < items.Count; i++)
+				array.SetValue(DecodeValue(elementType, items[i], itsASong), i);
+			return array;
+		}
+
+		public static bool DecodeBool(object value) => value is string s ? bool.Parse(s) : Convert.ToBoolean(value);
+		public static float DecodeFloat(object value) => Convert.ToSingle(value, CultureInfo.InvariantCulture);
+		public static string DecodeString(string value) => Regex.Unescape(value);
+
+		/// <summary>
+		/// Checks a hex colour (six or eight digits, an optional leading #) and gives it without the #, with alpha
+		/// ("ff" added to six digits) or without.
+		/// </summary>
+		public static string DecodeColor(string value, bool withAlpha)
+		{
+			string hex = value.TrimStart('#');
+			if ((hex.Length != 6 && hex.Length != 8) || !uint.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out _))
+				throw new FormatException("Not a hex colour: " + value);
+			return withAlpha ? (hex.Length == 6 ? hex + "ff" : hex) : hex.Substring(0, 6);
+		}
+
+		public static T DecodeEnum<T>(string value) where T : struct, Enum => Enum.Parse<T>(value);
+
+		public static SoundData[] DecodeSoundArray(object value)
+		{
+			return ((List<object>)value).Select(o =>
+			{
+				var sound = new SoundData(usePriority: true);
+				sound.Decode((Dictionary<string, object>)o);
+				return sound;
+			}).ToArray();
+		}
+
 		public static T[] GetAllValuesFromEnum<T>() where T : struct, Enum => throw new NotImplementedException("gap");
 		public static string[] GetParameters(string methodArgs) => throw new NotImplementedException("gap");
 		public static bool ControlIsPressed() => throw new NotImplementedException("gap");
 		public static void AskUserToSaveLevel(string message) => throw new NotImplementedException("gap");
-		public static string GetCurrentLevelFolderPath() => throw new NotImplementedException("gap");
+		public static string GetCurrentLevelFolderPath() => System.IO.Path.GetDirectoryName(scnGame.currentLevelPath);
 		public static string ShowFileSelectorForAudio(string title, long maxFileSize = -1L, bool enforceSimfileWhitelist = true) => throw new NotImplementedException("gap");
-		public static IEnumerator AudioClipFromFilename(string filename, bool padSilence = false, bool enforceSimfileWhitelist = true, string subfolder = "") => throw new NotImplementedException("gap");
-		public static RDAudioLoadType FindClip(string filename, bool itsASong, bool justCheckingIfExists, string pathAndFilenameForWarningLogger) => throw new NotImplementedException("gap");
+		/// <summary>
+		/// Loads an audio file of the level's folder into the level's prepared clips, null when it cannot be loaded; the
+		/// last value yielded is the RDAudioLoadResult.
+		/// </summary>
+		public static IEnumerator AudioClipFromFilename(string filename, bool padSilence = false, bool enforceSimfileWhitelist = true, string subfolder = "")
+		{
+			string path = System.IO.Path.Combine(GetCurrentLevelFolderPath(), subfolder, filename);
+			using UnityEngine.Networking.UnityWebRequest request = UnityEngine.Networking.UnityWebRequestMultimedia.GetAudioClip("file://" + path, AudioType.UNKNOWN);
+			yield return request.SendWebRequest();
+			AudioClip clip = request.result == UnityEngine.Networking.UnityWebRequest.Result.Success ? UnityEngine.Networking.DownloadHandlerAudioClip.GetContent(request) : null;
+			if (clip == null)
+			{
+				Debug.LogWarning($"Could not load the audio file {path}: {request.error}");
+			}
+			if (LevelEvent_Base.level != null)
+			{
+				LevelEvent_Base.level.preparedAudioClips[filename] = clip;
+			}
+			yield return new RDAudioLoadResult { type = clip != null ? RDAudioLoadType.SuccessExternalClipLoaded : RDAudioLoadType.New };
+		}
+
+		/// <summary>
+		/// SuccessExternalClipLoaded once the level holds the file's clip; New before it is loaded (or when it could not be).
+		/// </summary>
+		public static RDAudioLoadType FindClip(string filename, bool itsASong, bool justCheckingIfExists, string pathAndFilenameForWarningLogger)
+		{
+			return LevelEvent_Base.level != null && LevelEvent_Base.level.preparedAudioClips.TryGetValue(filename, out AudioClip clip) && clip != null ? RDAudioLoadType.SuccessExternalClipLoaded : RDAudioLoadType.New;
+		}
 		public static bool SoundTypeIsGroup(GameSoundType soundType) => throw new NotImplementedException("gap");
 		public static Texture2D LoadLevelTexture(LevelSource source, string filename, string subfolder = "", bool fromCustomCharactersFolder = false, bool optional = false) => throw new NotImplementedException("gap");
 		public static string LoadLevelText(LevelSource source, string filename, string subfolder, bool fromCustomCharactersFolder) => throw new NotImplementedException("gap");

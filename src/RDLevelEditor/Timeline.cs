@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -28,9 +29,22 @@ namespace RDLevelEditor
 			throw new NotImplementedException("gap");
 		}
 
+		/// <summary>
+		/// Beats from bar 1 beat 1, each bar as long as the last SetCrotchetsPerBar at or before it says.
+		/// </summary>
 		public static float GetColumnFromBarAndBeat(BarAndBeat barAndBeat, List<LevelEvent_SetCrotchetsPerBar> cpbEvents, bool clamp)
 		{
-			throw new NotImplementedException("gap");
+			int CrotchetsAt(int bar) => cpbEvents.Where(e => e.bar <= bar).OrderBy(e => e.bar).LastOrDefault()?.crotchetsPerBar ?? LevelBase.DefaultCrotchetsPerBar;
+			float column = barAndBeat.beat - 1f;
+			if (clamp)
+			{
+				column = Mathf.Clamp(column, 0f, CrotchetsAt(barAndBeat.bar));
+			}
+			for (int bar = 1; bar < barAndBeat.bar; bar++)
+			{
+				column += CrotchetsAt(bar);
+			}
+			return column;
 		}
 
 		public BarAndBeat GetBarAndBeatWithPosX(float posX, List<LevelEvent_SetCrotchetsPerBar> cpbEvents = null, float offset = 0f)

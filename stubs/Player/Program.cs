@@ -50,6 +50,8 @@ namespace Player
 					actions.Add((float.Parse(words[0], CultureInfo.InvariantCulture), words.Skip(1).ToArray()));
 			}
 			actions = actions.OrderBy(a => a.time).ToList();
+			if (actions.Any(a => a.words[0] == "axis"))
+				Input.joystickNames = new[] { "Joy-Con (L)", "Joy-Con (R)" };
 			int next = 0;
 			bool releaseClick = false;
 			return () =>
@@ -75,6 +77,14 @@ namespace Player
 							}
 							Input.Press(KeyCode.Mouse0);
 							releaseClick = true;
+							break;
+						case "touch":
+							string[] t = rest.Split(' ');
+							Input.Touch(new Vector2(float.Parse(t[0], CultureInfo.InvariantCulture), float.Parse(t[1], CultureInfo.InvariantCulture)), Enum.Parse<TouchPhase>(t[2], true));
+							break;
+						case "axis":
+							string[] a = rest.Split(' ');
+							Input.axes[a[0]] = float.Parse(a[1], CultureInfo.InvariantCulture);
 							break;
 						default: Console.WriteLine("[Error] input: unknown action " + verb); break;
 					}

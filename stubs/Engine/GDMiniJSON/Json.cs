@@ -1,4 +1,4 @@
-// Stand-in for the MiniJSON parsers: GDMiniJSON.Json and the global Json that LevelBase and RDStartup call. Both hand the parsing on to Newtonsoft.Json and give Dictionary<string, object>, List<object>, string, long, double, bool or null.
+// Stand-in for the MiniJSON parsers: GDMiniJSON.Json and the global Json that LevelBase and RDStartup call. Both hand the parsing on to Newtonsoft.Json and give Dictionary<string, object>, List<object>, string, int (long when it does not fit), double, bool or null.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -35,7 +35,8 @@ namespace GDMiniJSON
 				case JArray a:
 					return a.Select(ToPlain).ToList();
 				default:
-					return ((JValue)token).Value;
+					object value = ((JValue)token).Value;
+					return value is long l && l >= int.MinValue && l <= int.MaxValue ? (int)l : value;
 			}
 		}
 	}

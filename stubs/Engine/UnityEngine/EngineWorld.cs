@@ -65,7 +65,7 @@ namespace UnityEngine
 			Time.Reset();
 			Random.Reset();
 			Application.quitRequested = false;
-			Input.EndFrame();
+			Input.Reset();
 			FileDialogAnswers.openPath = FileDialogAnswers.savePath = null;
 		}
 

@@ -1,6 +1,7 @@
-// Stand-in for UnityEngine.Input, KeyCode, Touch and TouchPhase: a device fed by the player (Press, Release, mousePosition, inputString, clickedObject), cleared by EndFrame.
+// Stand-in for UnityEngine.Input, KeyCode, Touch and TouchPhase: a device fed by the player (Press, Release, Touch, axes, joystickNames, mousePosition, inputString, clickedObject), cleared by EndFrame.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -13,9 +14,11 @@ namespace UnityEngine
 		public static Vector3 mousePosition;
 		public static string inputString = "";
 		public static GameObject clickedObject;
-		public static Touch[] touches = new Touch[0];
+		public static string[] joystickNames = new string[0];
+		static readonly List<Touch> touchList = new List<Touch>();
 
-		public static int touchCount => touches.Length;
+		public static Touch[] touches => touchList.ToArray();
+		public static int touchCount => touchList.Count;
 		public static bool anyKeyDown => down.Count > 0;
 
 		public static void Press(KeyCode key)
@@ -30,8 +33,38 @@ namespace UnityEngine
 				up.Add(key);
 		}
 
+		// A touch that begins takes the lowest free finger id; a move or an end goes to the touch nearest the point.
+		public static void Touch(Vector2 position, TouchPhase phase)
+		{
+			if (phase == TouchPhase.Began)
+			{
+				int id = 0;
+				while (touchList.Any(t => t.fingerId == id))
+					id++;
+				touchList.Add(new Touch { fingerId = id, position = position, phase = phase });
+				return;
+			}
+			if (touchList.Count == 0)
+				return;
+			int i = touchList.IndexOf(touchList.OrderBy(t => (t.position - position).sqrMagnitude).First());
+			touchList[i] = new Touch { fingerId = touchList[i].fingerId, position = position, phase = phase };
+		}
+
+		public static void Reset()
+		{
+			held.Clear();
+			touchList.Clear();
+			axes.Clear();
+			joystickNames = new string[0];
+			mousePosition = Vector3.zero;
+			EndFrame();
+		}
+
 		public static void EndFrame()
 		{
+			touchList.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
+			for (int i = 0; i < touchList.Count; i++)
+				touchList[i] = new Touch { fingerId = touchList[i].fingerId, position = touchList[i].position, phase = TouchPhase.Stationary };
 			down.Clear();
 			up.Clear();
 			inputString = "";
@@ -50,13 +83,14 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 		public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
-		public static string[] GetJoystickNames() => new string[0];
-		public static Touch GetTouch(int index) => touches[index];
+		public static string[] GetJoystickNames() => joystickNames;
+		public static Touch GetTouch(int index) => touchList[index];
 	}
 
 	public struct Touch
 	{
 		public int fingerId;
+		public Vector2 position;
 		public TouchPhase phase;
 	}
 
