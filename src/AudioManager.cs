@@ -8,7 +8,7 @@ public class AudioManager : Singleton<AudioManager>
 
 	readonly List<AudioSource> sources = new List<AudioSource>();
 
-	public static AudioSource PlayExternal(AudioClip clip, double time, float volume, bool ignoreListenerPause, AudioMixerGroup mixerGroup)
+	public static AudioSource PlayExternal(AudioClip clip, double time, float volume, bool ignoreListenerPause, AudioMixerGroup mixerGroup, float pitch = 1f, float pan = 0f)
 	{
 		GameObject gameObject = new GameObject(clip != null ? clip.name : "AudioSource");
 		gameObject.transform.SetParent(Instance.transform);
@@ -16,6 +16,8 @@ public class AudioManager : Singleton<AudioManager>
 		source.clip = clip;
 		source.volume = volume;
 		source.outputAudioMixerGroup = mixerGroup;
+		source.pitch = pitch;
+		source.panStereo = pan;
 		source.PlayScheduled(time);
 		Instance.sources.Add(source);
 		return source;

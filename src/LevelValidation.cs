@@ -4,11 +4,14 @@ using RDLevelEditor;
 public static class LevelValidation
 {
 	public static string CustomCharactersPath => throw new NotImplementedException("gap");
-	public static string CustomLevelsPath => throw new NotImplementedException("gap");
+	public static string CustomLevelsPath => System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "CustomLevels");
 	public static string TempLevelsFolder => System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "TempLevels");
 
+	/// <summary>
+	/// A level without settings gets the current version's defaults.
+	/// </summary>
 	public static void ForceSettingsValidation(string levelFolder, ref RDLevelSettings settings)
 	{
-		throw new NotImplementedException("gap");
+		settings ??= new RDLevelSettings(RDLevelData.currentVersion);
 	}
 }

@@ -1,7 +1,13 @@
 using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// Text shown one line at a time: each advance shows the next line, the advance after the last fades it out.
+/// </summary>
 public class LyricsGame : MonoBehaviour
 {
 	public Text textDisplay;
@@ -12,9 +18,13 @@ public class LyricsGame : MonoBehaviour
 	public bool manualAdvance;
 	public bool suddenDisappearance;
 
+	string[] lines = Array.Empty<string>();
+	int line = -1;
+
 	public static string[] SplitLyricsLines(string text, bool removeTags)
 	{
-		throw new NotImplementedException("gap");
+		string[] lines = text.Split('\n');
+		return removeTags ? lines.Select(l => Regex.Replace(l, "<[^>]*>", "")).ToArray() : lines;
 	}
 
 	public void Setup(string filename, bool multilineMode, float offset)
@@ -24,26 +34,48 @@ public class LyricsGame : MonoBehaviour
 
 	public void LoadLinesAndTimes(string text, float[] times)
 	{
-		throw new NotImplementedException("gap");
+		lines = SplitLyricsLines(text, false);
+		line = -1;
+		textDisplay.text = "";
 	}
 
 	public void SetupFollowCam(int roomIndex)
 	{
-		throw new NotImplementedException("gap");
+		transform.SetParent(scnGame.instance.rooms[roomIndex].camera.transform, false);
 	}
 
 	public void AdvanceText(float? duration = null)
 	{
-		throw new NotImplementedException("gap");
+		line++;
+		textDisplay.DOKill();
+		if (line < lines.Length)
+		{
+			textDisplay.text = lines[line];
+			textDisplay.color = baseColor;
+			return;
+		}
+		float time = suddenDisappearance ? 0f : duration ?? fadeTime;
+		textDisplay.DOFade(0f, time).OnComplete(() =>
+		{
+			textDisplay.text = "";
+			if (!dontDestroyOnComplete)
+			{
+				Destroy(gameObject);
+			}
+		});
 	}
 
 	public void Fade(float alpha, float duration)
 	{
-		throw new NotImplementedException("gap");
+		textDisplay.DOKill();
+		textDisplay.DOFade(alpha, duration);
 	}
 
 	public void Reset()
 	{
-		throw new NotImplementedException("gap");
+		textDisplay.DOKill();
+		line = -1;
+		textDisplay.text = "";
+		textDisplay.color = baseColor;
 	}
 }

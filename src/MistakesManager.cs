@@ -21,12 +21,46 @@ public class MistakesManager : MonoBehaviour
 
 	public void AddMistake(RDPlayer player, float offset, float amount)
 	{
-		throw new NotImplementedException("gap");
+		mistakes += amount;
+		bool p2 = player == RDPlayer.P2;
+		if (p2)
+		{
+			mistakesP2 += amount;
+			mistakeOffsetsListP2.Add(offset);
+		}
+		else
+		{
+			mistakesP1 += amount;
+			mistakeOffsetsListP1.Add(offset);
+		}
+		if (offset < 0f)
+		{
+			earlyOffsetsSum += offset;
+			if (p2) earlyOffsetsSumP2 += offset; else earlyOffsetsSumP1 += offset;
+		}
+		else
+		{
+			lateOffsetsSum += offset;
+			if (p2) lateOffsetsSumP2 += offset; else lateOffsetsSumP1 += offset;
+		}
+		totalOffsetsSum += Math.Abs(offset);
+		if (p2) totalOffsetsSumP2 += Math.Abs(offset); else totalOffsetsSumP1 += Math.Abs(offset);
 	}
 
 	public void ClearMistakes(RDPlayer player)
 	{
-		throw new NotImplementedException("gap");
+		if (player != RDPlayer.P2)
+		{
+			mistakes -= mistakesP1;
+			mistakesP1 = earlyOffsetsSumP1 = lateOffsetsSumP1 = totalOffsetsSumP1 = 0f;
+			mistakeOffsetsListP1.Clear();
+		}
+		if (player != RDPlayer.P1)
+		{
+			mistakes -= mistakesP2;
+			mistakesP2 = earlyOffsetsSumP2 = lateOffsetsSumP2 = totalOffsetsSumP2 = 0f;
+			mistakeOffsetsListP2.Clear();
+		}
 	}
 
 	public void SaveMistakesData()

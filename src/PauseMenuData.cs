@@ -13,6 +13,6 @@ public class PauseMenuData : ScriptableObject
 
 	public List<PauseMenuContentData> GetModeContents(PauseModeName name)
 	{
-		throw new NotImplementedException("gap");
+		return new List<PauseMenuContentData>(GetModeByName(name).contents);
 	}
 }

@@ -10,4 +10,5 @@ public class PauseMenuModeData
 	public Sprite categoryIcon;
 	public bool useCategories;
 	public bool useLevelDetail;
+	public PauseMenuContentData[] contents = new PauseMenuContentData[0];
 }

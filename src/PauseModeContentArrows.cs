@@ -13,17 +13,33 @@ public class PauseModeContentArrows : MonoBehaviour
 
 	public void Initialize(PauseMenuMode mode, PauseMenuContentData contentData)
 	{
-		throw new NotImplementedException("gap");
+		this.contentData = contentData;
+		UpdateValue();
 	}
 
 	public void UpdateValue()
 	{
-		throw new NotImplementedException("gap");
+		contentData.LoadValue();
+		valueText.text = contentData.ValueText;
 	}
 
+	// A value stops at its ends; a row that needs confirmation keeps the new value until it is confirmed.
 	public void ChangeContentValue(int direction, bool finerChange)
 	{
-		throw new NotImplementedException("gap");
+		int value = Mathf.Clamp(contentData.value + direction, 0, contentData.MaxValue);
+		if (value == contentData.value)
+		{
+			scrConductor.PlayImmediatelyIgnoringTimeScale("sndPagerCursorBorder", 1, RDUtils.GetMixerGroup("PauseMenu"));
+			return;
+		}
+		contentData.value = value;
+		if (!contentData.needsConfirmation)
+		{
+			contentData.SaveValue();
+		}
+		valueText.text = contentData.ValueText;
+		scrConductor.PlayImmediatelyIgnoringTimeScale("sndPagerValue", 1, RDUtils.GetMixerGroup("PauseMenu"));
+		Narration.Say(valueText.text, NarrationCategory.Navigation);
 	}
 
 	public void ShowDisabledIcon()

@@ -99,6 +99,7 @@ public static class Persistence
 	public static void SetLatencyValue(float value) => Set("latency", value);
 
 	public static int GetVolume(string name) => Get(name + "Volume", name == "Global" || name == "Ambience" ? 7 : 10);
+	public static void SetVolume(string name, int value) => Set(name + "Volume", value);
 	public static bool GetMuteInBackground() => Get("muteInBackground", false);
 	public static bool GetNarration() => Get("narration", false);
 	public static bool GetNarrateSubtitles() => Get("narrateSubtitles", true);
@@ -117,7 +118,7 @@ public static class Persistence
 	public static int GetLevelScore(string levelName) => throw new NotImplementedException("gap");
 
 	public static AccessibilityScope GetAccessibilityScope() => throw new NotImplementedException("gap");
-	public static int GetBackgroundDimming() => throw new NotImplementedException("gap");
+	public static int GetBackgroundDimming() => Get("backgroundDimming", 0);
 	public static bool GetCustomButtonFlag() => throw new NotImplementedException("gap");
 	public static bool GetDefaultResolution() => Get("defaultResolution", false);
 	public static bool GetDidCalibration() => Get("didCalibration", false);
@@ -125,7 +126,7 @@ public static class Persistence
 	public static bool GetErrorMargins() => Get("errorMargins", false);
 	public static FeatureSet GetFeatureSet() => throw new NotImplementedException("gap");
 	public static bool GetFirstTimePlaying() => Get("firstTimePlaying", true);
-	public static int GetFlashIntensity() => throw new NotImplementedException("gap");
+	public static int GetFlashIntensity() => Get("flashIntensity", 100);
 	public static bool GetForceDesktopFeatureSet() => throw new NotImplementedException("gap");
 	public static bool GetForceFirstTimeSetup() => Get("forceFirstTimeSetup", false);
 	public static bool GetForceNarrateCustomLevels() => throw new NotImplementedException("gap");
@@ -138,7 +139,7 @@ public static class Persistence
 	public static bool GetOBSFirstDetected() => Get("obsFirstDetected", false);
 	public static bool GetPaigeEnding() => Get("paigeEnding", false);
 	public static bool GetReducePixelFontUsage() => Get("reducePixelFontUsage", false);
-	public static int GetRenderTextureScale() => throw new NotImplementedException("gap");
+	public static int GetRenderTextureScale() => Get("renderTextureScale", GC.DefaultRoomRenderTextureScale);
 	public static int GetResolutionHeight() => throw new NotImplementedException("gap");
 	public static int GetResolutionScale() => throw new NotImplementedException("gap");
 	public static int GetResolutionWidth() => throw new NotImplementedException("gap");
@@ -148,7 +149,7 @@ public static class Persistence
 	public static bool GetSwitchFlag() => throw new NotImplementedException("gap");
 	public static bool GetVSync() => Get("vSync", true);
 	public static WindowMovement GetWindowMovement() => Get("windowMovement", WindowMovement.None);
-	public static bool GetWindowTabEnabled() => throw new NotImplementedException("gap");
+	public static bool GetWindowTabEnabled() => Get("windowTabEnabled", false);
 	public static int GetWindowXPosition() => throw new NotImplementedException("gap");
 	public static int GetWindowYPosition() => throw new NotImplementedException("gap");
 

@@ -20,33 +20,58 @@ public class RDCamera : RDBase
 		camera = GetComponent<Camera>();
 	}
 
+	[NonSerialized] public Tween zoomTween;
+	[NonSerialized] public Tween pulseTween;
+	[NonSerialized] public Tween rotateTween;
+	[NonSerialized] public float pulse;
+
+	private void Start()
+	{
+		if (camera != null)
+		{
+			UpdateCameraSize();
+		}
+	}
+
 	protected virtual void UpdateCameraSize(int windowIndex = -1)
 	{
-		throw new NotImplementedException("gap");
+		camera.orthographicSize = scrVfxControl.CanvasHeight * 0.5f / (zoom + pulse);
+		camera.aspect = 16f / 9f;
+	}
+
+	private void SetZoom(float zoom, float pulse)
+	{
+		this.zoom = zoom;
+		this.pulse = pulse;
+		UpdateCameraSize();
 	}
 
 	public void PulseCamera(float zoom, float duration)
 	{
-		throw new NotImplementedException("gap");
+		pulseTween?.Kill(false);
+		SetZoom(this.zoom, zoom);
+		pulseTween = DOTween.To(() => pulse, p => SetZoom(this.zoom, p), 0f, duration).SetEase(Ease.OutQuad);
 	}
 
 	public void Zoom(float zoom, float duration, Ease ease)
 	{
-		throw new NotImplementedException("gap");
+		zoomTween?.Kill(false);
+		zoomTween = DOTween.To(() => this.zoom, z => SetZoom(z, pulse), zoom, duration).SetEase(ease);
 	}
 
 	public void Rotate(float angle, float duration, Ease ease)
 	{
-		throw new NotImplementedException("gap");
+		rotateTween?.Kill(false);
+		rotateTween = transform.DOLocalRotate(new Vector3(0f, 0f, angle), duration, RotateMode.FastBeyond360).SetEase(ease);
 	}
 
 	public void ClearSmoothShake()
 	{
-		throw new NotImplementedException("gap");
+		smoothShake?.Kill(true);
 	}
 
 	public void ClearRotateShake()
 	{
-		throw new NotImplementedException("gap");
+		rotateShake?.Kill(true);
 	}
 }

@@ -1,7 +1,9 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using RDLevelEditor;
 using UnityEngine;
+using UnityEngine.UI;
 
 public class RDInk : MonoBehaviour
 {
@@ -23,6 +25,18 @@ public class RDInk : MonoBehaviour
 	[NonSerialized] public RDInkType type;
 	[NonSerialized] public bool isPlaying;
 	[NonSerialized] public bool activeDialoguePresent;
+	public Text speakerText;
+	public Text dialogueText;
+	[NonSerialized] public PanelSide panelSide;
+	[NonSerialized] public PortraitSide portraitSide;
+	[NonSerialized] public int panelRoom;
+
+	/// <summary>
+	/// Seconds a page stays up: a base time and a little more for each character.
+	/// </summary>
+	const float PageTime = 1f, CharacterTime = 0.05f;
+
+	Coroutine running;
 
 	public void Load(string file)
 	{
@@ -46,17 +60,32 @@ public class RDInk : MonoBehaviour
 
 	public void RunFromText(string text, PanelSide panelSide, PortraitSide portraitSide, bool active)
 	{
-		throw new NotImplementedException("gap");
+		Stop(true);
+		SetPanelSide(panelSide);
+		SetPortraitSide(portraitSide);
+		activeDialoguePresent = active;
+		gameObject.SetActive(true);
+		running = StartCoroutine(ShowPages(text.Split('\n')));
 	}
 
 	public void Stop(bool instant)
 	{
-		throw new NotImplementedException("gap");
+		if (running != null)
+		{
+			StopCoroutine(running);
+			running = null;
+		}
+		isPlaying = false;
+		activeDialoguePresent = false;
+		speakerText.text = "";
+		dialogueText.text = "";
+		gameObject.SetActive(false);
 	}
 
 	public RDInk Freeze(PlayStyleChange freezeType, PlayStyleChange unfreezeType)
 	{
-		throw new NotImplementedException("gap");
+		activeDialoguePresent = true;
+		return this;
 	}
 
 	public RDInk Prolong(int bars)
@@ -76,7 +105,7 @@ public class RDInk : MonoBehaviour
 
 	public void SetType(RDInkType type)
 	{
-		throw new NotImplementedException("gap");
+		this.type = type;
 	}
 
 	public void SetPanelAnchor(float y)
@@ -86,16 +115,35 @@ public class RDInk : MonoBehaviour
 
 	public void SetPanelRoom(int room)
 	{
-		throw new NotImplementedException("gap");
+		panelRoom = room;
 	}
 
 	public void SetPanelSide(PanelSide side)
 	{
-		throw new NotImplementedException("gap");
+		panelSide = side;
 	}
 
 	public void SetPortraitSide(PortraitSide side)
 	{
-		throw new NotImplementedException("gap");
+		portraitSide = side;
+	}
+
+	/// <summary>
+	/// Each line is a page, "Speaker: text" or only text; the dialogue ends after the last page.
+	/// </summary>
+	IEnumerator ShowPages(string[] pages)
+	{
+		isPlaying = true;
+		foreach (string page in pages)
+		{
+			int colon = page.IndexOf(':');
+			speakerText.text = colon > 0 ? page.Substring(0, colon).Trim() : "";
+			dialogueText.text = colon > 0 ? page.Substring(colon + 1).Trim() : page.Trim();
+			Debug.Log($"Dialogue ({panelSide} panel, portrait {portraitSide}): {speakerText.text}: {dialogueText.text}");
+			yield return new WaitForSeconds(PageTime + dialogueText.text.Length * CharacterTime);
+		}
+		running = null;
+		Stop(true);
+		Debug.Log("Dialogue ended");
 	}
 }

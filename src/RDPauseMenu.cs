@@ -120,7 +120,8 @@ public class RDPauseMenu : MonoBehaviour
 
 	public void GoToScene(string sceneName)
 	{
-		throw new NotImplementedException("gap");
+		goingToScene = true;
+		scnBase.GoToScene(sceneName);
 	}
 
 	private void Update()

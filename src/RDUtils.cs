@@ -143,7 +143,7 @@ public static class RDUtils
 
 	public static Color WithBrightness(this Color color, float brightness, bool additive = false)
 	{
-		throw new NotImplementedException("gap");
+		return new Color(color.r * brightness, color.g * brightness, color.b * brightness, additive ? color.a * brightness : color.a);
 	}
 
 	/// <summary>
@@ -195,7 +195,7 @@ public static class RDUtils
 
 	public static GameObject Instantiate(GameObject prefab, string name, bool flag)
 	{
-		throw new NotImplementedException("gap");
+		return Instantiate(prefab, name);
 	}
 
 	public static T Create<T>(string name, bool flag, int room, string containerName) where T : Component
@@ -300,12 +300,12 @@ public static class RDUtils
 
 	public static Vector2 RDFullNativeResolution(this Camera camera)
 	{
-		throw new NotImplementedException("gap");
+		return new Vector2(2f * camera.orthographicSize * camera.aspect, 2f * camera.orthographicSize);
 	}
 
 	public static Vector3 CameraCenterWithZ(Camera camera, float z)
 	{
-		throw new NotImplementedException("gap");
+		return new Vector3(camera.orthographicSize * camera.aspect, camera.orthographicSize, z);
 	}
 
 	public static void Shake(Component target, int count = 3, int amount = 2)
@@ -330,17 +330,24 @@ public static class RDUtils
 
 	public static float OverridePanFor2P(Row row, float pan)
 	{
-		throw new NotImplementedException("gap");
+		return OverridePanFor2P(row.GetCurrentPlayer(), pan);
 	}
 
+	/// <summary>
+	/// In two-player mode a sound keeps its pan's size on its player's side: P1 left, P2 right.
+	/// </summary>
 	public static float OverridePanFor2P(RDPlayer player, float pan)
 	{
-		throw new NotImplementedException("gap");
+		if (!GC.twoPlayerMode || player != RDPlayer.P1 && player != RDPlayer.P2)
+		{
+			return pan;
+		}
+		return player == RDPlayer.P1 ? -Math.Abs(pan) : Math.Abs(pan);
 	}
 
 	public static bool IsInAccessibilityScope()
 	{
-		throw new NotImplementedException("gap");
+		return scnGame.instance != null;
 	}
 
 	public static bool IsOBSActive()

@@ -72,9 +72,48 @@ public class RowEntity : InvisibleEntity
 
 	[NonSerialized] public Tween heartScaleTweenY;
 
+	/// <summary>
+	/// Builds a row's objects: the character, the heart, the player box and six beat boxes.
+	/// </summary>
+	public static RowEntity Create(Row row, Character character)
+	{
+		RowEntity ent = new GameObject("Row" + row.id).AddComponent<RowEntity>();
+		ent.row = row;
+		ent.character = Part<scrChar>(ent, "Character");
+		ent.character.character = character;
+		ent.heart = Part<scrHeart>(ent, "Heart");
+		ent.heart.ent = ent;
+		ent.playerBox = Part<scrPlayerbox>(ent, "Playerbox");
+		ent.playerBox.row = row;
+		ent.classicRowController = Part<ClassicRowController>(ent, "Classic");
+		ent.classicRowController.beatboxes = new scrBeatbox[6];
+		for (int i = 0; i < 6; i++)
+		{
+			ent.classicRowController.beatboxes[i] = Part<scrBeatbox>(ent.classicRowController, "Beatbox" + i);
+			ent.classicRowController.beatboxes[i].index = i;
+		}
+		ent.oneshotRowController = Part<OneshotRowController>(ent, "Oneshot");
+		ent.oneshotRowController.waveManager = Part<OneshotWaveManager>(ent.oneshotRowController, "Wave");
+		ent.gameObject.SetActive(false);
+		return ent;
+	}
+
+	private static T Part<T>(Component parent, string name) where T : Component
+	{
+		var go = new GameObject(name);
+		if (typeof(Entity).IsAssignableFrom(typeof(T)))
+		{
+			go.AddComponent<MeshRenderer>().enabled = false;
+		}
+		T part = go.AddComponent<T>();
+		part.transform.SetParent(parent.transform, false);
+		return part;
+	}
+
 	public void Present(bool start)
 	{
-		throw new NotImplementedException("gap");
+		gameObject.SetActive(true);
+		Debug.Log(FormattableString.Invariant($"Row {row.id}: {row.rowType} {character.character} for {row.GetCurrentPlayer()} in room {row.room}"));
 	}
 
 	public void Show(ShowAnimationType animation, bool instant, bool showCharacter)
@@ -84,7 +123,7 @@ public class RowEntity : InvisibleEntity
 
 	public void Hide(bool onlyRow, bool performEffects = true)
 	{
-		throw new NotImplementedException("gap");
+		gameObject.SetActive(false);
 	}
 
 	public void Reposition(int height, bool instant)
@@ -109,17 +148,19 @@ public class RowEntity : InvisibleEntity
 
 	public void CrackAdvance(float weight, bool playSound = true)
 	{
-		throw new NotImplementedException("gap");
+		rowMisses++;
+		heart.SetMisses(rowMisses);
 	}
 
 	public void Heal(float weight)
 	{
-		throw new NotImplementedException("gap");
+		rowMisses = Mathf.Max(0, rowMisses - Mathf.CeilToInt(weight));
+		heart.SetMisses(rowMisses);
 	}
 
 	public void SetRowLength(int length, float duration)
 	{
-		throw new NotImplementedException("gap");
+		row.rowLengthForNarration = length;
 	}
 
 	public void SetEffect(RowEffect effect)
@@ -129,7 +170,11 @@ public class RowEntity : InvisibleEntity
 
 	public void SetMaterial(bool useMaterial, RDShaderProperties shaderProperties)
 	{
-		throw new NotImplementedException("gap");
+		usesOwnShaderData = useMaterial;
+		if (useMaterial)
+		{
+			shaderData = shaderProperties;
+		}
 	}
 
 	public void SetOverrideAdditiveColor(Color color)
@@ -149,11 +194,9 @@ public class RowEntity : InvisibleEntity
 
 	public void TintIfCPU(bool show)
 	{
-		throw new NotImplementedException("gap");
 	}
 
 	public void UpdatePlayerSprites()
 	{
-		throw new NotImplementedException("gap");
 	}
 }

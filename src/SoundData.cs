@@ -117,7 +117,7 @@ public class SoundData
 
 	public void PlayImmediately(string mixerPath)
 	{
-		throw new NotImplementedException("gap");
+		scrConductor.PlayImmediately(conductorFilename, volumePercentage, RDUtils.GetMixerGroup(mixerPath), pitchPercentage, panPercentage);
 	}
 
 	public void Validate()
@@ -127,7 +127,15 @@ public class SoundData
 
 	public void CopyFrom(SoundData other)
 	{
-		throw new NotImplementedException("gap");
+		filename = other.filename;
+		volume = other.volume;
+		pitch = other.pitch;
+		pan = other.pan;
+		offset = other.offset;
+		minPitch = other.minPitch;
+		maxPitch = other.maxPitch;
+		used = other.used;
+		groupSubtype = other.groupSubtype;
 	}
 
 	/// <summary>

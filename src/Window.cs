@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Windows;
 
 public class Window
 {
@@ -15,14 +16,24 @@ public class Window
 
 	public bool shouldRenderUI;
 
+	public OSWindow osWindow;
+
+	public Window(int index)
+	{
+		this.index = index;
+		material = new Material((Shader)null);
+		osWindow = OSWindow.Open("window " + index);
+		osWindow.title = Application.productName;
+	}
+
 	public Vector2Int GetViewSize()
 	{
-		throw new NotImplementedException("gap");
+		return osWindow.size;
 	}
 
 	public Vector2Int GetCenter()
 	{
-		throw new NotImplementedException("gap");
+		return osWindow.position + new Vector2Int(osWindow.size.x / 2, osWindow.size.y / 2);
 	}
 
 	public void ClearRenderTexture()
@@ -32,21 +43,21 @@ public class Window
 
 	public void SetTitle(string title, bool append)
 	{
-		throw new NotImplementedException("gap");
+		osWindow.title = append ? osWindow.title + title : title;
 	}
 
 	public void ResetTitle()
 	{
-		throw new NotImplementedException("gap");
+		osWindow.title = Application.productName;
 	}
 
 	public void SetTransparent(bool transparent)
 	{
-		throw new NotImplementedException("gap");
+		osWindow.transparent = transparent;
 	}
 
 	public void SetFrameless(bool frameless)
 	{
-		throw new NotImplementedException("gap");
+		isFrameless = osWindow.frameless = frameless;
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,18 +9,51 @@ public class WindowChoreographer : MonoBehaviour
 
 	public int[] zOrder;
 
+	public void Setup(int windowCount)
+	{
+		zOrder = new int[windowCount];
+		for (int i = 0; i < windowCount; i++)
+		{
+			dancers.Add(new WindowDancer { window = new Window(i) });
+			zOrder[i] = i;
+		}
+		dancers[0].window.shouldRenderUI = true;
+		Update();
+	}
+
+	// The monitor fits a window at twice the base scale, so the largest window a level can ask for stays on screen.
 	public int GetWindowScaleForDancing()
 	{
-		throw new NotImplementedException("gap");
+		Vector2Int monitor = PlatformHelper.instance.WindowDanceResolution;
+		return Mathf.Max(1, Mathf.Min(monitor.x / (scrVfxControl.CanvasWidth * 2), monitor.y / (scrVfxControl.CanvasHeight * 2)));
 	}
 
 	public void Cancel()
 	{
-		throw new NotImplementedException("gap");
+		foreach (WindowDancer dancer in dancers)
+		{
+			Destroy(dancer.window.osWindow.gameObject);
+		}
+		dancers.Clear();
+		scnGame.instance.windowDancing = false;
 	}
 
 	public void SetWindowContentToRoom(int window, int room)
 	{
-		throw new NotImplementedException("gap");
+		dancers[window].roomIndex = room;
+	}
+
+	// The first window of zOrder is on top: it gets the highest order.
+	private void Update()
+	{
+		for (int i = 0; i < zOrder?.Length; i++)
+		{
+			if (zOrder[i] < dancers.Count)
+				dancers[zOrder[i]].window.osWindow.order = zOrder.Length - i;
+		}
+		foreach (WindowDancer dancer in dancers)
+		{
+			dancer.UpdatePreset();
+		}
 	}
 }

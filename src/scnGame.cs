@@ -75,6 +75,8 @@ public class scnGame : scnBase
 
 	public Rankscreen rankscreen;
 
+	public RDPauseMenu pauseMenu;
+
 	public LEDSign statusText;
 
 	public WindowChoreographer windowChoreographer;
@@ -159,7 +161,7 @@ public class scnGame : scnBase
 
 	public static float GetHitMargin(RDPlayer player)
 	{
-		throw new NotImplementedException("gap");
+		return GC.GAME_MARGIN_HIT * (instance?.currentLevel?.hitMarginMultiplier ?? 1f);
 	}
 
 	private new void Awake()
@@ -170,6 +172,11 @@ public class scnGame : scnBase
 	private new void Start()
 	{
 		base.Start();
+		pauseMenu.Initialize();
+		for (int i = 0; i < rooms.Length; i++)
+		{
+			rooms[i].Setup(i, true);
+		}
 		StartCoroutine(LoadLevel());
 	}
 
@@ -186,6 +193,22 @@ public class scnGame : scnBase
 			{
 				yield break;
 			}
+		}
+		rows = new Row[currentLevel.data?.rows.Count ?? 0];
+		for (int i = 0; i < rows.Length; i++)
+		{
+			rows[i] = new Row(i);
+		}
+		rowsHitOffsets = new List<HitInfo>[0];
+		if (currentLevel.data?.usesWindowDance == true)
+		{
+			windowChoreographer.Setup(currentLevel.data.windowCount);
+			windowDancing = true;
+		}
+		else
+		{
+			Destroy(windowChoreographer.gameObject);
+			windowChoreographer = null;
 		}
 		yield return currentLevel.LoadCustomAssets();
 		yield return currentLevel.LoadBigAssets();
@@ -219,6 +242,11 @@ public class scnGame : scnBase
 		if (RDInput.cancelPress)
 		{
 			TogglePauseGame();
+		}
+		if (debugSettings.Debug && Input.GetKeyDown(KeyCode.RightControl))
+		{
+			debugSettings.Auto = !debugSettings.Auto;
+			Debug.Log("Auto " + debugSettings.Auto);
 		}
 		if (!paused)
 		{
@@ -259,7 +287,29 @@ public class scnGame : scnBase
 
 	public void MakeRow(RowType rowType, int row, float rowLength, Character character, RDPlayer player = RDPlayer.P1, RDPlayer player2 = RDPlayer.P1, int rowToMimic = -1, bool mimicsRow = false, int room = 0, bool start = true, SoundData sound = null, string customCharacterName = null, bool flag = false)
 	{
-		throw new NotImplementedException("gap");
+		if (row >= rows.Length)
+		{
+			Array.Resize(ref rows, row + 1);
+		}
+		Row r = rows[row] ??= new Row(row);
+		r.rowType = rowType;
+		r.room = room;
+		r.singleplayer = r.singleplayerToChangeInto = player;
+		r.multiplayer = r.multiplayerToChangeInto = player2;
+		if (sound != null)
+		{
+			r.SetPulseSounds(sound);
+		}
+		r.ent = RowEntity.Create(r, character);
+		if (mimicsRow && rowToMimic >= 0)
+		{
+			currentLevel.SetShadowRow(row, rowToMimic);
+		}
+		rowsHitOffsets = new List<HitInfo>[rows.Length];
+		for (int i = 0; i < rows.Length; i++)
+		{
+			rowsHitOffsets[i] = new List<HitInfo>();
+		}
 	}
 
 	public void DeleteRow(int row, float time = 0f, bool effects = true, bool flag = false)
@@ -269,7 +319,10 @@ public class scnGame : scnBase
 
 	public void RepositionRowsAndStrips(bool instant = true)
 	{
-		throw new NotImplementedException("gap");
+		foreach (RDRoom room in rooms)
+		{
+			room.RepositionRowsAndStrips(instant);
+		}
 	}
 
 	public void ReviveDeadRows()
@@ -279,17 +332,38 @@ public class scnGame : scnBase
 
 	public void ChangeRowPlayers(bool onePlayerMode, RDPlayer[] players, float beat, int flag, bool flashingOnBeat, bool warningFlashes, Character[] cpuMarkers)
 	{
-		throw new NotImplementedException("gap");
+		ChangeRowPlayersImmediately(onePlayerMode, players, beat, flag, flashingOnBeat, warningFlashes, cpuMarkers);
 	}
 
 	public void ChangeRowPlayers(bool onePlayerMode, RDPlayer[] players, bool flag, int flag2, bool flashingOnBeat, float beat, bool warningFlashes, Character[] cpuMarkers)
 	{
-		throw new NotImplementedException("gap");
+		ChangeRowPlayersImmediately(onePlayerMode, players, beat, flag2, flashingOnBeat, warningFlashes, cpuMarkers);
 	}
 
 	public void ChangeRowPlayersImmediately(bool onePlayerMode, RDPlayer[] players, float beat, int flag, bool flashingOnBeat, bool warningFlashes, Character[] cpuMarkers)
 	{
-		throw new NotImplementedException("gap");
+		for (int i = 0; i < rows.Length && i < players.Length; i++)
+		{
+			Row row = rows[i];
+			if (row?.ent == null || players[i] == RDPlayer.NoChange)
+			{
+				continue;
+			}
+			if (onePlayerMode)
+			{
+				row.singleplayerToChangeInto = players[i];
+			}
+			else
+			{
+				row.multiplayerToChangeInto = players[i];
+			}
+			if (cpuMarkers != null && i < cpuMarkers.Length)
+			{
+				row.cpuCharacterToChangeInto = cpuMarkers[i];
+			}
+			row.RefreshRowPlayersScrub();
+			Debug.Log($"Row {i} is played by {row.GetCurrentPlayer()}");
+		}
 	}
 
 	public void EnsureSwitchPlayersState()
@@ -304,22 +378,53 @@ public class scnGame : scnBase
 
 	public void AddBeat(int rowID, float startBeat, float tick = 999f, SwingBeatType beatType = SwingBeatType.Normal, float customSwing = 0f, float holdTime = 0f, int length = 7, SoundData sound = null)
 	{
-		throw new NotImplementedException("gap");
+		Row row = rows[rowID];
+		if (tick == 999f)
+		{
+			tick = row.tick;
+		}
+		string skips = Row.StringFromShowBeats(row.show);
+		NewBeat<Beat>(rowID, FormattableString.Invariant($"bar {conductor.barNumberUpdateOnBar} beat {startBeat + 1f:0.##}{(skips.Contains('x') ? " (" + skips + ")" : "")}"), conductor.SongTime(startBeat + tick * (length - 1), true), conductor.SongTime(startBeat + tick * (length - 1) + holdTime, true));
+	}
+
+	private T NewBeat<T>(int rowID, string label, double inputTime, double releaseTime) where T : Beat
+	{
+		T beat = new GameObject("Beat").AddComponent<T>();
+		beat.rowID = rowID;
+		beat.label = label;
+		beat.inputTime = inputTime;
+		beat.releaseTime = releaseTime;
+		beat.hasHeldPulses = releaseTime > inputTime;
+		beat.RefreshMistakeWeight();
+		beats.Add(beat);
+		return beat;
 	}
 
 	public void AddBeatHold(int rowID, float startBeat, float tick, float hold, int length, SoundData sound)
 	{
-		throw new NotImplementedException("gap");
+		AddBeat(rowID, startBeat, tick, SwingBeatType.Normal, 0f, hold, length, sound);
 	}
 
 	public Beat AddBeatFreeFlex(int rowID, int[] pulseIndexes, float[] beats, float[] releaseBeats)
 	{
-		throw new NotImplementedException("gap");
+		for (int i = 0; i < pulseIndexes.Length && pulseIndexes[i] >= 0; i++)
+		{
+			if (pulseIndexes[i] == 7)
+			{
+				Beat beat = NewBeat<Beat>(rowID, FormattableString.Invariant($"free-time bar {conductor.barNumber} pulse 7"), conductor.startOfNextBar + beats[i], conductor.startOfNextBar + releaseBeats[i]);
+				beat.marginMultiplier = GC.GAME_MARGIN_FREETIMEBEAT_MULTIPLIER;
+				return beat;
+			}
+		}
+		return null;
 	}
 
 	public BeatOneshot AddBeatOneshot(int rowID, float startBeat, float tick, OneshotPulseType pulseType, string customHitSound, float delay, float delayBeatOffset, float visualFreezeBeatOverride, int subdivCount, int subdivIndex, bool isBurnshot, float holdDuration, float holdCueOffset)
 	{
-		throw new NotImplementedException("gap");
+		float hit = startBeat + delayBeatOffset + tick + delay;
+		string kind = isBurnshot ? "burnshot" : delay > 0f ? "freezeshot" : "oneshot";
+		string subdiv = subdivCount > 1 ? $" {subdivIndex + 1}/{subdivCount}" : "";
+		return NewBeat<BeatOneshot>(rowID, FormattableString.Invariant($"{kind}{subdiv} bar {conductor.barNumberUpdateOnBar} beat {hit + 1f:0.##}"), conductor.SongTime(hit, true), conductor.SongTime(hit + holdDuration, true));
 	}
 
 	public void OnBeat(int id, bool flag = false, SoundData sound = null)
@@ -414,7 +519,7 @@ public class scnGame : scnBase
 
 	public void Restart(bool fromCheckpoint)
 	{
-		throw new NotImplementedException("gap");
+		GoToScene(Scenes.scnGame);
 	}
 
 	public void Quit()
@@ -446,6 +551,14 @@ public class scnGame : scnBase
 				song.UnPause();
 			}
 		}
+		if (paused)
+		{
+			pauseMenu.Show();
+		}
+		else
+		{
+			pauseMenu.Hide();
+		}
 	}
 
 	public void SetGameState(GameState state, float delay)
@@ -460,7 +573,7 @@ public class scnGame : scnBase
 
 	public void SetVisualSpeed(float speed)
 	{
-		throw new NotImplementedException("gap");
+		visualSpeed = speed;
 	}
 
 	public void MoveWorldSpaceToRoom(int room)

@@ -13,13 +13,17 @@ public class scrBeatbox : MonoBehaviour
 		throw new NotImplementedException("gap");
 	}
 
+	public bool skipped;
+
+	public bool synco;
+
 	public void SetBeatSkip(bool enable)
 	{
-		throw new NotImplementedException("gap");
+		skipped = !enable;
 	}
 
 	public void SetSynco(bool synco)
 	{
-		throw new NotImplementedException("gap");
+		this.synco = synco;
 	}
 }

@@ -216,7 +216,7 @@ public class scrConductor : MonoBehaviour
 	/// <summary>
 	/// A level's own file first, else the game's clip in the folder.
 	/// </summary>
-	private AudioClip FindClip(string sound, string folder)
+	private static AudioClip FindClip(string sound, string folder)
 	{
 		LevelBase level = (scnBase.instance as scnGame)?.currentLevel;
 		if (level != null && level.preparedAudioClips.TryGetValue(sound, out AudioClip clip))
@@ -245,11 +245,9 @@ public class scrConductor : MonoBehaviour
 
 	public static AudioSource PlayImmediately(string sound, float volume = 1f, AudioMixerGroup mixerGroup = null, float pitch = 1f, float pan = 0f, bool flag = false, bool flag2 = false, bool flag3 = false)
 	{
-		AudioClip clip = Singleton<AudioManager>.Instance.FindOrLoadAudioClip(GC.InternalSoundEffectsFolder + sound);
-		AudioSource source = AudioManager.PlayExternal(clip, AudioSettings.dspTime, volume, false, mixerGroup);
+		AudioClip clip = FindClip(sound, GC.InternalSoundEffectsFolder);
+		AudioSource source = AudioManager.PlayExternal(clip, AudioSettings.dspTime, volume, false, mixerGroup, pitch, pan);
 		source.name = sound;
-		source.pitch = pitch;
-		source.panStereo = pan;
 		return source;
 	}
 
@@ -265,7 +263,8 @@ public class scrConductor : MonoBehaviour
 
 	public static void PlayFeedback(GameSoundType soundType, float volume, AudioMixerGroup mixerGroup)
 	{
-		throw new NotImplementedException("gap");
+		RDLevelEditor.RDGameSoundData sound = RDGameSounds.Get(soundType);
+		PlayImmediately(sound.filename, sound.volume * volume, mixerGroup, sound.maxPitch, sound.pan);
 	}
 
 	/// <summary>

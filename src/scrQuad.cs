@@ -1,4 +1,3 @@
-using System;
 using DG.Tweening;
 using UnityEngine;
 
@@ -29,31 +28,39 @@ public class scrQuad : MonoBehaviour
 
 	public void Flash(float duration, float startAlpha = 1f)
 	{
-		throw new NotImplementedException("gap");
+		sprite.DOKill();
+		alpha = startAlpha;
+		sprite.DOFade(0f, duration);
 	}
 
 	public void ReverseFlash(float duration, float endAlpha = 1f)
 	{
-		throw new NotImplementedException("gap");
+		sprite.DOKill();
+		alpha = 0f;
+		sprite.DOFade(endAlpha, duration);
 	}
 
 	public Tween TweenColorFromTo(Color from, Color to, float duration, Ease ease)
 	{
-		throw new NotImplementedException("gap");
+		sprite.DOKill();
+		sprite.color = from;
+		return sprite.DOColor(to, duration).SetEase(ease);
 	}
 
 	public void SetSquare(float left, float bottom, float right, float top, int depth)
 	{
-		throw new NotImplementedException("gap");
+		sprite.scale = new Vector3(right - left, top - bottom, 1f);
+		transform.localPosition = new Vector3((left + right) * 0.5f, (bottom + top) * 0.5f, transform.localPosition.z);
 	}
 
 	public void SetSquareCenter(float x, float y, float width, float height, int depth)
 	{
-		throw new NotImplementedException("gap");
+		SetSquare(x - width * 0.5f, y - height * 0.5f, x + width * 0.5f, y + height * 0.5f, depth);
 	}
 
 	public void SetSquareGlobal(float left, float bottom, float right, float top)
 	{
-		throw new NotImplementedException("gap");
+		sprite.scale = new Vector3(right - left, top - bottom, 1f);
+		transform.position = new Vector3((left + right) * 0.5f, (bottom + top) * 0.5f, transform.position.z);
 	}
 }

@@ -14,7 +14,15 @@ namespace RDLevelEditor
 
 		public float? Unbox(LevelBase level)
 		{
-			throw new NotImplementedException("gap");
+			if (string.IsNullOrEmpty(exp))
+			{
+				return null;
+			}
+			if (float.TryParse(exp, NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
+			{
+				return value;
+			}
+			return Convert.ToSingle(level.EvalStringWithVariables(exp), CultureInfo.InvariantCulture);
 		}
 
 		public static explicit operator bool(FloatExpression e) => !string.IsNullOrEmpty(e.exp);

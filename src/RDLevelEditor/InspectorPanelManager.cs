@@ -6,6 +6,7 @@ namespace RDLevelEditor
 	public class InspectorPanelManager : MonoBehaviour
 	{
 		public GameObject[] eventListPanels;
+		public GameObject blankPanel;
 
 		public T Get<T>() where T : InspectorPanel
 		{
@@ -17,9 +18,12 @@ namespace RDLevelEditor
 			throw new NotImplementedException("gap");
 		}
 
+		/// <summary>
+		/// The blank panel shows while nothing is selected.
+		/// </summary>
 		public void UpdateBlankPanel(bool force = false)
 		{
-			throw new NotImplementedException("gap");
+			blankPanel.SetActive(scnEditor.instance.selectedControl == null);
 		}
 	}
 }

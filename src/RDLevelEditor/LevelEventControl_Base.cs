@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,6 +11,8 @@ namespace RDLevelEditor
 		public LevelEvent_Base levelEvent;
 		public TabSection tabSection;
 		public Image image;
+		public GameObject border;
+		public RectTransform durationBar;
 		public Sprite iconSprite;
 		public Sprite secondaryIconSprite;
 		public Color initialColor;
@@ -28,26 +31,69 @@ namespace RDLevelEditor
 		public int cellWidth => timeline.cellWidth;
 		public float cellHeight => timeline.cellHeight;
 
-		public List<LevelEventControl_Base> container => throw new NotImplementedException("gap");
+		/// <summary>
+		/// The editor's list of controls this control belongs to: its tab's, its row's or its sprite's.
+		/// </summary>
+		public List<LevelEventControl_Base> container
+		{
+			get
+			{
+				switch (tab)
+				{
+					case Tab.Song:
+						return editor.eventControls_sounds;
+					case Tab.Rows:
+						return editor.eventControls_rows[levelEvent.row];
+					case Tab.Rooms:
+						return editor.eventControls_rooms;
+					case Tab.Windows:
+						return editor.eventControls_windows;
+					case Tab.Sprites:
+						int index = levelEvent.type == LevelEventType.MakeSprite ? levelEvent.row : editor.spritesData.FindIndex(s => s.spriteId == levelEvent.target);
+						return editor.eventControls_sprites[index];
+					default:
+						return editor.eventControls_actions;
+				}
+			}
+		}
 
 		public void UpdateUI()
 		{
 			UpdateUIInternal();
 		}
 
+		/// <summary>
+		/// Names the control after its event; on the Rows and Sprites tabs the event's lane is its row's or sprite's place in its room.
+		/// </summary>
 		public virtual void UpdateUIInternal()
 		{
-			throw new NotImplementedException("gap");
+			gameObject.name = levelEvent.name;
+			if (tab == Tab.Rows)
+			{
+				levelEvent.y = editor.RowOrderInItsRoom(editor.rowsData[levelEvent.row]);
+			}
+			else if (tab == Tab.Sprites)
+			{
+				LevelEvent_MakeSprite sprite = editor.spritesData.Find(s => s.spriteId == levelEvent.target);
+				if (sprite != null)
+				{
+					levelEvent.y = editor.spritesData.Where(s => s.room == sprite.room).ToList().IndexOf(sprite);
+				}
+			}
+			visualRowIndex = levelEvent.y;
+			gameObject.SetActive(visible);
 		}
 
 		public virtual void ShowAsSelected(bool notBeingActuallySelected = false)
 		{
-			throw new NotImplementedException("gap");
+			ShowBorders(true);
+			UpdateDurationBar(true);
 		}
 
 		public virtual void ShowAsDeselected()
 		{
-			throw new NotImplementedException("gap");
+			ShowBorders(false);
+			UpdateDurationBar(false);
 		}
 
 		public virtual void OnDoubleClick()
@@ -61,22 +107,29 @@ namespace RDLevelEditor
 
 		public void ShowBorders(bool show)
 		{
-			throw new NotImplementedException("gap");
+			border.SetActive(show);
 		}
 
+		/// <summary>
+		/// An event with a duration shows a bar as long as its duration in beats while selected.
+		/// </summary>
 		public void UpdateDurationBar(bool selected)
 		{
-			throw new NotImplementedException("gap");
+			object duration = levelEvent.GetType().GetProperty("duration")?.GetValue(levelEvent);
+			float beats = duration is float f ? f : 0f;
+			durationBar.gameObject.SetActive(selected && beats > 0f);
+			durationBar.sizeDelta = new Vector2(beats * cellWidth, cellHeight);
 		}
 
 		public void SetPosWithSpriteTarget()
 		{
-			throw new NotImplementedException("gap");
+			RectTransform rect = GetComponent<RectTransform>();
+			rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, timeline.GetPosYFromRowIndex(visualRowIndex));
 		}
 
 		public Sprite GetIconFromName(string name)
 		{
-			throw new NotImplementedException("gap");
+			return Resources.Load<Sprite>("LevelEditor/Icons/" + name);
 		}
 	}
 }

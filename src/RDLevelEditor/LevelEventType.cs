@@ -25,6 +25,7 @@ namespace RDLevelEditor
 		MakeRow,
 		Move,
 		MoveCamera,
+		MoveRoom,
 		MoveRow,
 		NarrateRowInfo,
 		NewWindowDance,

@@ -63,12 +63,12 @@ namespace RDLevelEditor
 		}
 
 		/// <summary>
-		/// The order of the event's class plus its own offset; lower runs first among events on the same beat.
+		/// Place in time (bar, then beat to a 48th), then the order of the event's class plus its own offset.
 		/// </summary>
-		public int sortOrder => ((LevelEventInfoAttribute)Attribute.GetCustomAttribute(GetType(), typeof(LevelEventInfoAttribute))).order + sortOrderOffset;
+		public int sortOrder => (bar * 4096 + (int)Math.Round(beat * 48f)) * 128 + ((LevelEventInfoAttribute)Attribute.GetCustomAttribute(GetType(), typeof(LevelEventInfoAttribute))).order + sortOrderOffset;
 		public bool usesPrepare => GetType().GetMethod(nameof(Prepare)).DeclaringType != typeof(LevelEvent_Base);
 		public bool usesWindowDance => this is LevelEvent_NewWindowDance or LevelEvent_WindowResize or LevelEvent_SetWindowContent or LevelEvent_RenameWindow or LevelEvent_HideWindow or LevelEvent_ReorderWindows or LevelEvent_SetMainWindow or LevelEvent_DesktopColor;
-		public Tab defaultTab => throw new NotImplementedException("gap");
+		public Tab defaultTab => RDEditorConstants.levelEventTabs.First(t => t.Value.Contains(type)).Key;
 		public InspectorPanel inspectorPanel => throw new NotImplementedException("gap");
 
 		public virtual bool hasTaggedSpecialMethod => false;
@@ -79,7 +79,6 @@ namespace RDLevelEditor
 
 		public virtual void OnCreate()
 		{
-			throw new NotImplementedException("gap");
 		}
 
 		public virtual void OnDelete()
@@ -151,6 +150,8 @@ namespace RDLevelEditor
 		public virtual void Decode(Dictionary<string, object> dict)
 		{
 			Init();
+			if (RDEditorConstants.levelEventTabs != null && RDEditorConstants.levelEventTabs.Any(t => t.Value.Contains(type)))
+				tab = defaultTab;
 			object value;
 			if (dict.TryGetValue("bar", out value))
 				bar = Convert.ToInt32(value);

@@ -44,7 +44,7 @@ public class LevelEvent_Flash : LevelEvent_Base, IDurationHaver
         {
             RunOnBeat(() =>
             {
-                vfx.Flash(room, seconds);
+                vfx.Flash(room, time: seconds);
             });
         }
     }

@@ -154,8 +154,37 @@ namespace RDLevelEditor
 		}
 
 		public static T[] GetAllValuesFromEnum<T>() where T : struct, Enum => throw new NotImplementedException("gap");
-		public static string[] GetParameters(string methodArgs) => throw new NotImplementedException("gap");
-		public static bool ControlIsPressed() => throw new NotImplementedException("gap");
+		/// <summary>
+		/// Splits "(a, b(c, d), "e,f")" at its top-level commas; null when the brackets hold nothing.
+		/// </summary>
+		public static string[] GetParameters(string methodArgs)
+		{
+			string inner = methodArgs.Trim();
+			inner = inner.Substring(1, inner.LastIndexOf(')') - 1);
+			if (inner.Trim().Length == 0)
+				return null;
+			var args = new List<string>();
+			int depth = 0, start = 0;
+			bool quoted = false;
+			for (int i = 0; i < inner.Length; i++)
+			{
+				char c = inner[i];
+				if (c == '"')
+					quoted = !quoted;
+				else if (!quoted && c == '(')
+					depth++;
+				else if (!quoted && c == ')')
+					depth--;
+				else if (!quoted && depth == 0 && c == ',')
+				{
+					args.Add(inner.Substring(start, i - start));
+					start = i + 1;
+				}
+			}
+			args.Add(inner.Substring(start));
+			return args.ToArray();
+		}
+		public static bool ControlIsPressed() => UnityEngine.Input.GetKey(UnityEngine.KeyCode.LeftControl) || UnityEngine.Input.GetKey(UnityEngine.KeyCode.RightControl) || UnityEngine.Input.GetKey(UnityEngine.KeyCode.LeftCommand) || UnityEngine.Input.GetKey(UnityEngine.KeyCode.RightCommand);
 		public static void AskUserToSaveLevel(string message) => throw new NotImplementedException("gap");
 		public static string GetCurrentLevelFolderPath() => System.IO.Path.GetDirectoryName(scnGame.currentLevelPath);
 		public static string ShowFileSelectorForAudio(string title, long maxFileSize = -1L, bool enforceSimfileWhitelist = true) => throw new NotImplementedException("gap");
@@ -188,8 +217,26 @@ namespace RDLevelEditor
 			return LevelEvent_Base.level != null && LevelEvent_Base.level.preparedAudioClips.TryGetValue(filename, out AudioClip clip) && clip != null ? RDAudioLoadType.SuccessExternalClipLoaded : RDAudioLoadType.New;
 		}
 		public static bool SoundTypeIsGroup(GameSoundType soundType) => throw new NotImplementedException("gap");
-		public static Texture2D LoadLevelTexture(LevelSource source, string filename, string subfolder = "", bool fromCustomCharactersFolder = false, bool optional = false) => throw new NotImplementedException("gap");
-		public static string LoadLevelText(LevelSource source, string filename, string subfolder, bool fromCustomCharactersFolder) => throw new NotImplementedException("gap");
+		/// <summary>
+		/// A PNG of the level's folder (or its subfolder), null when it is not there.
+		/// </summary>
+		public static Texture2D LoadLevelTexture(LevelSource source, string filename, string subfolder = "", bool fromCustomCharactersFolder = false, bool optional = false)
+		{
+			string path = LevelFilePath(filename, subfolder, fromCustomCharactersFolder);
+			if (!System.IO.File.Exists(path))
+			{
+				return null;
+			}
+			var texture = new Texture2D(2, 2);
+			texture.LoadImage(System.IO.File.ReadAllBytes(path));
+			return texture;
+		}
+		public static string LoadLevelText(LevelSource source, string filename, string subfolder, bool fromCustomCharactersFolder)
+		{
+			string path = LevelFilePath(filename, subfolder, fromCustomCharactersFolder);
+			return System.IO.File.Exists(path) ? System.IO.File.ReadAllText(path) : null;
+		}
+		static string LevelFilePath(string filename, string subfolder, bool fromCustomCharactersFolder) => System.IO.Path.Combine(fromCustomCharactersFolder ? LevelValidation.CustomCharactersPath : GetCurrentLevelFolderPath() ?? "", subfolder ?? "", filename);
 		public static Texture2D GetCustomTextureWithName(string name) => throw new NotImplementedException("gap");
 		public static bool InitializeCustomCharacterFromPath(string jsonPath, bool placeFilesInSubFolder, bool fromCustomCharactersFolder, bool showErrors) => throw new NotImplementedException("gap");
 		public static List<string> AnimationClipNamesFromCustomCharacterName(string customCharacterName, string subfolder) => throw new NotImplementedException("gap");

@@ -11,7 +11,7 @@ namespace RDLevelEditor
 
 		public void ShowAllEvents()
 		{
-			throw new NotImplementedException("gap");
+			lastSelectedEventsNumber = events.Count;
 		}
 	}
 }

@@ -3,36 +3,68 @@ using UnityEngine;
 
 namespace RDLevelEditor
 {
+	/// <summary>
+	/// One tab of the editor: its timeline containers (one to a room on the Rows and Sprites tabs, shown a page at a time) and its default event.
+	/// </summary>
 	public class TabSection : RDEditorBase
 	{
+		public Tab tab;
 		public Color color;
 		public GameObject[] container;
 		public Transform containerTransform;
 		public int pageIndex;
+		public string defaultControlName = "Action";
+		public LevelEventType defaultEventType;
+
+		void Start()
+		{
+			if (editor.currentTab != tab)
+			{
+				Hide(false);
+			}
+		}
 
 		public void Show(bool animate)
 		{
-			throw new NotImplementedException("gap");
+			for (int i = 0; i < container.Length; i++)
+			{
+				container[i].SetActive(container.Length == 1 || i == pageIndex);
+			}
 		}
 
 		public void Hide(bool animate)
 		{
-			throw new NotImplementedException("gap");
+			foreach (GameObject c in container)
+			{
+				c.SetActive(false);
+			}
 		}
 
 		public string DefaultControlName()
 		{
-			throw new NotImplementedException("gap");
+			return defaultControlName;
 		}
 
 		public GameObject GetNewControl()
 		{
-			throw new NotImplementedException("gap");
+			using (new SaveStateScope())
+			{
+				var levelEvent = (LevelEvent_Base)Activator.CreateInstance(Type.GetType("RDLevelEditor.LevelEvent_" + defaultEventType));
+				levelEvent.OnCreate();
+				levelEvent.tab = tab;
+				if (tab == Tab.Sprites)
+				{
+					levelEvent.target = editor.lastUsedSprite;
+				}
+				GameObject go = Instantiate(Resources.Load<GameObject>("LevelEventControl_" + (levelEvent.CustomControlName() ?? DefaultControlName())));
+				go.GetComponent<LevelEventControl_Base>().levelEvent = levelEvent;
+				return go;
+			}
 		}
 
 		public void ShowNothingSelectedPanel()
 		{
-			throw new NotImplementedException("gap");
+			editor.inspectorTitle.text = string.Empty;
 		}
 	}
 }

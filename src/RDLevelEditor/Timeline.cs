@@ -11,6 +11,8 @@ namespace RDLevelEditor
 		public RectTransform scrollviewContent;
 		public Transform scrollbarLinesContainer;
 		public GameObject bookmarkLinePrefab;
+		public GameObject bookmarkPrefab;
+		public Transform bookmarksContainer;
 		public List<tlBookmark> bookmarks = new List<tlBookmark>();
 		public int cellWidth;
 		public float cellHeight;
@@ -20,13 +22,42 @@ namespace RDLevelEditor
 		public bool followPlayhead;
 		public bool mouseIsOnNumbers;
 
-		public Vector2Int cellPointedByMouse => throw new NotImplementedException("gap");
-		public Vector2 MousePositionOnTimeline => throw new NotImplementedException("gap");
-		public bool IsMousePointerCloserToCellOnRight => throw new NotImplementedException("gap");
+		/// <summary>
+		/// The cell under the pointer: x a column from the content's left, y a lane from the top; -1 on the bar numbers above the lanes.
+		/// </summary>
+		public Vector2Int cellPointedByMouse
+		{
+			get
+			{
+				Vector2 pos = MousePositionOnTimeline;
+				return new Vector2Int(Mathf.FloorToInt(pos.x / cellWidth), Mathf.Max(-1, Mathf.FloorToInt(pos.y / cellHeight)));
+			}
+		}
+
+		/// <summary>
+		/// The pointer from the scroll content's top left corner, y growing downwards.
+		/// </summary>
+		public Vector2 MousePositionOnTimeline
+		{
+			get
+			{
+				Vector3 origin = scrollviewContent.position;
+				return new Vector2(Input.mousePosition.x - origin.x, origin.y - Input.mousePosition.y);
+			}
+		}
+
+		public bool IsMousePointerCloserToCellOnRight => MousePositionOnTimeline.x - cellPointedByMouse.x * cellWidth > cellWidth / 2f;
+
+		List<LevelEvent_SetCrotchetsPerBar> cpbEvents => editor.eventControls.Select(c => c.levelEvent).OfType<LevelEvent_SetCrotchetsPerBar>().ToList();
 
 		public static BarAndBeat GetBarAndBeatWithColumn(float column, List<LevelEvent_SetCrotchetsPerBar> cpbEvents)
 		{
-			throw new NotImplementedException("gap");
+			int bar = 1;
+			for (int crotchets; column >= (crotchets = cpbEvents.Where(e => e.bar <= bar).OrderBy(e => e.bar).LastOrDefault()?.crotchetsPerBar ?? LevelBase.DefaultCrotchetsPerBar); bar++)
+			{
+				column -= crotchets;
+			}
+			return new BarAndBeat(bar, column + 1f);
 		}
 
 		/// <summary>
@@ -49,22 +80,26 @@ namespace RDLevelEditor
 
 		public BarAndBeat GetBarAndBeatWithPosX(float posX, List<LevelEvent_SetCrotchetsPerBar> cpbEvents = null, float offset = 0f)
 		{
-			throw new NotImplementedException("gap");
+			return GetBarAndBeatWithColumn(Mathf.Max(0f, posX / cellWidth + offset), cpbEvents ?? this.cpbEvents);
 		}
 
 		public float GetPosXFromBarAndBeat(BarAndBeat barAndBeat, bool clamp = true)
 		{
-			throw new NotImplementedException("gap");
+			return GetColumnFromBarAndBeat(barAndBeat, cpbEvents, clamp) * cellWidth;
 		}
 
 		public float GetPosYFromRowIndex(int rowIndex)
 		{
-			throw new NotImplementedException("gap");
+			return -rowIndex * cellHeight;
 		}
 
+		/// <summary>
+		/// Carries a beat past the bar's end (or before its start) into the next (or previous) bar; bar 0 when it falls before bar 1.
+		/// </summary>
 		public BarAndBeat FixBarAndBeat(BarAndBeat barAndBeat)
 		{
-			throw new NotImplementedException("gap");
+			float column = GetColumnFromBarAndBeat(barAndBeat, cpbEvents, false);
+			return column < 0f ? new BarAndBeat(0, 1f) : GetBarAndBeatWithColumn(column, cpbEvents);
 		}
 
 		public LevelEvent_SetRowXs GetClosestSetBeatModifiersEventWithRow(int row, BarAndBeat barAndBeat)
@@ -72,14 +107,40 @@ namespace RDLevelEditor
 			throw new NotImplementedException("gap");
 		}
 
+		/// <summary>
+		/// Redraws every event control and puts each bookmark's line under it.
+		/// </summary>
 		public void UpdateUI(bool updateRows)
 		{
-			throw new NotImplementedException("gap");
+			foreach (LevelEventControl_Base control in editor.eventControls)
+			{
+				control.UpdateUI();
+			}
+			foreach (tlBookmark bookmark in bookmarks)
+			{
+				bookmark.lineRect.anchoredPosition = new Vector2(bookmark.rt.anchoredPosition.x, 0f);
+			}
+			UpdateMaxUsedY();
 		}
 
+		/// <summary>
+		/// The last lane an event can be made on: the last row or sprite of the page, or one past the lowest event of the tab.
+		/// </summary>
 		public void UpdateMaxUsedY()
 		{
-			throw new NotImplementedException("gap");
+			TabSection section = editor.currentTabSection;
+			switch (section.tab)
+			{
+				case Tab.Rows:
+					usedRowCount = editor.rowsData.Count(r => r.room == section.pageIndex) - 1;
+					break;
+				case Tab.Sprites:
+					usedRowCount = editor.spritesData.Count(s => s.room == section.pageIndex) - 1;
+					break;
+				default:
+					usedRowCount = editor.eventControls.Where(c => c.tab == section.tab).Select(c => c.levelEvent.y + 1).DefaultIfEmpty(0).Max();
+					break;
+			}
 		}
 
 		public void UpdateClassicControlsForRow(int row)
@@ -97,14 +158,23 @@ namespace RDLevelEditor
 			followPlayhead = false;
 		}
 
-		public void AddBookmark(float posX)
+		public tlBookmark AddBookmark(float posX)
 		{
-			throw new NotImplementedException("gap");
+			tlBookmark bookmark = Instantiate(bookmarkPrefab, bookmarksContainer).GetComponent<tlBookmark>();
+			bookmark.rt.anchoredPosition = new Vector2(posX, 0f);
+			bookmark.lineRect.anchoredPosition = new Vector2(posX, 0f);
+			bookmarks.Add(bookmark);
+			return bookmark;
 		}
 
 		public void ClearBookmarks()
 		{
-			throw new NotImplementedException("gap");
+			foreach (tlBookmark bookmark in bookmarks)
+			{
+				bookmark.DestroyLine();
+				Destroy(bookmark.gameObject);
+			}
+			bookmarks.Clear();
 		}
 	}
 }

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using SFB;
 
 namespace RDLevelEditor {
@@ -61,6 +62,7 @@ namespace RDLevelEditor {
 		public List<LevelEventControl_Base> eventControls_rooms = new List<LevelEventControl_Base>();
 		public List<LevelEventControl_Base> eventControls_windows = new List<LevelEventControl_Base>();
 		public List<List<LevelEventControl_Base>> eventControls_sprites = new List<List<LevelEventControl_Base>>();
+		[NonSerialized]
 		public LevelEventControl_Base selectedControl;
 		public List<LevelEventControl_Base> selectedControls = new List<LevelEventControl_Base>();
 
@@ -75,55 +77,231 @@ namespace RDLevelEditor {
 
 		public scnGame game => gameInstance;
 		public bool isPlaying => game != null && game.playing;
+		public GameObject menuDropdown;
+		public List<string> undoStates = new List<string>();
+		public float backupInterval = 60f;
+		LevelEventControl_Base hoveredControl;
 
-		public void LevelEditorPlaySound(string name, string group, float volume = 1f, float pitch = 1f, float pan = 0f)
+		void Awake()
 		{
-			throw new NotImplementedException("gap");
+			instance = this;
+		}
+
+		void Start()
+		{
+			ShowUIAsNewFile();
+		}
+
+		void OnDestroy()
+		{
+			if (instance == this)
+			{
+				instance = null;
+			}
+		}
+
+		void Update()
+		{
+			if (!string.IsNullOrEmpty(openedFilePath) && Time.realtimeSinceStartup - timeSinceLastBackup > backupInterval)
+			{
+				BackupSave();
+				timeSinceLastBackup = Time.realtimeSinceStartup;
+			}
+			if (dialog.gameObject.activeSelf)
+			{
+				return;
+			}
+			bool control = RDEditorUtils.ControlIsPressed();
+			bool shift = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
+			if (control)
+			{
+				if (Input.GetKeyDown(KeyCode.O))
+					OpenFile();
+				else if (Input.GetKeyDown(KeyCode.S) && shift)
+					SaveFileAs();
+				else if (Input.GetKeyDown(KeyCode.S))
+					SaveFile();
+				else if (Input.GetKeyDown(KeyCode.N))
+					NewFile();
+				else if (Input.GetKeyDown(KeyCode.Z))
+					Undo();
+				return;
+			}
+			if (Input.GetKeyDown(KeyCode.Space))
+			{
+				if (isPlaying)
+					StopPlaying();
+				else
+					StartPlaying();
+				return;
+			}
+			if (isPlaying)
+			{
+				return;
+			}
+			if (selectedControl != null && (Input.GetKeyDown(KeyCode.Delete) || Input.GetKeyDown(KeyCode.Backspace)))
+			{
+				DeleteEventControl(selectedControl);
+				return;
+			}
+			if (selectedControl != null)
+			{
+				int dx = Input.GetKeyDown(KeyCode.RightArrow) ? 1 : Input.GetKeyDown(KeyCode.LeftArrow) ? -1 : 0;
+				int dy = Input.GetKeyDown(KeyCode.DownArrow) ? 1 : Input.GetKeyDown(KeyCode.UpArrow) ? -1 : 0;
+				if (dx != 0 || dy != 0)
+				{
+					MoveSelectedControl(dx, dy);
+					return;
+				}
+			}
+			List<RDEditorKeycode> keys = RDEditorConstants.eventKeyCodes[currentTab];
+			for (int i = 0; i < keys.Count; i++)
+			{
+				if (keys[i].key != KeyCode.None && keys[i].shift == shift && Input.GetKeyDown(keys[i].key))
+				{
+					CreateOrChangeEventWithShortcut(RDEditorConstants.levelEventTabs[currentTab][i]);
+					return;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The shortcut of an event type turns the selected event into that type; with nothing selected it adds one at the start bar.
+		/// </summary>
+		void CreateOrChangeEventWithShortcut(LevelEventType type)
+		{
+			if (selectedControl != null)
+			{
+				SetLevelEventControlType(type, true);
+				return;
+			}
+			if (currentTab == Tab.Rows && lastUsedRow >= rowsData.Count || currentTab == Tab.Sprites)
+			{
+				return;
+			}
+			var levelEvent = (LevelEvent_Base)Activator.CreateInstance(Type.GetType("RDLevelEditor.LevelEvent_" + type));
+			levelEvent.OnCreate();
+			levelEvent.barAndBeat = new BarAndBeat(Mathf.Max(startBar, 1), 1f);
+			levelEvent.row = lastUsedRow;
+			LevelEventControl_Base newControl = CreateEventControl(levelEvent, currentTab);
+			newControl.UpdateUI();
+			UpdateTimelineAccordingToLevelEventType(type);
+			SelectEventControl(newControl);
+		}
+
+		void MoveSelectedControl(int beats, int lanes)
+		{
+			using (new SaveStateScope())
+			{
+				LevelEvent_Base levelEvent = selectedControl.levelEvent;
+				BarAndBeat moved = timeline.FixBarAndBeat(new BarAndBeat(levelEvent.bar, levelEvent.beat + beats));
+				if (moved.bar >= 1)
+				{
+					levelEvent.barAndBeat = moved;
+				}
+				if (selectedControl.tab != Tab.Rows)
+				{
+					levelEvent.y = Mathf.Max(0, levelEvent.y + lanes);
+				}
+				selectedControl.UpdateUI();
+				UpdateTimelineAccordingToLevelEventType(levelEvent.type);
+			}
+		}
+
+		public new void LevelEditorPlaySound(string name, string group, float volume = 1f, float pitch = 1f, float pan = 0f)
+		{
+			base.LevelEditorPlaySound(name, group, volume, pitch, pan);
 		}
 
 		public void UpdateUnsavedIndicator(bool changes)
 		{
-			throw new NotImplementedException("gap");
+			hamburgerAsterisk.SetActive(changes);
 		}
 
 		void DecodeData(string data)
 		{
-			throw new NotImplementedException("gap");
+			scnGame.levelToLoadSource = LevelSource.ExternalPath;
+			scnGame.currentLevelPath = openedFilePath;
+			RDLevelData levelData = new RDLevelData(Json.Deserialize(data) as Dictionary<string, object>, false);
+			if (RDLevelData.decodingFailed)
+			{
+				throw new Exception("Level could not be decoded: " + levelData.errorName);
+			}
+			levelSettings = levelData.settings;
+			conditionals = levelData.conditionals;
+			colorPalette = levelData.colorPalette;
+			foreach (LevelEvent_MakeRow row in levelData.rows)
+			{
+				AddNewRow(row);
+			}
+			foreach (LevelEvent_MakeSprite sprite in levelData.sprites)
+			{
+				sprite.tab = Tab.Sprites;
+				spritesData.Add(sprite);
+				eventControls_sprites.Add(new List<LevelEventControl_Base>());
+			}
+			foreach (LevelEvent_Base levelEvent in levelData.levelEvents)
+			{
+				Tab eventTab = levelEvent is LevelEvent_Comment ? levelEvent.tab : levelEvent.defaultTab;
+				CreateEventControl(levelEvent, eventTab, true).UpdateUI();
+			}
+			foreach (BookmarkData bookmark in levelData.bookmarks)
+			{
+				timeline.AddBookmark(timeline.GetPosXFromBarAndBeat(bookmark.barAndBeat)).SetColor(bookmark.colorIndex);
+			}
+			timeline.UpdateUI(true);
 		}
 
 		void CheckIfEditorIsOlderVersion()
 		{
-			throw new NotImplementedException("gap");
+			if (levelSettings.version > RDLevelData.currentVersion)
+			{
+				Debug.LogWarning("The level was made with a newer editor (version " + levelSettings.version + ")");
+			}
 		}
 
 		public void ClearHoveredEventControl()
 		{
-			throw new NotImplementedException("gap");
+			hoveredControl = null;
 		}
 
 		public void ClearStateCache()
 		{
-			throw new NotImplementedException("gap");
+			undoStates.Clear();
 		}
 
 		public void AddNewRow(LevelEvent_MakeRow row)
 		{
-			throw new NotImplementedException("gap");
+			row.tab = Tab.Rows;
+			rowsData.Add(row);
+			eventControls_rows.Add(new List<LevelEventControl_Base>());
 		}
 
 		public int RowOrderInItsRoom(LevelEvent_MakeRow row)
 		{
-			throw new NotImplementedException("gap");
+			return rowsData.Where(r => r.room == row.room).ToList().IndexOf(row);
 		}
 
 		public void DeleteEventControl(LevelEventControl_Base control, bool saveState = true, bool selectNext = true)
 		{
-			throw new NotImplementedException("gap");
+			using (new SaveStateScope(false, !saveState))
+			{
+				control.container.Remove(control);
+				eventControls.Remove(control);
+				selectedControls.Remove(control);
+				if (selectedControl == control)
+				{
+					selectedControl = selectedControls.FirstOrDefault();
+				}
+				control.levelEvent.OnDelete();
+				Destroy(control.gameObject);
+				timeline.UpdateMaxUsedY();
+			}
 		}
 
 		public List<LevelEvent_MakeSprite> currentPageSpritesData
 		{
-			get { throw new NotImplementedException("gap"); }
+			get { return spritesData; }
 		}
 
 		public bool MoveRowVertically(LevelEvent_MakeRow row, VerticalDirection direction)
@@ -133,57 +311,124 @@ namespace RDLevelEditor {
 
 		public void AddEventControlToSelection(LevelEventControl_Base control)
 		{
-			throw new NotImplementedException("gap");
+			if (!selectedControls.Contains(control))
+			{
+				selectedControls.Add(control);
+			}
+			if (selectedControl == null)
+			{
+				selectedControl = control;
+			}
+			control.selected = true;
+			control.ShowAsSelected();
 		}
 
 		public void DeselectAllEventControls()
 		{
-			throw new NotImplementedException("gap");
+			foreach (LevelEventControl_Base control in selectedControls)
+			{
+				if (control != null)
+				{
+					control.selected = false;
+					control.ShowAsDeselected();
+				}
+			}
+			selectedControls.Clear();
+			selectedControl = null;
 		}
 
+		/// <summary>
+		/// Remembers the level as it is before a change, for Undo; any change makes the level unsaved.
+		/// </summary>
 		public void SaveState()
 		{
-			throw new NotImplementedException("gap");
+			string state = EncodeData();
+			if (undoStates.Count == 0 || undoStates[undoStates.Count - 1] != state)
+			{
+				undoStates.Add(state);
+			}
+			theresChangesToSave = true;
+			UpdateUnsavedIndicator(true);
+		}
+
+		public void Undo()
+		{
+			if (undoStates.Count == 0)
+			{
+				return;
+			}
+			string state = undoStates[undoStates.Count - 1];
+			List<string> earlier = undoStates.Take(undoStates.Count - 1).ToList();
+			changingState++;
+			DeleteAllData();
+			DecodeData(state);
+			changingState--;
+			undoStates = earlier;
+			UpdateUnsavedIndicator(EncodeData() != lastSavedData);
+			ReloadGameScene(true, true);
 		}
 
 		public void ScrubToBar(int bar, bool playSound)
 		{
-			throw new NotImplementedException("gap");
+			startBar = Mathf.Max(bar, 1);
+			if (playSound)
+			{
+				LevelEditorPlaySound("sndEditorScrub", "LevelEditorActive");
+			}
 		}
 
 		public void DeleteEventControlsFromList(List<LevelEventControl_Base> controls)
 		{
-			throw new NotImplementedException("gap");
+			using (new SaveStateScope())
+			{
+				foreach (LevelEventControl_Base control in controls)
+				{
+					DeleteEventControl(control, false, false);
+				}
+			}
 		}
 
 		public void SelectEventControl(LevelEventControl_Base control, bool playSound = true)
 		{
-			throw new NotImplementedException("gap");
+			DeselectAllEventControls();
+			AddEventControlToSelection(control);
+			if (playSound)
+			{
+				LevelEditorPlaySound("sndEditorEventSelect", "LevelEditorActive");
+			}
 		}
 
 		public void UpdateTimelineAccordingToLevelEventType(LevelEventType levelEventType)
 		{
-			throw new NotImplementedException("gap");
+			if (levelEventType == LevelEventType.SetCrotchetsPerBar)
+			{
+				timeline.UpdateUI(false);
+			}
+			timeline.UpdateMaxUsedY();
 		}
 
 		public void UpdateUI_AllTabSections()
 		{
-			throw new NotImplementedException("gap");
+			foreach (LevelEventControl_Base control in eventControls)
+			{
+				control.UpdateUI();
+			}
+			timeline.UpdateMaxUsedY();
 		}
 
 		public void HideMenuDropdown()
 		{
-			throw new NotImplementedException("gap");
+			menuDropdown.SetActive(false);
 		}
 
 		string[] OpenFilePanel(string title, string directory, ExtensionFilter[] extensions, bool multiselect)
 		{
-			throw new NotImplementedException("gap");
+			return StandaloneFileBrowser.OpenFilePanel(title, directory, extensions, multiselect);
 		}
 
 		string SaveFilePanel(string title, string directory, string defaultName, string extension)
 		{
-			throw new NotImplementedException("gap");
+			return StandaloneFileBrowser.SaveFilePanel(title, directory, defaultName, extension);
 		}
 
 		IEnumerator OpenLevelPackage(string path)
@@ -191,14 +436,34 @@ namespace RDLevelEditor {
 			throw new NotImplementedException("gap");
 		}
 
+		/// <summary>
+		/// Makes a fresh game scene inside the editor from the level as it is now, ready to play.
+		/// </summary>
 		void ReloadGameScene(bool keepPosition, bool loadingLevel)
 		{
-			throw new NotImplementedException("gap");
+			UnloadGameScene(keepPosition);
+			scnGame.levelToLoadSource = LevelSource.ExternalPath;
+			scnGame.currentLevelPath = openedFilePath;
+			GameObject scene = Instantiate(Resources.Load<GameObject>("scnGame"));
+			scene.name = "scnGame";
+			gameInstance = scene.GetComponent<scnGame>();
+			gameInstance.currentLevel = LevelBase.InstantiateLevelClass(EncodeData());
+			UpdateUI_PlayPauseButton();
 		}
 
 		void UnloadGameScene(bool keepPosition)
 		{
-			throw new NotImplementedException("gap");
+			if (gameInstance != null)
+			{
+				Time.timeScale = 1f;
+				DestroyImmediate(gameInstance.gameObject);
+			}
+			gameInstance = null;
+		}
+
+		public void StopPlaying()
+		{
+			ReloadGameScene(true, false);
 		}
 
 		public void DoSceneChange(Action action)

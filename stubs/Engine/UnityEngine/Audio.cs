@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.AudioSource, AudioClip, AudioSettings and AudioListener: silent, with play positions following the simulated clock.
+// Stand-in for UnityEngine.AudioSource, AudioClip, AudioSettings and AudioListener: silent, with play positions following the simulated clock; each play is logged and recorded in AudioSource.played.
 using System;
+using System.Collections.Generic;
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -22,6 +23,9 @@ namespace UnityEngine
 		double startDsp;
 		double endDsp = double.MaxValue;
 		float offset;
+
+		public static readonly List<AudioSource> played = new List<AudioSource>();
+		public double scheduledTime => startDsp;
 
 		static double Now => AudioSettings.dspTime;
 		float Length => clip != null ? clip.length : 0f;
@@ -58,6 +62,8 @@ namespace UnityEngine
 			paused = false;
 			startDsp = at;
 			endDsp = double.MaxValue;
+			played.Add(this);
+			Debug.Log(FormattableString.Invariant($"Audio: {(clip != null ? clip.name : name)} at {at:0.###} s, volume {volume:0.##}, pitch {pitch:0.##}, pan {panStereo:0.##}{(outputAudioMixerGroup != null ? ", group " + outputAudioMixerGroup.name : "")}"));
 		}
 
 		public void Play() => Begin(Now);

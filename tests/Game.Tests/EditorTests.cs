@@ -1,0 +1,197 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using RDLevelEditor;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class EditorTests
+	{
+		static readonly string ExampleLevel = Example();
+
+		static string Example([CallerFilePath] string here = "") => Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", "examples", "level", "level.rdlevel"));
+
+		static string dir;
+		static scnEditor editor => scnEditor.instance;
+
+		// A fresh UserData folder and a level folder holding the example level, its song and its sprite image.
+		static string Boot()
+		{
+			dir = Path.Combine(Path.GetTempPath(), "editor-tests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(dir, "UserData"));
+			Directory.CreateDirectory(Path.Combine(dir, "level"));
+			Directory.SetCurrentDirectory(dir);
+			string level = Path.Combine(dir, "level", "level.rdlevel");
+			File.Copy(ExampleLevel, level);
+			File.WriteAllText(Path.Combine(dir, "level", "song.ogg"), "OggS");
+			File.WriteAllText(Path.Combine(dir, "level", "lamp.png"), "png");
+			File.WriteAllText(Path.Combine(dir, "level", "notes.txt"), "not used by the level");
+			Persistence.Load();
+			EngineWorld.Reset();
+			EngineWorld.sceneBuilt = go => typeof(Player.SceneSetup).GetMethod(go.name)?.Invoke(null, new object[] { go });
+			EngineWorld.RunStartupMethods("scnEditor");
+			EngineWorld.RunFor(0.1f);
+			return level;
+		}
+
+		static void Open(string path)
+		{
+			FileDialogAnswers.openPath = path;
+			editor.OpenFile();
+			EngineWorld.RunFor(0.1f);
+		}
+
+		static void ClickDialogOption(int option)
+		{
+			Assert.True(editor.dialog.gameObject.activeSelf);
+			editor.dialog.buttonsContainer.GetChild(option).GetComponent<Button>().onClick.Invoke();
+			EngineWorld.RunFor(0.1f);
+		}
+
+		static void ClickTimeline(float x, float y, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
+		{
+			Input.mousePosition = new Vector3(x, y, 0f);
+			var trigger = editor.timeline.scrollviewContent.GetComponentInChildren<TimelineEventTrigger>();
+			trigger.OnPointerClick(new PointerEventData(EventSystem.current) { button = button, position = Input.mousePosition });
+		}
+
+		[Fact]
+		public void OpenShowsRowsEventsAndBookmarksOnTheTimeline()
+		{
+			Open(Boot());
+			Assert.Equal(2, editor.rowsData.Count);
+			Assert.Equal(23, editor.eventControls.Count);
+			LevelEventControl_Base oneshot = editor.eventControls_rows[1].Single(c => c.levelEvent is LevelEvent_AddOneshotBeat);
+			// Bar 2 beat 3 with four crotchets a bar: column 6, 20 units a column; row 1 is the first row of room 1.
+			Assert.Equal(new Vector2(120f, 0f), oneshot.GetComponent<RectTransform>().anchoredPosition);
+			Assert.Equal(oneshot.transform.parent.gameObject, editor.tabSections[(int)Tab.Rows].container[1]);
+			Assert.Equal(new[] { 80f, 430f }, editor.timeline.bookmarks.Select(b => b.rt.anchoredPosition.x));
+			Assert.Equal(new[] { 1, 3 }, editor.timeline.bookmarks.Select(b => b.currentColorIndex));
+			Assert.False(editor.hamburgerAsterisk.activeSelf);
+		}
+
+		[Fact]
+		public void OpeningAFileThatIsNotALevelShowsOpenFailed()
+		{
+			Boot();
+			string notLevel = Path.Combine(dir, "notes.rdlevel");
+			File.WriteAllText(notLevel, "just some notes");
+			Open(notLevel);
+			Assert.Equal("editor.openFailed", editor.dialog.text.text);
+			Assert.Empty(editor.eventControls);
+			ClickDialogOption(0);
+			Assert.False(editor.dialog.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void SaveSaveAsBackupAndUnsavedCheck()
+		{
+			string level = Boot();
+			Open(level);
+			var flash = new LevelEvent_Flash { bar = 3, beat = 2 };
+			editor.CreateEventControl(flash, Tab.Actions);
+			Assert.True(editor.hamburgerAsterisk.activeSelf);
+			editor.SaveFile();
+			Assert.Contains("{ \"type\": \"Flash\", \"bar\": 3, \"beat\": 2,", File.ReadAllText(level));
+			Assert.False(editor.hamburgerAsterisk.activeSelf);
+
+			// Save as into another folder asks first; Yes copies the files the level uses.
+			string newLevel = Path.Combine(dir, "copy", "level.rdlevel");
+			Directory.CreateDirectory(Path.GetDirectoryName(newLevel));
+			FileDialogAnswers.savePath = newLevel;
+			editor.SaveFileAs();
+			Assert.Equal("editor.dialog.saveAsDifferentDirectory", editor.dialog.text.text);
+			ClickDialogOption(0);
+			Assert.Equal(new[] { "lamp.png", "level.rdlevel", "song.ogg" }, Directory.GetFiles(Path.GetDirectoryName(newLevel)).Select(Path.GetFileName).OrderBy(f => f));
+			Assert.Equal(File.ReadAllText(level), File.ReadAllText(newLevel));
+			Assert.Equal(newLevel, editor.openedFilePath);
+
+			// The backup goes beside the opened level once the interval has passed.
+			editor.backupInterval = 0.5f;
+			editor.DeleteEventControl(editor.eventControls.Single(c => c.levelEvent == flash));
+			EngineWorld.RunFor(0.6f);
+			Assert.DoesNotContain("\"Flash\"", File.ReadAllText(Path.Combine(dir, "copy", "backup.rdlevel")));
+
+			// Opening another file with unsaved changes asks first; Cancel keeps the level as it is.
+			Open(level);
+			Assert.Equal("editor.dialog.unsavedChanges", editor.dialog.text.text);
+			ClickDialogOption(2);
+			Assert.Equal(newLevel, editor.openedFilePath);
+			// Discard opens it.
+			editor.OpenFile();
+			EngineWorld.RunFor(0.1f);
+			ClickDialogOption(1);
+			Assert.Equal(level, editor.openedFilePath);
+			Assert.Contains(editor.eventControls, c => c.levelEvent is LevelEvent_Flash);
+		}
+
+		[Fact]
+		public void AddChangeMoveDeleteUndoAndBookmarks()
+		{
+			Open(Boot());
+			editor.ShowTabSection_Actions();
+			int count = editor.eventControls.Count;
+			// Column 6, lane 1 of the Actions tab: bar 2 beat 3.
+			ClickTimeline(130f, -21f);
+			LevelEventControl_Base added = editor.selectedControl;
+			Assert.IsType<LevelEvent_Flash>(added.levelEvent);
+			Assert.Equal((2, 3f, 1), (added.levelEvent.bar, added.levelEvent.beat, added.levelEvent.y));
+
+			editor.SetLevelEventControlType(LevelEventType.SetTheme, true);
+			LevelEventControl_Base theme = editor.selectedControl;
+			Assert.IsType<LevelEvent_SetTheme>(theme.levelEvent);
+			Assert.Equal((2, 3f, 1), (theme.levelEvent.bar, theme.levelEvent.beat, theme.levelEvent.y));
+			Assert.Equal(count + 1, editor.eventControls.Count);
+
+			// Moving past the bar's last beat goes on to the next bar.
+			Input.Press(KeyCode.RightArrow);
+			EngineWorld.Step();
+			Input.Release(KeyCode.RightArrow);
+			EngineWorld.Step();
+			Input.Press(KeyCode.RightArrow);
+			EngineWorld.Step();
+			Assert.Equal((3, 1f), (theme.levelEvent.bar, theme.levelEvent.beat));
+			Assert.Equal(new Vector2(160f, -14f), theme.GetComponent<RectTransform>().anchoredPosition);
+
+			editor.DeleteEventControl(theme);
+			Assert.Equal(count, editor.eventControls.Count);
+			editor.Undo();
+			LevelEventControl_Base restored = editor.eventControls.Single(c => c.levelEvent is LevelEvent_SetTheme && c.levelEvent.bar == 3);
+			Assert.Equal(1f, restored.levelEvent.beat);
+			editor.Undo();
+			editor.Undo();
+			Assert.Equal(2, editor.eventControls.Single(c => c.levelEvent is LevelEvent_SetTheme && c.levelEvent.y == 1).levelEvent.bar);
+
+			// A right click on the bar numbers adds a bookmark at the nearer cell edge, a second one removes it.
+			ClickTimeline(65f, 7f, PointerEventData.InputButton.Right);
+			Assert.Contains(editor.timeline.bookmarks, b => b.rt.anchoredPosition.x == 60f);
+			ClickTimeline(55f, 7f, PointerEventData.InputButton.Right);
+			Assert.DoesNotContain(editor.timeline.bookmarks, b => b.rt.anchoredPosition.x == 60f);
+			Assert.Equal(2, editor.timeline.bookmarks.Count);
+		}
+
+		[Fact]
+		public void PlaysFromTheEditorAndStops()
+		{
+			Boot();
+			string level = Path.Combine(dir, "play.rdlevel");
+			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "level.rdlevel"), level);
+			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "silence.wav"), Path.Combine(dir, "silence.wav"));
+			Open(level);
+			editor.ScrubToBar(2, false);
+			editor.StartPlaying();
+			EngineWorld.RunFor(2f);
+			Assert.True(editor.isPlaying);
+			Assert.Equal(2, editor.game.barToScrubTo);
+			editor.StopPlaying();
+			EngineWorld.RunFor(0.1f);
+			Assert.False(editor.isPlaying);
+			Assert.NotNull(editor.game);
+		}
+	}
+}

@@ -1,0 +1,184 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class PauseMenuTests : IDisposable
+	{
+		const string Level = """
+			{
+				"settings": { "version": 65, "rankLowerBounds": [0, 20, 15, 10, 5, 0] },
+				"rows": [],
+				"events": [
+					{ "type": "PlaySong", "bar": 1, "beat": 1, "song": {"filename": "song.wav", "offset": 0}, "bpm": 120 },
+					{ "type": "FinishLevel", "bar": 9, "beat": 1 }
+				]
+			}
+			""";
+
+		// A level with a 20 s silent song (8-bit mono WAV, 1000 samples a second) in a fresh folder, played for 2 s.
+		static scnGame PlayLevel(string settings = "{\"didCalibration\": true}")
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "pause-tests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(dir, "UserData"));
+			File.WriteAllText(Path.Combine(dir, "UserData", "settings.json"), settings);
+			File.WriteAllText(Path.Combine(dir, "level.rdlevel"), Level);
+			int n = 20000;
+			byte[] header = Encoding.ASCII.GetBytes("RIFF").Concat(BitConverter.GetBytes(36 + n)).Concat(Encoding.ASCII.GetBytes("WAVEfmt "))
+				.Concat(BitConverter.GetBytes(16)).Concat(new byte[] { 1, 0, 1, 0 }).Concat(BitConverter.GetBytes(1000)).Concat(BitConverter.GetBytes(1000))
+				.Concat(new byte[] { 1, 0, 8, 0 }).Concat(Encoding.ASCII.GetBytes("data")).Concat(BitConverter.GetBytes(n)).ToArray();
+			File.WriteAllBytes(Path.Combine(dir, "song.wav"), header.Concat(Enumerable.Repeat((byte)128, n)).ToArray());
+			Directory.SetCurrentDirectory(dir);
+			scnGame.levelSpeed = 1f;
+			scnGame.pauseBlocked = false;
+			scnBase.currentLevelSelect = null;
+			scnGame.levelToLoadSource = LevelSource.ExternalPath;
+			scnGame.currentLevelPath = Path.Combine(dir, "level.rdlevel");
+			Persistence.Load();
+			EngineWorld.Reset();
+			EngineWorld.sceneBuilt = go => typeof(Player.SceneSetup).GetMethod(go.name)?.Invoke(null, new object[] { go });
+			EngineWorld.RunStartupMethods("scnGame");
+			EngineWorld.RunFor(2f);
+			return scnGame.instance;
+		}
+
+		public void Dispose()
+		{
+			scnBase.currentLevelSelect = null;
+			scnCalibration.nextSceneName = null;
+		}
+
+		static void Press(KeyCode key)
+		{
+			Input.Press(key);
+			EngineWorld.Step();
+			Input.Release(key);
+			EngineWorld.RunFor(0.5f);
+		}
+
+		static PauseMenuMode Mode(scnGame game) => game.pauseMenu.modesContainer.Find(game.pauseMenu.currentModeName.ToString()).GetComponent<PauseMenuMode>();
+
+		static Text Value(PauseMenuMode mode, string row) => mode.GetComponentsInChildren<PauseModeContentArrows>().Single(a => a.transform.parent.name == row).valueText;
+
+		// Opens the settings from the pause menu (its fourth row), then the category to the right of the general one.
+		static PauseMenuMode OpenSettingsCategory(scnGame game, int categoriesToTheRight)
+		{
+			Press(KeyCode.Escape);
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.Space);
+			for (int i = 0; i < categoriesToTheRight; i++)
+				Press(KeyCode.RightArrow);
+			Press(KeyCode.DownArrow);
+			return Mode(game);
+		}
+
+		[Fact]
+		public void EscapeStopsTimeAndSongShowsTheMenuAndContinuesWhereItStopped()
+		{
+			scnGame game = PlayLevel();
+			Press(KeyCode.Escape);
+			double songTime = game.conductor.currentSong.time;
+			EngineWorld.RunFor(1f);
+			Assert.True(game.paused);
+			Assert.Equal(0f, Time.timeScale);
+			Assert.Equal(songTime, game.conductor.currentSong.time);
+			Assert.True(game.pauseMenu.gameObject.activeSelf);
+			PauseMenuMode mode = Mode(game);
+			Assert.Equal("Game", mode.name);
+			Assert.Equal("Paused", mode.titleText.text);
+
+			// The hidden checkpoint row is stepped over, and the list wraps at its ends.
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.DownArrow);
+			Assert.Equal(3, mode.CurrentContentIndex);
+			Press(KeyCode.UpArrow);
+			Press(KeyCode.UpArrow);
+			Press(KeyCode.UpArrow);
+			Assert.Equal(4, mode.CurrentContentIndex);
+
+			Press(KeyCode.Escape);
+			Assert.False(game.paused);
+			Assert.False(game.pauseMenu.gameObject.activeSelf);
+			EngineWorld.RunFor(1f);
+			Assert.InRange(game.conductor.currentSong.time, songTime + 1.4, songTime + 1.6);
+
+			// Resume, the first row (one down from the last, where the selection stayed), continues too.
+			Press(KeyCode.Escape);
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.Space);
+			Assert.False(game.paused);
+			Assert.Equal(1f, Time.timeScale);
+		}
+
+		[Fact]
+		public void RestartLoadsTheLevelAgainFromItsStart()
+		{
+			scnGame game = PlayLevel();
+			Press(KeyCode.Escape);
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.Space);
+			EngineWorld.RunFor(1f);
+			Assert.True(game == null);
+			Assert.False(scnGame.instance.paused);
+			Assert.InRange(scnGame.instance.conductor.currentSong.time, 0.1, 1.0);
+		}
+
+		[Fact]
+		public void ChangingAVolumeOrWindowMovementIsShownSavedAndStopsAtItsEnds()
+		{
+			scnGame game = PlayLevel("{\"didCalibration\": true, \"GlobalVolume\": 9}");
+			PauseMenuMode audio = OpenSettingsCategory(game, 1);
+			Assert.Equal("Audio", audio.titleText.text);
+			Press(KeyCode.RightArrow);
+			Press(KeyCode.RightArrow);
+			Assert.Equal("10", Value(audio, "Volume").text);
+			Assert.Equal(10, Persistence.GetVolume("Global"));
+
+			Press(KeyCode.UpArrow);
+			Press(KeyCode.RightArrow);
+			Press(KeyCode.DownArrow);
+			Assert.Equal("Accessibility", audio.titleText.text);
+			Press(KeyCode.LeftArrow);
+			Assert.Equal("None", Value(audio, "WindowMovement").text);
+			Press(KeyCode.RightArrow);
+			Press(KeyCode.RightArrow);
+			Press(KeyCode.RightArrow);
+			Assert.Equal("Full", Value(audio, "WindowMovement").text);
+			Assert.Equal(WindowMovement.Full, Persistence.GetWindowMovement());
+
+			EngineWorld.Quit();
+			Persistence.Load();
+			Assert.Equal(10, Persistence.GetVolume("Global"));
+			Assert.Equal(WindowMovement.Full, Persistence.GetWindowMovement());
+		}
+
+		// Quit, the last row, is reached by wrapping up from the first; calibration is the first row of the settings.
+		[Theory]
+		[InlineData(false, "scnCLS")]
+		[InlineData(true, "scnCalibration")]
+		public void QuitAndCalibrationGoToTheirScenes(bool calibration, string scene)
+		{
+			scnGame game = PlayLevel();
+			scnBase.currentLevelSelect = "scnCLS";
+			scnCalibration.nextSceneName = null;
+			if (calibration)
+				OpenSettingsCategory(game, 0);
+			else
+			{
+				Press(KeyCode.Escape);
+				Press(KeyCode.UpArrow);
+			}
+			Press(KeyCode.Space);
+			EngineWorld.RunFor(0.5f);
+			Assert.Equal(scene, SceneManager.GetActiveScene().name);
+			Assert.Equal(calibration ? "scnGame" : null, scnCalibration.nextSceneName);
+		}
+	}
+}
