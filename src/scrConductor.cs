@@ -62,6 +62,8 @@ public class scrConductor : MonoBehaviour
 
 	private double dspSongZero;
 
+	private double songDsp;
+
 	public float speed = 1f;
 
 	private bool running;
@@ -83,6 +85,42 @@ public class scrConductor : MonoBehaviour
 		startOfNextBar = 0.0;
 		running = true;
 		PreBar(0.0);
+		if (isScrubbing)
+		{
+			ScrubTo((scnGame)scnBase.instance, delay);
+		}
+	}
+
+	/// <summary>
+	/// Runs the bars before the bar at once, then moves song time zero back so that bar starts after the delay, the song
+	/// started while scrubbing with it. Beats due before that bar are dropped unjudged.
+	/// </summary>
+	private void ScrubTo(scnGame game, float delay)
+	{
+		int bar = game.barToScrubTo;
+		while (running && !(barStarted && barNumberToGo >= bar))
+		{
+			Step(double.MaxValue);
+		}
+		double start = startOfNextBar + TimeAtBeat(barBpms, crotchetsPerBar);
+		while (scrExecuteOnCertainBeat.NextTime() < start)
+		{
+			visualPos = Math.Max(visualPos, scrExecuteOnCertainBeat.NextTime());
+			Refresh();
+			scrExecuteOnCertainBeat.RunNext();
+		}
+		foreach (Beat beat in game.beats.FindAll(b => b.inputTime < start))
+		{
+			game.beats.Remove(beat);
+			Destroy(beat.gameObject);
+		}
+		double shift = -start / speed;
+		dspSongZero += shift;
+		currentSong?.PlayScheduled(songDsp + shift);
+		visualPos = start - delay * speed;
+		isScrubbing = false;
+		Debug.Log(FormattableString.Invariant($"Scrubbed to bar {bar} at {start:0.###} s"));
+		PreBar(start);
 	}
 
 	private void Update()
@@ -104,33 +142,38 @@ public class scrConductor : MonoBehaviour
 	/// </summary>
 	public void Advance(double now)
 	{
-		while (running)
+		while (running && Step(now))
 		{
-			double nextBar = startOfNextBar + TimeAtBeat(barBpms, crotchetsPerBar);
-			double barTime = barStarted ? Math.Max(startOfNextBar, nextBar - 60.0 / barBpms[barBpms.Count - 1].bpm) : startOfNextBar;
-			double actionTime = scrExecuteOnCertainBeat.NextTime();
-			double t = Math.Min(barTime, actionTime);
-			if (t > now)
-			{
-				break;
-			}
-			visualPos = Math.Max(visualPos, t);
-			Refresh();
-			if (actionTime < barTime)
-			{
-				scrExecuteOnCertainBeat.RunNext();
-			}
-			else if (barStarted)
-			{
-				PreBar(nextBar);
-			}
-			else
-			{
-				NewBar();
-			}
 		}
 		visualPos = Math.Max(visualPos, now);
 		Refresh();
+	}
+
+	private bool Step(double now)
+	{
+		double nextBar = startOfNextBar + TimeAtBeat(barBpms, crotchetsPerBar);
+		double barTime = barStarted ? Math.Max(startOfNextBar, nextBar - 60.0 / barBpms[barBpms.Count - 1].bpm) : startOfNextBar;
+		double actionTime = scrExecuteOnCertainBeat.NextTime();
+		double t = Math.Min(barTime, actionTime);
+		if (t > now)
+		{
+			return false;
+		}
+		visualPos = Math.Max(visualPos, t);
+		Refresh();
+		if (actionTime < barTime)
+		{
+			scrExecuteOnCertainBeat.RunNext();
+		}
+		else if (barStarted)
+		{
+			PreBar(nextBar);
+		}
+		else
+		{
+			NewBar();
+		}
+		return true;
 	}
 
 	private void PreBar(double start)
@@ -295,7 +338,8 @@ public class scrConductor : MonoBehaviour
 		AudioSource source = MakeSource(song, "Music/", volume * GlobalSongVolume, group, pitch, pan);
 		source.loop = loop;
 		float offset = externalSoundData != null && externalSoundData.TryGetValue(song, out SongOffset songOffset) ? songOffset.offset : 0f;
-		source.PlayScheduled(DspTime(visualPos) - offset / source.pitch);
+		songDsp = DspTime(visualPos) - offset / source.pitch;
+		source.PlayScheduled(songDsp);
 		Debug.Log(FormattableString.Invariant($"Song {song} ({(source.clip != null ? source.clip.length : 0f):0.###} s) from {offset:0.###} s"));
 		return source;
 	}
@@ -339,10 +383,14 @@ public class scrConductor : MonoBehaviour
 
 	/// <summary>
 	/// Loop and Prolong repeat the bar until another style is set; the others go on to barNumberToGo after it (the next bar
-	/// unless the level sets another).
+	/// unless the level sets another). Like the level's next-bar changes, it is not set while scrubbing.
 	/// </summary>
 	public void SetPlayStyle(PlayStyleChange playStyle, bool flag = false)
 	{
+		if (isScrubbingRefreshOnBar)
+		{
+			return;
+		}
 		this.playStyle = playStyle;
 	}
 

@@ -53,11 +53,11 @@ namespace Player
 			if (actions.Any(a => a.words[0] == "axis"))
 				Input.joystickNames = new[] { "Joy-Con (L)", "Joy-Con (R)" };
 			int next = 0;
-			bool releaseClick = false;
+			KeyCode? releaseClick = null;
 			return () =>
 			{
-				if (releaseClick) Input.Release(KeyCode.Mouse0);
-				releaseClick = false;
+				if (releaseClick != null) Input.Release(releaseClick.Value);
+				releaseClick = null;
 				for (; next < actions.Count && actions[next].time <= Time.unscaledTime + 1e-4f; next++)
 				{
 					string verb = actions[next].words[0], rest = actions[next].words.Length > 1 ? actions[next].words[1] : "";
@@ -67,6 +67,7 @@ namespace Player
 						case "up": Input.Release(Enum.Parse<KeyCode>(rest, true)); break;
 						case "type": Input.inputString += rest; break;
 						case "click":
+						case "rclick":
 							string[] xy = rest.Split(' ');
 							if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x) && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
 								Input.mousePosition = new Vector3(x, y, 0f);
@@ -75,8 +76,8 @@ namespace Player
 								Input.clickedObject = GameObject.Find(rest);
 								if (Input.clickedObject == null) Console.WriteLine("[Error] click: no active object " + rest);
 							}
-							Input.Press(KeyCode.Mouse0);
-							releaseClick = true;
+							releaseClick = verb == "click" ? KeyCode.Mouse0 : KeyCode.Mouse1;
+							Input.Press(releaseClick.Value);
 							break;
 						case "touch":
 							string[] t = rest.Split(' ');

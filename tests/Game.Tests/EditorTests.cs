@@ -175,6 +175,25 @@ namespace Game.Tests
 			Assert.Equal(2, editor.timeline.bookmarks.Count);
 		}
 
+		// Bars before the start bar run at once while scrubbing, with their events; play goes on from the start bar's time.
+		[Fact]
+		public void PlaysFromTheStartBar()
+		{
+			Boot();
+			string level = Path.Combine(dir, "play.rdlevel");
+			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "level.rdlevel"), level);
+			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "silence.wav"), Path.Combine(dir, "silence.wav"));
+			Open(level);
+			editor.ScrubToBar(3, false);
+			editor.StartPlaying();
+			EngineWorld.RunFor(1f);
+			scrConductor conductor = editor.game.conductor;
+			Assert.False(conductor.isScrubbing);
+			Assert.Equal(3, conductor.barNumberUpdateOnBar);
+			Assert.InRange(conductor.visualPos, 6.0, 6.5);
+			Assert.Equal(1, editor.game.currentLevel.i0);
+		}
+
 		[Fact]
 		public void PlaysFromTheEditorAndStops()
 		{

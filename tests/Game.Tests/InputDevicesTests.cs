@@ -12,20 +12,22 @@ namespace Game.Tests
 			Input.Reset();
 			RDInput.touchBlocked = false;
 			GC.twoPlayerMode = false;
+			scnGame.levelSpeed = 1f;
 		}
 
-		static string Start(string scene, string settings = "{}")
+		static string Start(string scene, string settings = "{}", bool blankLevel = true)
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "input-tests-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(dir, "UserData"));
 			Directory.SetCurrentDirectory(dir);
 			File.WriteAllText(Path.Combine(dir, "UserData", "settings.json"), settings);
 			Persistence.Load();
+			scnGame.levelSpeed = 1f;
 			EngineWorld.Reset();
 			Input.Reset();
 			EngineWorld.sceneBuilt = go => typeof(Player.SceneSetup).GetMethod(go.name)?.Invoke(null, new object[] { go });
 			EngineWorld.RunStartupMethods(scene);
-			if (scnBase.instance is scnGame game)
+			if (blankLevel && scnBase.instance is scnGame game)
 			{
 				game.currentLevel = new LevelBase();
 			}
@@ -50,6 +52,35 @@ namespace Game.Tests
 			Assert.True(Touch(TouchPhase.Ended, () => RDInput.p1Release));
 			Assert.Equal(0, Input.touchCount);
 			Assert.Equal("scnGame", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		}
+
+		[Fact]
+		public void ATouchOnABeatsSeventhBeatIsJudgedAHit()
+		{
+			string level = Path.Combine(Path.GetTempPath(), "input-tests-" + Guid.NewGuid().ToString("N") + ".rdlevel");
+			File.WriteAllText(level, "{ \"settings\": { \"version\": 65, \"rankLowerBounds\": [0, 20, 15, 10, 5, 0] }, \"rows\": [{ \"type\": \"MakeRow\", \"bar\": 1, \"beat\": 1, \"row\": 0, \"rowType\": \"Classic\", \"player\": \"P1\", \"character\": \"Samurai\", \"rooms\": [0] }], \"events\": ["
+				+ "{ \"type\": \"PlaySong\", \"bar\": 1, \"beat\": 1, \"song\": {\"filename\": \"none.wav\", \"offset\": 0}, \"bpm\": 120 }, { \"type\": \"AddClassicBeat\", \"bar\": 2, \"beat\": 1, \"row\": 0, \"tick\": 0.5 }] }");
+			scnGame.levelToLoadSource = LevelSource.ExternalPath;
+			scnGame.currentLevelPath = level;
+			TextWriter console = Console.Out;
+			var log = new StringWriter();
+			Console.SetOut(log);
+			try
+			{
+				Start("scnGame", blankLevel: false);
+				for (int i = 0; i < 600 && (!scnGame.instance.started || scnGame.instance.conductor.visualPos < 5.5); i++)
+				{
+					EngineWorld.Step();
+				}
+				Touch(TouchPhase.Began, () => true);
+				Touch(TouchPhase.Ended, () => true);
+			}
+			finally
+			{
+				Console.SetOut(console);
+				scnGame.levelToLoadSource = LevelSource.InternalPath;
+			}
+			Assert.Contains("[Log] Row 0 bar 2 beat 1: Hit Perfect, offset +17 ms", log.ToString());
 		}
 
 		[Theory]

@@ -172,6 +172,21 @@ namespace Game.Tests
 			}, Results(log));
 		}
 
+		[Theory]
+		[InlineData("Increment", "Row 0 free-time bar 2 pulse 7: Hit Perfect, offset +17 ms")]
+		[InlineData("Remove", "")]
+		public void PulseFreeTimeBeatEventsStepAFreeTimeBeatToItsSeventhPulseUnlessARemovalComesFirst(string secondAction, string expected)
+		{
+			StringWriter log = Start(Level(Row(0, "P1"),
+				"{ \"type\": \"AddFreeTimeBeat\", \"bar\": 2, \"beat\": 1, \"row\": 0, \"pulse\": 0 }",
+				$"{{ \"type\": \"PulseFreeTimeBeat\", \"bar\": 2, \"beat\": 2, \"row\": 0, \"action\": \"{secondAction}\" }}",
+				"{ \"type\": \"PulseFreeTimeBeat\", \"bar\": 2, \"beat\": 3, \"row\": 0, \"action\": \"Custom\", \"customPulse\": 6 }"));
+			Key(KeyCode.Space, true, 5);
+			Key(KeyCode.Space, false, 5.1);
+			RunTo(7);
+			Assert.Equal(expected, string.Join("|", Results(log)));
+		}
+
 		[Fact]
 		public void TwoPlayersPlayTheirOwnRowsThenACpuAndAutoplayHitEveryBeat()
 		{

@@ -24,6 +24,7 @@ namespace Game.Tests
 		{
 			Persistence.Load();
 			scnBase.currentLevelSelect = null;
+			scnGame.levelSpeed = 1f;
 			EngineWorld.Reset();
 			EngineWorld.sceneBuilt = go => typeof(Player.SceneSetup).GetMethod(go.name)?.Invoke(null, new object[] { go });
 			EngineWorld.RunStartupMethods(scene);

@@ -112,6 +112,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void WindowResizeScalesTheWindowItNamesOnly()
+		{
+			Start(Level("{ \"type\": \"WindowResize\", \"bar\": 1, \"beat\": 2, \"y\": 1, \"scale\": [2, 1], \"zoomMode\": \"Max\", \"duration\": 0, \"ease\": \"Linear\" }"));
+			RunTo(1);
+			Assert.Equal(new Vector2Int(1408, 396), OS(1).size);
+			Assert.Equal(new Vector2Int(704, 396), OS(0).size);
+		}
+
+		[Fact]
 		public void ALevelWithoutWindowEventsHasNoChoreographer()
 		{
 			Start(Level());

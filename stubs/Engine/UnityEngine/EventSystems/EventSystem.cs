@@ -148,9 +148,9 @@ namespace UnityEngine.EventSystems
 
 		void Update()
 		{
-			if (current != this || (!Input.GetMouseButtonDown(0) && Input.clickedObject == null))
+			if (current != this || (!Input.GetMouseButtonDown(0) && !Input.GetMouseButtonDown(1) && Input.clickedObject == null))
 				return;
-			PointerEventData data = new PointerEventData(this) { position = Input.mousePosition };
+			PointerEventData data = new PointerEventData(this) { position = Input.mousePosition, button = Input.GetMouseButtonDown(1) ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left };
 			GameObject target = Input.clickedObject;
 			if (target == null)
 			{
