@@ -90,8 +90,28 @@ public static class Narration
 		instructions = text;
 	}
 
+	/// <summary>
+	/// Says the row's number, type, player and what happened to it; a connect or update also gives its length and, when
+	/// asked, the beats its pattern (the row's own, or a custom one) skips.
+	/// </summary>
 	public static void NarrateRowInfo(Row row, NarrateInfoType infoType, bool soundOnly, bool narrateSkipBeats, string customPattern, bool skipsUnstable, RDPlayer customPlayer, int? customRowLength)
 	{
-		throw new NotImplementedException("gap");
+		if (soundOnly)
+		{
+			return;
+		}
+		RDPlayer player = customPlayer == RDPlayer.AutoDetect ? row.GetCurrentPlayer() : customPlayer;
+		string text = $"Row {row.id + 1}, {row.rowType}, {player}: {infoType}";
+		if (infoType == NarrateInfoType.Connect || infoType == NarrateInfoType.Update)
+		{
+			text += $", {customRowLength ?? row.rowLengthForNarration} beats";
+		}
+		if (narrateSkipBeats && infoType != NarrateInfoType.Disconnect)
+		{
+			string pattern = customPattern ?? Row.StringFromShowBeats(row.show);
+			int[] skipped = Enumerable.Range(0, pattern.Length).Where(i => pattern[i] == 'x').Select(i => i + 1).ToArray();
+			text += skipped.Length == 0 ? ", no skipped beats" : ", skips beats " + string.Join(" ", skipped);
+		}
+		Say(text, NarrationCategory.Notification);
 	}
 }

@@ -5,8 +5,21 @@ using UnityEngine;
 public class RDCamera : RDBase
 {
 	public Camera camera;
-	public Vector2 customScale = Vector2.one;
+	Vector2 scale = Vector2.one;
 	public float zoom = 1f;
+
+	public Vector2 customScale
+	{
+		get => scale;
+		set
+		{
+			scale = value;
+			if (camera != null)
+			{
+				UpdateCameraSize();
+			}
+		}
+	}
 
 	[NonSerialized] public Tween smoothShake;
 	[NonSerialized] public Tween rotateShake;

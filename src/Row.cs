@@ -100,6 +100,30 @@ public class Row
 		Array.Fill(pulseSounds, soundData);
 	}
 
+	/// <summary>
+	/// Schedules a classic beat's sounds from the bar playing: the pulse sound on each shown pulse before the hit (an
+	/// event's own sound over the row's), and the counting voice on every pulse when it is on, panned like oneshot counts.
+	/// </summary>
+	public void PlayPulses(float startBeat, float tick, int length, SoundData sound)
+	{
+		scrConductor conductor = scnGame.instance.conductor;
+		for (int i = 0; i < length; i++)
+		{
+			float time = (float)(conductor.SongTime(startBeat + tick * i, true) - conductor.startOfNextBar);
+			SoundData pulse = sound ?? pulseSounds[i];
+			if (i < length - 1 && show[i] && pulse.filename != "None")
+			{
+				conductor.PlayBeat(pulse.filename, time, pulse.volumePercentage, RDUtils.GetMixerGroup(MixerPath.BeatsoundsRows[id]), pulse.pitchPercentage, pulse.pitchPercentage, RDUtils.OverridePanFor2P(this, pulse.panPercentage));
+			}
+			if (rowCountingVoiceEnabled && i < countingSounds.Length && countingSounds[i] != null)
+			{
+				SoundData count = countingSounds[i];
+				float pan = rowSoundPan == 0f && count.panPercentage != 0f ? RDUtils.OverridePanFor2P(this, count.panPercentage) : rowSoundPanAdjustedFor2P;
+				conductor.PlayBeat(count.filename, time, count.volumePercentage, RDUtils.GetMixerGroup("RDGSVoice"), count.pitchPercentage, count.pitchPercentage, pan);
+			}
+		}
+	}
+
 	public void SetCountingSounds(CountingVoiceSource voiceSource, float volume = 1f)
 	{
 		for (int i = 0; i < countingSounds.Length; i++)

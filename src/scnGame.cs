@@ -384,6 +384,7 @@ public class scnGame : scnBase
 			tick = row.tick;
 		}
 		string skips = Row.StringFromShowBeats(row.show);
+		row.PlayPulses(startBeat, tick, length, sound);
 		NewBeat<Beat>(rowID, FormattableString.Invariant($"bar {conductor.barNumberUpdateOnBar} beat {startBeat + 1f:0.##}{(skips.Contains('x') ? " (" + skips + ")" : "")}"), conductor.SongTime(startBeat + tick * (length - 1), true), conductor.SongTime(startBeat + tick * (length - 1) + holdTime, true));
 	}
 

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using RDLevelEditor;
 
 /// <summary>
 /// Takes its row's player's presses (or plays them itself for the CPU and autoplay) and judges the row's beats.
@@ -112,6 +113,7 @@ public class scrPlayerbox : InvisibleEntity
 		{
 			(player == RDPlayer.P2 ? scnGame.p2HitTimes : scnGame.p1HitTimes).Add(Math.Abs(offset));
 		}
+		PlayClap(player);
 		scrExecuteOnHit.Run(HitType.Hit, row.id);
 		if (beat.hasHeldPulses)
 		{
@@ -119,6 +121,16 @@ public class scrPlayerbox : InvisibleEntity
 			return;
 		}
 		Remove(beat);
+	}
+
+	/// <summary>
+	/// The clap a SetClapSounds event gave the hitter (player one, two or the CPU) for this row's type.
+	/// </summary>
+	private void PlayClap(RDPlayer player)
+	{
+		bool classic = row.rowType == RowType.Classic;
+		GameSoundType type = player == RDPlayer.CPU ? (classic ? GameSoundType.HitCPU : GameSoundType.BarCPUOneshot) : player == RDPlayer.P2 ? (classic ? GameSoundType.HitP2 : GameSoundType.BarPlayerTwoOneshot) : (classic ? GameSoundType.PlayerHit : GameSoundType.BarPlayerOneshot);
+		scrConductor.PlayFeedback(type, 1f, RDUtils.GetMixerGroup(player == RDPlayer.P1 ? (classic ? MixerPath.PlayerOneClapClassic : MixerPath.PlayerOneClapOneshot) : "FeedbackSoundsParent"));
 	}
 
 	private void Mistake(Beat beat, float offset, RDPlayer player, HitType hitType)

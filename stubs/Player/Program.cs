@@ -104,6 +104,9 @@ namespace Player
 			if (!t.gameObject.activeSelf) return;
 			Vector3 p = t.position;
 			string line = FormattableString.Invariant($"{path} ({p.x:0.##}, {p.y:0.##}, {p.z:0.##})");
+			Vector3 r = t.eulerAngles, s = t.localScale;
+			if (r != Vector3.zero) line += FormattableString.Invariant($" rot=({r.x:0.#}, {r.y:0.#}, {r.z:0.#})");
+			if (s != Vector3.one) line += FormattableString.Invariant($" scale=({s.x:0.###}, {s.y:0.###}, {s.z:0.###})");
 			foreach (Component c in t.GetComponents<Component>())
 				if (Read(c, "enabled") is not false)
 					line += Shows(c);
@@ -119,6 +122,36 @@ namespace Player
 			if (Read(c, "color") is Color color && color != Color.white && color != default) s += " color=" + color;
 			if (Read(c, "sprite") is Object sprite && sprite != null) s += " sprite=" + sprite.name;
 			if (Read(c, "fillAmount") is float fill && fill != 1f) s += FormattableString.Invariant($" fill={fill:0.###}");
+			if (c is Camera cam) s += FormattableString.Invariant($" size={cam.orthographicSize:0.##}");
+			if (c is Renderer renderer && renderer.sortingOrder != 0) s += " order=" + renderer.sortingOrder;
+			if (c is Renderer { sharedMaterial: Material m })
+			{
+				if (m.mainTextureScale != Vector2.one || m.mainTextureOffset != Vector2.zero)
+					s += FormattableString.Invariant($" uv=({m.mainTextureScale.x:0.###}, {m.mainTextureScale.y:0.###})+({m.mainTextureOffset.x:0.###}, {m.mainTextureOffset.y:0.###})");
+				s += Values(m);
+			}
+			Type type = c.GetType();
+			if (c is Behaviour && (type.Namespace is "UnityStandardAssets.ImageEffects" or "Kino" || type.Name.StartsWith("CameraFilterPack_") || ImageEffects.Contains(type.Name)))
+				s += " " + type.Name + string.Concat(type.GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => f.FieldType == typeof(float) && (float)f.GetValue(c) != 0f).Select(f => FormattableString.Invariant($" {f.Name}={(float)f.GetValue(c):0.####}")));
+			return s;
+		}
+
+		static readonly string[] ImageEffects = { "RDImageEffectTile", "RDHueShift", "RDHueShiftDupe", "RadialBlurDupe", "ChromaAberrationDupe", "VideoBloom", "DetonatorHeatwave" };
+
+		static string Values(Material m)
+		{
+			var ids = (Dictionary<string, int>)typeof(Shader).GetField("ids", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			var values = (Dictionary<int, object>)typeof(Material).GetField("values", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m);
+			string s = "";
+			foreach (var (id, v) in values)
+			{
+				string name = ids.FirstOrDefault(e => e.Value == id).Key;
+				if (name is "_SegmentCount" or "_Premultiply" || v is Vector4 corner && Mathf.Abs(corner.x) == 0.5f && Mathf.Abs(corner.y) == 0.5f)
+					continue;
+				if (v is float f) s += FormattableString.Invariant($" {name}={f:0.###}");
+				else if (v is Color col && col != Color.white) s += $" {name}={col}";
+				else if (v is Vector4 vec && (vec.x, vec.y, vec.z, vec.w) != (0f, 0f, 0f, 0f)) s += FormattableString.Invariant($" {name}=({vec.x:0.##}, {vec.y:0.##}, {vec.z:0.##}, {vec.w:0.##})");
+			}
 			return s;
 		}
 

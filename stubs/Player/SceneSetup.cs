@@ -74,7 +74,11 @@ namespace Player
 			prefab.spriteContainer = Child<Transform>("spriteContainer");
 			prefab.backgroundContainerWorldspace = Child<Transform>("backgroundContainerWorldspace");
 			prefab.backgroundContainerCamera = Child<Transform>("backgroundContainerCamera");
-			prefab.quadPrefab = prefab.renderTextureQuadPrefab = vfx.quad;
+			prefab.quadPrefab = vfx.quad;
+			prefab.renderTextureQuadPrefab = Quad("renderTextureQuad");
+			var opaque = new Material((Shader)null);
+			opaque.SetFloat("_Opacity", 1f);
+			prefab.renderTextureQuadPrefab.GetComponent<MeshRenderer>().sharedMaterial = opaque;
 			prefab.overlay = Object.Instantiate(vfx.quad, prefab.transform).GetComponent<scrQuad>();
 			prefab.backgroundOverlay = Object.Instantiate(vfx.quad, prefab.transform).GetComponent<scrQuad>();
 			prefab.overlay.name = "overlay";

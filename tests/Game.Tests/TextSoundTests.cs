@@ -39,7 +39,9 @@ namespace Game.Tests
 		}
 
 		// Plays the events (JSON, one a line) at 120 BPM in a folder holding song.wav and beep.wav, with narration on; gives the log.
-		static string Play(float seconds, params string[] events)
+		static string Play(float seconds, params string[] events) => PlayRows(seconds, "", events);
+
+		static string PlayRows(float seconds, string rows, params string[] events)
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "text-tests-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(dir, "UserData"));
@@ -47,7 +49,7 @@ namespace Game.Tests
 			Directory.SetCurrentDirectory(dir);
 			WriteWav(Path.Combine(dir, "song.wav"), 10f);
 			WriteWav(Path.Combine(dir, "beep.wav"), 0.1f);
-			string text = "{ \"settings\": { \"version\": 65 }, \"rows\": [], \"events\": [ { \"type\": \"PlaySong\", \"bar\": 1, \"beat\": 1, \"song\": {\"filename\": \"song.wav\"}, \"bpm\": 120 },\n"
+			string text = "{ \"settings\": { \"version\": 65 }, \"rows\": [" + rows + "], \"events\": [ { \"type\": \"PlaySong\", \"bar\": 1, \"beat\": 1, \"song\": {\"filename\": \"song.wav\"}, \"bpm\": 120 },\n"
 				+ string.Join(",\n", events) + "] }";
 			var data = (RDLevelData)typeof(LevelBase).GetMethod("DecodeLevelData", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { text });
 			data.settings.rankLowerBounds = new float[] { 0, 20, 15, 10, 5, 0 };
@@ -173,6 +175,30 @@ namespace Game.Tests
 			Assert.Equal(("beep.wav", 0.5f, 0.9f, 0.2f), Sound(GameSoundType.SmallMistake));
 			Assert.Equal(("ClapHit", 0.9f, 1f, 0f), Sound(GameSoundType.PlayerHit));
 			Assert.Equal(("beep.wav", 1f, 1f, 0.3f), Sound(GameSoundType.HitP2));
+		}
+
+		[Theory]
+		[InlineData("P1", "0.6 0.9 0.3 PlayerOneClapClassic")]
+		[InlineData("CPU", "0.4 1.1 -0.2 FeedbackSoundsParent")]
+		public void AHitPlaysItsPlayersClapAndRowInfoIsNarrated(string player, string clap)
+		{
+			DebugSettings.instance.Auto = player == "P1";
+			string log;
+			try
+			{
+				log = PlayRows(1.9f, $"{{ \"type\": \"MakeRow\", \"bar\": 1, \"beat\": 1, \"row\": 0, \"rowType\": \"Classic\", \"player\": \"{player}\", \"character\": \"Samurai\", \"rooms\": [0] }}",
+					"{ \"type\": \"SetClapSounds\", \"bar\": 1, \"beat\": 1, \"rowType\": \"Classic\", \"p1Sound\": {\"filename\": \"beep.wav\", \"volume\": 60, \"pitch\": 90, \"pan\": 30}, \"cpuSound\": {\"filename\": \"beep.wav\", \"volume\": 40, \"pitch\": 110, \"pan\": -20} }",
+					"{ \"type\": \"NarrateRowInfo\", \"bar\": 1, \"beat\": 2, \"row\": 0, \"infoType\": \"Connect\", \"narrateSkipBeats\": \"Custom\", \"customPattern\": \"-x---x\" }",
+					"{ \"type\": \"AddClassicBeat\", \"bar\": 1, \"beat\": 1, \"row\": 0, \"tick\": 0.25, \"sound\": null }");
+			}
+			finally
+			{
+				DebugSettings.instance.Auto = false;
+			}
+			string[] played = Audio("beep");
+			Assert.Equal(new[] { clap }, played.Select(a => a.Substring(a.IndexOf(' ') + 1)));
+			Assert.InRange(double.Parse(played[0].Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture), 0.75, 0.77);
+			Assert.Contains($"Narration: Row 1, Classic, {player}: Connect, 7 beats, skips beats 2 6", log);
 		}
 
 		static (string, float, float, float) Sound(GameSoundType type)
