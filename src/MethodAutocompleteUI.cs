@@ -114,11 +114,14 @@ public class MethodAutocompleteUI : MonoBehaviour
 			Destroy(child.gameObject);
 
 		string[] splitOpenParenthesis = inputString.Split('(');
-		// More than one "(" or more than one "." is treated as unparseable, and the old results
-		// are left cleared with no new ones added.
-		if (splitOpenParenthesis.Length > 2) return;
+		// More than one "(" or more than one "." is treated as unparseable: the old results are
+		// cleared, no new ones are added and the popup hides.
 		string[] splitName = splitOpenParenthesis[0].Split('.');
-		if (splitName.Length > 2) return;
+		if (splitOpenParenthesis.Length > 2 || splitName.Length > 2)
+		{
+			HidePopup();
+			return;
+		}
 		string referencingMethod = splitName[^1];
 		string scope = splitName.Length == 2 ? splitName[0] : null;
 		// Arguments are only split when there is text after "(" beyond one character; the last
@@ -136,7 +139,7 @@ public class MethodAutocompleteUI : MonoBehaviour
 			// methods.
 			bool showAll = scope == null && possibleScope.Key.Contains(referencingMethod);
 			List<Type> types = new() { possibleScope.Value };
-			if (possibleScope.Key == "level")
+			if (possibleScope.Key == "level" && type != possibleScope.Value)
 				types.Add(type);
 			foreach (Type scopeType in types)
 			{
@@ -158,9 +161,9 @@ public class MethodAutocompleteUI : MonoBehaviour
 				{
 					if (!(showAll || method.name.Contains(referencingMethod, StringComparison.CurrentCultureIgnoreCase))) continue;
 					GameObject resultInstance = Instantiate(resultPrefab, resultsContainer);
+					resultInstance.SetActive(true);
 					Text resultText = resultInstance.GetComponentInChildren<Text>();
 					Button resultButton = resultInstance.GetComponentInChildren<Button>();
-					resultInstance.SetActive(true);
 					resultText.text = string.Join('.', possibleScope.Key, method.stringified);
 					resultButton.onClick.AddListener(() =>
 					{

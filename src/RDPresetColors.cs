@@ -1,6 +1,6 @@
-public enum RDPresetColors
+public enum RDPresetColors : uint
 {
-	Peach,
-	Teal,
-	Orange
+	Peach = 0xFFFFCBA4,
+	Teal = 0xFF008080,
+	Orange = 0xFFFF8000
 }

@@ -133,7 +133,7 @@ public static class RDUtils
 
 	public static Color ARGBToColor(RDPresetColors color)
 	{
-		throw new NotImplementedException("gap");
+		return ARGBToColor((uint)color);
 	}
 
 	public static Color RGBAToColor(uint rgba)

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class RDWaveRenderer : MonoBehaviour
@@ -17,6 +16,11 @@ public class RDWaveRenderer : MonoBehaviour
 
 	public static void GetShaderPropertyIDs()
 	{
-		throw new NotImplementedException("gap");
+		canvasWidthID = Shader.PropertyToID("_CanvasWidth");
+		sineWidthID = Shader.PropertyToID("_SineWidth");
+		sineHeightID = Shader.PropertyToID("_SineHeight");
+		triangleFrequencyID = Shader.PropertyToID("_TriangleFrequency");
+		triangleOffsetID = Shader.PropertyToID("_TriangleOffset");
+		triangleOffsetLockID = Shader.PropertyToID("_TriangleOffsetLock");
 	}
 }

@@ -362,6 +362,27 @@ namespace Player
 			scnGame(game);
 			EngineWorld.Blanks(game);
 			Resources.assets["scnGame"] = game;
+			MethodField(scene);
+		}
+
+		// The CallCustomMethod method field (the inspector panel builds none yet) with its autocomplete popup.
+		static void MethodField(GameObject scene)
+		{
+			var field = new GameObject("methodField", typeof(RectTransform), typeof(UnityEngine.UI.Image)).AddComponent<UnityEngine.UI.InputField>();
+			field.transform.SetParent(scene.transform, false);
+			var popup = new GameObject("methodAutocomplete", typeof(RectTransform));
+			popup.SetActive(false);
+			popup.transform.SetParent(scene.transform, false);
+			var results = new GameObject("results", typeof(RectTransform));
+			results.transform.SetParent(popup.transform, false);
+			var result = new GameObject("result", typeof(RectTransform), typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
+			result.transform.SetParent(popup.transform, false);
+			new GameObject("Text", typeof(RectTransform), typeof(UnityEngine.UI.Text)).transform.SetParent(result.transform, false);
+			var autocomplete = popup.AddComponent<MethodAutocompleteUI>();
+			autocomplete.resultsContainer = results.GetComponent<RectTransform>();
+			autocomplete.resultPrefab = result;
+			popup.SetActive(true);
+			field.onValueChanged.AddListener(text => autocomplete.Search(field, text));
 		}
 	}
 }

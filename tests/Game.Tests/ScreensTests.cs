@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -273,6 +274,272 @@ namespace Game.Tests
 			Assert.False(monitor.rankContainer.activeSelf);
 			Assert.False(monitor.speed.gameObject.activeSelf);
 			Assert.Equal("Ian can't sleep. Keep him on the beat.", monitor.descriptionPixel.text);
+		}
+
+		[Fact]
+		public void SmallComponents_RoomIconBarsDesktopTextAndOutlineCopies()
+		{
+			EngineWorld.Reset();
+			var icon = new GameObject("icon").AddComponent<RoomTransitionIcon>();
+			icon.bars = new RectTransform[3];
+			for (int i = 0; i < 3; i++)
+			{
+				icon.bars[i] = new GameObject("bar" + i, typeof(RectTransform)).GetComponent<RectTransform>();
+				icon.bars[i].sizeDelta = new Vector2(1f, 2f + 4f * i);
+			}
+			float[] Heights() => Array.ConvertAll(icon.bars, b => b.sizeDelta.y);
+			icon.Show(RoomTransitionType.Hide, 0.5f);
+			Assert.Equal(new[] { 6f, 4f, 2f }, Heights());
+			icon.Show(RoomTransitionType.KeepVisible);
+			Assert.Equal(new[] { 10f, 10f, 10f }, Heights());
+			icon.Show(RoomTransitionType.KeepHidden);
+			Assert.Equal(new[] { 2f, 2f, 2f }, Heights());
+
+			var label = new GameObject("label").AddComponent<Text>();
+			var textSwitch = label.gameObject.AddComponent<scrTextMobileDesktopSwitch>();
+			textSwitch.mobileText = "tap";
+			textSwitch.desktopText = "press";
+			EngineWorld.Step();
+			Assert.Equal("press", label.text);
+
+			var eight = new GameObject("eight").AddComponent<EightSidedOutline>();
+			var four = new GameObject("four").AddComponent<FourSidedOutline>();
+			eight.effectDistance = 1000f;
+			four.effectDistance = new Vector2(2f, 3f);
+			four.effectColor = new Color(1f, 0f, 0f, 0.5f);
+			var vertex = new UIVertex { position = Vector3.zero, color = new Color32(9, 9, 9, 255) };
+			VertexHelper Mesh(BaseMeshEffect effect)
+			{
+				var vh = new VertexHelper();
+				vh.AddUIVertexTriangleStream(new System.Collections.Generic.List<UIVertex> { vertex, vertex, vertex });
+				effect.ModifyMesh(vh);
+				return vh;
+			}
+			var verts = new System.Collections.Generic.List<UIVertex>();
+			Mesh(eight).GetUIVertexStream(verts);
+			Assert.Equal(27, verts.Count);
+			Assert.Equal(new Vector3(600f, 0f, 0f), verts[0].position);
+			Assert.Equal(new Vector3(-600f, -600f, 0f), verts[23].position);
+			Assert.Equal(vertex.position, verts[26].position);
+			Mesh(four).GetUIVertexStream(verts);
+			Assert.Equal(15, verts.Count);
+			Assert.Equal(new Vector3(0f, -3f, 0f), verts[9].position);
+			Assert.Equal(new Color32(255, 0, 0, 128), verts[9].color);
+			Assert.Equal(vertex.color, verts[14].color);
+			eight.enabled = false;
+			Mesh(eight).GetUIVertexStream(verts);
+			Assert.Equal(3, verts.Count);
+		}
+
+		[Fact]
+		public void SmallComponents_CreditsSurveyLinkTutorialAndWaveformAnswerPressesAndData()
+		{
+			EngineWorld.Reset();
+			var log = new StringWriter();
+			var console = Console.Out;
+			Console.SetOut(log);
+			try
+			{
+				Sprite Blank() => Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+				var credits = new GameObject("credits").AddComponent<SimpleCredits>();
+				credits.image = credits.gameObject.AddComponent<Image>();
+				credits.sprites = new[] { Blank(), Blank() };
+				credits.Rewind();
+				Press(KeyCode.Space);
+				Assert.Same(credits.sprites[1], credits.image.sprite);
+				Assert.False(credits.finished);
+				Press(KeyCode.Space);
+				Assert.Equal(1, credits.index);
+				Assert.True(credits.finished);
+
+				var survey = new GameObject("survey").AddComponent<Survey>();
+				StarSlider Stars(float value)
+				{
+					var stars = new GameObject("stars").AddComponent<StarSlider>();
+					stars.slider = stars.gameObject.AddComponent<Slider>();
+					stars.slider.value = value;
+					stars.stars = new System.Collections.Generic.List<Image>();
+					for (int i = 0; i < 5; i++)
+					{
+						stars.stars.Add(new GameObject("star").AddComponent<Image>());
+					}
+					return stars;
+				}
+				survey.rating = Stars(0.8f);
+				survey.difficulty = Stars(0.2f);
+				survey.email = new GameObject("email").AddComponent<Text>();
+				survey.email.text = "a@b";
+				survey.commentsInputField = new GameObject("comments").AddComponent<InputField>();
+				survey.commentsPlaceholder = new GameObject("placeholder").AddComponent<Text>();
+				survey.commentsPlaceholder.text = "comments ";
+				survey.sendButton = new GameObject("send").AddComponent<Button>();
+				survey.sendButtonText = survey.sendButton.gameObject.AddComponent<Text>();
+				survey.SendButtonAction();
+				survey.SendButtonAction();
+				Assert.Equal("comments <- here", survey.commentsPlaceholder.text);
+				Assert.Equal(new Color(1f, 0.5f, 0f, 1f), survey.commentsPlaceholder.color, (a, b) => Mathf.Abs(a.r - b.r) + Mathf.Abs(a.g - b.g) + Mathf.Abs(a.b - b.b) + Mathf.Abs(a.a - b.a) < 0.01f);
+				Assert.True(survey.sendButton.interactable);
+				survey.commentsInputField.text = "fun";
+				survey.SendButtonAction();
+				Assert.False(survey.sendButton.interactable);
+				Assert.Equal("Thanks for your feedback!", survey.sendButtonText.text);
+
+				var links = new GameObject("links").AddComponent<TMPTextHyperlinks>();
+				links.text = links.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+				links.text.text = "see <link=https://example.org>here</link>";
+				links.text.ForceMeshUpdate();
+				TMPro.TMP_CharacterInfo h = links.text.textInfo.characterInfo[links.text.textInfo.linkInfo[0].linkTextfirstCharacterIndex];
+				Vector3 corner = links.text.textInfo.meshInfo[0].vertices[h.vertexIndex];
+				Input.mousePosition = links.text.transform.TransformPoint(corner + new Vector3(0.1f, 0.1f, 0f));
+				Input.Press(KeyCode.Mouse0);
+				EngineWorld.Step();
+				Input.Release(KeyCode.Mouse0);
+				EngineWorld.Step();
+
+				var tutorial = new GameObject("tutorial").AddComponent<RDTutorial>();
+				tutorial.notesTr = new GameObject("notes").transform;
+				tutorial.notes = tutorial.notesTr.gameObject.AddComponent<tk2dTiledSprite>();
+				EngineWorld.Step();
+				EngineWorld.RunFor(1.5f);
+				tutorial.SetNotesColor(Color.red);
+				Assert.InRange(tutorial.notesTr.localPosition.x, -5f, 5f);
+				Assert.Equal(tutorial.notesTr.localPosition.x, tutorial.notesTr.localPosition.y);
+				Assert.Equal(Color.red, tutorial.notes.color);
+
+				GC.levelEditor_streamMP3Loading = false;
+				var clip = AudioClip.Create("clip", 16384, 2, 44100, false);
+				var samples = new float[16384 * 2];
+				samples[2] = -0.5f;
+				clip.SetData(samples, 0);
+				Texture2D wave = AudioSamplesToTexture.AudioClipToTexture(clip);
+				Assert.Equal(0.5f, wave.GetPixel(1, 0).r, 2);
+				Assert.Equal(0.5f, wave.GetPixel(1, 0).a, 2);
+				Assert.Equal(new Color(0f, 0f, 0f, 0f), wave.GetPixel(0, 0));
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			Assert.Contains("[Log] sent :\nversion: " + GC.VersionText + ", rating: 4, difficulty: 1, comments: fun, email: a@b", log.ToString());
+			Assert.Contains("OpenURL https://example.org", log.ToString());
+		}
+
+		[Fact]
+		public void SmallComponents_RequirementHelpersOpenTheVisualizerAndTheRowEntranceGrowsIn()
+		{
+			EngineWorld.Reset();
+			var panel = new GameObject("panel", typeof(RectTransform));
+			panel.transform.position = new Vector3(5f, 6f, 0f);
+			var spawner = panel.AddComponent<RequirementsVisualizerSpawner>();
+			spawner.requirementsVisualizer = new GameObject("visualizer").AddComponent<LevelConditionVisualizer>();
+			spawner.requirementsVisualizer.gameObject.SetActive(false);
+			spawner.levelErrorContainer = new GameObject("errors").AddComponent<LevelErrorContainer>();
+			SettingErrorLocalization Error(int setting, params bool[] recommended)
+			{
+				var error = new SettingErrorLocalization { settingName = (LevelSettingName)setting };
+				foreach (bool r in recommended)
+				{
+					error.errors.Add(new SettingCondition { recommended = r });
+				}
+				return error;
+			}
+			spawner.levelErrorContainer.showableErrors.Add(Error(1, true, false, true));
+			spawner.levelErrorContainer.showableErrors.Add(Error(2, true));
+			spawner.settings = new System.Collections.Generic.List<LevelSettingName> { (LevelSettingName)1 };
+			spawner.levelSettingsHelper = new GameObject("helper", typeof(RectTransform), typeof(Button));
+			spawner.helperPosition = new Vector2(3f, 4f);
+			EngineWorld.Step();
+			Button[] helpers = panel.GetComponentsInChildren<Button>();
+			Assert.Equal(2, helpers.Length);
+			Assert.Equal(new Vector2(3f, 4f), helpers[1].GetComponent<RectTransform>().anchoredPosition);
+			Click(helpers[1]);
+			Assert.True(spawner.requirementsVisualizer.gameObject.activeSelf);
+			Assert.Same(spawner.settings, spawner.requirementsVisualizer.settings);
+			Assert.Equal(panel.transform.position, spawner.requirementsVisualizer.transform.position);
+
+			var entrance = new GameObject("entrance").AddComponent<RowEntranceTest.RowEntranceTest>();
+			entrance.lineEntrance = new GameObject("line").AddComponent<RDWaveRenderer_Pulse>();
+			entrance.lineEntrance.material = new Material((Shader)null);
+			entrance.lineEntrance.gameObject.SetActive(false);
+			entrance.heart = new GameObject("heart").transform;
+			entrance.duration = 1f;
+			entrance.heartScale.from = 0.5f;
+			entrance.length.to = 0.5f;
+			entrance.length.extraDuration = 1f;
+			EngineWorld.Step();
+			EngineWorld.RunFor(1.2f);
+			Assert.True(entrance.lineEntrance.gameObject.activeSelf && entrance.lineEntrance.visible);
+			Assert.Equal(282f, entrance.lineEntrance.transform.localScale.x, 2);
+			Assert.Equal(141f, entrance.lineEntrance.transform.localPosition.x, 2);
+			Assert.Equal(282f, entrance.lineEntrance.material.GetFloat(RDWaveRenderer.canvasWidthID), 2);
+			Assert.Equal(0f, entrance.heart.localPosition.x, 2);
+			Assert.InRange(entrance.lineEntrance.material.GetVector(RDWaveRenderer.sineWidthID).x, 1f, 140f);
+			EngineWorld.RunFor(1f);
+			Assert.Equal(141f, entrance.lineEntrance.material.GetVector(RDWaveRenderer.sineWidthID).x, 2);
+		}
+
+		[Fact]
+		public void GameTransition_TilesTurnThroughTheirFramesInRingsFromTheSelectedItem()
+		{
+			FreshUserData();
+			var levelSelect = Start<scnLevelSelect>("scnLevelSelect");
+			var camera = new GameObject("transitionCamera").AddComponent<Camera>();
+			camera.orthographicSize = 24f;
+			camera.aspect = 1f;
+			var collection = new GameObject("collection").AddComponent<tk2dSpriteCollectionData>();
+			collection.spriteDefinitions = Array.ConvertAll(new[] { "wipe/0", "wipe/1", "wipe/2", "wipe/3", "other/0" }, n => new tk2dSpriteDefinition { name = n });
+			var prefab = new GameObject("piece");
+			prefab.AddComponent<tk2dSprite>().Collection = collection;
+			prefab.AddComponent<RDTransitionPiece>();
+			var transition = new GameObject("transition").AddComponent<RDGameTransition>();
+			transition.transform.SetParent(camera.transform);
+			transition.transitionPiecePrefab = prefab;
+			transition.layerTimeDelay = 0.1f;
+			transition.pieceTransitionDuration = 0.3f;
+			EngineWorld.Step();
+			transition.spriteName = "wipe";
+			RDTransitionPiece[,] pieces = transition.transitionPieceArray;
+			Assert.Equal(16, pieces.Length);
+			Assert.Equal(3, pieces[3, 3].sheetEndPos);
+			Assert.Equal(new Vector3(-32f, -32f, 0f), transition.transform.position);
+
+			var selected = new GameObject("selected").AddComponent<SelectableEntity>();
+			selected.transform.position = levelSelect.mainCamera.transform.position - new Vector3(24f, 24f, 0f);
+			transition.PlayTransition(selected);
+			Assert.Equal(1.1f, transition.transitionDuration, 3);
+			EngineWorld.RunFor(0.25f);
+			Assert.Equal(2, pieces[0, 0].sprite.spriteId);
+			Assert.Equal(1, pieces[1, 1].sprite.spriteId);
+			Assert.Equal(0, pieces[3, 3].sprite.spriteId);
+			EngineWorld.RunFor(0.5f);
+			Assert.All(pieces.Cast<RDTransitionPiece>(), p => Assert.Equal(3, p.sprite.spriteId));
+			transition.PlayTransition(selected, true);
+			EngineWorld.RunFor(0.75f);
+			Assert.All(pieces.Cast<RDTransitionPiece>(), p => Assert.Equal(0, p.sprite.spriteId));
+		}
+
+		[Fact]
+		public void TextSwitch_ArrowsWrapThroughTheOptionsAndAPressConfirmsTheCurrentOne()
+		{
+			EngineWorld.Reset();
+			var textSwitch = new GameObject("switch", typeof(TextMesh), typeof(MeshRenderer)).AddComponent<TextSwitch>();
+			textSwitch.options = new[] { "Easy", "Hard", "挑战" };
+			int confirmed = -1;
+			textSwitch.optionSelected = option => confirmed = option;
+			EngineWorld.Step();
+			TextMesh mesh = textSwitch.GetComponent<TextMesh>();
+			Assert.Equal("<color=#22B14CFF>< </color>Easy<color=#22B14CFF> ></color>", mesh.text);
+			Assert.Equal(15f, mesh.characterSize);
+			Press(KeyCode.LeftArrow);
+			Assert.Equal(2, textSwitch.currentOption);
+			Assert.Equal("<color=#22B14CFF><　</color>挑战<color=#22B14CFF>　></color>", mesh.text);
+			Assert.Same(RDConstants.data.chineseTradFontPack.font, mesh.font);
+			Assert.Same(mesh.font.material, textSwitch.GetComponent<Renderer>().material);
+			Press(KeyCode.RightArrow);
+			Assert.Equal(0, textSwitch.currentOption);
+			Assert.Equal(-1, confirmed);
+			Press(KeyCode.Space);
+			Assert.Equal(0, confirmed);
 		}
 	}
 }

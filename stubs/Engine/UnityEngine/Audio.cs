@@ -113,9 +113,20 @@ namespace UnityEngine
 			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
 		}
 
+		float[] sampleData;
+
+		public bool SetData(float[] data, int offsetSamples)
+		{
+			sampleData ??= new float[samples * channels];
+			Array.Copy(data, 0, sampleData, offsetSamples * channels, Math.Min(data.Length, sampleData.Length - offsetSamples * channels));
+			return true;
+		}
+
 		public bool GetData(float[] data, int offsetSamples)
 		{
 			Array.Clear(data);
+			if (sampleData != null)
+				Array.Copy(sampleData, offsetSamples * channels, data, 0, Math.Min(data.Length, sampleData.Length - offsetSamples * channels));
 			return true;
 		}
 	}
