@@ -47,7 +47,7 @@ namespace Game.Tests
 			""";
 
 		// A silent 8-bit mono WAV at 1000 samples a second.
-		static void WriteWav(string path, float seconds)
+		internal static void WriteWav(string path, float seconds)
 		{
 			int n = (int)(seconds * 1000);
 			var wav = new List<byte>();
@@ -91,7 +91,7 @@ namespace Game.Tests
 			EngineWorld.RunStartupMethods(scene);
 		}
 
-		static string Log(Action run)
+		internal static string Log(Action run)
 		{
 			TextWriter console = Console.Out;
 			var log = new StringWriter();

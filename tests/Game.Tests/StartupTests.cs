@@ -23,22 +23,6 @@ namespace Game.Tests
 			return dir;
 		}
 
-		static string CaptureLog(Action run)
-		{
-			TextWriter console = Console.Out;
-			var log = new StringWriter();
-			Console.SetOut(log);
-			try
-			{
-				run();
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			return log.ToString();
-		}
-
 		static void Start(string scene)
 		{
 			Persistence.Load();
@@ -72,7 +56,7 @@ namespace Game.Tests
 			RDEditorConstants.eventKeyCodes.Clear();
 			RDEditorConstants.gameSoundGroups.Clear();
 
-			string log = CaptureLog(() => Start("scnLogo"));
+			string log = PlayLevelTests.Log(() => Start("scnLogo"));
 
 			Assert.Contains("Startup: <color=green>RDStartup done!</color>", log);
 			Assert.DoesNotContain("[Exception]", log);
@@ -178,7 +162,7 @@ namespace Game.Tests
 		{
 			string dir = FreshUserData();
 			Start("scnMenu");
-			string log = CaptureLog(() =>
+			string log = PlayLevelTests.Log(() =>
 			{
 				Input.Press(KeyCode.LeftControl);
 				Input.Press(KeyCode.LeftShift);
@@ -197,7 +181,7 @@ namespace Game.Tests
 		{
 			FreshUserData(settings);
 			Persistence.SetDidCalibration(true);
-			string log = CaptureLog(Persistence.Load);
+			string log = PlayLevelTests.Log(Persistence.Load);
 			Assert.Contains(message, log);
 			Assert.False(Persistence.GetDidCalibration());
 			Assert.True(Persistence.GetShowStartupWarnings());
@@ -220,7 +204,7 @@ namespace Game.Tests
 			{
 				Narration.ForceNarrationOn(false);
 			}
-			string log = CaptureLog(() => Narration.Say("hello", category));
+			string log = PlayLevelTests.Log(() => Narration.Say("hello", category));
 			Assert.Equal(spoken, log.Contains("Narration: hello"));
 		}
 	}

@@ -19,25 +19,6 @@ namespace Game.Tests
 			Directory.SetCurrentDirectory(Path.GetTempPath());
 		}
 
-		// A silent 8-bit mono WAV at 1000 samples a second.
-		static void WriteWav(string path, float seconds)
-		{
-			int n = (int)(seconds * 1000);
-			var wav = new List<byte>();
-			wav.AddRange(Encoding.ASCII.GetBytes("RIFF"));
-			wav.AddRange(BitConverter.GetBytes(36 + n));
-			wav.AddRange(Encoding.ASCII.GetBytes("WAVEfmt "));
-			wav.AddRange(BitConverter.GetBytes(16));
-			wav.AddRange(new byte[] { 1, 0, 1, 0 });
-			wav.AddRange(BitConverter.GetBytes(1000));
-			wav.AddRange(BitConverter.GetBytes(1000));
-			wav.AddRange(new byte[] { 1, 0, 8, 0 });
-			wav.AddRange(Encoding.ASCII.GetBytes("data"));
-			wav.AddRange(BitConverter.GetBytes(n));
-			wav.AddRange(Enumerable.Repeat((byte)128, n));
-			File.WriteAllBytes(path, wav.ToArray());
-		}
-
 		// Plays the events (JSON, one a line) at 120 BPM in a folder holding song.wav and beep.wav, with narration on; gives the log.
 		static string Play(float seconds, params string[] events) => PlayRows(seconds, "", events);
 
@@ -47,8 +28,8 @@ namespace Game.Tests
 			Directory.CreateDirectory(Path.Combine(dir, "UserData"));
 			File.WriteAllText(Path.Combine(dir, "UserData", "settings.json"), "{\"didCalibration\": true, \"narration\": true}");
 			Directory.SetCurrentDirectory(dir);
-			WriteWav(Path.Combine(dir, "song.wav"), 10f);
-			WriteWav(Path.Combine(dir, "beep.wav"), 0.1f);
+			PlayLevelTests.WriteWav(Path.Combine(dir, "song.wav"), 10f);
+			PlayLevelTests.WriteWav(Path.Combine(dir, "beep.wav"), 0.1f);
 			string text = "{ \"settings\": { \"version\": 65 }, \"rows\": [" + rows + "], \"events\": [ { \"type\": \"PlaySong\", \"bar\": 1, \"beat\": 1, \"song\": {\"filename\": \"song.wav\"}, \"bpm\": 120 },\n"
 				+ string.Join(",\n", events) + "] }";
 			var data = (RDLevelData)typeof(LevelBase).GetMethod("DecodeLevelData", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { text });
