@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class Background : Entity
@@ -6,11 +5,16 @@ public class Background : Entity
 	public BackgroundData data;
 	public float fps;
 	public bool updates = true;
+	private string[] frames = new string[0];
+	private float frameTime;
+	private int frame = -1;
+	private int lastBeat = -1;
 
 	public Background SetData(BackgroundData data)
 	{
 		this.data = data;
-		return this;
+		transform.localScale = data.scale;
+		return SetForeground(data.isForeground);
 	}
 
 	public Background SetFPS(float fps)
@@ -46,6 +50,7 @@ public class Background : Entity
 	public Background SetForeground(bool isForeground)
 	{
 		data.isForeground = isForeground;
+		shaderRenderer.sortingLayerName = isForeground ? "Foreground" : "Background";
 		return this;
 	}
 
@@ -57,36 +62,77 @@ public class Background : Entity
 
 	public Background SetBackgroundOrder(int order)
 	{
-		throw new NotImplementedException("gap");
+		shaderRenderer.sortingOrder = order;
+		return this;
 	}
 
 	public Background SetScale(float scale)
 	{
-		throw new NotImplementedException("gap");
+		data.scale *= scale;
+		transform.localScale = data.scale;
+		return this;
 	}
 
 	public Background SetAlpha(float alpha)
 	{
-		throw new NotImplementedException("gap");
+		SetAlphaWithoutCoroutine(alpha);
+		return this;
 	}
 
 	public void SetAlphaWithoutCoroutine(float alpha)
 	{
-		throw new NotImplementedException("gap");
+		sprite.color = sprite.color.WithAlpha(alpha);
 	}
 
 	public Background SetColor(Color color)
 	{
-		throw new NotImplementedException("gap");
+		sprite.color = color;
+		return this;
 	}
 
 	public void SetAnimation(string[] frames)
 	{
-		throw new NotImplementedException("gap");
+		this.frames = frames;
 	}
 
 	public void PlayAnimation()
 	{
-		throw new NotImplementedException("gap");
+		frameTime = 0f;
+		ShowFrame(0);
+	}
+
+	private void ShowFrame(int frame)
+	{
+		if (frame != this.frame)
+		{
+			this.frame = frame;
+			sprite.SetSprite(data.spriteCollectionData, frames[frame]);
+		}
+	}
+
+	private void Update()
+	{
+		if (!updates)
+		{
+			return;
+		}
+		Material material = shaderRenderer.material;
+		Vector2 offset = material.mainTextureOffset + data.velocity * Time.deltaTime;
+		material.mainTextureOffset = new Vector2(offset.x % 1f, offset.y % 1f);
+		frameTime += fps * Time.deltaTime;
+		if (data.followBeatType == FollowBeatType.HeadbobStyle)
+		{
+			int beat = Mathf.FloorToInt(conductor.currentBeat);
+			if (beat != lastBeat)
+			{
+				lastBeat = beat;
+				frameTime = 0f;
+			}
+			ShowFrame(Mathf.Min((int)frameTime, frames.Length - 1));
+		}
+		else
+		{
+			ShowFrame((int)frameTime % frames.Length);
+		}
 	}
 }

@@ -12,5 +12,20 @@ public enum Level
 	GongXi,
 	Halloween,
 	SongOfTheSea,
-	Boss2
+	Boss2,
+	MyLevel,
+	Playground,
+	Rollerdisco,
+	SparkLine,
+	Steinway,
+	SteinwayH,
+	StevensonsTango,
+	OpeningCreds,
+	SVT,
+	Trailer,
+	Tutorial_1,
+	Boss2Booth,
+	Boss2Hard,
+	PaigesReckoning,
+	Smokin
 }

@@ -3,7 +3,7 @@ using RDLevelEditor;
 
 public static class LevelValidation
 {
-	public static string CustomCharactersPath => throw new NotImplementedException("gap");
+	public static string CustomCharactersPath => System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "CustomCharacters");
 	public static string CustomLevelsPath => System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "CustomLevels");
 	public static string TempLevelsFolder => System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "TempLevels");
 

@@ -7,6 +7,8 @@ public class Level_Boss2Hard : LevelBase
 {
     private Background mClubSignOn;
     private Background mCafeSignOn;
+
+    public Level_Boss2Hard(RDLevelData data) : base(data) {}
     
     public override void Init()
     {

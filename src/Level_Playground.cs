@@ -8,6 +8,8 @@ using UnityEngine;
 /// </summary>
 public class Level_Playground : LevelBase
 {
+	public Level_Playground(RDLevelData data) : base(data) { }
+
 	public override void Init()
 	{
 		this.songsUsed = new string[] { "sndOrientalTechno" };

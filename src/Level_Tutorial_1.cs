@@ -21,6 +21,7 @@ public class Level_Tutorial_1 : LevelBase
 	/// The Tentacle character appears only in the divekick build.
 	/// </summary>
 	Character characterToShow { get { return scnBase.isDivekick? Character.Tentacle : Character.Farmer; } }
+	public Level_Tutorial_1(RDLevelData data) : base(data) {}
 	public override void Init()
 	{
 		levelType = LevelType.Tutorial;

@@ -63,8 +63,14 @@ public class MistakesManager : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The level's mistakes, kept for the scenes after it.
+	/// </summary>
+	public static float savedMistakes;
+
 	public void SaveMistakesData()
 	{
-		throw new NotImplementedException("gap");
+		savedMistakes = mistakes;
+		Debug.Log(FormattableString.Invariant($"Mistakes saved: {mistakes}"));
 	}
 }

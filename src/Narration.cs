@@ -9,7 +9,7 @@ public static class Narration
 
 	static bool enabled;
 
-	public static bool IsAvailable => throw new NotImplementedException("gap");
+	public static bool IsAvailable => true;
 	public static bool IsEnabled => enabled;
 
 	public static void LoadNarration(bool playFeedback = true)

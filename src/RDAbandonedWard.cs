@@ -1,15 +1,18 @@
-using System;
 using UnityEngine;
 
 public class RDAbandonedWard : MonoBehaviour
 {
+	public GameObject doorOpened;
+
+	public GameObject elevatorOpened;
+
 	public void SetDoorOpened(bool open)
 	{
-		throw new NotImplementedException("gap");
+		doorOpened.SetActive(open);
 	}
 
 	public void SetElevatorOpened(bool open)
 	{
-		throw new NotImplementedException("gap");
+		elevatorOpened.SetActive(open);
 	}
 }

@@ -1,6 +1,8 @@
-using System;
 using UnityEngine;
 
+/// <summary>
+/// The credited names, one object each; one shows at a time.
+/// </summary>
 public class RDCreditsNames : MonoBehaviour
 {
 	public GameObject winston;
@@ -11,11 +13,15 @@ public class RDCreditsNames : MonoBehaviour
 
 	public void ShowThis(GameObject name)
 	{
-		throw new NotImplementedException("gap");
+		HideAll();
+		name.SetActive(true);
 	}
 
 	public void HideAll()
 	{
-		throw new NotImplementedException("gap");
+		foreach (GameObject credit in new[] { winston, hafiz, giacomo, ashley, alberto })
+		{
+			credit.SetActive(false);
+		}
 	}
 }

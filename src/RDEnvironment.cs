@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class RDEnvironment : MonoBehaviour
@@ -9,11 +8,18 @@ public class RDEnvironment : MonoBehaviour
 
 	public void StartAmbiences(float duration)
 	{
-		throw new NotImplementedException("gap");
+		foreach (RDAmbienceAudioSource ambience in GetComponentsInChildren<RDAmbienceAudioSource>())
+		{
+			ambience.fadeInDuration = duration;
+			ambience.Restart();
+		}
 	}
 
 	public void StopAmbiences(float duration)
 	{
-		throw new NotImplementedException("gap");
+		foreach (RDAmbienceAudioSource ambience in GetComponentsInChildren<RDAmbienceAudioSource>())
+		{
+			ambience.FadeOut(duration);
+		}
 	}
 }

@@ -1,9 +1,11 @@
-using System;
+using UnityEngine;
 
 public class RDGarden : RDEnvironment
 {
+	public GameObject night;
+
 	public void SetNightMode(bool night)
 	{
-		throw new NotImplementedException("gap");
+		this.night.SetActive(night);
 	}
 }

@@ -1,22 +1,38 @@
-using System;
+using DG.Tweening;
 using UnityEngine;
 
 public class RDHoodieBoyWard : MonoBehaviour
 {
 	public RDRoom room;
 
+	public GameObject night;
+
+	public tk2dSprite[] lights = new tk2dSprite[0];
+
 	public void SetMode(bool night)
 	{
-		throw new NotImplementedException("gap");
+		this.night.SetActive(night);
 	}
 
 	public void ToggleAllLights(bool on, bool animate)
 	{
-		throw new NotImplementedException("gap");
+		foreach (tk2dSprite light in lights)
+		{
+			light.DOKill();
+			if (animate)
+			{
+				light.DOFade(on ? 1f : 0f, 0.5f);
+			}
+			else
+			{
+				light.color = light.color.WithAlpha(on ? 1f : 0f);
+			}
+		}
 	}
 
 	public void TurnOnLight(int index)
 	{
-		throw new NotImplementedException("gap");
+		ToggleAllLights(false, false);
+		lights[index].color = lights[index].color.WithAlpha(1f);
 	}
 }

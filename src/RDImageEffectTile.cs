@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class RDImageEffectTile : MonoBehaviour
@@ -11,6 +10,6 @@ public class RDImageEffectTile : MonoBehaviour
 
 	public void UpdateState()
 	{
-		throw new NotImplementedException("gap");
+		enabled = tileX != 1f || tileY != 1f || offsetX != 0f || offsetY != 0f || zoom != 1f;
 	}
 }

@@ -37,20 +37,66 @@ public class RDInk : MonoBehaviour
 	const float PageTime = 1f, CharacterTime = 0.05f;
 
 	Coroutine running;
+	Dictionary<string, string> knots = new Dictionary<string, string>();
+	RDInkCallback onEnd;
+	PlayStyleChange? unfreezeType;
 
+	/// <summary>
+	/// Reads Resources/Dialogue/file: knots as the editor exports them, a "*knot*" line, its pages, then "-> END".
+	/// </summary>
 	public void Load(string file)
 	{
-		throw new NotImplementedException("gap");
+		knots.Clear();
+		string text = Resources.Load<TextAsset>("Dialogue/" + file)?.text;
+		if (text == null)
+		{
+			Debug.LogWarning("Dialogue file not found: " + file);
+			return;
+		}
+		string knot = null;
+		foreach (string line in text.Replace("\r", "").Split('\n'))
+		{
+			string t = line.Trim();
+			if (t.Length > 2 && t.StartsWith("*") && t.EndsWith("*"))
+			{
+				knot = t.Trim('*');
+				knots[knot] = "";
+			}
+			else if (t == "-> END")
+			{
+				knot = null;
+			}
+			else if (knot != null && t.Length > 0)
+			{
+				knots[knot] += (knots[knot].Length > 0 ? "\n" : "") + t;
+			}
+		}
 	}
 
+	/// <summary>
+	/// Plays a knot of the loaded file, its {names} replaced by inkParams; the callback runs when it ends.
+	/// </summary>
 	public RDInk Run(string knot, RDInkCallback callback, Dictionary<string, object> inkParams = null)
 	{
-		throw new NotImplementedException("gap");
+		if (!knots.TryGetValue(knot, out string text))
+		{
+			Debug.LogWarning("Dialogue knot not found: " + knot);
+			return this;
+		}
+		foreach (KeyValuePair<string, object> param in inkParams ?? new Dictionary<string, object>())
+		{
+			text = text.Replace("{" + param.Key + "}", param.Value?.ToString());
+		}
+		Debug.Log("Dialogue knot " + knot);
+		RunFromText(text, panelSide, portraitSide, type == RDInkType.Active);
+		onEnd = callback;
+		return this;
 	}
 
 	public RDInk Run(string file, string knot)
 	{
-		throw new NotImplementedException("gap");
+		Load(file);
+		return Run(knot, callback: null);
 	}
 
 	public void RunInlineInk(string text)
@@ -70,6 +116,8 @@ public class RDInk : MonoBehaviour
 
 	public void Stop(bool instant)
 	{
+		onEnd = null;
+		unfreezeType = null;
 		if (running != null)
 		{
 			StopCoroutine(running);
@@ -82,25 +130,35 @@ public class RDInk : MonoBehaviour
 		gameObject.SetActive(false);
 	}
 
+	/// <summary>
+	/// The level takes freezeType while the dialogue plays and unfreezeType when it ends.
+	/// </summary>
 	public RDInk Freeze(PlayStyleChange freezeType, PlayStyleChange unfreezeType)
 	{
 		activeDialoguePresent = true;
+		scrConductor.instance.SetPlayStyle(freezeType);
+		this.unfreezeType = unfreezeType;
 		return this;
 	}
 
+	/// <summary>
+	/// The bar is prolonged while the dialogue plays, then the level goes on to the next bar.
+	/// </summary>
 	public RDInk Prolong(int bars)
 	{
-		throw new NotImplementedException("gap");
+		return Freeze(PlayStyleChange.Prolong, PlayStyleChange.OnNextBar);
 	}
 
 	public RDInk JumpOnEnd()
 	{
-		throw new NotImplementedException("gap");
+		unfreezeType = PlayStyleChange.Immediately;
+		return this;
 	}
 
 	public RDInk BeatLoopOnlyOnEnd()
 	{
-		throw new NotImplementedException("gap");
+		unfreezeType = PlayStyleChange.BeatLoopOnly;
+		return this;
 	}
 
 	public void SetType(RDInkType type)
@@ -143,7 +201,14 @@ public class RDInk : MonoBehaviour
 			yield return new WaitForSeconds(PageTime + dialogueText.text.Length * CharacterTime);
 		}
 		running = null;
+		RDInkCallback callback = onEnd;
+		PlayStyleChange? unfreeze = unfreezeType;
 		Stop(true);
 		Debug.Log("Dialogue ended");
+		if (unfreeze != null)
+		{
+			scrConductor.instance.SetPlayStyle(unfreeze.Value);
+		}
+		callback?.Invoke();
 	}
 }

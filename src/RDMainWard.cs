@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class RDMainWard : RDEnvironment
@@ -15,34 +14,58 @@ public class RDMainWard : RDEnvironment
 
 	public tk2dSprite[] vendingMachineSprites;
 
+	public GameObject night;
+
+	public GameObject officeDoorOpened;
+
+	public GameObject tvs;
+
 	public float scrollSpeed;
 
 	public float scrollOffsetX;
 
 	public int scrollRoom;
 
+	private float? startX;
+
 	public void SetNightMode(bool night)
 	{
-		throw new NotImplementedException("gap");
+		this.night.SetActive(night);
 	}
 
 	public void SetOfficeDoorOpened(bool open)
 	{
-		throw new NotImplementedException("gap");
+		officeDoorOpened.SetActive(open);
 	}
 
 	public void ShowVendingMachine(bool show)
 	{
-		throw new NotImplementedException("gap");
+		foreach (tk2dSprite sprite in vendingMachineSprites)
+		{
+			sprite.gameObject.SetActive(show);
+		}
 	}
 
 	public void ToggleSeamless(bool seamless)
 	{
-		throw new NotImplementedException("gap");
+		leftEnd.SetActive(!seamless);
+		rightEnd.SetActive(!seamless);
+		seamlessExtra.SetActive(seamless);
 	}
 
 	public void ToggleTVs(bool enabled)
 	{
-		throw new NotImplementedException("gap");
+		tvs.SetActive(enabled);
+	}
+
+	private void Update()
+	{
+		scrollOffsetX += scrollSpeed * Time.deltaTime;
+		if (scrollOffsetX == 0f && startX == null)
+		{
+			return;
+		}
+		startX ??= transform.localPosition.x;
+		transform.LocalMoveX(startX.Value - scrollOffsetX);
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class RDRollerDisco : MonoBehaviour
@@ -7,13 +6,23 @@ public class RDRollerDisco : MonoBehaviour
 
 	public float xOffset;
 
+	public Transform scroller;
+
+	public GameObject night;
+
 	public void SetNightMode(bool night)
 	{
-		throw new NotImplementedException("gap");
+		this.night.SetActive(night);
 	}
 
 	public void UpdatePosition()
 	{
-		throw new NotImplementedException("gap");
+		scroller.LocalMoveX(-xOffset);
+	}
+
+	private void Update()
+	{
+		xOffset += scrollSpeed * Time.deltaTime;
+		UpdatePosition();
 	}
 }

@@ -1,8 +1,18 @@
-using System;
 using DG.Tweening;
+using UnityEngine;
 
 public class RDRooftop : RDEnvironment
 {
+	public GameObject summer;
+
+	public GameObject autumn;
+
+	public Transform sky;
+
+	public Transform skyscraper;
+
+	public Transform roof;
+
 	public static int ModeFromTheme(RDTheme theme)
 	{
 		switch (theme)
@@ -18,21 +28,22 @@ public class RDRooftop : RDEnvironment
 
 	public void SetMode(int mode)
 	{
-		throw new NotImplementedException("gap");
+		summer.SetActive(mode == 1);
+		autumn.SetActive(mode == 2);
 	}
 
 	public void TweenSky(float y, float duration, Ease ease)
 	{
-		throw new NotImplementedException("gap");
+		sky.DOLocalMoveY(y, duration).SetEase(ease);
 	}
 
 	public void TweenSkyscraper(float y, float duration, Ease ease)
 	{
-		throw new NotImplementedException("gap");
+		skyscraper.DOLocalMoveY(y, duration).SetEase(ease);
 	}
 
 	public void TweenRoof(float y, float duration, Ease ease)
 	{
-		throw new NotImplementedException("gap");
+		roof.DOLocalMoveY(y, duration).SetEase(ease);
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class RDSevenBeatArmy : MonoBehaviour
@@ -15,6 +14,6 @@ public class RDSevenBeatArmy : MonoBehaviour
 
 	public void EnableEffect(bool enable)
 	{
-		throw new NotImplementedException("gap");
+		gameObject.SetActive(enable);
 	}
 }

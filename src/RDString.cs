@@ -26,6 +26,7 @@ public static class RDString
 	{
 		language = Persistence.GetLanguage();
 		strings = LoadStrings(language) ?? LoadStrings(SystemLanguage.English);
+		AvailableLanguages = Array.FindAll((SystemLanguage[])Enum.GetValues(typeof(SystemLanguage)), l => Resources.Load<TextAsset>("Strings/" + l) != null);
 		UpdateFontPack();
 	}
 

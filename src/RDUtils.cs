@@ -200,7 +200,15 @@ public static class RDUtils
 
 	public static T Create<T>(string name, bool flag, int room, string containerName) where T : Component
 	{
-		throw new NotImplementedException("gap");
+		GameObject go = new GameObject(name);
+		if (flag)
+		{
+			go.AddComponent<MeshRenderer>();
+			go.AddComponent<tk2dSprite>();
+		}
+		RDRoom rdRoom = RDBase.Vfx.rooms[room];
+		go.transform.SetParent(containerName == "Background Container Camera" ? rdRoom.backgroundContainerCamera : rdRoom.backgroundContainerWorldspace, false);
+		return go.AddComponent<T>();
 	}
 
 	public static void MoveX(this Transform transform, float x)
@@ -355,9 +363,16 @@ public static class RDUtils
 		return new[] { "obs", "obs32", "obs64" }.Any(name => System.Diagnostics.Process.GetProcessesByName(name).Length > 0);
 	}
 
+	/// <summary>
+	/// Shows the tutorial theme in room 0 with the notes in color and the background in secondColor.
+	/// </summary>
 	public static void ShowTutorialTheme(Color color, Color secondColor)
 	{
-		throw new NotImplementedException("gap");
+		RDRoom room = scnGame.instance.rooms[0];
+		room.PreloadTheme(RDTheme.Tutorial);
+		room.ShowThemeBackgrounds(RDTheme.Tutorial);
+		room.camera.backgroundColor = secondColor;
+		room.tutorialBg.GetComponent<RDTutorial>().SetNotesColor(color);
 	}
 
 	public static void RevealInExplorer(string path)

@@ -109,7 +109,7 @@ public class Row
 		scrConductor conductor = scnGame.instance.conductor;
 		for (int i = 0; i < length; i++)
 		{
-			float time = (float)(conductor.SongTime(startBeat + tick * i, true) - conductor.startOfNextBar);
+			float time = (float)(conductor.SongTime(startBeat + tick * i, conductor.startOfNextBar == conductor.startOfNextBarRefreshOnlyOnBar) - conductor.startOfNextBar);
 			SoundData pulse = sound ?? pulseSounds[i];
 			if (i < length - 1 && show[i] && pulse.filename != "None")
 			{

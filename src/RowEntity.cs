@@ -72,6 +72,8 @@ public class RowEntity : InvisibleEntity
 
 	[NonSerialized] public Tween heartScaleTweenY;
 
+	private readonly Tween[] rotationTweens = new Tween[3];
+
 	/// <summary>
 	/// Builds a row's objects: the character, the heart, the player box and six beat boxes.
 	/// </summary>
@@ -79,9 +81,14 @@ public class RowEntity : InvisibleEntity
 	{
 		RowEntity ent = new GameObject("Row" + row.id).AddComponent<RowEntity>();
 		ent.row = row;
-		ent.character = Part<scrChar>(ent, "Character");
-		ent.character.character = character;
-		ent.heart = Part<scrHeart>(ent, "Heart");
+		ent.targetCharacterRowEnt = ent;
+		ent.characterContainer = Part<Transform>(ent, "CharacterContainer");
+		ent.heartContainer = Part<Transform>(ent, "HeartContainer");
+		ent.character = Part<scrChar>(ent.characterContainer, "Character");
+		ent.character.shaderDataSource = ent;
+		ent.ChangeCharacter(character);
+		ent.heart = Part<scrHeart>(ent.heartContainer, "Heart");
+		ent.heart.shaderDataSource = ent;
 		ent.heart.ent = ent;
 		ent.playerBox = Part<scrPlayerbox>(ent, "Playerbox");
 		ent.playerBox.row = row;
@@ -94,6 +101,8 @@ public class RowEntity : InvisibleEntity
 		}
 		ent.oneshotRowController = Part<OneshotRowController>(ent, "Oneshot");
 		ent.oneshotRowController.waveManager = Part<OneshotWaveManager>(ent.oneshotRowController, "Wave");
+		ent.subdivisionSpotlightController = Part<SubdivisionSpotlightController>(ent, "Subdivisions");
+		ent.subdivisionSpotlightController.Init(ent);
 		ent.gameObject.SetActive(false);
 		return ent;
 	}
@@ -105,45 +114,101 @@ public class RowEntity : InvisibleEntity
 		{
 			go.AddComponent<MeshRenderer>().enabled = false;
 		}
-		T part = go.AddComponent<T>();
+		if (typeof(T) == typeof(scrChar))
+		{
+			go.AddComponent<tk2dSprite>();
+			go.AddComponent<tk2dSpriteAnimator>();
+		}
+		T part = typeof(T) == typeof(Transform) ? go.GetComponent<T>() : go.AddComponent<T>();
 		part.transform.SetParent(parent.transform, false);
 		return part;
 	}
 
+	/// <summary>
+	/// Puts the row in its room's row container, last in the sort order, shows it and lays out the room.
+	/// </summary>
 	public void Present(bool start)
 	{
-		gameObject.SetActive(true);
+		transform.SetParent(game.rooms[row.room].rowContainer, false);
+		if (!game.rowSortOrder.Contains(row.id))
+		{
+			game.rowSortOrder.Add(row.id);
+		}
+		SetSortOrder(game.rowSortOrder.IndexOf(row.id), false);
+		Show(start ? ShowAnimationType.FullAnimation : ShowAnimationType.InstantNoEffects, !start, true);
+		game.rooms[row.room].RepositionRowsAndStrips(true);
 		Debug.Log(FormattableString.Invariant($"Row {row.id}: {row.rowType} {character.character} for {row.GetCurrentPlayer()} in room {row.room}"));
 	}
 
+	/// <summary>
+	/// Shows the row's parts, and its character unless only the row is asked for.
+	/// </summary>
 	public void Show(ShowAnimationType animation, bool instant, bool showCharacter)
 	{
-		throw new NotImplementedException("gap");
+		appearance = showCharacter ? RowVisibilityMode.Visible : RowVisibilityMode.OnlyRow;
+		gameObject.SetActive(true);
+		ShowRowParts(true);
+		character.visible = showCharacter;
 	}
 
+	/// <summary>
+	/// Hides the row's parts and leaves its character as it is (onlyRow), or hides the whole row.
+	/// </summary>
 	public void Hide(bool onlyRow, bool performEffects = true)
 	{
+		if (onlyRow)
+		{
+			appearance = RowVisibilityMode.OnlyCharacter;
+			gameObject.SetActive(true);
+			ShowRowParts(false);
+			return;
+		}
+		appearance = RowVisibilityMode.Hidden;
 		gameObject.SetActive(false);
 	}
 
+	private void ShowRowParts(bool show)
+	{
+		heart.gameObject.SetActive(show);
+		heart.visible = show;
+		playerBox.gameObject.SetActive(show);
+		classicRowController.gameObject.SetActive(show && row.rowType != RowType.Oneshot);
+		oneshotRowController.gameObject.SetActive(show && row.rowType == RowType.Oneshot);
+	}
+
+	/// <summary>
+	/// Moves the row to its height in the room's layout, over half a second unless instant.
+	/// </summary>
 	public void Reposition(int height, bool instant)
 	{
-		throw new NotImplementedException("gap");
+		y = height;
+		positionTweenY.Kill();
+		positionTweenY = transform.DOLocalMoveY(height, instant ? 0f : 0.5f).Done();
 	}
 
 	public void Rotate(float angle, float duration, Ease ease, MoveRowTarget target)
 	{
-		throw new NotImplementedException("gap");
+		Transform t = target switch
+		{
+			MoveRowTarget.Character => character.transform,
+			MoveRowTarget.Heart => heart.transform,
+			_ => transform
+		};
+		rotationTweens[(int)target].Kill();
+		rotationTweens[(int)target] = t.DOLocalRotate(new Vector3(0f, 0f, angle), duration).SetEase(ease).Done();
 	}
 
 	public void ChangeCharacter(Character newCharacter, bool smooth = false)
 	{
-		throw new NotImplementedException("gap");
+		character.SetCharacter(newCharacter, scrChar.baseCharacterAnimations[newCharacter]);
 	}
 
 	public void ChangeCharacterCustom(string customCharacter, bool smooth)
 	{
-		throw new NotImplementedException("gap");
+		if (game.currentLevel.customCharacterData.TryGetValue(customCharacter, out CustomAnimationData data))
+		{
+			character.SetCharacter(Character.Custom, data);
+		}
 	}
 
 	public void CrackAdvance(float weight, bool playSound = true)
@@ -165,7 +230,8 @@ public class RowEntity : InvisibleEntity
 
 	public void SetEffect(RowEffect effect)
 	{
-		throw new NotImplementedException("gap");
+		usesOwnShaderData = true;
+		shaderData.noiseTexturePower = effect == RowEffect.Electric ? 1f : 0f;
 	}
 
 	public void SetMaterial(bool useMaterial, RDShaderProperties shaderProperties)
@@ -179,17 +245,37 @@ public class RowEntity : InvisibleEntity
 
 	public void SetOverrideAdditiveColor(Color color)
 	{
-		throw new NotImplementedException("gap");
+		SetAdditiveColor(color);
 	}
 
 	public void SetSortLayer(string sortingLayer)
 	{
-		throw new NotImplementedException("gap");
+		character.shaderRenderer.sortingLayerName = sortingLayer;
+		heart.shaderRenderer.sortingLayerName = sortingLayer;
 	}
 
+	/// <summary>
+	/// Sets the row's place in the sort order (its depth and its sprites' order); with reorderOthers the other rows are
+	/// numbered again around it.
+	/// </summary>
 	public void SetSortOrder(int order, bool reorderOthers = true)
 	{
-		throw new NotImplementedException("gap");
+		sortDepth = order;
+		character.shaderRenderer.sortingOrder = order;
+		heart.shaderRenderer.sortingOrder = order;
+		if (reorderOthers)
+		{
+			game.rowSortOrder.Remove(row.id);
+			game.rowSortOrder.Insert(Mathf.Clamp(order, 0, game.rowSortOrder.Count), row.id);
+			for (int i = 0; i < game.rowSortOrder.Count; i++)
+			{
+				Row other = game.rows[game.rowSortOrder[i]];
+				if (other != row && other.ent != null)
+				{
+					other.ent.SetSortOrder(i, false);
+				}
+			}
+		}
 	}
 
 	public void TintIfCPU(bool show)

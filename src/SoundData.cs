@@ -120,9 +120,14 @@ public class SoundData
 		scrConductor.PlayImmediately(conductorFilename, volumePercentage, RDUtils.GetMixerGroup(mixerPath), pitchPercentage, panPercentage);
 	}
 
+	/// <summary>
+	/// Volume and pitch are clamped to 0..300 and pan to -100..100, as a SoundDataStruct's are.
+	/// </summary>
 	public void Validate()
 	{
-		throw new NotImplementedException("gap");
+		volume = Mathf.Clamp(volume, 0, 300);
+		pitch = Mathf.Clamp(pitch, 0, 300);
+		pan = Mathf.Clamp(pan, -100, 100);
 	}
 
 	public void CopyFrom(SoundData other)

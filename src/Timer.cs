@@ -1,10 +1,9 @@
-using System;
 using DG.Tweening;
 
 public static class Timer
 {
 	public static void Add(TweenCallback callback, float delay, bool ignoreTimeScale = false)
 	{
-		throw new NotImplementedException("gap");
+		DOVirtual.DelayedCall(delay, callback, ignoreTimeScale);
 	}
 }

@@ -1,10 +1,12 @@
-using System;
 using UnityEngine;
 
 public class WallClock : MonoBehaviour
 {
 	public void Tint(Color color)
 	{
-		throw new NotImplementedException("gap");
+		foreach (tk2dSprite sprite in GetComponentsInChildren<tk2dSprite>())
+		{
+			sprite.color = color;
+		}
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using DG.Tweening;
 using RDLevelEditor;
 using UnityEngine;
 using UnityEngine.UI;
@@ -159,6 +160,32 @@ public class scnGame : scnBase
 
 	public bool windowDanceEventCalled;
 
+	private class OneshotLoop
+	{
+		public float tick;
+		public float delay;
+		public float next;
+		public float killAt = float.MaxValue;
+		public bool beep;
+	}
+
+	private readonly Dictionary<int, OneshotLoop> oneshotLoops = new Dictionary<int, OneshotLoop>();
+
+	private class ClassicLoop
+	{
+		public int rowID;
+		public float startBeat;
+		public float tick;
+		public int cycleFreq;
+		public SwingBeatType beatType;
+		public float customSwing;
+		public int bars;
+	}
+
+	private readonly Dictionary<int, ClassicLoop> classicLoops = new Dictionary<int, ClassicLoop>();
+
+	private bool lowHealth;
+
 	public static float GetHitMargin(RDPlayer player)
 	{
 		return GC.GAME_MARGIN_HIT * (instance?.currentLevel?.hitMarginMultiplier ?? 1f);
@@ -177,6 +204,7 @@ public class scnGame : scnBase
 		{
 			rooms[i].Setup(i, true);
 		}
+		Vfx.LoadGameEffects();
 		StartCoroutine(LoadLevel());
 	}
 
@@ -263,8 +291,55 @@ public class scnGame : scnBase
 	public override void OnNewBar()
 	{
 		base.OnNewBar();
-		currentLevel.baseActions();
-		currentLevel.actions();
+		if (!conductor.barHeld)
+		{
+			currentLevel.baseActions();
+			currentLevel.actions();
+		}
+		PlayOneshotLoops();
+		PlayClassicLoops();
+	}
+
+	/// <summary>
+	/// A classic beat with its alarm on plays in every cycleFreq-th bar.
+	/// </summary>
+	private void PlayClassicLoops()
+	{
+		foreach (var (id, loop) in classicLoops)
+		{
+			if (beatAlarm[id] && loop.bars++ % loop.cycleFreq == 0)
+			{
+				AddBeat(loop.rowID, loop.startBeat, loop.tick, loop.beatType, loop.customSwing);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Each looping oneshot cues again as its last one lands (tick plus delay later); a kill beat ends the loop in its bar.
+	/// </summary>
+	private void PlayOneshotLoops()
+	{
+		int length = conductor.crotchetsPerBar;
+		foreach (var (rowID, loop) in new Dictionary<int, OneshotLoop>(oneshotLoops))
+		{
+			float start = loop.next;
+			for (; start < length && start < loop.killAt; start += loop.tick + loop.delay)
+			{
+				currentLevel.AddBeatOneshot(rowID, start, loop.tick, OneshotPulseType.Wave, "", loop.delay);
+				if (loop.beep)
+				{
+					float period = conductor.crotchet * loop.tick;
+					scrExecuteOnCertainBeat.Add(() => currentLevel.BeepGet(period), start, null, false, true);
+					scrExecuteOnCertainBeat.Add(() => currentLevel.BeepSet(period), start + loop.tick / 2f, null, false, true);
+					scrExecuteOnCertainBeat.Add(() => currentLevel.BeepGo(period), start + loop.tick + loop.delay, null, false, true);
+				}
+			}
+			loop.next = start - length;
+			if (loop.killAt != float.MaxValue)
+			{
+				oneshotLoops.Remove(rowID);
+			}
+		}
 	}
 
 	/// <summary>
@@ -291,8 +366,13 @@ public class scnGame : scnBase
 		{
 			Array.Resize(ref rows, row + 1);
 		}
+		for (int i = 0; i < row; i++)
+		{
+			rows[i] ??= new Row(i);
+		}
 		Row r = rows[row] ??= new Row(row);
 		r.rowType = rowType;
+		r.tick = rowLength;
 		r.room = room;
 		r.singleplayer = r.singleplayerToChangeInto = player;
 		r.multiplayer = r.multiplayerToChangeInto = player2;
@@ -301,6 +381,14 @@ public class scnGame : scnBase
 			r.SetPulseSounds(sound);
 		}
 		r.ent = RowEntity.Create(r, character);
+		if (character == Character.Custom && customCharacterName != null)
+		{
+			r.ent.ChangeCharacterCustom(customCharacterName, false);
+		}
+		if (started)
+		{
+			r.ent.Present(start);
+		}
 		if (mimicsRow && rowToMimic >= 0)
 		{
 			currentLevel.SetShadowRow(row, rowToMimic);
@@ -312,9 +400,16 @@ public class scnGame : scnBase
 		}
 	}
 
+	/// <summary>
+	/// Removes the row's beats and, after time seconds, its objects.
+	/// </summary>
 	public void DeleteRow(int row, float time = 0f, bool effects = true, bool flag = false)
 	{
-		throw new NotImplementedException("gap");
+		beats.FindAll(b => b.rowID == row).ForEach(b => { beats.Remove(b); Destroy(b.gameObject); });
+		Destroy(rows[row].ent.gameObject, time);
+		rows[row].ent = null;
+		rowSortOrder.Remove(row);
+		Debug.Log($"Row {row} deleted");
 	}
 
 	public void RepositionRowsAndStrips(bool instant = true)
@@ -327,7 +422,15 @@ public class scnGame : scnBase
 
 	public void ReviveDeadRows()
 	{
-		throw new NotImplementedException("gap");
+		foreach (Row row in rows)
+		{
+			if (row?.ent != null && row.ent.heart.cracked)
+			{
+				row.ent.rowMisses = 0;
+				row.ent.heart.Reset();
+				Debug.Log($"Row {row.id} revived");
+			}
+		}
 	}
 
 	public void ChangeRowPlayers(bool onePlayerMode, RDPlayer[] players, float beat, int flag, bool flashingOnBeat, bool warningFlashes, Character[] cpuMarkers)
@@ -368,12 +471,16 @@ public class scnGame : scnBase
 
 	public void EnsureSwitchPlayersState()
 	{
-		throw new NotImplementedException("gap");
+		foreach (Row row in rows)
+		{
+			row?.RefreshRowPlayersScrub();
+		}
 	}
 
 	public void OnChangedPlayerMode()
 	{
-		throw new NotImplementedException("gap");
+		RepositionRowsAndStrips();
+		Debug.Log("Two-player mode " + (GC.twoPlayerMode ? "on" : "off"));
 	}
 
 	public void AddBeat(int rowID, float startBeat, float tick = 999f, SwingBeatType beatType = SwingBeatType.Normal, float customSwing = 0f, float holdTime = 0f, int length = 7, SoundData sound = null)
@@ -385,7 +492,8 @@ public class scnGame : scnBase
 		}
 		string skips = Row.StringFromShowBeats(row.show);
 		row.PlayPulses(startBeat, tick, length, sound);
-		NewBeat<Beat>(rowID, FormattableString.Invariant($"bar {conductor.barNumberUpdateOnBar} beat {startBeat + 1f:0.##}{(skips.Contains('x') ? " (" + skips + ")" : "")}"), conductor.SongTime(startBeat + tick * (length - 1), true), conductor.SongTime(startBeat + tick * (length - 1) + holdTime, true));
+		bool onBar = conductor.startOfNextBar == conductor.startOfNextBarRefreshOnlyOnBar;
+		NewBeat<Beat>(rowID, FormattableString.Invariant($"bar {(onBar ? conductor.barNumberUpdateOnBar : conductor.barNumber)} beat {startBeat + 1f:0.##}{(skips.Contains('x') ? " (" + skips + ")" : "")}"), conductor.SongTime(startBeat + tick * (length - 1), onBar), conductor.SongTime(startBeat + tick * (length - 1) + holdTime, onBar));
 	}
 
 	private T NewBeat<T>(int rowID, string label, double inputTime, double releaseTime) where T : Beat
@@ -430,82 +538,172 @@ public class scnGame : scnBase
 
 	public void OnBeat(int id, bool flag = false, SoundData sound = null)
 	{
-		throw new NotImplementedException("gap");
+		beatAlarm[id] = true;
 	}
 
 	public void OffBeat(int id)
 	{
-		throw new NotImplementedException("gap");
+		beatAlarm[id] = false;
 	}
 
+	/// <summary>
+	/// Sets classic beat id to play on the row from the next bar to start, its alarm on; offOtherBeats turns the row's other ids off.
+	/// </summary>
 	public void OnBeatClassic(int id, int rowID, float startBeat, float tick, int cycleFreq, SwingBeatType beatType, bool offOtherBeats, float customSwing = 0f)
 	{
-		throw new NotImplementedException("gap");
+		if (beatAlarm.Length <= id)
+		{
+			Array.Resize(ref beatAlarm, id + 1);
+		}
+		foreach (var (other, loop) in classicLoops)
+		{
+			if (offOtherBeats && loop.rowID == rowID)
+			{
+				beatAlarm[other] = false;
+			}
+		}
+		classicLoops[id] = new ClassicLoop { rowID = rowID, startBeat = startBeat, tick = tick, cycleFreq = Math.Max(cycleFreq, 1), beatType = beatType, customSwing = customSwing };
+		beatAlarm[id] = true;
 	}
 
 	public void OnBeatOneshotAndBeep(int id, int rowID, float startBeat, float tick, float delay, bool flag, bool flag2)
 	{
-		throw new NotImplementedException("gap");
+		oneshotLoops[rowID] = new OneshotLoop { tick = tick, delay = delay, next = startBeat, beep = flag };
 	}
 
 	public void ChangeLoopOneshotSimple(int rowID, float delay, float tick, bool flag = false, bool flag2 = true)
 	{
-		throw new NotImplementedException("gap");
+		oneshotLoops[rowID] = new OneshotLoop { tick = tick, delay = delay, beep = flag };
 	}
 
 	public void KillOneshot(int rowID, float beat)
 	{
-		throw new NotImplementedException("gap");
+		if (oneshotLoops.TryGetValue(rowID, out OneshotLoop loop))
+		{
+			loop.killAt = beat;
+		}
 	}
 
+	/// <summary>
+	/// Turns every classic beat's alarm off and removes all beats, as if they were never placed.
+	/// </summary>
 	public void StopBeats(bool flag = false)
 	{
-		throw new NotImplementedException("gap");
+		Array.Clear(beatAlarm);
+		beats.ForEach(b => Destroy(b.gameObject));
+		beats.Clear();
 	}
 
 	public string GetPlayerHandPopSound(bool hand1)
 	{
-		throw new NotImplementedException("gap");
+		return hand1 ? GC.PopSound : GC.PopSound2;
 	}
 
 	public scrHandController GetHandControllerFromInt(int room)
 	{
-		throw new NotImplementedException("gap");
+		return room switch
+		{
+			0 => handController0,
+			1 => handController1,
+			2 => handController2,
+			3 => handController3,
+			_ => handControllerOnTop
+		};
 	}
 
 	public HandUpdateType GetP1HandUpdateType(bool isShort)
 	{
-		throw new NotImplementedException("gap");
+		bool left = handController0.DoesEnumTargetLeftHand(Hand.Player1);
+		return left ? (isShort ? HandUpdateType.LeftHandShort : HandUpdateType.LeftHand) : (isShort ? HandUpdateType.RightHandShort : HandUpdateType.RightHand);
 	}
 
 	public HandUpdateType GetP2HandUpdateType(bool isShort)
 	{
-		throw new NotImplementedException("gap");
+		bool left = handController0.DoesEnumTargetLeftHand(Hand.Player2);
+		return left ? (isShort ? HandUpdateType.LeftHandShort : HandUpdateType.LeftHand) : (isShort ? HandUpdateType.RightHandShort : HandUpdateType.RightHand);
 	}
 
 	public void OnMistakeOrHeal(float offset, float weight, RowEntity mistakeEntity = null, bool recordMistake = false, RDPlayer playerID = RDPlayer.P1)
 	{
-		throw new NotImplementedException("gap");
+		if (recordMistake)
+		{
+			mistakesManager.AddMistake(playerID, offset, weight);
+		}
+		if (weight < 0f)
+		{
+			mistakeEntity?.Heal(-weight);
+		}
+		else
+		{
+			mistakeEntity?.CrackAdvance(weight);
+			currentLevel.OnMistake(mistakeEntity);
+		}
+		bool useMistakes = hpController.player1HP.useMistakes;
+		if (currentLevel.levelType != LevelType.Boss || currentLevel.failedLevel || mistakeEntity == null && !useMistakes)
+		{
+			return;
+		}
+		float misses = useMistakes ? mistakesManager.mistakes : mistakeEntity.rowMisses;
+		bool low = misses + 1f >= currentLevel.missesToCrackHeart;
+		if (low != lowHealth)
+		{
+			lowHealth = low;
+			Debug.Log(FormattableString.Invariant($"Low health {(low ? "entered" : "left")} at {misses} misses"));
+			if (low)
+			{
+				currentLevel.OnEnterLowHealth();
+			}
+			else
+			{
+				currentLevel.OnExitLowHealth();
+			}
+		}
+		if (!currentLevel.noBossFail && mistakeEntity != null && mistakeEntity.heart.cracked)
+		{
+			FailLevel(mistakeEntity);
+		}
 	}
 
 	public void FlashBorderFeedback(bool heal)
 	{
-		throw new NotImplementedException("gap");
+		if (heal && currentLevel.noHitFlashBorder)
+		{
+			return;
+		}
+		flashBorderColor = heal ? new Color(0f, 1f, 0f) : Color.red;
+		DOTween.To(() => flashBorderColor, c => flashBorderColor = c, Color.clear, 0.5f);
 	}
 
 	public void AddLevelDeath()
 	{
-		throw new NotImplementedException("gap");
+		lastBarDiedAt = conductor.barNumberUpdateOnBar;
+		if (!RDStartup.levelDeathsAtBars.TryGetValue(currentLevel.GetType(), out Dictionary<int, int> deaths))
+		{
+			RDStartup.levelDeathsAtBars[currentLevel.GetType()] = deaths = new Dictionary<int, int>();
+		}
+		deaths[lastBarDiedAt] = deaths.GetValueOrDefault(lastBarDiedAt) + 1;
 	}
 
 	public void FailLevel(RowEntity ent)
 	{
-		throw new NotImplementedException("gap");
+		if (currentLevel.failedLevel)
+		{
+			return;
+		}
+		Debug.Log($"Level failed at bar {conductor.barNumberUpdateOnBar}");
+		AddLevelDeath();
+		if (currentLevel.FailLevel(ent))
+		{
+			return;
+		}
+		currentLevel.failedLevel = true;
+		FailLevelLite();
 	}
 
 	public void FailLevelLite()
 	{
-		throw new NotImplementedException("gap");
+		StopBeats();
+		oneshotLoops.Clear();
 	}
 
 	public void WinLevel()
@@ -515,7 +713,8 @@ public class scnGame : scnBase
 
 	public void SkipLevel()
 	{
-		throw new NotImplementedException("gap");
+		Debug.Log($"Level skipped at bar {conductor.barNumberUpdateOnBar}");
+		GoToLevelSelect();
 	}
 
 	public void Restart(bool fromCheckpoint)
@@ -564,12 +763,12 @@ public class scnGame : scnBase
 
 	public void SetGameState(GameState state, float delay)
 	{
-		throw new NotImplementedException("gap");
+		DOVirtual.DelayedCall(delay, () => gameState = state, false);
 	}
 
 	public void SetSlowdown(float multiplier)
 	{
-		throw new NotImplementedException("gap");
+		oneshotSlowdownMultiplier = multiplier;
 	}
 
 	public void SetVisualSpeed(float speed)

@@ -21,6 +21,8 @@ public class scnLevelSelect : scnBase
 
 	public HeartMonitor heartMonitor;
 
+	public RDPauseMenu pauseMenu;
+
 	private new void Awake()
 	{
 		base.Awake();
@@ -37,6 +39,28 @@ public class scnLevelSelect : scnBase
 		character.bpmNormal = level.Value.bpm;
 		character.isBossLevel = level.Value.type == LevelType.Boss;
 		heartMonitor.Show(character, HeartMonitor.LevelSpeed.Normal, Difficulty.Normal);
+		pauseMenu.Initialize();
+	}
+
+	private new void Update()
+	{
+		base.Update();
+		if (!RDInput.cancelPress)
+		{
+			return;
+		}
+		if (pauseMenu.showing)
+		{
+			HidePauseMenu();
+		}
+		else if (controlsAreLocked)
+		{
+			heartMonitor.Hide(() => controlsAreLocked = false);
+		}
+		else
+		{
+			pauseMenu.Show();
+		}
 	}
 
 	public static void LevelSelectPlaySound(string sound, float volume = 1f, float pitch = 1f, float pan = 0f)
@@ -52,16 +76,19 @@ public class scnLevelSelect : scnBase
 
 	public void HidePauseMenu()
 	{
-		throw new NotImplementedException("gap");
+		pauseMenu.Hide();
 	}
 
 	public void StopAllAmbiences(float fadeDuration)
 	{
-		throw new NotImplementedException("gap");
+		foreach (RDAmbienceAudioSource ambience in FindObjectsOfType<RDAmbienceAudioSource>())
+		{
+			ambience.FadeOut(fadeDuration);
+		}
 	}
 
 	public void MusicFadeOut(float duration)
 	{
-		throw new NotImplementedException("gap");
+		scrConductor.instance?.currentSong?.DOFade(0f, duration);
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class scrCareLessParticles : MonoBehaviour
@@ -9,6 +8,9 @@ public class scrCareLessParticles : MonoBehaviour
 
 	public void ToggleAllSystemsActive(bool active)
 	{
-		throw new NotImplementedException("gap");
+		foreach (ParticleSystem system in spiralSystems)
+		{
+			system.gameObject.SetActive(active);
+		}
 	}
 }

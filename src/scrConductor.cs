@@ -14,6 +14,11 @@ public class scrConductor : MonoBehaviour
 
 	public int barNumberToGo;
 
+	/// <summary>
+	/// Prolong and BeatLoopOnly hold the bar: it lasts another bar's time without running the level's bar code again.
+	/// </summary>
+	public bool barHeld;
+
 	public int barNumberUpdateOnBar;
 
 	public int lastBarScrubbed;
@@ -178,11 +183,15 @@ public class scrConductor : MonoBehaviour
 
 	private void PreBar(double start)
 	{
-		barNumber = playStyle is PlayStyleChange.Loop or PlayStyleChange.Prolong ? Math.Max(barNumber, 1) : barNumberToGo;
+		barHeld = playStyle is PlayStyleChange.Prolong or PlayStyleChange.BeatLoopOnly;
+		barNumber = barHeld || playStyle == PlayStyleChange.Loop ? Math.Max(barNumber, 1) : barNumberToGo;
 		startOfNextBar = start;
 		barBpms = new List<BPMChange> { new BPMChange(barNumber, 0f, barBpms[barBpms.Count - 1].bpm, 0f) };
 		barStarted = false;
-		Call(scnBase.instance.OnPreBar);
+		if (!barHeld)
+		{
+			Call(scnBase.instance.OnPreBar);
+		}
 	}
 
 	private void NewBar()
@@ -382,7 +391,7 @@ public class scrConductor : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Loop and Prolong repeat the bar until another style is set; the others go on to barNumberToGo after it (the next bar
+	/// Loop, Prolong and BeatLoopOnly repeat the bar until another style is set; the others go on to barNumberToGo after it (the next bar
 	/// unless the level sets another). Like the level's next-bar changes, it is not set while scrubbing.
 	/// </summary>
 	public void SetPlayStyle(PlayStyleChange playStyle, bool flag = false)

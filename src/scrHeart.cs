@@ -16,6 +16,8 @@ public class scrHeart : Entity
 
 	public double explodeTime;
 
+	public bool infected;
+
 	public void ChangeSprite(string spriteName)
 	{
 		throw new NotImplementedException("gap");
@@ -52,9 +54,13 @@ public class scrHeart : Entity
 		}
 	}
 
+	/// <summary>
+	/// The heart is infected at once, without its animation.
+	/// </summary>
 	public void QuickInfect()
 	{
-		throw new NotImplementedException("gap");
+		infected = true;
+		Debug.Log($"Heart of row {ent.row.id} infected");
 	}
 
 	public void InfectAnimation()

@@ -1,10 +1,11 @@
-using System;
 using UnityEngine;
 
 public class scrPasteToRenderTex : MonoBehaviour
 {
+	public bool pasted;
+
 	public void Reset()
 	{
-		throw new NotImplementedException("gap");
+		pasted = false;
 	}
 }

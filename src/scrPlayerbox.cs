@@ -136,9 +136,7 @@ public class scrPlayerbox : InvisibleEntity
 	private void Mistake(Beat beat, float offset, RDPlayer player, HitType hitType)
 	{
 		Remove(beat);
-		game.mistakesManager.AddMistake(player, offset, beat.mistakeWeight);
-		row.ent.CrackAdvance(beat.mistakeWeight);
-		game.currentLevel.OnMistake(row.ent);
+		game.OnMistakeOrHeal(offset, beat.mistakeWeight, row.ent, true, player);
 		scrExecuteOnHit.Run(hitType, row.id);
 	}
 

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 namespace ProceduralTree
@@ -39,14 +38,18 @@ namespace ProceduralTree
 
 		public Color restColor;
 
+		public Renderer display;
+
+		public System.Random rng;
+
 		public void InitRNG(int seed)
 		{
-			throw new NotImplementedException("gap");
+			rng = new System.Random(seed);
 		}
 
 		public void InitRenderTexture()
 		{
-			throw new NotImplementedException("gap");
+			display.material.mainTexture = new Texture2D(RDBase.Vfx.RDWidthInt, RDBase.Vfx.RDHeightInt);
 		}
 	}
 }

@@ -20,6 +20,8 @@ namespace RDLevelEditor
 
 		public ConditionalInfo info => GC.conditionalsInfo[type.ToString()];
 
+		public override string ToString() => RDString.Get("enum.ConditionalType." + type);
+
 		public Conditional CopyWithId(int id)
 		{
 			var copy = (Conditional)MemberwiseClone();

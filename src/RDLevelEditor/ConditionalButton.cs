@@ -3,6 +3,9 @@ using UnityEngine.UI;
 
 namespace RDLevelEditor
 {
+	/// <summary>
+	/// A conditional's row: highlighted while attached to the event, with the negative icon while negated.
+	/// </summary>
 	public class ConditionalButton : MonoBehaviour
 	{
 		public Image background;
@@ -12,8 +15,23 @@ namespace RDLevelEditor
 		public Button conditional;
 		public RDEventTrigger eventTrigger;
 		public int conditionId;
+		public Color selectedColor = new Color(0.35f, 0.75f, 1f);
+		bool selected;
 
-		public bool Selected { get; set; }
-		public bool Negated { get; set; }
+		public bool Selected
+		{
+			get => selected;
+			set
+			{
+				selected = value;
+				background.color = value ? selectedColor : Color.white;
+			}
+		}
+
+		public bool Negated
+		{
+			get => negativeIcon.activeSelf;
+			set => negativeIcon.SetActive(value);
+		}
 	}
 }

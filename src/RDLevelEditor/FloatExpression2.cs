@@ -21,15 +21,14 @@ namespace RDLevelEditor
 			return new Float2 { x = ux ?? 0f, y = uy ?? 0f, xUsed = ux.HasValue, yUsed = uy.HasValue };
 		}
 
-		public static FloatExpression2 operator *(FloatExpression2 a, float b)
-		{
-			throw new NotImplementedException("gap");
-		}
+		/// <summary>
+		/// Numbers are scaled; an expression, or an unused coordinate, stays as it is.
+		/// </summary>
+		public static FloatExpression2 operator *(FloatExpression2 a, float b) => new FloatExpression2 { x = Scale(a.x, b), y = Scale(a.y, b) };
 
-		public static FloatExpression2 operator /(FloatExpression2 a, float b)
-		{
-			throw new NotImplementedException("gap");
-		}
+		public static FloatExpression2 operator /(FloatExpression2 a, float b) => a * (1f / b);
+
+		static FloatExpression Scale(FloatExpression e, float factor) => float.TryParse(e.exp, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float value) ? new FloatExpression(value * factor) : e;
 
 		public static explicit operator bool(FloatExpression2 e) => (bool)e.x || (bool)e.y;
 	}

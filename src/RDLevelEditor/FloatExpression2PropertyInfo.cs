@@ -4,9 +4,12 @@ namespace RDLevelEditor
 {
 	public class FloatExpression2PropertyInfo : BasePropertyInfo
 	{
+		/// <summary>
+		/// A position picker's values have no bounds.
+		/// </summary>
 		public FloatExpression2 Clamp(FloatExpression2 value)
 		{
-			throw new NotImplementedException("gap");
+			return value;
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace RDLevelEditor
@@ -7,15 +8,25 @@ namespace RDLevelEditor
 	{
 		public GameObject[] eventListPanels;
 		public GameObject blankPanel;
+		public Property propertyPrefab;
+		public RectTransform content;
 
 		public T Get<T>() where T : InspectorPanel
 		{
-			throw new NotImplementedException("gap");
+			return GetComponentsInChildren<T>(true).First(panel => panel.GetType() == typeof(T));
+		}
+
+		/// <summary>
+		/// The panel named after the event type.
+		/// </summary>
+		public InspectorPanel Get(LevelEventType type)
+		{
+			return transform.Find(type.ToString()).GetComponent<InspectorPanel>();
 		}
 
 		public void UpdateContentHeight(RectTransform panel)
 		{
-			throw new NotImplementedException("gap");
+			content.sizeDelta = new Vector2(content.sizeDelta.x, panel.sizeDelta.y);
 		}
 
 		/// <summary>

@@ -2,11 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace RDLevelEditor
 {
-	public class LevelEventControl_Base : RDEditorBase
+	public class LevelEventControl_Base : RDEditorBase, IPointerClickHandler
 	{
 		public LevelEvent_Base levelEvent;
 		public TabSection tabSection;
@@ -100,9 +101,14 @@ namespace RDLevelEditor
 		{
 		}
 
+		public void OnPointerClick(PointerEventData data)
+		{
+			editor.SelectEventControl(this);
+		}
+
 		public void ShowDataOnInspector()
 		{
-			throw new NotImplementedException("gap");
+			levelEvent.inspectorPanel.Show(this);
 		}
 
 		public void ShowBorders(bool show)

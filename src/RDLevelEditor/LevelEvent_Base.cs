@@ -69,7 +69,7 @@ namespace RDLevelEditor
 		public bool usesPrepare => GetType().GetMethod(nameof(Prepare)).DeclaringType != typeof(LevelEvent_Base);
 		public bool usesWindowDance => this is LevelEvent_NewWindowDance or LevelEvent_WindowResize or LevelEvent_SetWindowContent or LevelEvent_RenameWindow or LevelEvent_HideWindow or LevelEvent_ReorderWindows or LevelEvent_SetMainWindow or LevelEvent_DesktopColor;
 		public Tab defaultTab => RDEditorConstants.levelEventTabs.First(t => t.Value.Contains(type)).Key;
-		public InspectorPanel inspectorPanel => throw new NotImplementedException("gap");
+		public InspectorPanel inspectorPanel => scnEditor.instance.inspectorPanelManager.Get(type);
 
 		public virtual bool hasTaggedSpecialMethod => false;
 
@@ -79,6 +79,7 @@ namespace RDLevelEditor
 
 		public virtual void OnCreate()
 		{
+			Init();
 		}
 
 		public virtual void OnDelete()

@@ -30,9 +30,14 @@ namespace RDLevelEditor
 			}
 		}
 
+		/// <summary>
+		/// The comment's colour behind text that reads on it; the outline is the text colour while editing.
+		/// </summary>
 		public (Color backgroundColor, Color textColor, Color outlineColor) GetCommentColors(bool editing)
 		{
-			throw new NotImplementedException("gap");
+			Color background = color.ToColor();
+			Color text = background.ColorIsDark() ? Color.white : Color.black;
+			return (background, text, editing ? text : background);
 		}
 	}
 }

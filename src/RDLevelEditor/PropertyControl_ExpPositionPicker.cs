@@ -38,7 +38,7 @@ namespace RDLevelEditor
 
         public override void UpdateUI(LevelEvent_Base levelEvent)
         {
-            var unconvertedValue = (FloatExpression2) GetEventValue(levelEvent);
+            var unconvertedValue = GetEventValue(levelEvent) as FloatExpression2? ?? default;
             // In percent mode the picker shows the value times 100; for example, 0.5 appears as
             // 50.
             expPositionPicker.percent = unconvertedValue * (percent ? 100 : 1);

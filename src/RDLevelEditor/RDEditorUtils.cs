@@ -153,7 +153,7 @@ namespace RDLevelEditor
 			}).ToArray();
 		}
 
-		public static T[] GetAllValuesFromEnum<T>() where T : struct, Enum => throw new NotImplementedException("gap");
+		public static T[] GetAllValuesFromEnum<T>() where T : struct, Enum => Enum.GetValues<T>();
 		/// <summary>
 		/// Splits "(a, b(c, d), "e,f")" at its top-level commas; null when the brackets hold nothing.
 		/// </summary>
@@ -185,9 +185,40 @@ namespace RDLevelEditor
 			return args.ToArray();
 		}
 		public static bool ControlIsPressed() => UnityEngine.Input.GetKey(UnityEngine.KeyCode.LeftControl) || UnityEngine.Input.GetKey(UnityEngine.KeyCode.RightControl) || UnityEngine.Input.GetKey(UnityEngine.KeyCode.LeftCommand) || UnityEngine.Input.GetKey(UnityEngine.KeyCode.RightCommand);
-		public static void AskUserToSaveLevel(string message) => throw new NotImplementedException("gap");
+		/// <summary>
+		/// Asks with the message; Save goes on to save the level as a file.
+		/// </summary>
+		public static void AskUserToSaveLevel(string message)
+		{
+			scnEditor editor = scnEditor.instance;
+			editor.dialog.Show(message, new[] { RDString.Get("editor.dialog.save"), RDString.Get("editor.dialog.cancel") }, option => editor.dialog.Hide(() =>
+			{
+				if (option == 0)
+				{
+					editor.SaveFileAs();
+				}
+			}));
+		}
 		public static string GetCurrentLevelFolderPath() => System.IO.Path.GetDirectoryName(scnGame.currentLevelPath);
-		public static string ShowFileSelectorForAudio(string title, long maxFileSize = -1L, bool enforceSimfileWhitelist = true) => throw new NotImplementedException("gap");
+		/// <summary>
+		/// The chosen audio file's name, copied into the level's folder when it is elsewhere; "" when cancelled.
+		/// </summary>
+		public static string ShowFileSelectorForAudio(string title, long maxFileSize = -1L, bool enforceSimfileWhitelist = true)
+		{
+			string folder = GetCurrentLevelFolderPath();
+			string[] paths = SFB.StandaloneFileBrowser.OpenFilePanel(title, folder, new[] { new SFB.ExtensionFilter("Audio", "ogg", "wav", "mp3", "aiff") }, false);
+			if (paths.Length == 0 || string.IsNullOrEmpty(paths[0]))
+			{
+				return "";
+			}
+			string name = System.IO.Path.GetFileName(paths[0]);
+			string inFolder = System.IO.Path.Combine(folder, name);
+			if (System.IO.Path.GetFullPath(paths[0]) != System.IO.Path.GetFullPath(inFolder))
+			{
+				System.IO.File.Copy(paths[0], inFolder, true);
+			}
+			return name;
+		}
 		/// <summary>
 		/// Loads an audio file of the level's folder into the level's prepared clips, null when it cannot be loaded; the
 		/// last value yielded is the RDAudioLoadResult.
@@ -216,7 +247,7 @@ namespace RDLevelEditor
 		{
 			return LevelEvent_Base.level != null && LevelEvent_Base.level.preparedAudioClips.TryGetValue(filename, out AudioClip clip) && clip != null ? RDAudioLoadType.SuccessExternalClipLoaded : RDAudioLoadType.New;
 		}
-		public static bool SoundTypeIsGroup(GameSoundType soundType) => throw new NotImplementedException("gap");
+		public static bool SoundTypeIsGroup(GameSoundType soundType) => RDEditorConstants.gameSoundGroups.ContainsKey(soundType);
 		/// <summary>
 		/// A PNG of the level's folder (or its subfolder), null when it is not there.
 		/// </summary>
@@ -238,20 +269,76 @@ namespace RDLevelEditor
 		}
 		static string LevelFilePath(string filename, string subfolder, bool fromCustomCharactersFolder) => System.IO.Path.Combine(fromCustomCharactersFolder ? LevelValidation.CustomCharactersPath : GetCurrentLevelFolderPath() ?? "", subfolder ?? "", filename);
 		public static Texture2D GetCustomTextureWithName(string name) => throw new NotImplementedException("gap");
-		public static bool InitializeCustomCharacterFromPath(string jsonPath, bool placeFilesInSubFolder, bool fromCustomCharactersFolder, bool showErrors) => throw new NotImplementedException("gap");
+		/// <summary>
+		/// Brings a custom character's files (its json, png and the png's _outline, _glow and _freeze variants) into
+		/// the level's folder, or a folder of its name there, and checks that it loads; showErrors tells a failure.
+		/// </summary>
+		public static bool InitializeCustomCharacterFromPath(string jsonPath, bool placeFilesInSubFolder, bool fromCustomCharactersFolder, bool showErrors)
+		{
+			string name = System.IO.Path.GetFileNameWithoutExtension(jsonPath ?? "");
+			string source = System.IO.Path.GetDirectoryName(jsonPath ?? "");
+			bool loaded = System.IO.File.Exists(jsonPath);
+			if (loaded && !fromCustomCharactersFolder)
+			{
+				string target = placeFilesInSubFolder ? System.IO.Path.Combine(GetCurrentLevelFolderPath(), name) : GetCurrentLevelFolderPath();
+				System.IO.Directory.CreateDirectory(target);
+				foreach (string file in new[] { ".json", ".png", "_outline.png", "_glow.png", "_freeze.png" }.Select(suffix => System.IO.Path.Combine(source, name + suffix)).Where(System.IO.File.Exists))
+				{
+					string copy = System.IO.Path.Combine(target, System.IO.Path.GetFileName(file));
+					if (System.IO.Path.GetFullPath(copy) != System.IO.Path.GetFullPath(file))
+					{
+						System.IO.File.Copy(file, copy, true);
+					}
+				}
+			}
+			loaded = loaded && LevelEvent_MakeRow.UpdateCustomCharacter(name, true, true, fromCustomCharactersFolder);
+			if (!loaded && showErrors)
+			{
+				scnEditor.instance.dialog.Show(RDString.Get("editor.MakeRow.customCharacter.failedLoading") + " " + name, new[] { RDString.Get("editor.PublishLevel.dialogOK") }, _ => scnEditor.instance.dialog.Hide());
+			}
+			return loaded;
+		}
 		public static List<string> AnimationClipNamesFromCustomCharacterName(string customCharacterName, string subfolder) => throw new NotImplementedException("gap");
-		public static List<Character> GetAvailableDialogueCharacters() => throw new NotImplementedException("gap");
-		public static void AddOptionsWithEnumArray<T>(Dropdown dropdown, IEnumerable<T> values, bool translationPrefix = false) => throw new NotImplementedException("gap");
-		public static void AddOptionsWithEnumValues<T>(Dropdown dropdown, bool translationPrefix = false) => throw new NotImplementedException("gap");
-		public static void AddOptionsWithRowsList(Dropdown dropdown) => throw new NotImplementedException("gap");
-		public static void SetValueForEnumArray<T>(Dropdown dropdown, T[] values, string value) => throw new NotImplementedException("gap");
-		public static string GetCurrentSound(Dropdown dropdown, SoundEffect[] sounds) => throw new NotImplementedException("gap");
-		public static void SetValue(this ToggleGroup toggleGroup, string value) => throw new NotImplementedException("gap");
-		public static void SetIndex(ToggleGroup toggleGroup, int index) => throw new NotImplementedException("gap");
-		public static string GetValueFromActiveToggle(ToggleGroup toggleGroup) => throw new NotImplementedException("gap");
-		public static int GetIndexFromActiveToggle(this ToggleGroup toggleGroup) => throw new NotImplementedException("gap");
-		public static bool GetBoolValueFromActiveToggle(ToggleGroup toggleGroup) => throw new NotImplementedException("gap");
-		public static T GetEnumValueFromActiveToggle<T>(this ToggleGroup toggleGroup, T defaultValue) where T : struct, Enum => throw new NotImplementedException("gap");
-		public static void UpdateUIText(Text text, string value, bool updateLayout = true) => throw new NotImplementedException("gap");
+		public static List<Character> GetAvailableDialogueCharacters() => RDEditorConstants.AvailableDialogueCharacters.Keys.ToList();
+		/// <summary>
+		/// One option a value, its "enum.Type.value" string where translationPrefix is set, else its name.
+		/// </summary>
+		public static void AddOptionsWithEnumArray<T>(Dropdown dropdown, IEnumerable<T> values, bool translationPrefix = false) => dropdown.AddOptions(values.Select(v => translationPrefix ? RDString.Get("enum." + typeof(T).Name + "." + v) : v.ToString()).ToList());
+		public static void AddOptionsWithEnumValues<T>(Dropdown dropdown, bool translationPrefix = false) => AddOptionsWithEnumArray(dropdown, Enum.GetValues(typeof(T)).Cast<T>(), translationPrefix);
+		public static void AddOptionsWithRowsList(Dropdown dropdown) => dropdown.AddOptions(scnEditor.instance.rowsData.Select((_, i) => (i + 1).ToString()).ToList());
+		/// <summary>
+		/// A value not in the array leaves the dropdown as it is.
+		/// </summary>
+		public static void SetValueForEnumArray<T>(Dropdown dropdown, T[] values, string value)
+		{
+			int index = Array.FindIndex(values, v => v.ToString() == value);
+			if (index >= 0)
+			{
+				dropdown.value = index;
+			}
+		}
+		public static string GetCurrentSound(Dropdown dropdown, SoundEffect[] sounds) => sounds[dropdown.value].ToString();
+		/// <summary>
+		/// A toggle group's toggles are its child toggles, each named after its value ("on" and "off" for a bool).
+		/// </summary>
+		static Toggle[] Toggles(ToggleGroup toggleGroup) => toggleGroup.GetComponentsInChildren<Toggle>(true);
+		public static void SetValue(this ToggleGroup toggleGroup, string value) => SetIndex(toggleGroup, Array.FindIndex(Toggles(toggleGroup), t => t.name == value));
+		public static void SetIndex(ToggleGroup toggleGroup, int index)
+		{
+			Toggle[] toggles = Toggles(toggleGroup);
+			for (int i = 0; i < toggles.Length; i++)
+			{
+				toggles[i].isOn = i == index;
+			}
+		}
+		public static string GetValueFromActiveToggle(ToggleGroup toggleGroup) => Toggles(toggleGroup).FirstOrDefault(t => t.isOn)?.name;
+		public static int GetIndexFromActiveToggle(this ToggleGroup toggleGroup) => Array.FindIndex(Toggles(toggleGroup), t => t.isOn);
+		public static bool GetBoolValueFromActiveToggle(ToggleGroup toggleGroup) => GetValueFromActiveToggle(toggleGroup) == "on";
+		public static T GetEnumValueFromActiveToggle<T>(this ToggleGroup toggleGroup, T defaultValue) where T : struct, Enum => Enum.TryParse(GetValueFromActiveToggle(toggleGroup), out T value) ? value : defaultValue;
+		public static void UpdateUIText(Text text, string value, bool updateLayout = true)
+		{
+			text.text = value;
+			text.font = RDString.GetAppropiateFontForString(value);
+		}
 	}
 }

@@ -4,6 +4,9 @@ using UnityEngine.UI;
 
 namespace RDLevelEditor
 {
+	/// <summary>
+	/// A sound's file field; in a group, its label button names the member and shows whether it is used.
+	/// </summary>
 	public class SoundFieldFileLoader : MonoBehaviour
 	{
 		public RectTransform rect;
@@ -11,20 +14,23 @@ namespace RDLevelEditor
 		public Button labelButton;
 		public Button settingsButton;
 		public Button browseButton;
+		public Text label;
 
 		public void ShowLabel(bool show)
 		{
-			throw new NotImplementedException("gap");
+			filename.gameObject.SetActive(show);
+			settingsButton.gameObject.SetActive(show);
+			browseButton.gameObject.SetActive(show);
 		}
 
 		public void HideLabelButton(bool hide)
 		{
-			throw new NotImplementedException("gap");
+			labelButton.gameObject.SetActive(!hide);
 		}
 
 		public void SetTextFromSoundType(GameSoundType soundType)
 		{
-			throw new NotImplementedException("gap");
+			label.text = RDString.Get("enum.GameSoundType." + soundType);
 		}
 	}
 }

@@ -3,16 +3,22 @@ using UnityEngine;
 
 namespace RDLevelEditor
 {
+	/// <summary>
+	/// The popup with a sound's settings, opened from a sound's button; its offset field shows only where the sound
+	/// takes an offset.
+	/// </summary>
 	public class SoundSettingsPopup : MonoBehaviour
 	{
+		public GameObject offset;
+
 		public void Toggle(RectTransform button)
 		{
-			throw new NotImplementedException("gap");
+			gameObject.SetActive(!gameObject.activeSelf);
 		}
 
 		public void ToggleOffset(bool show)
 		{
-			throw new NotImplementedException("gap");
+			offset.SetActive(show);
 		}
 	}
 }

@@ -19,6 +19,7 @@ namespace RDLevelEditor {
 		public RDPublishPopup publishPopup;
 		public SelectLevelEventPanel actionEventPanel;
 		public Conditionals conditionalsPanel;
+		public ConditionalsPreview conditionalsPreview;
 		public SoundSettingsPopup soundSettingsPopup;
 		public Text inspectorTitle;
 		public GameObject popupBackground;
@@ -335,6 +336,12 @@ namespace RDLevelEditor {
 			}
 			selectedControls.Clear();
 			selectedControl = null;
+			foreach (InspectorPanel panel in inspectorPanelManager.GetComponentsInChildren<InspectorPanel>())
+			{
+				panel.gameObject.SetActive(false);
+			}
+			conditionalsPreview.Hide();
+			inspectorPanelManager.UpdateBlankPanel();
 		}
 
 		/// <summary>
@@ -392,6 +399,7 @@ namespace RDLevelEditor {
 		{
 			DeselectAllEventControls();
 			AddEventControlToSelection(control);
+			control.ShowDataOnInspector();
 			if (playSound)
 			{
 				LevelEditorPlaySound("sndEditorEventSelect", "LevelEditorActive");

@@ -110,6 +110,8 @@ namespace Player
 			foreach (Component c in t.GetComponents<Component>())
 				if (Read(c, "enabled") is not false)
 					line += Shows(c);
+				else if (c is Renderer)
+					line += " hidden";
 			Console.WriteLine(line);
 			foreach (Transform child in t)
 				Print(child, path + "/" + child.name);
@@ -121,8 +123,11 @@ namespace Player
 			if (Read(c, "text") is string text && text != "") s += " text=\"" + text.Replace("\n", "\\n") + "\"";
 			if (Read(c, "color") is Color color && color != Color.white && color != default) s += " color=" + color;
 			if (Read(c, "sprite") is Object sprite && sprite != null) s += " sprite=" + sprite.name;
+			if (c is tk2dBaseSprite tk && tk.CurrentSprite.name != "") s += " tk2d=" + tk.CurrentSprite.name;
 			if (Read(c, "fillAmount") is float fill && fill != 1f) s += FormattableString.Invariant($" fill={fill:0.###}");
-			if (c is Camera cam) s += FormattableString.Invariant($" size={cam.orthographicSize:0.##}");
+			if (c is Camera cam) s += FormattableString.Invariant($" size={cam.orthographicSize:0.##}") + (cam.backgroundColor != new Color(0.19f, 0.3f, 0.47f, 0f) ? " bg=" + cam.backgroundColor : "");
+			if (c is RDLevelEditor.CustomAnimation { currentClip: not null } anim) s += " anim=" + anim.data.name + ":" + anim.currentClip.name;
+			if (c is Renderer { sortingLayerName: not "Default" } layered) s += " layer=" + layered.sortingLayerName;
 			if (c is Renderer renderer && renderer.sortingOrder != 0) s += " order=" + renderer.sortingOrder;
 			if (c is Renderer { sharedMaterial: Material m })
 			{

@@ -1,5 +1,6 @@
 // The player's scene setups beyond blanks: one public static method to a scene, named after it, taking the scene's GameObject.
 // It runs after the blank placeholders are made and before Awake.
+using System.Linq;
 using UnityEngine;
 
 namespace Player
@@ -20,11 +21,247 @@ namespace Player
 			PauseMenu(game.pauseMenu, PauseModeName.Game);
 			Rooms(scene.GetComponent<global::scnGame>(), scene.GetComponentInChildren<scrVfxControl>());
 			Texts(scene.GetComponentInChildren<scrVfxControl>());
+			Spotlights(scene.GetComponentInChildren<scrVfxControl>());
+			LevelAssets();
+			Hands(game);
+			ThemeAssets(game);
 		}
 
-		// The floating text prefab (a canvas with its outlined text), the scrolling text prefab (a text mesh), and the dialogue panel in the scene.
+		// A kaleidoscope: its camera (with bloom and mirror) and four particle systems; a prefab's room is a stand-in until the
+		// room that makes it sets its own.
+		static GameObject Kaleidoscope(RDRoom room)
+		{
+			var go = new GameObject("Kaleidoscope");
+			var cam = new GameObject("kaleidoCam", typeof(Camera), typeof(VideoBloom), typeof(Kino.Mirror));
+			cam.transform.SetParent(go.transform);
+			var systems = new ParticleSystem[4];
+			for (int i = 0; i < systems.Length; i++)
+			{
+				systems[i] = new GameObject("particles" + i, typeof(MeshRenderer)).AddComponent<ParticleSystem>();
+				systems[i].transform.SetParent(go.transform);
+			}
+			EngineWorld.Blanks(go);
+			var kaleidoscope = go.AddComponent<RDKaleidoscope>();
+			kaleidoscope.kaleidoCam = cam.GetComponent<Camera>();
+			kaleidoscope.particleSystems = systems;
+			kaleidoscope.room = room;
+			return go;
+		}
+
+		// The room's camera carries its background container and a greyscale filter; the custom background layer (a tiled quad)
+		// and the theme prefabs (the level assets and the constants' rooftop, coffee shop and garden): each its component alone,
+		// so that an instance gets its placeholders as children; Cole's ward has three lights, the coffee shop four customers,
+		// the samurai ward's vase a renderer, the voxel's falling baseballs are particles; the effects' particle presets, light
+		// strip, shattered glass and inverse shockwave (a quad).
+		static void ThemeAssets(global::scnGame game)
+		{
+			foreach (RDRoom room in game.rooms)
+			{
+				room.backgroundContainerCamera.SetParent(room.camera.transform, false);
+				room.camera.gameObject.AddComponent<UnityStandardAssets.ImageEffects.Grayscale>().enabled = false;
+			}
+			Object.DestroyImmediate(game.customBackground);
+			game.customBackground = new GameObject("customBackground", typeof(MeshRenderer));
+			EngineWorld.Blanks(game.customBackground);
+			game.customBackground.AddComponent<RDTiledBackground>().setSortingLayer = game.customBackground.AddComponent<RDSetSortingLayer>();
+			GameObject Prefab(System.Type type)
+			{
+				var go = new GameObject(type.Name);
+				EngineWorld.Blanks(go);
+				go.AddComponent(type);
+				return go;
+			}
+			GameObject Child(string name, GameObject parent)
+			{
+				var go = new GameObject(name);
+				EngineWorld.Blanks(go);
+				go.transform.SetParent(parent.transform);
+				return go;
+			}
+			var samurai = Prefab(typeof(RDSamuraiWard));
+			var vase = Child("vase", samurai);
+			vase.AddComponent<MeshRenderer>();
+			samurai.GetComponent<RDSamuraiWard>().vase = vase.AddComponent<tk2dSpriteAnimator>();
+			Resources.assets["Levels/RDSamuraiWard/RDSamuraiWard"] = samurai;
+			foreach (System.Type type in new[] { typeof(RDMainWard), typeof(RDBasement), typeof(RDBoyWard), typeof(RDGirlWard), typeof(RDRollerDisco), typeof(RDAthleteWard), typeof(ProceduralTree.RDProceduralTree), typeof(RDSpaceBackground), typeof(RDRecordsRoom), typeof(RDAirport), typeof(RDAbandonedWard) })
+				Resources.assets["Levels/" + type.Name + "/" + type.Name] = Prefab(type);
+			GameObject CoffeeShop()
+			{
+				var shop = Prefab(typeof(RDCoffeeShop));
+				var customers = new tk2dSprite[4];
+				for (int i = 0; i < customers.Length; i++)
+				{
+					customers[i] = Child("customer" + i, shop).AddComponent<tk2dSprite>();
+				}
+				shop.GetComponent<RDCoffeeShop>().customers = customers;
+				return shop;
+			}
+			Resources.assets["Levels/RDCoffeeShop/RDCoffeeShop"] = CoffeeShop();
+			foreach (RDRoom room in game.rooms)
+			{
+				room.kaleidoscopePrefab = Kaleidoscope(game.rooms[0]);
+				room.kaleidoscopeCrossPrefab = Kaleidoscope(game.rooms[0]);
+				room.kaleidoscopeEmbersPrefab = Kaleidoscope(game.rooms[0]);
+				room.voxelObjPrefab = Prefab(typeof(RDRotatingVoxel));
+				var voxel = room.voxelObjPrefab.GetComponent<RDRotatingVoxel>();
+				voxel.room = game.rooms[0];
+				voxel.fallingBaseballs = Child("fallingBaseballs", room.voxelObjPrefab);
+				voxel.fallingBaseballs.AddComponent<ParticleSystem>();
+			}
+			GameObject Particles(string name)
+			{
+				var go = new GameObject(name);
+				EngineWorld.Blanks(go);
+				go.AddComponent<ParticleSystem>();
+				return go;
+			}
+			foreach (string preset in new[] { "petals1", "petals2", "petals3", "petalsSnow1", "petalsSnow2", "petalsSnow3", "leaves1", "leaves2", "leaves3", "confetti", "confettiBurstL", "confettiBurstR" })
+				Resources.assets["Presets/ParticleSystem Presets/" + preset] = Particles(preset);
+			var vfx = game.GetComponentInChildren<scrVfxControl>();
+			vfx.snowPrefab = Particles("snow");
+			vfx.diamondsParticleSystemPrefab = Particles("diamonds");
+			vfx.lightStripPrefab = Prefab(typeof(RDLightStrip));
+			Resources.assets["PublicPrefabs/ShatteredGlass/ShatteredGlass"] = Prefab(typeof(ShatteredGlass));
+			var shockwave = Resources.assets["Levels/RDInverseShockwave"] = Prefab(typeof(MeshRenderer));
+			shockwave.name = "RDInverseShockwave";
+			var cole = Prefab(typeof(RDHoodieBoyWard));
+			cole.GetComponent<RDHoodieBoyWard>().room = game.rooms[0];
+			var lights = new tk2dSprite[3];
+			for (int i = 0; i < lights.Length; i++)
+			{
+				lights[i] = Child("light" + i, cole).AddComponent<tk2dSprite>();
+			}
+			cole.GetComponent<RDHoodieBoyWard>().lights = lights;
+			Resources.assets["Levels/RDHoodieBoyWard/RDHoodieBoyWard"] = cole;
+			RDConstants.data.rooftop = Prefab(typeof(RDRooftop));
+			RDConstants.data.coffeeShop = CoffeeShop();
+			RDConstants.data.garden = Prefab(typeof(RDGarden));
+			game.GetComponentInChildren<scrVfxControl>().sparklineBalloonsPrefab = Prefab(typeof(SparklineBalloons));
+			// The physio ward's foreground is a mesh of its own: a level switches its renderer.
+			var physio = new GameObject("RDAthleteWard");
+			new GameObject("physioFg", typeof(MeshRenderer)).transform.SetParent(physio.transform);
+			EngineWorld.Blanks(physio);
+			physio.AddComponent<RDAthleteWard>().physioFg = physio.transform.GetChild(0).gameObject;
+			Resources.assets["Levels/RDAthleteWard/RDAthleteWard"] = physio;
+		}
+
+		// The hands: a controller in each room (and one on top) with its left arm (P2's) and right arm (P1's) at the bottom of the
+		// screen; an arm's hand, button and button effect are sprites, and the button effect takes no outline.
+		static void Hands(global::scnGame game)
+		{
+			scrHandController[] controllers = { game.handController0, game.handController1, game.handController2, game.handController3, game.handControllerOnTop };
+			for (int i = 0; i < controllers.Length; i++)
+			{
+				if (i < game.rooms.Length)
+					controllers[i].transform.SetParent(game.rooms[i].transform, false);
+				controllers[i].leftArm.player = RDPlayer.P2;
+				controllers[i].leftArm.transform.localPosition = new Vector3(60f, 0f);
+				controllers[i].rightArm.transform.localPosition = new Vector3(292f, 0f);
+				foreach (RDArm arm in new[] { controllers[i].leftArm, controllers[i].rightArm })
+				{
+					arm.allSprites = new Entity[] { arm.hand, arm.button, arm.buttonEffect };
+					arm.dontOutline = new Entity[] { arm.buttonEffect };
+					foreach (Entity sprite in arm.allSprites)
+					{
+						Object.DestroyImmediate(sprite.shaderDataSource.gameObject);
+						Object.DestroyImmediate(sprite.shaderRenderer.gameObject);
+						sprite.shaderDataSource = null;
+						sprite.gameObject.AddComponent<SpriteRenderer>();
+					}
+				}
+			}
+		}
+
+		// The level prefabs the built-in level scripts load: the tutorial background, the train (its own tracks, one wheel, and night sky beside stars; a tumbleweed roll of 4 frames), the credited names (hidden),
+		// the spiral particles (two systems), the MIDI notes (one pattern of two), the boss stage text (its text mesh a child of each copy), and the eye
+		// wall with its big and small eye templates (hidden children with a pupil, looking at the wall's target).
+		static void LevelAssets()
+		{
+			GameObject Asset(string path, System.Type type)
+			{
+				var go = new GameObject(System.IO.Path.GetFileName(path), type);
+				EngineWorld.Blanks(go);
+				Resources.assets["Levels/" + path] = go;
+				return go;
+			}
+			Asset("RDTutorial/RDTutorial", typeof(RDTutorial));
+			var train = new GameObject("RDTrain").AddComponent<RDTrain>();
+			GameObject Part(string name, Transform parent, params System.Type[] types)
+			{
+				var go = new GameObject(name, types);
+				go.transform.SetParent(parent);
+				return go;
+			}
+			train.tracks = Part("tracks", train.transform).transform;
+			train.wheels = Part("wheels", train.transform).transform;
+			Part("wheel", train.wheels);
+			train.nightContainer = Part("nightContainer", train.transform);
+			train.nightSky = Part("nightSky", train.nightContainer.transform, typeof(tk2dSprite)).GetComponent<tk2dSprite>();
+			Part("stars", train.nightContainer.transform, typeof(tk2dSprite));
+			train.tumbleweedMinFrameAnimDuration = train.tumbleweedMaxFrameAnimDuration = train.tumbleweedMaxY = 4f;
+			EngineWorld.Blanks(train.gameObject);
+			Resources.assets["Levels/RDTrain/RDTrain"] = train.gameObject;
+			var credits = Asset("RDCreditsNames/RDCreditsNames", typeof(RDCreditsNames)).GetComponent<RDCreditsNames>();
+			GameObject Name(string name)
+			{
+				var go = new GameObject(name);
+				go.transform.SetParent(credits.transform);
+				go.SetActive(false);
+				return go;
+			}
+			(credits.winston, credits.hafiz, credits.giacomo, credits.ashley, credits.alberto) = (Name("winston"), Name("hafiz"), Name("giacomo"), Name("ashley"), Name("alberto"));
+			EngineWorld.Blanks(credits.gameObject);
+			var spiral = Asset("RDHoodieBoyWard/CareLess/CareLessParticles", typeof(scrCareLessParticles)).GetComponent<scrCareLessParticles>();
+			spiral.spiralSystems = new[] { new GameObject("spiral0").AddComponent<ParticleSystem>(), new GameObject("spiral1").AddComponent<ParticleSystem>() };
+			foreach (ParticleSystem system in spiral.spiralSystems)
+				system.transform.SetParent(spiral.spiralTrans);
+			var midi = Asset("ColeMidi/ColeMidi", typeof(ColeMidi)).GetComponent<ColeMidi>();
+			midi.patterns = new[] { new ColeMidi.Pattern { notes = new[] { new ColeMidi.Note(), new ColeMidi.Note() } } };
+			foreach (ColeMidi.Note note in midi.patterns[0].notes)
+			{
+				note.renderer = new GameObject("note").AddComponent<SpriteRenderer>();
+				note.renderer.transform.SetParent(midi.transform);
+			}
+			EngineWorld.Blanks(spiral.gameObject);
+			EngineWorld.Blanks(midi.gameObject);
+			var bossText = new GameObject("RDBossStageText");
+			EngineWorld.Blanks(bossText);
+			bossText.AddComponent<RDBossStageText>();
+			Resources.assets["Levels/RDBossStageText/RDBossStageText"] = bossText;
+			var eyes = new GameObject("RDManyEyes").AddComponent<RDManyEyes>();
+			var target = new GameObject("target").transform;
+			target.SetParent(eyes.transform);
+			GameObject Eye(string name)
+			{
+				var eye = new GameObject(name).AddComponent<EdegaEye>();
+				eye.transform.SetParent(eyes.transform);
+				eye.targetTransform = target;
+				eye.pupil = new GameObject("pupil").transform;
+				eye.pupil.SetParent(eye.transform);
+				eye.gameObject.SetActive(false);
+				return eye.gameObject;
+			}
+			eyes.eyePrefab = Eye("eye");
+			eyes.eyeSmallPrefab = Eye("eyeSmall");
+			EngineWorld.Blanks(eyes.gameObject);
+			Resources.assets["Levels/RDManyEyes/RDManyEyes"] = eyes.gameObject;
+		}
+
+		// The global oneshot spotlights, a child of the effects control, with their two lights.
+		static void Spotlights(scrVfxControl vfx)
+		{
+			var spotlights = new GameObject("oneshotSpotlights").AddComponent<OneshotSpotlights>();
+			spotlights.transform.SetParent(vfx.transform);
+			(spotlights.first = new GameObject("first")).transform.SetParent(spotlights.transform);
+			(spotlights.second = new GameObject("second")).transform.SetParent(spotlights.transform);
+			vfx.oneshotSpotlights = spotlights;
+		}
+
+		// The flash texts (four text meshes), the floating text prefab (a canvas with its outlined text), the scrolling text prefab (a text mesh), and the dialogue panel in the scene.
 		static void Texts(scrVfxControl vfx)
 		{
+			for (int i = 0; i < 4; i++)
+				new GameObject("FlashText" + i, typeof(MeshRenderer), typeof(TextMesh)).transform.SetParent(vfx.transform);
 			var lyrics = new GameObject("Lyrics", typeof(Canvas), typeof(UnityEngine.UI.CanvasScaler)).AddComponent<LyricsGame>();
 			lyrics.textDisplay = new GameObject("textDisplay", typeof(UnityEngine.UI.FourSidedOutline)).AddComponent<UnityEngine.UI.Text>();
 			lyrics.textDisplay.transform.SetParent(lyrics.transform);
@@ -97,7 +334,7 @@ namespace Player
 			gm.hudRDCamera = gm.hudCamera.gameObject.AddComponent<RDCamera>();
 			gm.hudCamera.orthographicSize = 99f;
 			gm.hudCamera.aspect = 16f / 9f;
-			foreach (System.Type effect in new[] { typeof(Animator), typeof(CameraFilterPack_Color_Chromatic_Aberration), typeof(CameraFilterPack_Blur_Radial_Fast), typeof(CameraFilterPack_Color_Invert) })
+			foreach (System.Type effect in new[] { typeof(Animator), typeof(CameraFilterPack_Color_Chromatic_Aberration), typeof(CameraFilterPack_Blur_Radial_Fast), typeof(CameraFilterPack_Color_Invert), typeof(VideoBloom) })
 			{
 				((Behaviour)gm.hudCamera.gameObject.AddComponent(effect)).enabled = false;
 			}
@@ -111,12 +348,12 @@ namespace Player
 		}
 
 		// A pause menu: its modes and rows from Resources/PauseMenuData.json, a mode prefab whose containers, selector, title and
-		// scrollbar are its own children, and the row, value arrows, category selector and separator prefabs. It belongs to no
-		// level select: the blank one would run as a second scene.
-		static void PauseMenu(RDPauseMenu menu, PauseModeName firstMode)
+		// scrollbar are its own children, and the row, value arrows, category selector and separator prefabs. It belongs to the
+		// given level select or to none: the blank one would run as a second scene.
+		static void PauseMenu(RDPauseMenu menu, PauseModeName firstMode, global::scnLevelSelect levelSelect = null)
 		{
 			Object.DestroyImmediate(menu.levelSelect.gameObject);
-			menu.levelSelect = null;
+			menu.levelSelect = levelSelect;
 			menu.firstModeName = firstMode;
 			Newtonsoft.Json.JsonConvert.PopulateObject(Resources.Load<TextAsset>("PauseMenuData").text, menu.pauseMenuData);
 			T Make<T>(string name, Transform parent) where T : Component
@@ -205,6 +442,7 @@ namespace Player
 			Object.DestroyImmediate(monitor.levelSelect.gameObject);
 			Object.DestroyImmediate(monitor.demoLevels.gameObject);
 			monitor.levelSelect = levelSelect;
+			PauseMenu(levelSelect.pauseMenu, PauseModeName.Default, levelSelect);
 			monitor.gameObject.AddComponent<RectTransform>();
 			monitor.gameObject.AddComponent<Canvas>().worldCamera = levelSelect.wrldCamera;
 			levelSelect.wrldCamera.orthographicSize = 112.5f;
@@ -363,6 +601,139 @@ namespace Player
 			EngineWorld.Blanks(game);
 			Resources.assets["scnGame"] = game;
 			MethodField(scene);
+			InspectorPanels(editor);
+		}
+
+		// An inspector panel for each event type under the panel manager (hidden until shown), the property and control
+		// prefabs, and the conditionals panel (hidden) with an inspector for each conditional type.
+		static void InspectorPanels(RDLevelEditor.scnEditor editor)
+		{
+			RDConstants data = RDConstants.data;
+			foreach (System.Reflection.FieldInfo field in typeof(RDConstants).GetFields())
+			{
+				if (!field.Name.EndsWith("ControlPrefab"))
+					continue;
+				string name = char.ToUpper(field.Name[0]) + field.Name.Substring(1, field.Name.Length - "ControlPrefab".Length - 1);
+				// Controls with no class of their own are made of the plainer ones.
+				System.Type type = System.Type.GetType("RDLevelEditor.PropertyControl_" + name + ", Game", false, true) ?? (name switch
+				{
+					"SliderAlpha" or "SliderPercent" => typeof(RDLevelEditor.PropertyControl_Slider),
+					"Hand" => typeof(RDLevelEditor.PropertyControl_ToggleGroup),
+					"PulsePicker" or "Image" or "ReorderRooms" or "ShowRooms" or "FlipScreen" => typeof(RDLevelEditor.PropertyControl_InputField),
+					_ => null
+				});
+				if (type != null)
+					field.SetValue(data, Prefab(name, type));
+			}
+			data.checkboxControlPrefab.GetComponent<RDLevelEditor.PropertyControl_Checkbox>().text.gameObject.AddComponent<UnityEngine.UI.Button>();
+			data.characterPickerControlPrefab.GetComponent<RDLevelEditor.PropertyControl_CharacterPicker>().characterPicker.gameObject.AddComponent<UnityEngine.UI.Button>();
+			data.expPositionPickerControlPrefab.GetComponent<RDLevelEditor.PropertyControl_ExpPositionPicker>().expPositionPicker.units.AddComponent<UnityEngine.UI.Button>();
+			RDLevelEditor.InspectorPanelManager manager = editor.inspectorPanelManager;
+			manager.propertyPrefab = Prefab("property", typeof(RDLevelEditor.Property)).GetComponent<RDLevelEditor.Property>();
+			foreach (string type in System.Enum.GetNames(typeof(RDLevelEditor.LevelEventType)).Append("CharacterTemplateGenerator"))
+			{
+				System.Type panelType = System.Type.GetType("RDLevelEditor.InspectorPanel_" + type + ", Game") ?? System.Type.GetType("InspectorPanel_" + type + ", Game") ?? typeof(RDLevelEditor.InspectorPanel);
+				GameObject panel = Prefab(type, panelType);
+				panel.SetActive(false);
+				panel = Object.Instantiate(panel, manager.transform);
+				panel.name = type;
+				foreach (RDLevelEditor.CharacterPicker picker in panel.GetComponentsInChildren<RDLevelEditor.CharacterPicker>(true))
+					picker.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(picker.ShowCharacterPickerPopup);
+			}
+			var makeRow = manager.Get<RDLevelEditor.InspectorPanel_MakeRow>();
+			Toggles(makeRow.rowTypeToggleGroup, "Classic", "Oneshot");
+			Toggles(makeRow.playerToggleGroup, "P1", "P2", "CPU");
+			Toggles(makeRow.visibilityToggleGroup, "show", "hide");
+			makeRow.character.includesNew = true;
+			makeRow.volumeSlider.maxValue = makeRow.pitchSlider.maxValue = 300f;
+			makeRow.panSlider.minValue = -100f;
+			makeRow.panSlider.maxValue = 100f;
+			var oneshot = manager.Get<RDLevelEditor.InspectorPanel_AddOneshotBeat>();
+			oneshot.tickLabel.gameObject.AddComponent<UnityEngine.UI.Text>();
+			oneshot.tickLabel.gameObject.AddComponent<RDLevelEditor.RDColorHoverEventTrigger>();
+			oneshot.subdivIconSprites = Enumerable.Range(0, 4).Select(_ => Sprite.Create(new Texture2D(8, 8), new Rect(0f, 0f, 8f, 8f), new Vector2(0.5f, 0.5f))).ToArray();
+			oneshot.subdivButtons = Enumerable.Range(1, 5).Select(i =>
+			{
+				var button = new GameObject("subdiv" + i, typeof(RectTransform), typeof(UnityEngine.UI.Image)).AddComponent<RDLevelEditor.RDEventTrigger>();
+				button.transform.SetParent(oneshot.subdivisionsContainer.transform, false);
+				return button;
+			}).ToArray();
+			Toggles(oneshot.subdivSound, "on", "off");
+			Toggles(oneshot.holdCue, System.Enum.GetNames(typeof(RDLevelEditor.HoldCueType)));
+			var gameSound = manager.Get<RDLevelEditor.InspectorPanel_SetGameSound>();
+			Object.DestroyImmediate(gameSound.baseSoundFieldGO);
+			gameSound.baseSoundFieldGO = Object.Instantiate(Prefab("soundField", typeof(RDLevelEditor.SoundFieldFileLoader)), gameSound.transform);
+			var counting = manager.Get<RDLevelEditor.InspectorPanel_SetCountingSound>();
+			var customSounds = new GameObject("customSounds", typeof(RectTransform));
+			customSounds.transform.SetParent(counting.transform, false);
+			counting.soundToggle.transform.SetParent(customSounds.transform, false);
+			var generator = manager.Get<InspectorPanel_CharacterTemplateGenerator>();
+			generator.character.includesNew = true;
+			var frames = new GameObject("frames", typeof(RectTransform));
+			frames.transform.SetParent(generator.transform, false);
+			generator.frameCount.transform.SetParent(frames.transform, false);
+			var size = new GameObject("size", typeof(RectTransform));
+			size.transform.SetParent(generator.transform, false);
+			var sizeFields = new GameObject("fields", typeof(RectTransform));
+			sizeFields.transform.SetParent(size.transform, false);
+			generator.sizeX.transform.SetParent(sizeFields.transform, false);
+			generator.sizeY.transform.SetParent(sizeFields.transform, false);
+			new GameObject("Text", typeof(RectTransform), typeof(UnityEngine.UI.Text)).transform.SetParent(generator.generateButton.transform, false);
+			editor.soundSettingsPopup.gameObject.SetActive(false);
+			RDLevelEditor.Conditionals conditionals = editor.conditionalsPanel;
+			conditionals.gameObject.SetActive(false);
+			conditionals.listContainer.AddComponent<RectTransform>();
+			conditionals.addNewButton.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(conditionals.AddNew);
+			conditionals.detachFromEventButton.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(conditionals.DetachFromEvent);
+			conditionals.backButton.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(conditionals.ShowCurrentPanel);
+			conditionals.deleteButton.gameObject.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(conditionals.EditDelete);
+			var backToList = new GameObject("backToList", typeof(RectTransform)).AddComponent<UnityEngine.UI.Button>();
+			backToList.transform.SetParent(conditionals.singleContainer.transform, false);
+			backToList.onClick.AddListener(() => conditionals.ShowListPanel(true));
+			editor.conditionalsPreview.gameObject.AddComponent<RectTransform>();
+			editor.conditionalsPreview.triangle.gameObject.AddComponent<UnityEngine.UI.Shadow>();
+			conditionals.conditionalButtonPrefab = Prefab("conditionalButton", typeof(RDLevelEditor.ConditionalButton));
+			conditionals.conditionalsInspectors = System.Enum.GetNames(typeof(ConditionalType)).Select(type => System.Type.GetType("RDLevelEditor.ConditionalInspector_" + type + ", Game")).Where(type => type != null).Select(type =>
+			{
+				GameObject inspector = Object.Instantiate(Prefab(type.Name.Substring("ConditionalInspector_".Length), type), conditionals.singleContainer.transform);
+				inspector.name = type.Name;
+				var conditionalInspector = inspector.GetComponent<RDLevelEditor.ConditionalInspector>();
+				conditionalInspector.typeName = System.Enum.Parse<ConditionalType>(type.Name.Substring("ConditionalInspector_".Length));
+				return conditionalInspector;
+			}).ToArray();
+		}
+
+		// A toggle named after each value in the group.
+		static void Toggles(UnityEngine.UI.ToggleGroup group, params string[] values)
+		{
+			foreach (string value in values)
+			{
+				var toggle = new GameObject(value, typeof(RectTransform), typeof(UnityEngine.UI.Image)).AddComponent<UnityEngine.UI.Toggle>();
+				toggle.transform.SetParent(group.transform, false);
+				toggle.group = group;
+			}
+		}
+
+		// A prefab (an asset) carrying the components, its placeholders made as its children.
+		static GameObject Prefab(string name, params System.Type[] components)
+		{
+			var bare = new GameObject(name, components.Prepend(typeof(RectTransform)).ToArray());
+			bare.SetActive(false);
+			GameObject prefab = Object.Instantiate(bare);
+			Object.DestroyImmediate(bare);
+			prefab.name = name;
+			// UI placeholders are laid out in rectangles, as in the scene file.
+			foreach (Transform old in prefab.GetComponentsInChildren<Transform>(true).Where(t => t is not RectTransform).ToList())
+			{
+				var rect = old.gameObject.AddComponent<RectTransform>();
+				foreach (Component c in prefab.GetComponentsInChildren<Component>(true))
+					foreach (System.Reflection.FieldInfo f in c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+						if (f.FieldType.IsAssignableFrom(typeof(RectTransform)) && ReferenceEquals(f.GetValue(c), old))
+							f.SetValue(c, rect);
+			}
+			EngineWorld.Blanks(prefab);
+			prefab.SetActive(true);
+			return prefab;
 		}
 
 		// The CallCustomMethod method field (the inspector panel builds none yet) with its autocomplete popup.

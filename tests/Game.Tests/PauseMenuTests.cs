@@ -180,5 +180,22 @@ namespace Game.Tests
 			Assert.Equal(scene, SceneManager.GetActiveScene().name);
 			Assert.Equal(calibration ? "scnGame" : null, scnCalibration.nextSceneName);
 		}
+
+		// In the level select, Escape first closes the level's panel, then opens the menu; Quit is reached by wrapping up.
+		[Fact]
+		public void QuitFromTheLevelSelectsMenuGoesToTheMainMenu()
+		{
+			Persistence.Load();
+			EngineWorld.Reset();
+			EngineWorld.sceneBuilt = go => typeof(Player.SceneSetup).GetMethod(go.name)?.Invoke(null, new object[] { go });
+			EngineWorld.RunStartupMethods("scnLevelSelect");
+			EngineWorld.RunFor(1f);
+			Press(KeyCode.Escape);
+			Press(KeyCode.Escape);
+			Press(KeyCode.UpArrow);
+			Press(KeyCode.Space);
+			EngineWorld.RunFor(0.5f);
+			Assert.Equal("scnMenu", SceneManager.GetActiveScene().name);
+		}
 	}
 }

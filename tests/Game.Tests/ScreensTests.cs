@@ -223,6 +223,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LevelSelect_TwoPlayersChosenOnStartGiveTheBuiltInLevelsSecondRowToP2()
+		{
+			FreshUserData();
+			Start<scnLevelSelect>("scnLevelSelect");
+			EngineWorld.RunFor(1f);
+			Press(KeyCode.RightArrow);
+			Assert.True(GC.twoPlayerMode);
+			Press(KeyCode.Space);
+			EngineWorld.RunFor(1f);
+			Assert.Equal(new[] { RDPlayer.P1, RDPlayer.P2 }, scnGame.instance.rows.Select(r => r.GetCurrentPlayer()).ToArray());
+			GC.twoPlayerMode = false;
+		}
+
+		[Fact]
 		public void SmallComponents_StarsTextCopyWidthClampAndLetterWaveFollowTheirSources()
 		{
 			EngineWorld.Reset();
