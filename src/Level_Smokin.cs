@@ -138,10 +138,9 @@ public class Level_Smokin : LevelBase
 		if (playedHitActionThisFrame || rowId > 1) return;
 		// Cleared again in Update, so two players pressing in the same frame throw only one cup.
 		playedHitActionThisFrame = true;
-		// Any known hit type counts as a hit.
-		bool hit = hitType != HitType.UNKNOWN;
-		// ThrowCoffee treats its argument as "miss", so a successful hit is passed as true here.
-		ThrowCoffee(hit);
+		bool hit = hitType == HitType.Hit;
+		// ThrowCoffee takes whether the press missed.
+		ThrowCoffee(!hit);
 
 		if (hit) FlashBubble();
 	}

@@ -126,6 +126,7 @@ namespace Player
 			if (c is tk2dBaseSprite tk && tk.CurrentSprite.name != "") s += " tk2d=" + tk.CurrentSprite.name;
 			if (Read(c, "fillAmount") is float fill && fill != 1f) s += FormattableString.Invariant($" fill={fill:0.###}");
 			if (c is Camera cam) s += FormattableString.Invariant($" size={cam.orthographicSize:0.##}") + (cam.backgroundColor != new Color(0.19f, 0.3f, 0.47f, 0f) ? " bg=" + cam.backgroundColor : "");
+			if (c is scrStutter { shownTime: not double.NaN } stutter) s += FormattableString.Invariant($" stutter={stutter.shownTime:0.###}");
 			if (c is RDLevelEditor.CustomAnimation { currentClip: not null } anim) s += " anim=" + anim.data.name + ":" + anim.currentClip.name;
 			if (c is Renderer { sortingLayerName: not "Default" } layered) s += " layer=" + layered.sortingLayerName;
 			if (c is Renderer renderer && renderer.sortingOrder != 0) s += " order=" + renderer.sortingOrder;

@@ -48,9 +48,9 @@ namespace Player
 			return go;
 		}
 
-		// The room's camera carries its background container and a greyscale filter; the custom background layer (a tiled quad)
+		// The room's camera carries its background container, a greyscale filter and the stutter (off until a stutter is prepared); the custom background layer (a tiled quad)
 		// and the theme prefabs (the level assets and the constants' rooftop, coffee shop and garden): each its component alone,
-		// so that an instance gets its placeholders as children; Cole's ward has three lights, the coffee shop four customers,
+		// so that an instance gets its placeholders as children; Cole's ward has three lights, the coffee shop four customers and its stacks of 4, 8 and 12 cups,
 		// the samurai ward's vase a renderer, the voxel's falling baseballs are particles; the effects' particle presets, light
 		// strip, shattered glass and inverse shockwave (a quad).
 		static void ThemeAssets(global::scnGame game)
@@ -59,6 +59,7 @@ namespace Player
 			{
 				room.backgroundContainerCamera.SetParent(room.camera.transform, false);
 				room.camera.gameObject.AddComponent<UnityStandardAssets.ImageEffects.Grayscale>().enabled = false;
+				room.camera.gameObject.AddComponent<scrStutter>().enabled = false;
 			}
 			Object.DestroyImmediate(game.customBackground);
 			game.customBackground = new GameObject("customBackground", typeof(MeshRenderer));
@@ -93,7 +94,21 @@ namespace Player
 				{
 					customers[i] = Child("customer" + i, shop).AddComponent<tk2dSprite>();
 				}
-				shop.GetComponent<RDCoffeeShop>().customers = customers;
+				var coffeeShop = shop.GetComponent<RDCoffeeShop>();
+				coffeeShop.customers = customers;
+				tk2dSprite[] Cups(int count)
+				{
+					var cups = new tk2dSprite[count];
+					for (int i = 0; i < count; i++)
+					{
+						cups[i] = Child("cup" + count + "_" + i, shop).AddComponent<tk2dSprite>();
+						cups[i].gameObject.SetActive(false);
+					}
+					return cups;
+				}
+				coffeeShop.cups_4 = Cups(4);
+				coffeeShop.cups_8 = Cups(8);
+				coffeeShop.cups_12 = Cups(12);
 				return shop;
 			}
 			Resources.assets["Levels/RDCoffeeShop/RDCoffeeShop"] = CoffeeShop();

@@ -130,13 +130,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SmokinFlashesTheRoomOnAHitAndLightsTheCoffeeShopOnTheLongCue()
+		public void SmokinFlashesTheRoomAndStacksACupOnEachHitAndLightsTheCoffeeShopOnTheLongCue()
 		{
 			Play("Smokin", 1.85f);
 			RDCoffeeShop fg = UnityEngine.Object.FindObjectsOfType<RDCoffeeShop>().Single(c => c.transform.position.x == 6000f);
 			Assert.Equal(3, fg.lights.spriteId);
 			Play("Smokin", 4.5f, 3.75);
 			Assert.InRange(scnGame.instance.rooms[0].quadMaterial.GetFloat("_Opacity"), 0.9f, 1f);
+			// Each hit of the stack throws the next cup; only a miss ends it.
+			Play("Smokin", 6.5f, 3.75, 4.75, 5.75);
+			fg = UnityEngine.Object.FindObjectsOfType<RDCoffeeShop>().Single(c => c.transform.position.x == 6000f);
+			Assert.Equal(new[] { true, true, true, false }, fg.cups_8.Take(4).Select(c => c.gameObject.activeSelf));
 		}
 	}
 }

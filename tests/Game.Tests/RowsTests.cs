@@ -226,5 +226,24 @@ namespace Game.Tests
 			Assert.Equal(explosions, string.Join("|", Results(log, "Heart ")));
 			Assert.Equal("A+", scnGame.instance.rankscreen.rankText.text);
 		}
+
+		// A stutter shows again the frames of its source beats from its own beat, loops times, unless cancelled first.
+		[Fact]
+		public void AStutterShowsTheFramesOfItsSourceBeatsAgainUntilItsLoopsEndOrItIsCancelled()
+		{
+			Start(Level(Row(0, "P1"),
+				"{ \"type\": \"Stutter\", \"bar\": 2, \"beat\": 5, \"rooms\": [0], \"action\": \"Add\", \"sourceBeat\": 1, \"length\": 2, \"loops\": 2 }",
+				"{ \"type\": \"Stutter\", \"bar\": 3, \"beat\": 5, \"rooms\": [0], \"action\": \"Add\", \"sourceBeat\": 1, \"length\": 1, \"loops\": 4 }",
+				"{ \"type\": \"Stutter\", \"bar\": 3, \"beat\": 6, \"rooms\": [0], \"action\": \"Cancel\" }"));
+			RunTo(5.9);
+			scrStutter stutter = scnGame.instance.rooms[0].stutter;
+			Assert.True(double.IsNaN(stutter.shownTime));
+			RunTo(7.4);
+			Assert.InRange(stutter.shownTime, 4.35, 4.41);
+			RunTo(10.4);
+			Assert.InRange(stutter.shownTime, 8.35, 8.41);
+			RunTo(10.6);
+			Assert.True(double.IsNaN(stutter.shownTime));
+		}
 	}
 }
