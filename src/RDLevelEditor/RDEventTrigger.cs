@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 
 namespace RDLevelEditor
 {
-	public class RDEventTrigger : RDEditorBase, IPointerClickHandler, IPointerDownHandler
+	public class RDEventTrigger : RDEditorBase, IPointerClickHandler, IPointerDownHandler, IPointerEnterHandler, IPointerExitHandler
 	{
 		public Action<PointerEventData> onClick;
 		public Action<PointerEventData> onPointerDown;

@@ -707,7 +707,13 @@ namespace Player
 			backToList.onClick.AddListener(() => conditionals.ShowListPanel(true));
 			editor.conditionalsPreview.gameObject.AddComponent<RectTransform>();
 			editor.conditionalsPreview.triangle.gameObject.AddComponent<UnityEngine.UI.Shadow>();
-			conditionals.conditionalButtonPrefab = Prefab("conditionalButton", typeof(RDLevelEditor.ConditionalButton));
+			// The row is its own pointer trigger, so that the clone, edit and delete bar put on it stays while the pointer is over it.
+			conditionals.conditionalButtonPrefab = Prefab("conditionalButton", typeof(RDLevelEditor.ConditionalButton), typeof(RDLevelEditor.RDEventTrigger));
+			var conditionalButton = conditionals.conditionalButtonPrefab.GetComponent<RDLevelEditor.ConditionalButton>();
+			Object.DestroyImmediate(conditionalButton.eventTrigger.gameObject);
+			conditionalButton.eventTrigger = conditionalButton.GetComponent<RDLevelEditor.RDEventTrigger>();
+			foreach (UnityEngine.UI.Button button in new[] { conditionals.clone, conditionals.edit, conditionals.delete })
+				button.transform.SetParent(conditionals.conditionalButtonsContainer, false);
 			conditionals.conditionalsInspectors = System.Enum.GetNames(typeof(ConditionalType)).Select(type => System.Type.GetType("RDLevelEditor.ConditionalInspector_" + type + ", Game")).Where(type => type != null).Select(type =>
 			{
 				GameObject inspector = Object.Instantiate(Prefab(type.Name.Substring("ConditionalInspector_".Length), type), conditionals.singleContainer.transform);

@@ -24,6 +24,16 @@ namespace UnityEngine.EventSystems
 		void OnPointerClick(PointerEventData eventData);
 	}
 
+	public interface IPointerEnterHandler : IEventSystemHandler
+	{
+		void OnPointerEnter(PointerEventData eventData);
+	}
+
+	public interface IPointerExitHandler : IEventSystemHandler
+	{
+		void OnPointerExit(PointerEventData eventData);
+	}
+
 	public interface IScrollHandler : IEventSystemHandler
 	{
 		void OnScroll(PointerEventData eventData);
@@ -125,6 +135,8 @@ namespace UnityEngine.EventSystems
 
 		public GameObject currentSelectedGameObject { get; private set; }
 
+		GameObject hovered;
+
 		internal static void Ensure()
 		{
 			if (current != null || made != null)
@@ -163,11 +175,33 @@ namespace UnityEngine.EventSystems
 				SetSelectedGameObject(null);
 				return;
 			}
+			Hover(target, data);
 			Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
 			Selectable selectable = Handler<ISelectHandler>(target)?.GetComponent<Selectable>();
 			SetSelectedGameObject(selectable != null && selectable.IsInteractable() ? selectable.gameObject : null);
 			Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
 			Send<IPointerClickHandler>(target, h => h.OnPointerClick(data));
+		}
+
+		// The pointer moves onto what it clicks: the objects it leaves get an exit and those above the new one an enter.
+		void Hover(GameObject target, PointerEventData data)
+		{
+			List<GameObject> before = Ancestors(hovered), after = Ancestors(target);
+			foreach (GameObject go in before.Except(after))
+				foreach (IPointerExitHandler h in Handlers<IPointerExitHandler>(go).ToList())
+					h.OnPointerExit(data);
+			foreach (GameObject go in after.Except(before))
+				foreach (IPointerEnterHandler h in Handlers<IPointerEnterHandler>(go).ToList())
+					h.OnPointerEnter(data);
+			hovered = target;
+		}
+
+		static List<GameObject> Ancestors(GameObject go)
+		{
+			var list = new List<GameObject>();
+			for (Transform t = go != null ? go.transform : null; t != null; t = t.parent)
+				list.Add(t.gameObject);
+			return list;
 		}
 
 		static IEnumerable<T> Handlers<T>(GameObject go)
