@@ -55,30 +55,45 @@ namespace RDLevelEditor
 			{
 				return;
 			}
-			popup = new GameObject("popup", typeof(RectTransform));
-			popup.transform.SetParent(transform, false);
 			var characters = (availableCharacters ?? (Character[])Enum.GetValues(typeof(Character))).ToList();
 			if (includesNew && !characters.Contains(Character.New))
 				characters.Add(Character.New);
 			if (includesNone && !characters.Contains(Character.None))
 				characters.Insert(0, Character.None);
-			foreach (Character option in characters)
+			ShowPopup(characters.Select(c => c.ToString()), option => SetCharacter(Enum.Parse<Character>(option)));
+		}
+
+		/// <summary>
+		/// The popup lists the character's expressions, from its data or, for a custom character, its json.
+		/// </summary>
+		public void ShowExpressionsForCharacter(Character character, string customCharacter, bool includeNone, bool includeNew)
+		{
+			if (popup != null)
 			{
-				var item = new GameObject(option.ToString(), typeof(RectTransform), typeof(Image)).AddComponent<Button>();
+				return;
+			}
+			var expressions = character == Character.Custom
+				? RDEditorUtils.AnimationClipNamesFromCustomCharacterName(customCharacter, "")
+				: scrChar.baseCharacterAnimations != null && scrChar.baseCharacterAnimations.TryGetValue(character, out CustomAnimationData data) ? data.clips.Keys.ToList() : new System.Collections.Generic.List<string>();
+			ShowPopup(expressions, SetExpression);
+		}
+
+		void ShowPopup(System.Collections.Generic.IEnumerable<string> options, Action<string> pick)
+		{
+			popup = new GameObject("popup", typeof(RectTransform));
+			popup.transform.SetParent(transform, false);
+			foreach (string option in options)
+			{
+				var item = new GameObject(option, typeof(RectTransform), typeof(Image)).AddComponent<Button>();
 				item.transform.SetParent(popup.transform, false);
 				item.onClick.AddListener(() =>
 				{
 					Destroy(popup);
 					popup = null;
-					SetCharacter(option);
+					pick(option);
 					onEndEdit?.Invoke(character, expression, customCharacter);
 				});
 			}
-		}
-
-		public void ShowExpressionsForCharacter(Character character, string customCharacter, bool includeNone, bool includeNew)
-		{
-			throw new NotImplementedException("gap");
 		}
 	}
 }

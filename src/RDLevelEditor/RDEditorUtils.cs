@@ -268,7 +268,7 @@ namespace RDLevelEditor
 			return System.IO.File.Exists(path) ? System.IO.File.ReadAllText(path) : null;
 		}
 		static string LevelFilePath(string filename, string subfolder, bool fromCustomCharactersFolder) => System.IO.Path.Combine(fromCustomCharactersFolder ? LevelValidation.CustomCharactersPath : GetCurrentLevelFolderPath() ?? "", subfolder ?? "", filename);
-		public static Texture2D GetCustomTextureWithName(string name) => throw new NotImplementedException("gap");
+		public static Texture2D GetCustomTextureWithName(string name) => LoadLevelTexture(LevelSource.ExternalPath, name);
 		/// <summary>
 		/// Brings a custom character's files (its json, png and the png's _outline, _glow and _freeze variants) into
 		/// the level's folder, or a folder of its name there, and checks that it loads; showErrors tells a failure.
@@ -298,7 +298,15 @@ namespace RDLevelEditor
 			}
 			return loaded;
 		}
-		public static List<string> AnimationClipNamesFromCustomCharacterName(string customCharacterName, string subfolder) => throw new NotImplementedException("gap");
+		/// <summary>
+		/// The clip names in the custom character's json, none when it has no json.
+		/// </summary>
+		public static List<string> AnimationClipNamesFromCustomCharacterName(string customCharacterName, string subfolder)
+		{
+			var data = new CustomAnimationData();
+			data.LoadFromJson(LoadLevelText(LevelSource.ExternalPath, customCharacterName + ".json", subfolder, false) ?? "{}");
+			return data.clips.Keys.ToList();
+		}
 		public static List<Character> GetAvailableDialogueCharacters() => RDEditorConstants.AvailableDialogueCharacters.Keys.ToList();
 		/// <summary>
 		/// One option a value, its "enum.Type.value" string where translationPrefix is set, else its name.

@@ -105,7 +105,7 @@ namespace Game.Tests
 		{
 			const string pupil = "{ \"size\": [32, 32], \"clips\": [ { \"name\": \"neutral\", \"frames\": [0, 1], \"fps\": 2, \"loop\": true }, { \"name\": \"wave\", \"frames\": [5], \"fps\": 2, \"loop\": true } ] }";
 			byte[] png = new Texture2D(128, 64).EncodeToPNG();
-			scnGame game = Start(Level(new[] { "Samurai", "Samurai", "Paige", "Samurai" },
+			scnGame game = Start(Level(new[] { "Samurai", "Samurai", "Paige", "Samurai", "custom:Pupil" },
 				"{ \"type\": \"ChangeCharacter\", \"bar\": 2, \"beat\": 1, \"row\": 0, \"character\": \"Paige\" }",
 				"{ \"type\": \"ChangeCharacter\", \"bar\": 2, \"beat\": 1, \"row\": 1, \"character\": \"Custom\", \"customCharacter\": \"Pupil\" }",
 				"{ \"type\": \"ChangeCharacter\", \"bar\": 2, \"beat\": 1, \"row\": 3, \"character\": \"Custom\", \"customCharacter\": \"Broken\" }",
@@ -115,7 +115,7 @@ namespace Game.Tests
 				"{ \"type\": \"PlayExpression\", \"bar\": 3, \"beat\": 1, \"row\": 2, \"expression\": \"missed\", \"replace\": true, \"target\": \"Neutral\" }",
 				"{ \"type\": \"PlayExpression\", \"bar\": 3, \"beat\": 2, \"row\": 0, \"expression\": \"nothing\" }"), 4.1,
 				("Pupil.json", System.Text.Encoding.UTF8.GetBytes(pupil)), ("Pupil.png", png), ("Broken.json", new byte[] { (byte)'{' }), ("Broken.png", png));
-			Assert.Equal(new[] { "Paige:neutral", "Pupil:neutral", "Paige:happy", "Samurai:neutral" }, Enumerable.Range(0, 4).Select(i => Clip(game, i)));
+			Assert.Equal(new[] { "Paige:neutral", "Pupil:neutral", "Paige:happy", "Samurai:neutral", "Pupil:neutral" }, Enumerable.Range(0, 5).Select(i => Clip(game, i)));
 			Assert.Equal(Character.Custom, Ent(game, 1).character.character);
 			Assert.Equal(new Vector2(0.25f, 0.5f), Ent(game, 1).character.shaderRenderer.sharedMaterial.mainTextureScale);
 
