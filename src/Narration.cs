@@ -9,6 +9,8 @@ public static class Narration
 
 	static bool enabled;
 
+	static bool sapi;
+
 	public static bool IsAvailable => true;
 	public static bool IsEnabled => enabled;
 
@@ -32,12 +34,12 @@ public static class Narration
 
 	public static void ToggleSAPI(bool on)
 	{
-		throw new NotImplementedException("gap");
+		sapi = on;
 	}
 
 	public static void PlayNarrationFeedback(bool on)
 	{
-		throw new NotImplementedException("gap");
+		Say(RDString.GetJoined("pauseMenu.Narration", on ? "pauseMenu.on" : "pauseMenu.off"), NarrationCategory.Navigation);
 	}
 
 	public static bool CheckCategoryEnabled(NarrationCategory category)
@@ -72,7 +74,7 @@ public static class Narration
 			itemIndex < 0 || itemsLength <= 0 ? null : $"{itemIndex} / {itemsLength}",
 			description
 		}.Where(part => !string.IsNullOrEmpty(part)));
-		Debug.Log($"Narration{(interrupt ? "" : " (queued)")}: {speech}");
+		Debug.Log($"Narration{(sapi ? " (SAPI)" : "")}{(interrupt ? "" : " (queued)")}: {speech}");
 	}
 
 	public static void Set(string text, int itemIndex, int itemsLength, ElementType elementType, string value = null, string description = null, bool interrupt = false)

@@ -1,14 +1,21 @@
-using System;
+using UnityEngine;
 
 public static class PauseMenuAudioPreview
 {
+	static AudioSource preview;
+
 	public static void PlayPreviewAudio(PauseContentName contentName, string value)
 	{
-		throw new NotImplementedException("gap");
+		StopPreviewAudio();
+		preview = scrConductor.PlayImmediatelyIgnoringTimeScale(value, 1, RDUtils.GetMixerGroup("PauseMenu"));
 	}
 
 	public static void StopPreviewAudio()
 	{
-		throw new NotImplementedException("gap");
+		if (preview != null)
+		{
+			preview.Stop();
+		}
+		preview = null;
 	}
 }

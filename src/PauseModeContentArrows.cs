@@ -24,9 +24,11 @@ public class PauseModeContentArrows : MonoBehaviour
 	}
 
 	// A value stops at its ends; a row that needs confirmation keeps the new value until it is confirmed.
+	// A percentage moves in tens, or in ones with the finer change.
 	public void ChangeContentValue(int direction, bool finerChange)
 	{
-		int value = Mathf.Clamp(contentData.value + direction, 0, contentData.MaxValue);
+		int step = finerChange || contentData.MaxValue < 100 ? 1 : 10;
+		int value = Mathf.Clamp(contentData.value + direction * step, 0, contentData.MaxValue);
 		if (value == contentData.value)
 		{
 			scrConductor.PlayImmediatelyIgnoringTimeScale("sndPagerCursorBorder", 1, RDUtils.GetMixerGroup("PauseMenu"));
@@ -44,11 +46,16 @@ public class PauseModeContentArrows : MonoBehaviour
 
 	public void ShowDisabledIcon()
 	{
-		throw new NotImplementedException("gap");
+		disabledImage.SetActive(true);
 	}
 
 	public void PlayGlitchAnimation()
 	{
-		throw new NotImplementedException("gap");
+		foreach (SpriteAnimation glitch in glitches)
+		{
+			glitch.Stop();
+			glitch.gameObject.SetActive(true);
+			glitch.Play();
+		}
 	}
 }

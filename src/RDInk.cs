@@ -99,9 +99,12 @@ public class RDInk : MonoBehaviour
 		return Run(knot, callback: null);
 	}
 
+	/// <summary>
+	/// Plays dialogue written in the level event itself, after its "[[ink:this]]".
+	/// </summary>
 	public void RunInlineInk(string text)
 	{
-		throw new NotImplementedException("gap");
+		RunFromText(text.Trim(), panelSide, portraitSide, type == RDInkType.Active);
 	}
 
 	public void RunFromText(string text, PanelSide panelSide, PortraitSide portraitSide, bool active)
@@ -168,7 +171,8 @@ public class RDInk : MonoBehaviour
 
 	public void SetPanelAnchor(float y)
 	{
-		throw new NotImplementedException("gap");
+		Vector3 position = transform.localPosition;
+		transform.localPosition = new Vector3(position.x, y, position.z);
 	}
 
 	public void SetPanelRoom(int room)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -35,6 +36,8 @@ public class RDPauseMenu : MonoBehaviour
 	public PauseMenuMode modePrefab;
 
 	public RectTransform modesContainer;
+
+	public GameObject staticImage;
 
 	readonly Dictionary<PauseModeName, PauseMenuMode> modes = new Dictionary<PauseModeName, PauseMenuMode>();
 
@@ -99,7 +102,7 @@ public class RDPauseMenu : MonoBehaviour
 
 	public void UpdateCurrentMode()
 	{
-		throw new NotImplementedException("gap");
+		CurrentMode?.Show(true);
 	}
 
 	public void UpdateLevelDetail(string description, string value, bool needsConfirmation)
@@ -115,7 +118,9 @@ public class RDPauseMenu : MonoBehaviour
 
 	public void PlayStaticAnimation(float duration)
 	{
-		throw new NotImplementedException("gap");
+		staticImage.SetActive(true);
+		DOTween.Kill(staticImage);
+		DOVirtual.DelayedCall(duration, () => staticImage.SetActive(false)).SetId(staticImage);
 	}
 
 	public void GoToScene(string sceneName)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using GDMiniJSON;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public static class RDString
 {
@@ -37,7 +38,14 @@ public static class RDString
 
 	public static void ChangeLanguage(SystemLanguage newLanguage, bool reload)
 	{
-		throw new NotImplementedException("gap");
+		language = newLanguage;
+		Persistence.generalPrefs.Set("language", newLanguage);
+		strings = LoadStrings(language) ?? LoadStrings(SystemLanguage.English);
+		UpdateFontPack();
+		if (reload)
+		{
+			SceneManager.LoadScene(SceneManager.GetActiveScene().name);
+		}
 	}
 
 	public static void UpdateFontPack()

@@ -10,14 +10,24 @@ public class Rankscreen : MonoBehaviour
 
 	public bool shown;
 
+	public Text skippableLabel;
+
 	private void Awake()
 	{
 		gameObject.SetActive(false);
 	}
 
+	/// <summary>
+	/// The label of a skippable cutscene goes to the screen's side or corner that anchor names, aligned to it,
+	/// moved from there by position.
+	/// </summary>
 	public void SetSkippableLabelAnchor(TextAnchor anchor, Vector2? position = null)
 	{
-		throw new NotImplementedException("gap");
+		int i = (int)anchor;
+		RectTransform rt = skippableLabel.rectTransform;
+		rt.anchorMin = rt.anchorMax = rt.pivot = new Vector2(i % 3 / 2f, 1f - i / 3 / 2f);
+		rt.anchoredPosition = position ?? Vector2.zero;
+		skippableLabel.alignment = anchor;
 	}
 
 	/// <summary>

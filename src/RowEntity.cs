@@ -114,7 +114,7 @@ public class RowEntity : InvisibleEntity
 		{
 			go.AddComponent<MeshRenderer>().enabled = false;
 		}
-		if (typeof(T) == typeof(scrChar))
+		if (typeof(T) == typeof(scrChar) || typeof(T) == typeof(scrHeart))
 		{
 			go.AddComponent<tk2dSprite>();
 			go.AddComponent<tk2dSpriteAnimator>();

@@ -7,6 +7,8 @@ public class UnityPlayerWindow
 
 	public bool shown;
 
+	public string title;
+
 	public Vector2Int GetPosition()
 	{
 		return position;
@@ -14,7 +16,7 @@ public class UnityPlayerWindow
 
 	public void SetPosition(Vector2Int position)
 	{
-		throw new NotImplementedException("gap");
+		this.position = position;
 	}
 
 	public void ResetPosition(Vector2Int? size = null)
@@ -31,7 +33,7 @@ public class UnityPlayerWindow
 
 	public void SetTitle(string title)
 	{
-		throw new NotImplementedException("gap");
+		this.title = title;
 	}
 
 	public void Show()

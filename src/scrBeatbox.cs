@@ -8,9 +8,21 @@ public class scrBeatbox : MonoBehaviour
 
 	public char pulseMode;
 
+	/// <summary>
+	/// How much larger (or, below 0, smaller) than standard the ball is.
+	/// </summary>
+	public float bend;
+
+	Tween bendTween;
+
 	public void TweenBend(float amount, float duration, Ease ease)
 	{
-		throw new NotImplementedException("gap");
+		bendTween?.Kill();
+		bendTween = DOTween.To(() => bend, b =>
+		{
+			bend = b;
+			transform.localScale = Vector3.one * (1f + b);
+		}, amount, duration).SetEase(ease);
 	}
 
 	public bool skipped;

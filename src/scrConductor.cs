@@ -292,7 +292,7 @@ public class scrConductor : MonoBehaviour
 
 	public static void LoadSavedAudioSettings()
 	{
-		throw new NotImplementedException("gap");
+		scrGameManager.muteInBackground = Persistence.GetMuteInBackground();
 	}
 
 	public static AudioSource PlayImmediately(string sound, float volume = 1f, AudioMixerGroup mixerGroup = null, float pitch = 1f, float pan = 0f, bool flag = false, bool flag2 = false, bool flag3 = false)

@@ -20,7 +20,7 @@ public class scrHeart : Entity
 
 	public void ChangeSprite(string spriteName)
 	{
-		throw new NotImplementedException("gap");
+		sprite.SetSprite(sprite.Collection, spriteName);
 	}
 
 	public void SetMisses(float misses)
@@ -63,9 +63,12 @@ public class scrHeart : Entity
 		Debug.Log($"Heart of row {ent.row.id} infected");
 	}
 
+	/// <summary>
+	/// The heart is infected over its animation; no clip for it is named, so it ends infected as QuickInfect leaves it.
+	/// </summary>
 	public void InfectAnimation()
 	{
-		throw new NotImplementedException("gap");
+		QuickInfect();
 	}
 
 	public void Reset()

@@ -344,14 +344,24 @@ namespace RDLevelEditor
 			}
 		}
 
+		/// <summary>
+		/// A copy of the other event: its base keys with position and row, then its own properties.
+		/// </summary>
 		public void CopyFrom(LevelEvent_Base other)
 		{
-			throw new NotImplementedException("gap");
+			CopyBasePropertiesFrom(other, true, true);
+			CopyFromInternal(other);
 		}
 
+		/// <summary>
+		/// The event type's own settable properties, values as they are (not deep copies).
+		/// </summary>
 		public virtual void CopyFromInternal(LevelEvent_Base levelEvent)
 		{
-			throw new NotImplementedException("gap");
+			foreach (var (property, _, _) in jsonProperties)
+			{
+				property.SetValue(this, property.GetValue(levelEvent));
+			}
 		}
 
 		/// <summary>
@@ -370,9 +380,20 @@ namespace RDLevelEditor
 				rooms = valid;
 		}
 
+		/// <summary>
+		/// After a change made to the event outside its panel: the level is unsaved and the event's control and panel show it.
+		/// </summary>
 		public void SaveData()
 		{
-			throw new NotImplementedException("gap");
+			scnEditor editor = scnEditor.instance;
+			editor.theresChangesToSave = true;
+			editor.UpdateUnsavedIndicator(true);
+			InspectorPanel panel = inspectorPanel;
+			panel.currentEventControl?.UpdateUI();
+			if (panel.currentLevelEvent == this)
+			{
+				panel.UpdateUI(this);
+			}
 		}
 	}
 }

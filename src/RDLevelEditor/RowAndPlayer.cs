@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,10 +8,21 @@ namespace RDLevelEditor
 		public Text text;
 		public ToggleGroup toggleGroup;
 		public CharacterPicker cpuCharacterPicker;
+		public Image cpuMarkerImage;
+		public RectTransform cpuLabelTrans;
 
+		/// <summary>
+		/// As the row panel's marker: the picked CPU character's first marker frame, a missing one leaving the old sprite;
+		/// the label 20 units left of every marker but BlankCPU.
+		/// </summary>
 		public void UpdateCPUMarkerImage()
 		{
-			throw new NotImplementedException("gap");
+			if (RowEntity.markersDict.TryGetValue(cpuCharacterPicker.character + "1", out Sprite sprite))
+			{
+				cpuMarkerImage.sprite = sprite;
+				cpuMarkerImage.rectTransform.sizeDelta = sprite.rect.size;
+			}
+			cpuLabelTrans.offsetMax = cpuLabelTrans.offsetMax.WithX(cpuCharacterPicker.character != Character.BlankCPU ? -20 : 0);
 		}
 	}
 }

@@ -21,6 +21,8 @@ namespace RDLevelEditor
 		public float whereToGo;
 		public bool followPlayhead;
 		public bool mouseIsOnNumbers;
+		public bool expanded;
+		int collapsedRowCellCount;
 
 		/// <summary>
 		/// The cell under the pointer: x a column from the content's left, y a lane from the top; -1 on the bar numbers above the lanes.
@@ -102,9 +104,14 @@ namespace RDLevelEditor
 			return column < 0f ? new BarAndBeat(0, 1f) : GetBarAndBeatWithColumn(column, cpbEvents);
 		}
 
+		/// <summary>
+		/// The row's last SetRowXs at or before the bar and beat, the one whose beat modifiers hold there; null if none.
+		/// </summary>
 		public LevelEvent_SetRowXs GetClosestSetBeatModifiersEventWithRow(int row, BarAndBeat barAndBeat)
 		{
-			throw new NotImplementedException("gap");
+			return editor.eventControls.Select(c => c.levelEvent).OfType<LevelEvent_SetRowXs>()
+				.Where(e => e.row == row && (e.bar < barAndBeat.bar || e.bar == barAndBeat.bar && e.beat <= barAndBeat.beat))
+				.OrderBy(e => e.sortOrder).LastOrDefault();
 		}
 
 		/// <summary>
@@ -145,12 +152,32 @@ namespace RDLevelEditor
 
 		public void UpdateClassicControlsForRow(int row)
 		{
-			throw new NotImplementedException("gap");
+			foreach (LevelEventControl_Base control in editor.eventControls_rows[row])
+			{
+				if (control.levelEvent is LevelEvent_AddClassicBeat)
+				{
+					control.UpdateUI();
+				}
+			}
 		}
 
+		/// <summary>
+		/// Switches the timeline between its height in the scene and one tall enough for every lane the tab uses.
+		/// </summary>
 		public void CycleExpanded(bool playSound)
 		{
-			throw new NotImplementedException("gap");
+			if (collapsedRowCellCount == 0)
+			{
+				collapsedRowCellCount = rowCellCount;
+			}
+			expanded = !expanded;
+			UpdateMaxUsedY();
+			rowCellCount = expanded ? Mathf.Max(collapsedRowCellCount, usedRowCount + 1) : collapsedRowCellCount;
+			UpdateUI(true);
+			if (playSound)
+			{
+				LevelEditorPlaySound("sndEditorTogglePanelExpand", "LevelEditorTabClicks", 1f, RDUtils.PitchSemitonesToPercent(expanded ? 2 : -3));
+			}
 		}
 
 		public void UnfollowPlayhead()

@@ -305,9 +305,28 @@ namespace RDLevelEditor {
 			get { return spritesData; }
 		}
 
+		/// <summary>
+		/// Swaps the row with the next row of its room, with their event controls, and renumbers both; false when it is already last.
+		/// </summary>
 		public bool MoveRowVertically(LevelEvent_MakeRow row, VerticalDirection direction)
 		{
-			throw new NotImplementedException("gap");
+			int index = rowsData.IndexOf(row);
+			int other = rowsData.FindIndex(index + 1, r => r.room == row.room);
+			if (other < 0)
+			{
+				return false;
+			}
+			(rowsData[index], rowsData[other]) = (rowsData[other], rowsData[index]);
+			(eventControls_rows[index], eventControls_rows[other]) = (eventControls_rows[other], eventControls_rows[index]);
+			foreach (int i in new[] { index, other })
+			{
+				rowsData[i].row = i;
+				foreach (LevelEventControl_Base control in eventControls_rows[i])
+				{
+					control.levelEvent.row = i;
+				}
+			}
+			return true;
 		}
 
 		public void AddEventControlToSelection(LevelEventControl_Base control)
@@ -474,9 +493,13 @@ namespace RDLevelEditor {
 			ReloadGameScene(true, false);
 		}
 
+		/// <summary>
+		/// Leaving the editor: the game scene inside it is unloaded (time back to normal) before the action changes scene.
+		/// </summary>
 		public void DoSceneChange(Action action)
 		{
-			throw new NotImplementedException("gap");
+			UnloadGameScene(false);
+			action();
 		}
 
 		public void ShowOttoHeart()

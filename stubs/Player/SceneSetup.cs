@@ -290,6 +290,7 @@ namespace Player
 			gm.inkDialogue.dialogueText = new GameObject("dialogueText").AddComponent<UnityEngine.UI.Text>();
 			gm.inkDialogue.speakerText.transform.SetParent(gm.inkDialogue.transform);
 			gm.inkDialogue.dialogueText.transform.SetParent(gm.inkDialogue.transform);
+			gm.ink = gm.inkDialogue;
 		}
 
 		// A quad: a mesh with its renderer and a sprite, as the quad prefabs have it.
@@ -561,6 +562,7 @@ namespace Player
 			gridRect.anchoredPosition = new Vector2(0f, timeline.cellHeight);
 			gridRect.sizeDelta = new Vector2(4000f, timeline.cellHeight * (timeline.rowCellCount + 1));
 			timeline.bookmarksContainer.SetParent(content, false);
+			new GameObject("heightHandle", typeof(RectTransform), typeof(UnityEngine.UI.Image), typeof(RDLevelEditor.TimelineHeightEventTrigger)).transform.SetParent(timeline.transform, false);
 			Tab[] tabs = (Tab[])System.Enum.GetValues(typeof(Tab));
 			RDLevelEditor.LevelEventType[] defaults = { RDLevelEditor.LevelEventType.PlaySong, RDLevelEditor.LevelEventType.AddClassicBeat, RDLevelEditor.LevelEventType.Flash, RDLevelEditor.LevelEventType.ShowRooms, RDLevelEditor.LevelEventType.Move, RDLevelEditor.LevelEventType.NewWindowDance };
 			editor.tabSections = new RDLevelEditor.TabSection[tabs.Length];
@@ -614,9 +616,28 @@ namespace Player
 			EngineWorld.Blanks(game);
 			scnGame(game);
 			EngineWorld.Blanks(game);
+			// The games played in the editor share one pause menu in the editor scene, without the blank level select a copy gets.
+			var gameScene = game.GetComponent<global::scnGame>();
+			gameScene.pauseMenu = Object.Instantiate(gameScene.pauseMenu, scene.transform);
+			gameScene.pauseMenu.name = "pauseMenu";
+			Object.DestroyImmediate(gameScene.pauseMenu.levelSelect.gameObject);
+			gameScene.pauseMenu.levelSelect = null;
 			Resources.assets["scnGame"] = game;
 			MethodField(scene);
 			InspectorPanels(editor);
+			// ChangePlayersRows: a line for each of the 16 rows, with its player toggles and CPU marker picker.
+			var changePlayers = editor.inspectorPanelManager.Get<RDLevelEditor.InspectorPanel_ChangePlayersRows>();
+			GameObject rowLine = Prefab("row", typeof(RDLevelEditor.RowAndPlayer));
+			RDLevelEditor.RowAndPlayer line0 = rowLine.GetComponent<RDLevelEditor.RowAndPlayer>();
+			Toggles(line0.toggleGroup, "P1", "P2", "CPU");
+			line0.cpuCharacterPicker.gameObject.AddComponent<UnityEngine.UI.Button>();
+			changePlayers.rows = Enumerable.Range(0, 16).Select(i =>
+			{
+				var row = Object.Instantiate(line0, changePlayers.rowsContainer.transform);
+				row.name = "row" + i;
+				row.cpuCharacterPicker.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(row.cpuCharacterPicker.ShowCharacterPickerPopup);
+				return row;
+			}).ToArray();
 		}
 
 		// An inspector panel for each event type under the panel manager (hidden until shown), the property and control

@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using RDLevelEditor;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -211,6 +212,133 @@ namespace Game.Tests
 			EngineWorld.RunFor(0.1f);
 			Assert.False(editor.isPlaying);
 			Assert.NotNull(editor.game);
+		}
+	
+
+		static string RowsLevel([CallerFilePath] string here = "") => Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", "examples", "editor", "rows.rdlevel"));
+
+		static LevelEvent_AddClassicBeat OpenRows()
+		{
+			Boot();
+			string level = Path.Combine(dir, "rows.rdlevel");
+			File.Copy(RowsLevel(), level);
+			Open(level);
+			editor.ShowTabSection_Rows();
+			LevelEventControl_Base beat = editor.eventControls_rows[0].First(c => c.levelEvent is LevelEvent_AddClassicBeat);
+			editor.SelectEventControl(beat);
+			return (LevelEvent_AddClassicBeat)beat.levelEvent;
+		}
+
+		// A beat made on a row's lane takes the selected beat's settings, keeping its own place and row.
+		[Fact]
+		public void ANewBeatCopiesTheSelectedBeat()
+		{
+			OpenRows();
+			ClickTimeline(130f, -7f);
+			var made = (LevelEvent_AddClassicBeat)editor.selectedControl.levelEvent;
+			Assert.Equal((1, 7f, 0, 0.5f, 0.25f), (made.bar, made.beat, made.row, made.tick, made.swing));
+		}
+
+		// Only pulses after the syncopated beat of the row's SetRowXs at or before the beat are pulled earlier.
+		[Fact]
+		public void BreakingIntoFreeTimeUsesTheRowsSetRowXs()
+		{
+			OpenRows().BreakIntoFreeTimeBeats();
+			Assert.Equal(new[] { 1.75f, 2f, 2.625f, 2.875f, 3.625f, 3.875f }, editor.eventControls.Select(c => c.levelEvent).OfType<LevelEvent_PulseFreeTimeBeat>().Select(e => e.beat).OrderBy(b => b));
+		}
+
+		// A row moved to another room goes last in it, with its events.
+		[Fact]
+		public void ARowMovedToAnotherRoomGoesLastThere()
+		{
+			LevelEvent_AddClassicBeat beat = OpenRows();
+			editor.SelectEventControl(editor.eventControls_rows[0].Single(c => c.levelEvent is LevelEvent_MakeRow));
+			editor.inspectorPanelManager.Get<InspectorPanel_MakeRow>().room.value = 1;
+			Assert.Equal(new[] { "Boy", "Samurai" }, editor.rowsData.Select(r => r.character.ToString()));
+			Assert.Equal((1, 1), (beat.row, beat.room));
+			Assert.False(editor.MoveRowVertically(editor.rowsData[1], VerticalDirection.Down));
+		}
+
+		[Fact]
+		public void ClickingTheTimelineHeightHandleCyclesExpanded()
+		{
+			Open(Boot());
+			editor.ShowTabSection_Actions();
+			editor.CreateEventControl(new LevelEvent_Flash { y = 13 }, Tab.Actions);
+			var handle = editor.timeline.gameObject.AddComponent<TimelineHeightEventTrigger>();
+			handle.OnPointerClick(new PointerEventData(EventSystem.current));
+			Assert.Equal(15, editor.timeline.rowCellCount);
+			handle.OnPointerClick(new PointerEventData(EventSystem.current));
+			Assert.Equal(8, editor.timeline.rowCellCount);
+		}
+
+		static void Press(KeyCode key)
+		{
+			Input.Press(key);
+			EngineWorld.Step();
+			Input.Release(key);
+			EngineWorld.RunFor(0.4f);
+		}
+
+		// Calibration from the pause menu of the game played in the editor leaves the editor, its game unloaded first.
+		[Fact]
+		public void CalibrationFromThePauseMenuLeavesTheEditor()
+		{
+			OpenRows();
+			editor.StartPlaying();
+			EngineWorld.RunFor(1f);
+			scnGame game = editor.game;
+			foreach (KeyCode key in new[] { KeyCode.Escape, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Return, KeyCode.DownArrow, KeyCode.Return })
+				Press(key);
+			Assert.True(game == null);
+			Assert.Equal(1f, Time.timeScale);
+			EngineWorld.RunFor(1f);
+			Assert.Equal("scnCalibration", SceneManager.GetActiveScene().name);
+		}
+
+		// A change made outside the panel (MoveCamera's real movement) shows in the panel and marks the level unsaved.
+		[Fact]
+		public void SaveDataShowsAChangeMadeOutsideThePanel()
+		{
+			Open(Boot());
+			editor.ShowTabSection_Rooms();
+			var move = new LevelEvent_MoveCamera();
+			editor.SelectEventControl(editor.CreateEventControl(move, Tab.Rooms));
+			editor.SaveFile();
+			move.realMovement = true;
+			move.SaveData();
+			Assert.True(editor.hamburgerAsterisk.activeSelf);
+			Assert.True(move.inspectorPanel.properties.Single(p => p.name == "window").gameObject.activeSelf);
+		}
+	
+
+		// The oneshot panel's clone: the same beat one loop interval later on its row.
+		[Fact]
+		public void CloningAOneshotBeatCopiesItOneIntervalLater()
+		{
+			Open(Boot());
+			editor.ShowTabSection_Rows();
+			LevelEventControl_Base oneshot = editor.eventControls_rows[1].Single(c => c.levelEvent is LevelEvent_AddOneshotBeat);
+			editor.SelectEventControl(oneshot);
+			editor.inspectorPanelManager.Get<InspectorPanel_AddOneshotBeat>().Clone();
+			var clone = (LevelEvent_AddOneshotBeat)editor.selectedControl.levelEvent;
+			Assert.NotSame(oneshot.levelEvent, clone);
+			Assert.Equal((3, 2f, 1, 2, 3), (clone.bar, clone.beat, clone.row, clone.loops, clone.subdivisions));
+		}
+
+		// Each row's CPU marker in the ChangePlayersRows panel: its first frame, and the label left of every marker but BlankCPU.
+		[Fact]
+		public void ChangePlayersRowsShowsEachRowsCPUMarker()
+		{
+			OpenRows();
+			var marker = Sprite.Create(new Texture2D(8, 6), new Rect(0f, 0f, 8f, 6f), new Vector2(0.5f, 0.5f));
+			RowEntity.markersDict["BlankCPU1"] = marker;
+			editor.ShowTabSection_Actions();
+			editor.SelectEventControl(editor.eventControls.Single(c => c.levelEvent is LevelEvent_ChangePlayersRows));
+			RowAndPlayer[] rows = editor.inspectorPanelManager.Get<InspectorPanel_ChangePlayersRows>().rows;
+			RowEntity.markersDict.Remove("BlankCPU1");
+			Assert.Equal((marker, new Vector2(8f, 6f), 0f), (rows[0].cpuMarkerImage.sprite, rows[0].cpuMarkerImage.rectTransform.sizeDelta, rows[0].cpuLabelTrans.offsetMax.x));
+			Assert.Equal(-20f, rows[1].cpuLabelTrans.offsetMax.x);
 		}
 	}
 }

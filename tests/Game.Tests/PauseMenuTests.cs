@@ -52,6 +52,9 @@ namespace Game.Tests
 		{
 			scnBase.currentLevelSelect = null;
 			scnCalibration.nextSceneName = null;
+			Persistence.SetNarration(false);
+			Narration.LoadNarration(false);
+			RDString.ChangeLanguage(SystemLanguage.English, false);
 		}
 
 		static void Press(KeyCode key)
@@ -157,6 +160,94 @@ namespace Game.Tests
 			Persistence.Load();
 			Assert.Equal(10, Persistence.GetVolume("Global"));
 			Assert.Equal(WindowMovement.Full, Persistence.GetWindowMovement());
+		}
+
+		// A language is saved only when confirmed; one without a strings file keeps the English strings, as at startup.
+		[Fact]
+		public void ALanguageIsSavedWhenConfirmedAndFallsBackToEnglishStrings()
+		{
+			scnGame game = PlayLevel();
+			PauseMenuMode settings = OpenSettingsCategory(game, 0);
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.RightArrow);
+			Assert.Equal("Estonian", Value(settings, "Language").text);
+			Assert.Equal(SystemLanguage.English, Persistence.GetLanguage());
+			Press(KeyCode.Space);
+			Assert.Equal(SystemLanguage.Estonian, RDString.language);
+			Assert.Equal("Estonian", Value(settings, "Language").text);
+			Assert.Equal("Settings", settings.titleText.text);
+
+			EngineWorld.Quit();
+			Persistence.Load();
+			Assert.Equal(SystemLanguage.Estonian, Persistence.GetLanguage());
+		}
+
+		// The scope waits for confirmation and stops at its last value; percentages move in tens, or ones with shift, down to 0.
+		[Fact]
+		public void AccessibilityScopeAndPercentagesAreSavedAndStopAtTheirEnds()
+		{
+			scnGame game = PlayLevel("{\"didCalibration\": true, \"backgroundDimming\": 10}");
+			PauseMenuMode accessibility = OpenSettingsCategory(game, 2);
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.RightArrow);
+			Press(KeyCode.RightArrow);
+			Assert.Equal("All levels", Value(accessibility, "AccessibilityScope").text);
+			Assert.Equal(AccessibilityScope.StoryLevelsOnly, Persistence.GetAccessibilityScope());
+			Press(KeyCode.Space);
+			Assert.Equal(AccessibilityScope.AllLevels, Persistence.GetAccessibilityScope());
+
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.LeftArrow);
+			Input.Press(KeyCode.LeftShift);
+			Press(KeyCode.LeftArrow);
+			Input.Release(KeyCode.LeftShift);
+			Assert.Equal("89", Value(accessibility, "FlashIntensity").text);
+			Assert.Equal(89, Persistence.GetFlashIntensity());
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.LeftArrow);
+			Press(KeyCode.LeftArrow);
+			Assert.Equal("0", Value(accessibility, "BackgroundDimming").text);
+			Assert.Equal(0, Persistence.GetBackgroundDimming());
+		}
+
+		// Narration turns on when confirmed and says so; the system voice likewise; restoring the defaults resets both rows.
+		[Fact]
+		public void NarrationSettingsAreConfirmedAndRestoredToTheirDefaults()
+		{
+			scnGame game = PlayLevel();
+			OpenSettingsCategory(game, 2);
+			for (int i = 0; i < 7; i++)
+				Press(KeyCode.DownArrow);
+			Press(KeyCode.Space);
+			PauseMenuMode narration = Mode(game);
+			Assert.Equal("NarrationSettings", narration.name);
+			string log = PlayLevelTests.Log(() =>
+			{
+				Press(KeyCode.RightArrow);
+				Press(KeyCode.Space);
+			});
+			Assert.True(Narration.IsEnabled);
+			Assert.True(Persistence.GetNarration());
+			Assert.Contains("Narration: Narration On", log);
+
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.LeftArrow);
+			Assert.False(Persistence.GetNarrateSubtitles());
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.RightArrow);
+			Press(KeyCode.Space);
+			Assert.Contains("Narration (SAPI)", PlayLevelTests.Log(() => Press(KeyCode.DownArrow)));
+			Input.Press(KeyCode.Space);
+			EngineWorld.Step();
+			Input.Release(KeyCode.Space);
+			EngineWorld.RunFor(0.3f);
+			Assert.True(game.pauseMenu.staticImage.activeSelf);
+			Assert.Equal("On", Value(narration, "NarrateSubtitles").text);
+			Assert.Equal("Off", Value(narration, "ForceSAPINarration").text);
+			Assert.DoesNotContain("(SAPI)", PlayLevelTests.Log(() => Press(KeyCode.UpArrow)));
+			Assert.False(game.pauseMenu.staticImage.activeSelf);
 		}
 
 		// Quit, the last row, is reached by wrapping up from the first; calibration is the first row of the settings.

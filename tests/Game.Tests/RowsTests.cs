@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using RDLevelEditor;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -244,6 +245,30 @@ namespace Game.Tests
 			Assert.InRange(stutter.shownTime, 8.35, 8.41);
 			RunTo(10.6);
 			Assert.True(double.IsNaN(stutter.shownTime));
+		}
+
+		// Level methods from CallCustomMethod: the heart's sprite, mistakes and infection, a pulse ball's bend, the skip label's place.
+		[Fact]
+		public void LevelMethodsChangeTheHeartBendAPulseBallAndPlaceTheSkipLabel()
+		{
+			static string Call(int beat, string method) => $"{{ \"type\": \"CallCustomMethod\", \"bar\": 1, \"beat\": {beat}, \"methodName\": \"{method}\" }}";
+			Start(Level(Row(0, "P1"), Call(2, "level.SetHeartCrackedLeft(0)"), Call(3, "level.SetHeartMistakes(0, 2.0)"), Call(4, "level.InfectHeart(0, false)"),
+				Call(5, "level.TweenRowPulseBend(0, 2, 0.5, 2.0, \\\"Linear\\\")"), Call(6, "level.SetSkippableLabelAnchorCustom(\\\"LowerRight\\\", -10.0, 8.0)")));
+			RunTo(0.2);
+			scrHeart heart = scnGame.instance.rows[0].ent.heart;
+			RunTo(0.6);
+			Assert.Equal("Heart_Left", heart.sprite.CurrentSprite.name);
+			RunTo(1.1);
+			Assert.Equal(("Heart", 2f, false), (heart.sprite.CurrentSprite.name, heart.misses, heart.infected));
+			RunTo(1.6);
+			Assert.True(heart.infected);
+			scrBeatbox ball = scnGame.instance.rows[0].beatboxes[2];
+			RunTo(2.5);
+			Assert.InRange(ball.transform.localScale.x, 1.2f, 1.3f);
+			RunTo(3.1);
+			Assert.Equal((0.5f, 1.5f), (ball.bend, ball.transform.localScale.y));
+			Text label = scnGame.instance.rankscreen.skippableLabel;
+			Assert.Equal((TextAnchor.LowerRight, new Vector2(1f, 0f), new Vector2(-10f, 8f)), (label.alignment, label.rectTransform.anchorMin, label.rectTransform.anchoredPosition));
 		}
 	}
 }

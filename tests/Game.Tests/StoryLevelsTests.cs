@@ -146,5 +146,25 @@ namespace Game.Tests
 			log = Run(16.9);
 			Assert.Contains("Event CallCustomMethod (bar 1 beat 1) at bar 193", log);
 		}
+
+		// The level panel in a demo-levels scene (no level select in it) starts the chosen level from its Start option.
+		[Fact]
+		public void TheDemoLevelsSceneStartsTheLevelItsPanelChose()
+		{
+			Directory.SetCurrentDirectory(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "story-tests-" + Guid.NewGuid().ToString("N"))).FullName);
+			Persistence.Load();
+			EngineWorld.Reset();
+			EngineWorld.sceneBuilt = go => typeof(Player.SceneSetup).GetMethod(go.name)?.Invoke(null, new object[] { go });
+			EngineWorld.RunStartupMethods("scnLevelSelect");
+			EngineWorld.RunFor(1f);
+			HeartMonitor monitor = UnityEngine.Object.FindObjectOfType<HeartMonitor>();
+			monitor.levelSelect = null;
+			monitor.demoLevels = new GameObject("scnDemoLevels").AddComponent<scnDemoLevels>();
+			Input.Press(KeyCode.Space);
+			EngineWorld.Step();
+			Input.Release(KeyCode.Space);
+			EngineWorld.RunFor(0.5f);
+			Assert.Equal(("scnGame", LevelSource.InternalPath, "InsomniacHard"), (SceneManager.GetActiveScene().name, scnGame.levelToLoadSource, scnGame.internalIdentifier));
+		}
 	}
 }

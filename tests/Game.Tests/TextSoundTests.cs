@@ -213,5 +213,20 @@ namespace Game.Tests
 			EngineWorld.RunFor(1.2f);
 			Assert.Equal(("", 0f, false, ""), (lyrics.textDisplay.text, lyrics.textDisplay.color.a, ink.isPlaying, ink.dialogueText.text));
 		}
+
+		// "[[ink:this]]" plays the dialogue written after it in the event; SetDialogueAnchor moves the panel.
+		[Fact]
+		public void InlineInkPlaysTheEventsOwnDialogueAtTheAnchorSet()
+		{
+			Play(0.1f,
+				"{ \"type\": \"CallCustomMethod\", \"bar\": 1, \"beat\": 2, \"methodName\": \"level.SetDialogueAnchor(40.0)\" }",
+				"{ \"type\": \"ShowDialogue\", \"bar\": 1, \"beat\": 3, \"text\": \"[[ink:this]]\\nPaige: Written inline.\\nIan: Bye.\", \"panelSide\": \"Top\", \"rooms\": [4] }");
+			RDInk ink = scrGameManager.instance.ink;
+			string log = PlayLevelTests.Log(() => EngineWorld.RunFor(1.5f));
+			Assert.Equal(("Paige", "Written inline.", RDInk.PanelSide.Top, 40f), (ink.speakerText.text, ink.dialogueText.text, ink.panelSide, ink.transform.localPosition.y));
+			Assert.Contains("Dialogue (Top panel, portrait Left): Paige: Written inline.", log);
+			log = PlayLevelTests.Log(() => EngineWorld.RunFor(4f));
+			Assert.Contains("Dialogue (Top panel, portrait Left): Ian: Bye.\n[Log] Dialogue ended", log.Replace("\r", ""));
+		}
 	}
 }

@@ -18,6 +18,7 @@ namespace Game.Tests
 		{
 			scnGame.levelToLoadSource = LevelSource.InternalPath;
 			scnGame.levelSpeed = 1f;
+			Screen.SetResolution(1920, 1080, FullScreenMode.Windowed);
 		}
 
 		static void Start(string level)
@@ -127,6 +128,25 @@ namespace Game.Tests
 			RunTo(0.5);
 			Assert.Null(scnGame.instance.windowChoreographer);
 			Assert.Empty(UnityEngine.Object.FindObjectsOfType<OSWindow>());
+		}
+
+		// After a window dance changed the resolution, the saved windowed position comes back if the window fits the monitor,
+		// else the window is centred; then the title is set.
+		[Theory]
+		[InlineData(100, 50, 100, 50)]
+		[InlineData(1000, 600, 320, 180)]
+		public void TheSavedWindowPositionAndTitleComeBackAfterAWindowDanceChangedTheResolution(int x, int y, int shownX, int shownY)
+		{
+			Start(Level());
+			RunTo(0.1);
+			File.WriteAllText(Path.Combine("UserData", "settings.json"), $"{{\"hasWindowDanceChangedResolution\": true, \"isFullscreen\": false, \"resolutionWidth\": 1280, \"resolutionHeight\": 720, \"windowXPosition\": {x}, \"windowYPosition\": {y}}}");
+			Persistence.Load();
+			WindowChoreographer.playerWindow.title = null;
+			Assert.True(scrVfxControl.CheckForWindowDanceChanges());
+			EngineWorld.RunFor(0.6f);
+			Assert.Equal(new Vector2Int(shownX, shownY), WindowChoreographer.playerWindow.GetPosition());
+			Assert.NotNull(WindowChoreographer.playerWindow.title);
+			Assert.False(Persistence.GetHasWindowDanceChangedResolution());
 		}
 	}
 }
