@@ -59,7 +59,7 @@ namespace Game.Tests
 			Assert.Equal((0.25f, 50, 2f), (classic.swing, classic.sound.Value.volume, classic.conditionalDuration));
 			Assert.Equal(new[] { 0, -2 }, classic.conditionals);
 			var moveRow = Event<LevelEvent_MoveRow>(data);
-			Assert.Equal(("{rowX}+5", "40", 0.25f, "OutSine"), (moveRow.rowPosition.Value.x.exp, moveRow.rowPosition.Value.y.exp, moveRow.pivot, moveRow.ease.ToString()));
+			Assert.Equal(("i1+5", "40", 0.25f, "OutSine"), (moveRow.rowPosition.Value.x.exp, moveRow.rowPosition.Value.y.exp, moveRow.pivot, moveRow.ease.ToString()));
 			Assert.Null(moveRow.accelerationDuration);
 			Assert.Equal("Say \"hi\"\nthen go", Event<LevelEvent_TextExplosion>(data).text);
 			var comment = Event<LevelEvent_Comment>(data);
@@ -68,7 +68,7 @@ namespace Game.Tests
 			Assert.Equal(128f / 255f, flash.startColor.Value.alpha.Value, 4);
 			Assert.Null(flash.endColor);
 			var move = Event<LevelEvent_Move>(data);
-			Assert.Equal(("lamp", "{t}*2", true, false), (move.target, move.angle.Value.exp, move.pivot.Value.xUsed, move.pivot.Value.yUsed));
+			Assert.Equal(("lamp", "i1*2", true, false), (move.target, move.angle.Value.exp, move.pivot.Value.xUsed, move.pivot.Value.yUsed));
 			Assert.Null(move.scale);
 			var hideRow = Event<LevelEvent_HideRow>(data);
 			Assert.Equal((RowVisibilityMode.OnlyCharacter, "hideLater", true), (hideRow.show, hideRow.tag, hideRow.tagRunNormally));
