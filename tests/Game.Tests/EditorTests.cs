@@ -176,15 +176,21 @@ namespace Game.Tests
 			Assert.Equal(2, editor.timeline.bookmarks.Count);
 		}
 
-		// Bars before the start bar run at once while scrubbing, with their events; play goes on from the start bar's time.
-		[Fact]
-		public void PlaysFromTheStartBar()
+		// The editor with a copy of examples/play's level and its song open.
+		static void OpenPlayExample()
 		{
 			Boot();
 			string level = Path.Combine(dir, "play.rdlevel");
 			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "level.rdlevel"), level);
 			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "silence.wav"), Path.Combine(dir, "silence.wav"));
 			Open(level);
+		}
+
+		// Bars before the start bar run at once while scrubbing, with their events; play goes on from the start bar's time.
+		[Fact]
+		public void PlaysFromTheStartBar()
+		{
+			OpenPlayExample();
 			editor.ScrubToBar(3, false);
 			editor.StartPlaying();
 			EngineWorld.RunFor(1f);
@@ -198,11 +204,7 @@ namespace Game.Tests
 		[Fact]
 		public void PlaysFromTheEditorAndStops()
 		{
-			Boot();
-			string level = Path.Combine(dir, "play.rdlevel");
-			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "level.rdlevel"), level);
-			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "silence.wav"), Path.Combine(dir, "silence.wav"));
-			Open(level);
+			OpenPlayExample();
 			editor.ScrubToBar(2, false);
 			editor.StartPlaying();
 			EngineWorld.RunFor(2f);

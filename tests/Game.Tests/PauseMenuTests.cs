@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -29,11 +28,7 @@ namespace Game.Tests
 			Directory.CreateDirectory(Path.Combine(dir, "UserData"));
 			File.WriteAllText(Path.Combine(dir, "UserData", "settings.json"), settings);
 			File.WriteAllText(Path.Combine(dir, "level.rdlevel"), Level);
-			int n = 20000;
-			byte[] header = Encoding.ASCII.GetBytes("RIFF").Concat(BitConverter.GetBytes(36 + n)).Concat(Encoding.ASCII.GetBytes("WAVEfmt "))
-				.Concat(BitConverter.GetBytes(16)).Concat(new byte[] { 1, 0, 1, 0 }).Concat(BitConverter.GetBytes(1000)).Concat(BitConverter.GetBytes(1000))
-				.Concat(new byte[] { 1, 0, 8, 0 }).Concat(Encoding.ASCII.GetBytes("data")).Concat(BitConverter.GetBytes(n)).ToArray();
-			File.WriteAllBytes(Path.Combine(dir, "song.wav"), header.Concat(Enumerable.Repeat((byte)128, n)).ToArray());
+			PlayLevelTests.WriteWav(Path.Combine(dir, "song.wav"), 20f);
 			Directory.SetCurrentDirectory(dir);
 			scnGame.levelSpeed = 1f;
 			scnGame.pauseBlocked = false;
