@@ -1,10 +1,9 @@
-using System;
 using UnityEngine;
 
 public class scrWrldMonthlyLevel : MonoBehaviour
 {
 	public void TransitionFromQuitToIntroScene()
 	{
-		throw new NotImplementedException("gap");
+		scnBase.GoToScene(Scenes.scnLogo);
 	}
 }

@@ -449,6 +449,57 @@ namespace Player
 			clock.gameObject.AddComponent<TimeDisplay>().text = clock;
 		}
 
+		// The credits: three blank pages, the first shown.
+		public static void SimpleCredits(GameObject scene)
+		{
+			var credits = scene.GetComponent<global::SimpleCredits>();
+			credits.sprites = new Sprite[3];
+			for (int i = 0; i < credits.sprites.Length; i++)
+			{
+				credits.sprites[i] = Sprite.Create(new Texture2D(16, 9), new Rect(0f, 0f, 16f, 9f), new Vector2(0.5f, 0.5f));
+				credits.sprites[i].name = "credits" + i;
+			}
+			credits.Rewind();
+		}
+
+		// The survey: two sliders of five stars each, left at the no-vote value; the comments field with its placeholder;
+		// the send, back and quit buttons; and the monthly level's world that going back asks for.
+		public static void Survey(GameObject scene)
+		{
+			var survey = scene.GetComponent<global::Survey>();
+			Sprite Star(string name)
+			{
+				Sprite sprite = Sprite.Create(new Texture2D(8, 8), new Rect(0f, 0f, 8f, 8f), new Vector2(0.5f, 0.5f));
+				sprite.name = name;
+				return sprite;
+			}
+			foreach (StarSlider stars in new[] { survey.rating, survey.difficulty })
+			{
+				(stars.emptyStar, stars.halfStar, stars.fullStar) = (Star("emptyStar"), Star("halfStar"), Star("fullStar"));
+				for (int i = 0; i < 5; i++)
+				{
+					var star = new GameObject("star" + i, typeof(RectTransform)).AddComponent<UnityEngine.UI.Image>();
+					star.transform.SetParent(stars.transform, false);
+					stars.stars.Add(star);
+				}
+				stars.slider.value = 0.45f;
+			}
+			survey.commentsPlaceholder.transform.SetParent(survey.commentsInputField.transform, false);
+			survey.commentsInputField.placeholder = survey.commentsPlaceholder;
+			survey.commentsInputField.gameObject.AddComponent<UnityEngine.UI.Image>();
+			survey.sendButtonText.transform.SetParent(survey.sendButton.transform, false);
+			UnityEngine.Events.UnityAction[] actions = { survey.SendButtonAction, survey.GoBackButtonAction, survey.QuitButtonAction };
+			string[] names = { "sendButton", "backButton", "quitButton" };
+			for (int i = 0; i < actions.Length; i++)
+			{
+				var button = i == 0 ? survey.sendButton : new GameObject(names[i], typeof(RectTransform)).AddComponent<UnityEngine.UI.Button>();
+				button.transform.SetParent(scene.transform, false);
+				button.gameObject.AddComponent<UnityEngine.UI.Image>();
+				button.onClick.AddListener(actions[i]);
+			}
+			new GameObject("Wrld", typeof(scrWrldMonthlyLevel));
+		}
+
 		// The level select's detail panel: a canvas on the scene camera, the three speed slots (chili, normal, ice),
 		// a guest row prefab, one start label, and the panel pointing back at this level select.
 		public static void scnLevelSelect(GameObject scene)

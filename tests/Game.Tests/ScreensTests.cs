@@ -346,6 +346,38 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void CreditsAndSurvey_PressesTurnThePagesAndTheSurveySendsOnlyWithCommentsThenGoesBack()
+		{
+			FreshUserData();
+			var credits = Start<SimpleCredits>("SimpleCredits");
+			Assert.Equal("credits0", credits.image.sprite.name);
+			Press(KeyCode.Space);
+			Press(KeyCode.Space);
+			Assert.Equal("credits2", credits.image.sprite.name);
+			Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<AudioSource>().Count(s => s.name == "sndHammer"));
+			Assert.False(credits.finished);
+			Press(KeyCode.Space);
+			Assert.True(credits.finished);
+
+			var survey = Start<Survey>("Survey");
+			string log = PlayLevelTests.Log(() =>
+			{
+				Click(survey.sendButton);
+				Click(survey.sendButton);
+				Assert.Equal("<- here", survey.commentsPlaceholder.text);
+				Assert.True(survey.sendButton.interactable);
+				Click(survey.commentsInputField);
+				Input.inputString = "fun";
+				EngineWorld.Step();
+				Click(survey.sendButton);
+			});
+			Assert.Contains("[Log] sent :\nversion: " + GC.VersionText + ", rating: didn't vote, difficulty: didn't vote, comments: fun, email: ", log);
+			Assert.False(survey.sendButton.interactable);
+			Click(GameObject.Find("Survey/backButton").transform);
+			Assert.Equal("scnLogo", SceneManager.GetActiveScene().name);
+		}
+
+		[Fact]
 		public void SmallComponents_CreditsSurveyLinkTutorialAndWaveformAnswerPressesAndData()
 		{
 			EngineWorld.Reset();
