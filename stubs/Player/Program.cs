@@ -107,6 +107,7 @@ namespace Player
 			Vector3 r = t.eulerAngles, s = t.localScale;
 			if (r != Vector3.zero) line += FormattableString.Invariant($" rot=({r.x:0.#}, {r.y:0.#}, {r.z:0.#})");
 			if (s != Vector3.one) line += FormattableString.Invariant($" scale=({s.x:0.###}, {s.y:0.###}, {s.z:0.###})");
+			if (t is RectTransform rt && rt.sizeDelta != new Vector2(100f, 100f)) line += FormattableString.Invariant($" sizeDelta=({rt.sizeDelta.x:0.##}, {rt.sizeDelta.y:0.##})");
 			foreach (Component c in t.GetComponents<Component>())
 				if (Read(c, "enabled") is not false)
 					line += Shows(c);

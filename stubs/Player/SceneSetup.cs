@@ -500,6 +500,113 @@ namespace Player
 			new GameObject("Wrld", typeof(scrWrldMonthlyLevel));
 		}
 
+		// The small interface components, each on its own: the text or mesh it drives, the canvas it sits in and the
+		// parts it reads.
+		public static void TextSwitch(GameObject scene)
+		{
+			scene.AddComponent<TextMesh>();
+			scene.AddComponent<MeshRenderer>();
+			scene.GetComponent<global::TextSwitch>().options = new[] { "Easy", "Hard" };
+		}
+
+		public static void scrTextBehind(GameObject scene)
+		{
+			scene.AddComponent<RectTransform>();
+			scene.AddComponent<UnityEngine.UI.Text>();
+			scene.GetComponent<global::scrTextBehind>().textToFollow.text = "Press Space";
+		}
+
+		public static void scrTextMobileDesktopSwitch(GameObject scene)
+		{
+			scene.AddComponent<RectTransform>();
+			scene.AddComponent<UnityEngine.UI.Text>();
+			var textSwitch = scene.GetComponent<global::scrTextMobileDesktopSwitch>();
+			textSwitch.mobileText = "Tap the screen";
+			textSwitch.desktopText = "Press Space";
+		}
+
+		// A 352 x 198 canvas holds the clamped panel.
+		public static void UIClampWidth(GameObject scene)
+		{
+			scene.AddComponent<RectTransform>();
+			var clamp = scene.GetComponent<global::UIClampWidth>();
+			var canvas = new GameObject("canvas", typeof(RectTransform), typeof(Canvas));
+			Object.DestroyImmediate(clamp.canvasScaler.gameObject);
+			clamp.canvasScaler = canvas.AddComponent<UnityEngine.UI.CanvasScaler>();
+			clamp.canvasScaler.referenceResolution = new Vector2(352f, 198f);
+			((RectTransform)canvas.transform).sizeDelta = clamp.canvasScaler.referenceResolution;
+			scene.transform.SetParent(canvas.transform, false);
+			clamp.minWidth = 100f;
+			clamp.maxWidth = 300f;
+			clamp.padding = 80f;
+		}
+
+		// The controller moves the letters of a text on its own object: a text with its LetterMovement, or a text mesh with its LetterMovementTMP.
+		public static void LetterMovementController(GameObject scene)
+		{
+			scene.AddComponent<RectTransform>();
+			scene.AddComponent<UnityEngine.UI.Text>().text = "Letters";
+			scene.AddComponent<UnityEngine.UI.LetterMovement>();
+		}
+
+		public static void LetterMovementTMP(GameObject scene)
+		{
+			var letters = scene.GetComponent<UnityEngine.UI.LetterMovementTMP>();
+			Object.DestroyImmediate(letters.movementController.gameObject);
+			scene.AddComponent<RectTransform>();
+			scene.AddComponent<TMPro.TextMeshProUGUI>().text = "Letters";
+			letters.movementController = scene.AddComponent<UnityEngine.UI.LetterMovementController>();
+		}
+
+		// The link text at the middle of a 1920 x 1080 screen.
+		public static void TMPTextHyperlinks(GameObject scene)
+		{
+			scene.transform.position = new Vector3(960f, 540f, 0f);
+			scene.GetComponent<global::TMPTextHyperlinks>().text.text = "<link=https://example.org>example.org</link>";
+		}
+
+		// One listed setting with a recommended condition: one helper button, which opens the hidden visualizer.
+		public static void RequirementsVisualizerSpawner(GameObject scene)
+		{
+			scene.AddComponent<RectTransform>();
+			var spawner = scene.GetComponent<global::RequirementsVisualizerSpawner>();
+			spawner.requirementsVisualizer.gameObject.SetActive(false);
+			spawner.settings.Add((LevelSettingName)0);
+			var error = new SettingErrorLocalization { settingName = (LevelSettingName)0 };
+			error.errors.Add(new SettingCondition { recommended = true });
+			spawner.levelErrorContainer.showableErrors.Add(error);
+			Object.DestroyImmediate(spawner.levelSettingsHelper);
+			spawner.levelSettingsHelper = Prefab("levelSettingsHelper", typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
+			spawner.helperPosition = new Vector2(60f, 0f);
+		}
+
+		// The pulse line draws with its material; it grows in over a second while the heart scales up.
+		public static void RowEntranceTest(GameObject scene)
+		{
+			var entrance = scene.GetComponent<global::RowEntranceTest.RowEntranceTest>();
+			entrance.lineEntrance.gameObject.AddComponent<MeshRenderer>().sharedMaterial = entrance.lineEntrance.material;
+			entrance.lineEntrance.gameObject.SetActive(false);
+			entrance.duration = 1f;
+			entrance.heartScale.from = 0.5f;
+			entrance.length.to = 0.5f;
+			entrance.height.to = 1f;
+		}
+
+		// Four bars, shortest to tallest.
+		public static void RoomTransitionIcon(GameObject scene)
+		{
+			scene.AddComponent<RectTransform>();
+			var icon = scene.GetComponent<global::RoomTransitionIcon>();
+			icon.bars = new RectTransform[4];
+			for (int i = 0; i < icon.bars.Length; i++)
+			{
+				icon.bars[i] = new GameObject("bar" + i, typeof(RectTransform), typeof(UnityEngine.UI.Image)).GetComponent<RectTransform>();
+				icon.bars[i].SetParent(scene.transform, false);
+				icon.bars[i].anchoredPosition = new Vector2(4f * i, 0f);
+				icon.bars[i].sizeDelta = new Vector2(3f, 4f + 4f * i);
+			}
+		}
+
 		// The level select's detail panel: a canvas on the scene camera, the three speed slots (chili, normal, ice),
 		// a guest row prefab, one start label, and the panel pointing back at this level select.
 		public static void scnLevelSelect(GameObject scene)

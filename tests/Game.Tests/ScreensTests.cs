@@ -378,6 +378,34 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SmallComponents_EachStartsFromItsSceneAndShowsWhatItDrives()
+		{
+			FreshUserData();
+			string log = PlayLevelTests.Log(() =>
+			{
+				var textSwitch = Start<TextSwitch>("TextSwitch");
+				Press(KeyCode.RightArrow);
+				Assert.Equal("<color=#22B14CFF>< </color>Hard<color=#22B14CFF> ></color>", textSwitch.GetComponent<TextMesh>().text);
+				Assert.Equal("Press Space", Start<scrTextBehind>("scrTextBehind").GetComponent<Text>().text);
+				Assert.Equal("Press Space", Start<scrTextMobileDesktopSwitch>("scrTextMobileDesktopSwitch").GetComponent<Text>().text);
+				Assert.Equal(272f, Start<UIClampWidth>("UIClampWidth").GetComponent<RectTransform>().sizeDelta.x);
+				Start<LetterMovementController>("LetterMovementController");
+				Start<LetterMovementTMP>("LetterMovementTMP");
+				EngineWorld.Step();
+
+				Start<TMPTextHyperlinks>("TMPTextHyperlinks");
+				Input.mousePosition = new Vector3(965f, 530f, 0f);
+				Press(KeyCode.Mouse0);
+				var spawner = Start<RequirementsVisualizerSpawner>("RequirementsVisualizerSpawner");
+				Click(spawner.GetComponentInChildren<Button>());
+				Assert.True(spawner.requirementsVisualizer.gameObject.activeSelf);
+				Assert.Equal(new Vector2(60f, 0f), spawner.GetComponentInChildren<Button>().GetComponent<RectTransform>().anchoredPosition);
+			});
+			Assert.Contains("[Log] OpenURL https://example.org", log);
+			Assert.DoesNotContain("[Exception]", log);
+		}
+
+		[Fact]
 		public void SmallComponents_CreditsSurveyLinkTutorialAndWaveformAnswerPressesAndData()
 		{
 			EngineWorld.Reset();
