@@ -592,6 +592,24 @@ namespace Player
 			entrance.height.to = 1f;
 		}
 
+		// The transition under the 352 x 198 game camera, its piece a tk2d sprite whose sheet has four frames.
+		public static void RDGameTransition(GameObject scene)
+		{
+			var transition = scene.GetComponent<global::RDGameTransition>();
+			var camera = new GameObject("camera").AddComponent<Camera>();
+			camera.orthographicSize = 99f;
+			camera.aspect = 16f / 9f;
+			scene.transform.SetParent(camera.transform);
+			var sheet = new GameObject("transitionSheet").AddComponent<tk2dSpriteCollectionData>();
+			sheet.spriteDefinitions = System.Array.ConvertAll(new[] { "transition/0", "transition/1", "transition/2", "transition/3", "blank" }, name => new tk2dSpriteDefinition { name = name });
+			EngineWorld.Blanks(sheet.gameObject);
+			var piece = new GameObject("transitionPiece", typeof(MeshRenderer));
+			piece.AddComponent<tk2dSprite>().Collection = sheet;
+			piece.AddComponent<RDTransitionPiece>();
+			EngineWorld.Blanks(piece);
+			transition.transitionPiecePrefab = piece;
+		}
+
 		// Four bars, shortest to tallest.
 		public static void RoomTransitionIcon(GameObject scene)
 		{

@@ -400,6 +400,11 @@ namespace Game.Tests
 				Click(spawner.GetComponentInChildren<Button>());
 				Assert.True(spawner.requirementsVisualizer.gameObject.activeSelf);
 				Assert.Equal(new Vector2(60f, 0f), spawner.GetComponentInChildren<Button>().GetComponent<RectTransform>().anchoredPosition);
+
+				var transition = Start<RDGameTransition>("RDGameTransition");
+				Assert.Equal((23, 13), (transition.transitionPieceArray.GetLength(0), transition.transitionPieceArray.GetLength(1)));
+				Assert.Equal(new Vector3(168f, 88f, 0f), transition.transitionPieceArray[22, 12].transform.position);
+				Assert.Equal(3, transition.transitionPieceArray[22, 12].sheetEndPos);
 			});
 			Assert.Contains("[Log] OpenURL https://example.org", log);
 			Assert.DoesNotContain("[Exception]", log);
