@@ -187,7 +187,7 @@ namespace Player
 			}
 		}
 
-		// The level prefabs the built-in level scripts load: the tutorial background, the train (its own tracks, one wheel, and night sky beside stars; a tumbleweed roll of 4 frames), the credited names (hidden),
+		// The level prefabs the built-in level scripts load: the tutorial background (its sliding notes a child), the train (its own tracks, one wheel, and night sky beside stars; a tumbleweed roll of 4 frames), the credited names (hidden),
 		// the spiral particles (two systems), the MIDI notes (one pattern of two), the boss stage text (its text mesh a child of each copy), and the eye
 		// wall with its big and small eye templates (hidden children with a pupil, looking at the wall's target).
 		static void LevelAssets()
@@ -199,7 +199,12 @@ namespace Player
 				Resources.assets["Levels/" + path] = go;
 				return go;
 			}
-			Asset("RDTutorial/RDTutorial", typeof(RDTutorial));
+			var tutorial = new GameObject("RDTutorial").AddComponent<RDTutorial>();
+			tutorial.notes = new GameObject("notes").AddComponent<tk2dTiledSprite>();
+			tutorial.notesTr = tutorial.notes.transform;
+			tutorial.notesTr.SetParent(tutorial.transform);
+			EngineWorld.Blanks(tutorial.gameObject);
+			Resources.assets["Levels/RDTutorial/RDTutorial"] = tutorial.gameObject;
 			var train = new GameObject("RDTrain").AddComponent<RDTrain>();
 			GameObject Part(string name, Transform parent, params System.Type[] types)
 			{
