@@ -68,10 +68,10 @@ public class scrPlayerbox : InvisibleEntity
 				Log(beat, "held to its end");
 				Remove(beat);
 			}
-			else if (!beat.held && now > beat.inputTime + Margin(beat, player))
+			else if (!beat.held && now > beat.inputTime + GC.GAME_MARGIN_COUNTED * beat.marginMultiplier)
 			{
 				Log(beat, "Miss, not pressed");
-				Mistake(beat, Margin(beat, player), player, HitType.Miss);
+				Mistake(beat, GC.GAME_MARGIN_COUNTED * beat.marginMultiplier, player, HitType.MissCompletely);
 			}
 		}
 	}
@@ -82,7 +82,7 @@ public class scrPlayerbox : InvisibleEntity
 	}
 
 	/// <summary>
-	/// Within the hit margin a press is a hit; up to the barely margin a just miss; up to the counted margin a complete miss.
+	/// Within the hit margin a press is a hit; up to the barely margin a just miss; up to the counted margin a big miss.
 	/// </summary>
 	public static OffsetType GetOffsetType(float offset, float margin)
 	{
@@ -106,7 +106,8 @@ public class scrPlayerbox : InvisibleEntity
 		game.currentLevel.OnHit(offsetType, beat);
 		if (offsetType != OffsetType.Perfect)
 		{
-			Mistake(beat, offset, player, Math.Abs((int)offsetType) == 1 ? HitType.JustMiss : HitType.MissCompletely);
+			scrExecuteOnHit.Run(offset < 0f ? HitType.EarlyOnly : HitType.LateOnly, row.id);
+			Mistake(beat, offset, player, Math.Abs((int)offsetType) == 1 ? HitType.JustMiss : HitType.BigMiss);
 			return;
 		}
 		if (player != RDPlayer.CPU)

@@ -96,7 +96,7 @@ namespace Game.Tests
 		[Fact]
 		public void Boss2BoothFailsOnTheSixteenthMissAfterLowHealthAndOffersARestart()
 		{
-			Play(Booth, 2.5f, 1.25);
+			Play(Booth, 2.8f, 1.25);
 			scnGame game = scnGame.instance;
 			Assert.True(game.hpController.gameObject.activeSelf);
 			Assert.Equal(14f / 16f, game.hpController.player1HP.bar.localScale.x);
@@ -104,9 +104,9 @@ namespace Game.Tests
 			Assert.Contains("Boss stage text: Stage 1 - phase 1", log);
 			Assert.Contains("Low health entered at 15 misses", log);
 			Assert.True(game.frontOfAllOverlay.gameObject.activeSelf);
-			Assert.Contains("Level failed at bar 11", log);
+			Assert.Contains("Level failed at bar 12", log);
 			Assert.True(game.currentLevel.failedLevel);
-			Assert.Equal(1, RDStartup.levelDeathsAtBars[typeof(Level_Boss2Booth)][11]);
+			Assert.Equal(1, RDStartup.levelDeathsAtBars[typeof(Level_Boss2Booth)][12]);
 			EngineWorld.RunFor(8f);
 			Assert.Equal("Press to restart", LEDSign.status);
 		}
@@ -124,8 +124,8 @@ namespace Game.Tests
 			Assert.Contains("Boss stage text: Stage 1 - phase 1", log);
 			Assert.Contains("Heart of row 0 cracks after 6 misses", log);
 			Assert.Contains("Low health entered at 5 misses", log);
-			Assert.DoesNotContain("Level failed at bar 13", log);
-			Assert.Contains("Level failed at bar 14", log);
+			Assert.DoesNotContain("Level failed at bar 14", log);
+			Assert.Contains("Level failed at bar 15", log);
 			Assert.Equal(Rank.F, Persistence.GetLevelRank(Level.PaigesReckoning));
 		}
 

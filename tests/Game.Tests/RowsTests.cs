@@ -126,7 +126,33 @@ namespace Game.Tests
 			Key(KeyCode.Space, true, HitTime(2) + 0.2);
 			Key(KeyCode.Space, false, HitTime(2) + 0.3);
 			RunTo(8);
-			Assert.Equal(new[] { "Row 0 bar 2 beat 1: Miss, not pressed", "Row 0 bar 2 beat 2: Miss VeryEarly, offset -283 ms" }, Results(log));
+			Assert.Equal(new[] { "Row 0 bar 2 beat 1: Miss VeryLate, offset +217 ms", "Row 0 bar 2 beat 2: Miss, not pressed" }, Results(log));
+		}
+
+		// SetUpFlashMarginFeedback flashes "Early" and "Late" on early and late misses, and "Late" then the seventh-beat text on unpressed beats.
+		[Fact]
+		public void LateAndEarlyPressesRunTheirEntriesAndAnUnpressedBeatRunsTheCompleteMissOnes()
+		{
+			StringWriter log = Start(Level(Row(0, "P1"), "{ \"type\": \"CallCustomMethod\", \"bar\": 1, \"beat\": 2, \"methodName\": \"SetUpFlashMarginFeedback(0, 1.0, false)\" }", Beat(2), Beat(3), Beat(4), Beat(5)));
+			var texts = new string[4];
+			Key(KeyCode.Space, true, HitTime(2) + 0.15);
+			Key(KeyCode.Space, false, HitTime(2) + 0.2);
+			texts[0] = RDClass.Vfx.flashText[0].text;
+			Key(KeyCode.Space, true, HitTime(3) - 0.15);
+			Key(KeyCode.Space, false, HitTime(3));
+			texts[1] = RDClass.Vfx.flashText[0].text;
+			RunTo(HitTime(4) + 0.45);
+			texts[2] = RDClass.Vfx.flashText[0].text;
+			RunTo(HitTime(5) + 0.45);
+			texts[3] = RDClass.Vfx.flashText[0].text;
+			Assert.Equal(new[]
+			{
+				"Row 0 bar 2 beat 1: Miss SlightlyLate, offset +167 ms",
+				"Row 0 bar 3 beat 1: Miss SlightlyEarly, offset -133 ms",
+				"Row 0 bar 4 beat 1: Miss, not pressed",
+				"Row 0 bar 5 beat 1: Miss, not pressed",
+			}, Results(log));
+			Assert.Equal(new[] { "Late", "Early", "Late", "Hit on the 7th beat" }, texts);
 		}
 
 		[Fact]
@@ -214,7 +240,7 @@ namespace Game.Tests
 
 		[Theory]
 		[InlineData("GatherAndCeil", 1f, "Heart of row 0 explodes at 6.000 s: 2 miss(es), volume 0.3")]
-		[InlineData("Instant", 1f, "Heart of row 0 explodes at 5.583 s: 1 miss(es), volume 0.3|Heart of row 0 explodes at 5.600 s: 1 miss(es), volume 0.3")]
+		[InlineData("Instant", 1f, "Heart of row 0 explodes at 5.900 s: 1 miss(es), volume 0.3|Heart of row 0 explodes at 5.917 s: 1 miss(es), volume 0.3")]
 		[InlineData("Disabled", 1f, "")]
 		public void MissesExplodeTheHeartByTheLevelsIntervalAndTheRankComesFromTheMistakes(string interval, float beats, string explosions)
 		{

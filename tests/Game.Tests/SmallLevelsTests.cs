@@ -53,7 +53,7 @@ namespace Game.Tests
 		{
 			string log = Play("MyLevel", 9.0);
 			Assert.IsType<Level_MyLevel>(scnGame.instance.currentLevel);
-			Assert.Contains("Row 0 bar 2 beat 1: Miss, not pressed (+0.083 s from 5.500 s)", Lines(log, "Row 0"));
+			Assert.Contains("Row 0 bar 2 beat 1: Miss, not pressed (+0.400 s from 5.500 s)", Lines(log, "Row 0"));
 			Assert.True(scnGame.instance.rankscreen.gameObject.activeSelf);
 		}
 
@@ -71,11 +71,11 @@ namespace Game.Tests
 		[Fact]
 		public void PlaygroundSetsTwoHundredBpmPlaysItsSongAndLayersThreeMatrixBackgroundsOnBarOne()
 		{
-			string log = Play("Playground", 3.5);
+			string log = Play("Playground", 3.8);
 			var level = (Level_Playground)scnGame.instance.currentLevel;
 			Assert.Equal("Song sndOrientalTechno (0 s) from 0 s", Lines(log, "Song ").Single());
 			Assert.Equal("Bar 2 at 2.4 s: 200 BPM, 8 crotchets", Lines(log, "Bar 2").Single());
-			Assert.Equal("Heart of row 0 explodes at 3.383 s: 1 miss(es), volume 0.6", Lines(log, "Heart ").Single());
+			Assert.Equal("Heart of row 0 explodes at 3.700 s: 1 miss(es), volume 0.6", Lines(log, "Heart ").Single());
 			var backgrounds = (Background[])typeof(Level_Playground).GetField("arrMatrix", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(level);
 			Assert.Equal(new[] { ("Matrix/0", 0.75f, 5), ("Matrix/1", 1.5f, 6), ("Matrix/2", 2.25f, 7) },
 				backgrounds.Take(3).Select(b => (b.name, b.transform.localScale.x, b.GetComponent<Renderer>().sortingOrder)));
