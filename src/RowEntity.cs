@@ -152,26 +152,23 @@ public class RowEntity : InvisibleEntity
 	}
 
 	/// <summary>
-	/// Hides the row's parts and leaves its character as it is (onlyRow), or hides the whole row.
+	/// Hides the row's parts and leaves its character as it is (onlyRow), or hides the whole row; its beats are still judged.
 	/// </summary>
 	public void Hide(bool onlyRow, bool performEffects = true)
 	{
-		if (onlyRow)
+		appearance = onlyRow ? RowVisibilityMode.OnlyCharacter : RowVisibilityMode.Hidden;
+		gameObject.SetActive(true);
+		ShowRowParts(false);
+		if (!onlyRow)
 		{
-			appearance = RowVisibilityMode.OnlyCharacter;
-			gameObject.SetActive(true);
-			ShowRowParts(false);
-			return;
+			character.visible = false;
 		}
-		appearance = RowVisibilityMode.Hidden;
-		gameObject.SetActive(false);
 	}
 
 	private void ShowRowParts(bool show)
 	{
 		heart.gameObject.SetActive(show);
 		heart.visible = show;
-		playerBox.gameObject.SetActive(show);
 		classicRowController.gameObject.SetActive(show && row.rowType != RowType.Oneshot);
 		oneshotRowController.gameObject.SetActive(show && row.rowType == RowType.Oneshot);
 	}

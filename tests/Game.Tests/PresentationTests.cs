@@ -81,7 +81,7 @@ namespace Game.Tests
 
 			RunTo(5.0);
 			Assert.InRange(Ent(game, 0).transform.localPosition.x, 60f, 120f);
-			Assert.False(Ent(game, 2).gameObject.activeSelf);
+			Assert.Equal((RowVisibilityMode.Hidden, false), (Ent(game, 2).appearance, Ent(game, 2).character.visible));
 			Assert.False(Ent(game, 1).character.visible);
 			Assert.True(Ent(game, 1).heart.gameObject.activeSelf);
 

@@ -156,6 +156,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BeatsOnAHiddenRowAreStillJudged()
+		{
+			StringWriter log = Start(Level(Row(0, "P1").Replace("\"rooms\"", "\"hideAtStart\": true, \"rooms\""), Beat(2), Beat(3)));
+			Key(KeyCode.Space, true, HitTime(2));
+			Key(KeyCode.Space, false, HitTime(2) + 0.1);
+			RunTo(12);
+			Assert.Equal(new[] { "Row 0 bar 2 beat 1: Hit Perfect, offset +17 ms", "Row 0 bar 3 beat 1: Miss, not pressed" }, Results(log));
+			Assert.False(scnGame.instance.rows[0].ent.character.visible);
+		}
+
+		[Fact]
 		public void OneshotsWithLoopsFreezeBurnAndSkipshotsAreHitAfterTheirCuesAndSetRowXsSkipsPulses()
 		{
 			StringWriter log = Start(Level(Row(0, "P1") + ", " + Row(1, "P1").Replace("Classic", "Oneshot"),
