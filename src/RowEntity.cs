@@ -40,7 +40,7 @@ public class RowEntity : InvisibleEntity
 
 	public int sortDepth;
 
-	public int rowMisses;
+	public float rowMisses;
 
 	public float pivot;
 
@@ -210,7 +210,7 @@ public class RowEntity : InvisibleEntity
 
 	public void CrackAdvance(float weight, bool playSound = true)
 	{
-		rowMisses++;
+		rowMisses += weight;
 		heart.SetMisses(rowMisses);
 	}
 
