@@ -102,7 +102,8 @@ public class Row
 
 	/// <summary>
 	/// Schedules a classic beat's sounds from the bar playing: the pulse sound on each shown pulse before the hit (an
-	/// event's own sound over the row's), and the counting voice on every pulse when it is on, panned like oneshot counts.
+	/// event's own sound over the row's, at the row's volume and pan), and the counting voice on every pulse when it is on,
+	/// panned like oneshot counts.
 	/// </summary>
 	public void PlayPulses(float startBeat, float tick, int length, SoundData sound)
 	{
@@ -113,7 +114,9 @@ public class Row
 			SoundData pulse = sound ?? pulseSounds[i];
 			if (i < length - 1 && show[i] && pulse.filename != "None")
 			{
-				conductor.PlayBeat(pulse.filename, time, pulse.volumePercentage, RDUtils.GetMixerGroup(MixerPath.BeatsoundsRows[id]), pulse.pitchPercentage, pulse.pitchPercentage, RDUtils.OverridePanFor2P(this, pulse.panPercentage));
+				float volume = sound == null ? pulse.volumePercentage : rowSoundVolMultiplier * pulse.volumePercentage;
+				float pan = sound == null || rowSoundPan == 0f && pulse.panPercentage != 0f ? RDUtils.OverridePanFor2P(this, pulse.panPercentage) : rowSoundPanAdjustedFor2P;
+				conductor.PlayBeat(pulse.filename, time, volume, RDUtils.GetMixerGroup(MixerPath.BeatsoundsRows[id]), pulse.pitchPercentage, pulse.pitchPercentage, pan);
 			}
 			if (rowCountingVoiceEnabled && i < countingSounds.Length && countingSounds[i] != null)
 			{
