@@ -279,6 +279,10 @@ public class scnGame : scnBase
 		if (!paused)
 		{
 			currentLevel.Update();
+			if (currentLevel.failedLevel && RDInput.anyPlayerPress && statusText.text.text == RDString.Get("status.bossFailRestart"))
+			{
+				Restart(false);
+			}
 		}
 	}
 
