@@ -12,9 +12,21 @@ public class Rankscreen : MonoBehaviour
 
 	public Text skippableLabel;
 
+	public Text headerText;
+
+	public Text descriptionText;
+
 	private void Awake()
 	{
 		gameObject.SetActive(false);
+	}
+
+	private void Update()
+	{
+		if (shown && scnGame.instance.currentLevel.skippableRankScreen && RDInput.anyPlayerPress)
+		{
+			AdvanceGameover();
+		}
 	}
 
 	/// <summary>
@@ -31,7 +43,8 @@ public class Rankscreen : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The first call ends the level and shows the rank its mistakes give; the next leaves the level.
+	/// The first call ends the level and shows the rank its mistakes give, with the level's header and description; the
+	/// next, or a press when the level lets the screen be skipped, leaves the level.
 	/// </summary>
 	public void AdvanceGameover()
 	{
@@ -45,6 +58,8 @@ public class Rankscreen : MonoBehaviour
 		game.WinLevel();
 		Rank rank = game.currentLevel.GetRankFromMistakes();
 		rankText.text = rank.ToString();
+		headerText.text = game.currentLevel.customGameoverHeader ?? "";
+		descriptionText.text = game.currentLevel.customGameoverDescription ?? "";
 		gameObject.SetActive(true);
 		Debug.Log(FormattableString.Invariant($"Rank {rank} with {game.mistakesManager.mistakes} mistakes"));
 	}
