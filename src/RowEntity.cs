@@ -40,7 +40,7 @@ public class RowEntity : InvisibleEntity
 
 	public int sortDepth;
 
-	public int rowMisses;
+	public float rowMisses;
 
 	public float pivot;
 
@@ -152,26 +152,23 @@ public class RowEntity : InvisibleEntity
 	}
 
 	/// <summary>
-	/// Hides the row's parts and leaves its character as it is (onlyRow), or hides the whole row.
+	/// Hides the row's parts and leaves its character as it is (onlyRow), or hides the whole row; its beats are still judged.
 	/// </summary>
 	public void Hide(bool onlyRow, bool performEffects = true)
 	{
-		if (onlyRow)
+		appearance = onlyRow ? RowVisibilityMode.OnlyCharacter : RowVisibilityMode.Hidden;
+		gameObject.SetActive(true);
+		ShowRowParts(false);
+		if (!onlyRow)
 		{
-			appearance = RowVisibilityMode.OnlyCharacter;
-			gameObject.SetActive(true);
-			ShowRowParts(false);
-			return;
+			character.visible = false;
 		}
-		appearance = RowVisibilityMode.Hidden;
-		gameObject.SetActive(false);
 	}
 
 	private void ShowRowParts(bool show)
 	{
 		heart.gameObject.SetActive(show);
 		heart.visible = show;
-		playerBox.gameObject.SetActive(show);
 		classicRowController.gameObject.SetActive(show && row.rowType != RowType.Oneshot);
 		oneshotRowController.gameObject.SetActive(show && row.rowType == RowType.Oneshot);
 	}
@@ -213,7 +210,7 @@ public class RowEntity : InvisibleEntity
 
 	public void CrackAdvance(float weight, bool playSound = true)
 	{
-		rowMisses++;
+		rowMisses += weight;
 		heart.SetMisses(rowMisses);
 	}
 
