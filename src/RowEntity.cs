@@ -239,7 +239,7 @@ public class RowEntity : InvisibleEntity
 		usesOwnShaderData = useMaterial;
 		if (useMaterial)
 		{
-			shaderData = shaderProperties;
+			shaderData.CopyFrom(shaderProperties);
 		}
 	}
 

@@ -152,6 +152,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TintRowsOnOneRowLeavesTheOtherRowsOfItsRoomAsTheyAre()
+		{
+			scnGame game = Start(Level(new[] { "Samurai", "Paige", "Paige" },
+				"{ \"type\": \"TintRows\", \"bar\": 2, \"beat\": 1, \"row\": 1, \"border\": \"None\", \"tint\": true, \"tintColor\": \"ff0000\", \"opacity\": 50, \"duration\": 0 }"), 4.5);
+			Assert.Equal(new[] { Color.clear, Color.red, Color.clear }, Enumerable.Range(0, 3).Select(i => Ent(game, i).character.shaderRenderer.sharedMaterial.GetColor("_ColorOverlay")));
+			Assert.Equal(new[] { 1f, 0.5f, 1f }, Enumerable.Range(0, 3).Select(i => Ent(game, i).shaderData.opacity));
+		}
+
+		[Fact]
 		public void SpinningRowsTurnConnectedRowsAroundTheMainRowAndMergeAndLetThemGo()
 		{
 			scnGame game = Start(Level(new[] { "Samurai", "Paige", "Paige" },
