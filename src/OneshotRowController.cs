@@ -9,6 +9,6 @@ public class OneshotRowController : MonoBehaviour
 
 	public void PlaySkipshotAnimation(float duration)
 	{
-		Debug.Log(FormattableString.Invariant($"Skipshot on {transform.parent.name} for {duration:0.###} s"));
+		Debug.Log(FormattableString.Invariant($"Skipshot on {GetComponentInParent<RowEntity>().name} for {duration:0.###} s"));
 	}
 }

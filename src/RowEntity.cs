@@ -26,6 +26,8 @@ public class RowEntity : InvisibleEntity
 
 	public RowEntity targetCharacterRowEnt;
 
+	public Transform partsContainer;
+
 	public Transform characterContainer;
 
 	public Transform heartContainer;
@@ -82,24 +84,25 @@ public class RowEntity : InvisibleEntity
 		RowEntity ent = new GameObject("Row" + row.id).AddComponent<RowEntity>();
 		ent.row = row;
 		ent.targetCharacterRowEnt = ent;
-		ent.characterContainer = Part<Transform>(ent, "CharacterContainer");
-		ent.heartContainer = Part<Transform>(ent, "HeartContainer");
+		ent.partsContainer = Part<Transform>(ent, "Parts");
+		ent.characterContainer = Part<Transform>(ent.partsContainer, "CharacterContainer");
+		ent.heartContainer = Part<Transform>(ent.partsContainer, "HeartContainer");
 		ent.character = Part<scrChar>(ent.characterContainer, "Character");
 		ent.character.shaderDataSource = ent;
 		ent.ChangeCharacter(character);
 		ent.heart = Part<scrHeart>(ent.heartContainer, "Heart");
 		ent.heart.shaderDataSource = ent;
 		ent.heart.ent = ent;
-		ent.playerBox = Part<scrPlayerbox>(ent, "Playerbox");
+		ent.playerBox = Part<scrPlayerbox>(ent.partsContainer, "Playerbox");
 		ent.playerBox.row = row;
-		ent.classicRowController = Part<ClassicRowController>(ent, "Classic");
+		ent.classicRowController = Part<ClassicRowController>(ent.partsContainer, "Classic");
 		ent.classicRowController.beatboxes = new scrBeatbox[6];
 		for (int i = 0; i < 6; i++)
 		{
 			ent.classicRowController.beatboxes[i] = Part<scrBeatbox>(ent.classicRowController, "Beatbox" + i);
 			ent.classicRowController.beatboxes[i].index = i;
 		}
-		ent.oneshotRowController = Part<OneshotRowController>(ent, "Oneshot");
+		ent.oneshotRowController = Part<OneshotRowController>(ent.partsContainer, "Oneshot");
 		ent.oneshotRowController.waveManager = Part<OneshotWaveManager>(ent.oneshotRowController, "Wave");
 		ent.subdivisionSpotlightController = Part<SubdivisionSpotlightController>(ent, "Subdivisions");
 		ent.subdivisionSpotlightController.Init(ent);
@@ -196,6 +199,15 @@ public class RowEntity : InvisibleEntity
 		};
 		rotationTweens[(int)target].Kill();
 		rotationTweens[(int)target] = t.DOLocalRotate(new Vector3(0f, 0f, angle), duration).SetEase(ease).Done();
+	}
+
+	/// <summary>
+	/// The row turns and scales about its pivot, a fraction of its length (the screen's width) from its start: the parts
+	/// are drawn that far back from the row's place.
+	/// </summary>
+	private void LateUpdate()
+	{
+		partsContainer.localPosition = new Vector3(-pivot * Vfx.RDWidth, 0f, 0f);
 	}
 
 	public void ChangeCharacter(Character newCharacter, bool smooth = false)

@@ -16,8 +16,8 @@ namespace RDLevelEditor
 			public bool loop;
 		}
 
-		public float pivotX;
-		public float pivotY;
+		public float pivotX = 0.5f;
+		public float pivotY = 0.5f;
 		public Clip currentClip;
 		public CustomAnimationData data;
 
@@ -64,6 +64,14 @@ namespace RDLevelEditor
 			material.mainTexture = data.mainTexture;
 			material.mainTextureScale = new Vector2(1f / columns, 1f / rows);
 			material.mainTextureOffset = new Vector2((float)(frame % columns) / columns, 1f - (float)(frame / columns + 1) / rows);
+			MeshFilter meshFilter = GetComponent<MeshFilter>();
+			if (meshFilter != null)
+			{
+				// A frame-sized quad with the pivot at the object's place, so the sprite turns and scales about it.
+				float left = -pivotX * data.size.x, bottom = -pivotY * data.size.y;
+				meshFilter.mesh.vertices = new[] { new Vector3(left, bottom), new Vector3(left + data.size.x, bottom), new Vector3(left, bottom + data.size.y), new Vector3(left + data.size.x, bottom + data.size.y) };
+				meshFilter.mesh.triangles = new[] { 0, 2, 1, 2, 3, 1 };
+			}
 		}
 	}
 }

@@ -35,7 +35,8 @@ namespace RDLevelEditor
 				level.customCharacterData.TryGetValue(filename, out data);
 			}
 			data.clips ??= new System.Collections.Generic.Dictionary<string, CustomAnimation.Clip>();
-			GameObject go = new GameObject(spriteId, typeof(MeshRenderer));
+			GameObject go = new GameObject(spriteId, typeof(MeshRenderer), typeof(MeshFilter));
+			go.GetComponent<MeshFilter>().mesh = new Mesh();
 			go.transform.SetParent(game.rooms[room].spriteContainer, false);
 			go.transform.localPosition = new Vector3(vfx.RDWidth / 2f, vfx.RDHeight / 2f);
 			CustomSprite sprite = go.AddComponent<CustomSprite>();

@@ -128,6 +128,13 @@ namespace Player
 			if (c is Camera cam) s += FormattableString.Invariant($" size={cam.orthographicSize:0.##}") + (cam.backgroundColor != new Color(0.19f, 0.3f, 0.47f, 0f) ? " bg=" + cam.backgroundColor : "");
 			if (c is scrStutter { shownTime: not double.NaN } stutter) s += FormattableString.Invariant($" stutter={stutter.shownTime:0.###}");
 			if (c is RDLevelEditor.CustomAnimation { currentClip: not null } anim) s += " anim=" + anim.data.name + ":" + anim.currentClip.name;
+			if (c is MeshFilter { mesh.vertices.Length: 4 } quad)
+			{
+				quad.mesh.RecalculateBounds();
+				Bounds bounds = quad.mesh.bounds;
+				Vector3 min = bounds.center - bounds.extents, max = bounds.center + bounds.extents;
+				s += FormattableString.Invariant($" quad=({min.x:0.##}, {min.y:0.##})-({max.x:0.##}, {max.y:0.##})");
+			}
 			if (c is Renderer { sortingLayerName: not "Default" } layered) s += " layer=" + layered.sortingLayerName;
 			if (c is Renderer renderer && renderer.sortingOrder != 0) s += " order=" + renderer.sortingOrder;
 			if (c is Renderer { sharedMaterial: Material m })

@@ -161,6 +161,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void APivotIsThePointARowOrDecorationTurnsAbout()
+		{
+			scnGame game = Start(Level(new[] { "Samurai" },
+				"{ \"type\": \"MakeSprite\", \"bar\": 1, \"beat\": 1, \"rooms\": [0], \"spriteId\": \"lamp\", \"filename\": \"lamp.png\", \"character\": \"Custom\" }",
+				"{ \"type\": \"MoveRow\", \"bar\": 2, \"beat\": 1, \"row\": 0, \"target\": \"WholeRow\", \"rowPosition\": [50, 50], \"angle\": 90, \"pivot\": 1, \"duration\": 0 }",
+				"{ \"type\": \"Move\", \"bar\": 2, \"beat\": 1, \"target\": \"lamp\", \"angle\": 90, \"pivot\": [0, 100], \"duration\": 0 }"), 4.5,
+				("lamp.png", new Texture2D(32, 16).EncodeToPNG()), ("lamp.json", System.Text.Encoding.UTF8.GetBytes("{ \"size\": [16, 16], \"clips\": [ { \"name\": \"neutral\", \"frames\": [0] } ] }")));
+			Assert.Equal(new Vector3(176f, 99f - 352f, 0f), Ent(game, 0).character.transform.position);
+			Mesh quad = game.currentLevel.sprites["lamp"].GetComponent<MeshFilter>().mesh;
+			Assert.Equal(new[] { new Vector3(0f, -16f), new Vector3(16f, -16f), new Vector3(0f, 0f), new Vector3(16f, 0f) }, quad.vertices);
+		}
+
+		[Fact]
 		public void SpinningRowsTurnConnectedRowsAroundTheMainRowAndMergeAndLetThemGo()
 		{
 			scnGame game = Start(Level(new[] { "Samurai", "Paige", "Paige" },
