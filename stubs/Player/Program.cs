@@ -145,7 +145,12 @@ namespace Player
 			}
 			Type type = c.GetType();
 			if (c is Behaviour && (type.Namespace is "UnityStandardAssets.ImageEffects" or "Kino" || type.Name.StartsWith("CameraFilterPack_") || ImageEffects.Contains(type.Name)))
-				s += " " + type.Name + string.Concat(type.GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => f.FieldType == typeof(float) && (float)f.GetValue(c) != 0f).Select(f => FormattableString.Invariant($" {f.Name}={(float)f.GetValue(c):0.####}")));
+				s += " " + type.Name + string.Concat(type.GetFields(BindingFlags.Instance | BindingFlags.Public).Select(f => f.GetValue(c) switch
+				{
+					float value when value != 0f => FormattableString.Invariant($" {f.Name}={value:0.####}"),
+					true => " " + f.Name,
+					_ => ""
+				}));
 			return s;
 		}
 

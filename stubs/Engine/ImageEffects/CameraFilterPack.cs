@@ -75,6 +75,7 @@ public class CameraFilterPack_FlipScreen : MonoBehaviour
 
 	public void UpdateState()
 	{
+		enabled = flipX || flipY;
 	}
 }
 
