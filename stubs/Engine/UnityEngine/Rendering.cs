@@ -101,6 +101,8 @@ namespace UnityEngine
 	{
 		static readonly int ColorID = Shader.PropertyToID("_Color");
 		static readonly int MainTexID = Shader.PropertyToID("_MainTex");
+		// What the game's sprite shader gives a property the material was never set: it draws at full opacity.
+		static readonly Dictionary<int, float> shaderDefaults = new Dictionary<int, float> { [Shader.PropertyToID("_Opacity")] = 1f };
 		Dictionary<int, object> values = new Dictionary<int, object>();
 		public Shader shader;
 		public int renderQueue = 2000;
@@ -142,7 +144,7 @@ namespace UnityEngine
 
 		public Color GetColor(int nameID) => Get(nameID, default(Color));
 		public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
-		public float GetFloat(int nameID) => Get(nameID, 0f);
+		public float GetFloat(int nameID) => Get(nameID, shaderDefaults.TryGetValue(nameID, out float value) ? value : 0f);
 		public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
 		public Vector4 GetVector(int nameID) => Get(nameID, default(Vector4));
 		public void SetColor(int nameID, Color value) => values[nameID] = value;
