@@ -129,6 +129,13 @@ namespace Player
 			if (c is Camera cam) s += FormattableString.Invariant($" size={cam.orthographicSize:0.##}") + (cam.backgroundColor != new Color(0.19f, 0.3f, 0.47f, 0f) ? " bg=" + cam.backgroundColor : "");
 			if (c is scrStutter { shownTime: not double.NaN } stutter) s += FormattableString.Invariant($" stutter={stutter.shownTime:0.###}");
 			if (c is RDLevelEditor.CustomAnimation { currentClip: not null } anim) s += " anim=" + anim.data.name + ":" + anim.currentClip.name;
+			if (c is MeshFilter { mesh.vertices.Length: 4 } quad)
+			{
+				quad.mesh.RecalculateBounds();
+				Bounds bounds = quad.mesh.bounds;
+				Vector3 min = bounds.center - bounds.extents, max = bounds.center + bounds.extents;
+				s += FormattableString.Invariant($" quad=({min.x:0.##}, {min.y:0.##})-({max.x:0.##}, {max.y:0.##})");
+			}
 			if (c is Renderer { sortingLayerName: not "Default" } layered) s += " layer=" + layered.sortingLayerName;
 			if (c is Renderer renderer && renderer.sortingOrder != 0) s += " order=" + renderer.sortingOrder;
 			if (c is Renderer { sharedMaterial: Material m })
@@ -139,7 +146,12 @@ namespace Player
 			}
 			Type type = c.GetType();
 			if (c is Behaviour && (type.Namespace is "UnityStandardAssets.ImageEffects" or "Kino" || type.Name.StartsWith("CameraFilterPack_") || ImageEffects.Contains(type.Name)))
-				s += " " + type.Name + string.Concat(type.GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => f.FieldType == typeof(float) && (float)f.GetValue(c) != 0f).Select(f => FormattableString.Invariant($" {f.Name}={(float)f.GetValue(c):0.####}")));
+				s += " " + type.Name + string.Concat(type.GetFields(BindingFlags.Instance | BindingFlags.Public).Select(f => f.GetValue(c) switch
+				{
+					float value when value != 0f => FormattableString.Invariant($" {f.Name}={value:0.####}"),
+					true => " " + f.Name,
+					_ => ""
+				}));
 			return s;
 		}
 

@@ -152,6 +152,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TintRowsOnOneRowLeavesTheOtherRowsOfItsRoomAsTheyAre()
+		{
+			scnGame game = Start(Level(new[] { "Samurai", "Paige", "Paige" },
+				"{ \"type\": \"TintRows\", \"bar\": 2, \"beat\": 1, \"row\": 1, \"border\": \"None\", \"tint\": true, \"tintColor\": \"ff0000\", \"opacity\": 50, \"duration\": 0 }"), 4.5);
+			Assert.Equal(new[] { Color.clear, Color.red, Color.clear }, Enumerable.Range(0, 3).Select(i => Ent(game, i).character.shaderRenderer.sharedMaterial.GetColor("_ColorOverlay")));
+			Assert.Equal(new[] { 1f, 0.5f, 1f }, Enumerable.Range(0, 3).Select(i => Ent(game, i).shaderData.opacity));
+		}
+
+		[Fact]
+		public void APivotIsThePointARowOrDecorationTurnsAbout()
+		{
+			scnGame game = Start(Level(new[] { "Samurai" },
+				"{ \"type\": \"MakeSprite\", \"bar\": 1, \"beat\": 1, \"rooms\": [0], \"spriteId\": \"lamp\", \"filename\": \"lamp.png\", \"character\": \"Custom\" }",
+				"{ \"type\": \"MoveRow\", \"bar\": 2, \"beat\": 1, \"row\": 0, \"target\": \"WholeRow\", \"rowPosition\": [50, 50], \"angle\": 90, \"pivot\": 1, \"duration\": 0 }",
+				"{ \"type\": \"Move\", \"bar\": 2, \"beat\": 1, \"target\": \"lamp\", \"angle\": 90, \"pivot\": [0, 100], \"duration\": 0 }"), 4.5,
+				("lamp.png", new Texture2D(32, 16).EncodeToPNG()), ("lamp.json", System.Text.Encoding.UTF8.GetBytes("{ \"size\": [16, 16], \"clips\": [ { \"name\": \"neutral\", \"frames\": [0] } ] }")));
+			Assert.Equal(new Vector3(176f, 99f - 352f, 0f), Ent(game, 0).character.transform.position);
+			Mesh quad = game.currentLevel.sprites["lamp"].GetComponent<MeshFilter>().mesh;
+			Assert.Equal(new[] { new Vector3(0f, -16f), new Vector3(16f, -16f), new Vector3(0f, 0f), new Vector3(16f, 0f) }, quad.vertices);
+		}
+
+		[Fact]
 		public void SpinningRowsTurnConnectedRowsAroundTheMainRowAndMergeAndLetThemGo()
 		{
 			scnGame game = Start(Level(new[] { "Samurai", "Paige", "Paige" },
