@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// Shared game constants, tunable flags and lookup tables.
 /// </summary>
-public static class GC
+public static partial class GC
 {
     #region Enhancements
 

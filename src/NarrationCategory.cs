@@ -3,5 +3,7 @@ public enum NarrationCategory
 	Description,
 	Navigation,
 	Notification,
-	Subtitles
+	Subtitles,
+	Instruction,
+	Fallback
 }

@@ -1,4 +1,9 @@
 public enum WaveType
 {
-	BoomAndRush
+	BoomAndRush,
+	Ball,
+	Spring,
+	Spike,
+	SpikeHuge,
+	Single
 }

@@ -3,6 +3,7 @@ namespace RDLevelEditor
 	public enum NarrateSkipBeats
 	{
 		Off,
+		On,
 		Custom
 	}
 }

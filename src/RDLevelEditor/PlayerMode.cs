@@ -3,7 +3,7 @@ namespace RDLevelEditor
 	public enum PlayerMode
 	{
 		OneOrTwoPlayers,
-		OnePlayer,
-		TwoPlayers
+		TwoPlayers,
+		OnePlayer
 	}
 }

@@ -2,6 +2,7 @@ namespace RDLevelEditor
 {
 	public enum TextExplosionDirection
 	{
+		Left,
 		Right
 	}
 }

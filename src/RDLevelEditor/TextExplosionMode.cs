@@ -2,6 +2,7 @@ namespace RDLevelEditor
 {
 	public enum TextExplosionMode
 	{
+		OneColor,
 		Random
 	}
 }

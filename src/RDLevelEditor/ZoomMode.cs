@@ -3,6 +3,7 @@ namespace RDLevelEditor
 	public enum ZoomMode
 	{
 		None,
-		Max
+		Max,
+		Min
 	}
 }
