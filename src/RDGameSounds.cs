@@ -1,22 +1,21 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using RDLevelEditor;
 
 public static class RDGameSounds
 {
-	public static Dictionary<GameSoundType, RDGameSoundData> defaultSounds = new Dictionary<GameSoundType, RDGameSoundData>();
+	public static Dictionary<GameSoundType, RDGameSoundData> defaultSounds = Enum.GetValues<GameSoundType>()
+		.ToDictionary(type => type, type => new RDGameSoundData { filename = type.ToString() });
 
 	static readonly Dictionary<GameSoundType, RDGameSoundData> sounds = new Dictionary<GameSoundType, RDGameSoundData>();
 
 	/// <summary>
-	/// The sound a level set for the type, else its default, else the sound named like the type.
+	/// The sound a level set for the type, else its default, the sound named like the type.
 	/// </summary>
 	public static RDGameSoundData Get(GameSoundType type)
 	{
-		if (sounds.TryGetValue(type, out RDGameSoundData data) || defaultSounds.TryGetValue(type, out data))
-		{
-			return data;
-		}
-		return new RDGameSoundData { filename = type.ToString() };
+		return sounds.TryGetValue(type, out RDGameSoundData data) ? data : defaultSounds[type];
 	}
 
 	public static void Set(GameSoundType type, string filename, float volume, float pitch, float pan)

@@ -48,7 +48,7 @@ namespace RDLevelEditor
 
 		public int room
 		{
-			get => rooms[0];
+			get => rooms.Length == 0 ? 0 : rooms[0];
 			set => rooms = new[] { value };
 		}
 

@@ -35,7 +35,6 @@ namespace Game.Tests
 			var data = (RDLevelData)typeof(LevelBase).GetMethod("DecodeLevelData", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { text });
 			data.settings.rankLowerBounds = new float[] { 0, 20, 15, 10, 5, 0 };
 			scnGame.currentLevelPath = Path.Combine(dir, "level.rdlevel");
-			RDGameSounds.defaultSounds.Clear();
 			AudioSource.played.Clear();
 			TextWriter console = Console.Out;
 			var log = new StringWriter();
