@@ -338,12 +338,12 @@ public class LevelBase : RDClass {
         // for regular levels only
         if (levelSource == LevelSource.LevelSelect) {
             // Rank descriptions come from the level data only for level-select play. The bounds
-            // are always taken from the data.
+            // are taken from the data whenever it has them.
             rankDescriptions = data.settings.rankDescription;
         }
-        rankLowerBounds = data.settings.rankLowerBounds;
+        rankLowerBounds = data.settings.rankLowerBounds ?? rankLowerBounds;
         // The heart cracks after rankLowerBounds[3] misses.
-        missesToCrackHeart = data.settings.rankLowerBounds[3];
+        missesToCrackHeart = rankLowerBounds[3];
         game.multiplayerAppearance = data.settings.multiplayerAppearance;
 
         // for every level subclass, remember: vanilla view
