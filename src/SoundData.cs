@@ -105,7 +105,7 @@ public class SoundData
 	public IEnumerator Prepare()
 	{
 		externalClip = IsExternalClip();
-		if (externalClip && RDEditorUtils.FindClip(filename, isASong, false, "") == RDAudioLoadType.New)
+		if (externalClip && RDEditorUtils.FindClip(filename, isASong, true, "") == RDAudioLoadType.New)
 		{
 			yield return RDEditorUtils.AudioClipFromFilename(filename);
 		}

@@ -241,11 +241,29 @@ namespace RDLevelEditor
 		}
 
 		/// <summary>
-		/// SuccessExternalClipLoaded once the level holds the file's clip; New before it is loaded (or when it could not be).
+		/// SuccessExternalClipLoaded once the level holds the file's clip, or, when not only checking, once the level folder's
+		/// file of that name is loaded now; New otherwise (not loaded yet when only checking, no such file, or not loadable).
 		/// </summary>
 		public static RDAudioLoadType FindClip(string filename, bool itsASong, bool justCheckingIfExists, string pathAndFilenameForWarningLogger)
 		{
-			return LevelEvent_Base.level != null && LevelEvent_Base.level.preparedAudioClips.TryGetValue(filename, out AudioClip clip) && clip != null ? RDAudioLoadType.SuccessExternalClipLoaded : RDAudioLoadType.New;
+			if (LevelEvent_Base.level != null && LevelEvent_Base.level.preparedAudioClips.TryGetValue(filename, out AudioClip clip) && clip != null)
+			{
+				return RDAudioLoadType.SuccessExternalClipLoaded;
+			}
+			string folder = GetCurrentLevelFolderPath();
+			if (justCheckingIfExists || folder == null || !System.IO.File.Exists(System.IO.Path.Combine(folder, filename)))
+			{
+				return RDAudioLoadType.New;
+			}
+			IEnumerator load = AudioClipFromFilename(filename);
+			while (load.MoveNext())
+			{
+				if (load.Current is RDAudioLoadResult result)
+				{
+					return result.type;
+				}
+			}
+			return RDAudioLoadType.New;
 		}
 		public static bool SoundTypeIsGroup(GameSoundType soundType) => RDEditorConstants.gameSoundGroups.ContainsKey(soundType);
 		/// <summary>

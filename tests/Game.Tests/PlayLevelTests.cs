@@ -208,6 +208,60 @@ namespace Game.Tests
 			Assert.Equal("S+", scnGame.instance.rankscreen.rankText.text);
 		}
 
+		// An old level without rank bounds, using the values the editor's dropdowns and the game's lookups name.
+		[Fact]
+		public void ALevelUsingTheNamedDataValuesLoadsAndItsEventsRun()
+		{
+			string dir = Folder();
+			File.WriteAllText(Path.Combine(dir, "UserData", "settings.json"), "{\"didCalibration\": true, \"narration\": true}");
+			WriteWav(Path.Combine(dir, "song.wav"), 10f);
+			File.WriteAllText(Path.Combine(dir, "level.rdlevel"), """
+				{
+					"settings": { "version": 41 },
+					"rows": [
+						{ "type": "MakeRow", "bar": 1, "beat": 1, "row": 0, "rowType": "Classic", "player": "CPU", "character": "Samurai", "rooms": [0] },
+						{ "type": "MakeRow", "bar": 1, "beat": 1, "row": 1, "rowType": "Oneshot", "player": "CPU", "character": "Boy", "rooms": [0] }
+					],
+					"events": [
+						{ "type": "PlaySong", "bar": 1, "beat": 1, "filename": "song.wav", "volume": 84, "bpm": 120 },
+						{ "type": "SetCrotchetsPerBar", "bar": 1, "beat": 1, "crotchetsPerBar": 4 },
+						{ "type": "SetOneshotWave", "bar": 1, "beat": 2, "row": 1, "waveType": "Spike" },
+						{ "type": "WindowResize", "bar": 1, "beat": 2, "y": 0, "scale": [0.5, 0.75], "zoomMode": "Min", "duration": 0 },
+						{ "type": "ReadNarration", "bar": 1, "beat": 2, "text": "Read this", "category": "Instruction" },
+						{ "type": "FloatingText", "bar": 1, "beat": 2, "text": "Sung", "narrationCategory": "Main", "rooms": [0] },
+						{ "type": "TextExplosion", "bar": 1, "beat": 3, "text": "Kaboom", "color": "ff0000", "mode": "OneColor", "direction": "Left", "rooms": [0] },
+						{ "type": "NarrateRowInfo", "bar": 1, "beat": 3, "row": 0, "infoType": "Update", "narrateSkipBeats": "On" },
+						{ "type": "ShowRooms", "bar": 1, "beat": 3, "rooms": [], "heights": [25, 25, 25, 25] },
+						{ "type": "SetGameSound", "bar": 1, "beat": 2, "soundType": "SmallMistake", "filename": "song.wav" },
+						{ "type": "SetGameSound", "bar": 2, "beat": 1, "soundType": "SmallMistake", "filename": "" },
+						{ "type": "SetCountingSound", "bar": 2, "beat": 1, "row": 0, "voiceSource": "CommaCow", "volume": 60 },
+						{ "type": "AddClassicBeat", "bar": 2, "beat": 1, "row": 0, "tick": 0.5 },
+						{ "type": "FinishLevel", "bar": 4, "beat": 1 }
+					]
+				}
+				""");
+			scnCLS.urlProtocolArg = Path.Combine(dir, "level.rdlevel");
+			string log = Log(() =>
+			{
+				Boot("scnCLS");
+				Narration.LoadNarration(false);
+				EngineWorld.RunFor(10f);
+			});
+			scnGame game = scnGame.instance;
+			Assert.DoesNotContain("[Exception]", log);
+			Assert.Equal(0.5f, game.conductor.currentSong.volume, 3);
+			Assert.Equal(WaveType.Spike, game.currentLevel.rows[1].ent.oneshotRowController.waveManager.waveType);
+			Assert.Equal(50f, game.windowChoreographer.dancers[0].camZoom, 3);
+			Assert.Contains("[Log] Narration: Read this", log);
+			Assert.Equal(NarrationCategory.Fallback, game.currentLevel.levelEvents.OfType<LevelEvent_FloatingText>().Single().narrationCategory);
+			Assert.Equal(new[] { (Color.red, false) }, game.GetComponentsInChildren<TextMesh>(true).Where(t => t.text == "Kaboom").Select(t => (t.color, t.anchor == TextAnchor.MiddleRight)).Distinct());
+			Assert.Contains("[Log] Narration: Row 1, Classic, CPU: Update, 7 beats, no skipped beats", log);
+			Assert.Contains("[Warning] Show Rooms event has no rooms to be shown.", log);
+			Assert.Equal("SmallMistake", RDGameSounds.Get(GameSoundType.SmallMistake).filename);
+			Assert.Contains("[Log] Audio: sndCommaCow7", log);
+			Assert.True(game.rankscreen.gameObject.activeSelf);
+		}
+
 		[Fact]
 		public void APathThatIsNotALevelGoesBackToTheLevelSelectWithItsError()
 		{
