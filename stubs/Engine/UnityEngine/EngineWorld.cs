@@ -405,6 +405,8 @@ namespace UnityEngine
 					co.stack.Push(nested);
 					continue;
 				}
+				// A task yielded by a coroutine has a real frame's time to finish; the simulated frame waits for it.
+				if (y is System.Threading.Tasks.Task task) task.Wait();
 				co.waitFor = y;
 				co.readyFrame = Time.frameCount + 1;
 				co.readyTime = y is WaitForSeconds w ? Time.clock + w.seconds - 1e-6 : 0;
