@@ -363,6 +363,12 @@ namespace Player
 			PauseMenu(scene.GetComponent<global::scnLogo>().firstTimeSetupMenu, PauseModeName.FirstTimeSetup);
 		}
 
+		// The main menu's settings are the pause menu opened on its main menu settings; it belongs to no level select.
+		public static void scnMenu(GameObject scene)
+		{
+			PauseMenu(scene.GetComponent<global::scnMenu>().settingsMenu, PauseModeName.MainMenuSettings);
+		}
+
 		// A pause menu: its modes and rows from Resources/PauseMenuData.json, a mode prefab whose containers, selector, title and
 		// scrollbar are its own children, and the row, value arrows, category selector and separator prefabs. It belongs to the
 		// given level select or to none: the blank one would run as a second scene.

@@ -99,6 +99,33 @@ namespace Game.Tests
 		}
 
 		[Theory]
+		[InlineData(0, "scnLevelSelect")]
+		[InlineData(1, "scnEditor")]
+		[InlineData(2, "scnMenu")]
+		[InlineData(3, null)]
+		public void TheMainMenuLeadsToTheLevelSelectTheEditorTheSettingsOrQuits(int downs, string nextScene)
+		{
+			FreshUserData("{\"didCalibration\": true}");
+			scnBase.currentLevelSelect = null;
+			Start("scnMenu");
+			scnMenu menu = UnityEngine.Object.FindObjectOfType<scnMenu>();
+			for (int i = 0; i < downs; i++)
+			{
+				Press(KeyCode.DownArrow);
+			}
+			Assert.StartsWith("> ", new[] { menu.levelSelect, menu.levelEditor, menu.settings, menu.quit }[downs].text);
+
+			Press(KeyCode.Return);
+			EngineWorld.RunFor(0.1f);
+			Assert.Equal(nextScene == null, Application.quitRequested);
+			if (nextScene != null)
+			{
+				Assert.Equal(nextScene, SceneManager.GetActiveScene().name);
+			}
+			Assert.Equal(downs == 2, menu != null && menu.settingsMenu.showing && menu.settingsMenu.currentModeName == PauseModeName.MainMenuSettings);
+		}
+
+		[Theory]
 		[InlineData(null)]
 		[InlineData("{\"didCalibration\": true, \"forceFirstTimeSetup\": true}")]
 		public void WithoutCalibrationOrForcedTheSetupMenuShowsAndHoldsTheKeys(string settings)
