@@ -14,6 +14,7 @@ public class PauseMenuContentData
 	public float iconSize;
 	public bool needsConfirmation;
 	public int maxValue;
+	public string[] stringValues = new string[0];
 	[NonSerialized] public int value;
 
 	// One canvas multiple a step from the minimum scale while it fits the screen, then the screen's own resolution.
@@ -46,6 +47,8 @@ public class PauseMenuContentData
 		PauseContentValueType.LanguageLocalization => Languages.Length - 1,
 		PauseContentValueType.AccessibilityScope => Enum.GetValues(typeof(AccessibilityScope)).Length - 1,
 		PauseContentValueType.Resolution => AvailableResolutions.Length - 1,
+		PauseContentValueType.NarrationReportPosition => Enum.GetValues(typeof(ReportPosition)).Length - 1,
+		PauseContentValueType.String => stringValues.Length - 1,
 		PauseContentValueType.Bool => 1,
 		_ => maxValue
 	};
@@ -56,6 +59,9 @@ public class PauseMenuContentData
 		PauseContentValueType.LanguageLocalization => CurrentLanguage.ToString(),
 		PauseContentValueType.AccessibilityScope => RDString.GetEnumValue(currentAccessibilityScopeValue),
 		PauseContentValueType.Bool => RDString.Get(CurrentBoolValue ? "pauseMenu.on" : "pauseMenu.off"),
+		PauseContentValueType.Resolution => $"{AvailableResolutions[value].width} x {AvailableResolutions[value].height}",
+		PauseContentValueType.NarrationReportPosition => RDString.GetEnumValue((ReportPosition)value),
+		PauseContentValueType.String => stringValues[value],
 		_ => value.ToString()
 	};
 
@@ -64,6 +70,10 @@ public class PauseMenuContentData
 
 	public void LoadValue()
 	{
+		if (valueType == PauseContentValueType.String)
+		{
+			return;
+		}
 		value = name switch
 		{
 			PauseContentName.WindowMovement => Array.IndexOf(WindowMovements, Persistence.GetWindowMovement()),
@@ -71,7 +81,20 @@ public class PauseMenuContentData
 			PauseContentName.AccessibilityScope => (int)Persistence.GetAccessibilityScope(),
 			PauseContentName.FlashIntensity => Persistence.GetFlashIntensity(),
 			PauseContentName.BackgroundDimming => Persistence.GetBackgroundDimming(),
-			PauseContentName.Resolution => Persistence.GetResolutionScale() - scrVfxControl.MinimumResolutionScale,
+			PauseContentName.Resolution => Math.Max(0, Array.FindIndex(AvailableResolutions, resolution => resolution.width == Screen.width)),
+			PauseContentName.Fullscreen => Screen.fullScreen ? 1 : 0,
+			PauseContentName.VSync => Persistence.GetVSync() ? 1 : 0,
+			PauseContentName.StreamerMode => Persistence.GetStreamerMode() ? 1 : 0,
+			PauseContentName.ForceDesktopFeatureSet => Persistence.GetForceDesktopFeatureSet() ? 1 : 0,
+			PauseContentName.SpeechRate => Persistence.GetSpeechRate(),
+			PauseContentName.SpeechVolume => Persistence.GetSpeechVolume(),
+			PauseContentName.LevelSelectReportPosition => (int)Persistence.GetLevelSelectReportPosition(),
+			PauseContentName.OtherMenusReportPosition => (int)Persistence.GetOtherMenusReportPosition(),
+			PauseContentName.PanningStrength => Persistence.GetPanningStrength(),
+			PauseContentName.PanningStrength2P => Persistence.GetPanningStrength2P(),
+			PauseContentName.PanningInvert => Persistence.GetPanningInvert() ? 1 : 0,
+			PauseContentName.BeatsoundPitchVariance => Persistence.GetBeatsoundPitchVariance(),
+			PauseContentName.BeatsoundPitchMode => Persistence.GetBeatsoundPitchMode() ? 1 : 0,
 			PauseContentName.Narration or PauseContentName.NarrationDelayed => Persistence.GetNarration() ? 1 : 0,
 			PauseContentName.NarrateSubtitles => Persistence.GetNarrateSubtitles() ? 1 : 0,
 			PauseContentName.NarrateDescriptions => Persistence.GetNarrateDescriptions() ? 1 : 0,
@@ -80,7 +103,7 @@ public class PauseMenuContentData
 			PauseContentName.AudibleSkipBeats => Persistence.generalPrefs.Get("audibleSkipBeats", false) ? 1 : 0,
 			PauseContentName.EnableExtraDifficultyOptions => Persistence.generalPrefs.Get("extraDifficultyOptions", false) ? 1 : 0,
 			PauseContentName.MuteInBackground => Persistence.GetMuteInBackground() ? 1 : 0,
-			PauseContentName.ReducePixelFontUsage => Persistence.GetReducePixelFontUsage() ? 1 : 0,
+			PauseContentName.ReducePixelFontUsage or PauseContentName.InstantReducePixelFontUsage => Persistence.GetReducePixelFontUsage() ? 1 : 0,
 			_ => Persistence.GetVolume(VolumeName)
 		};
 	}
@@ -118,6 +141,40 @@ public class PauseMenuContentData
 			case PauseContentName.MuteInBackground:
 				Persistence.SetMuteInBackground(CurrentBoolValue);
 				scrConductor.LoadSavedAudioSettings();
+				break;
+			case PauseContentName.VSync:
+				Persistence.SetVSync(CurrentBoolValue);
+				QualitySettings.vSyncCount = CurrentBoolValue ? 1 : 0;
+				break;
+			case PauseContentName.StreamerMode:
+				Persistence.SetStreamerMode(CurrentBoolValue);
+				break;
+			case PauseContentName.SpeechRate:
+				Persistence.SetSpeechRate(value);
+				break;
+			case PauseContentName.SpeechVolume:
+				Persistence.SetSpeechVolume(value);
+				break;
+			case PauseContentName.LevelSelectReportPosition:
+				Persistence.SetLevelSelectReportPosition((ReportPosition)value);
+				break;
+			case PauseContentName.OtherMenusReportPosition:
+				Persistence.SetOtherMenusReportPosition((ReportPosition)value);
+				break;
+			case PauseContentName.PanningStrength:
+				Persistence.SetPanningStrength(value);
+				break;
+			case PauseContentName.PanningStrength2P:
+				Persistence.SetPanningStrength2P(value);
+				break;
+			case PauseContentName.PanningInvert:
+				Persistence.SetPanningInvert(CurrentBoolValue);
+				break;
+			case PauseContentName.BeatsoundPitchVariance:
+				Persistence.SetBeatsoundPitchVariance(value);
+				break;
+			case PauseContentName.BeatsoundPitchMode:
+				Persistence.SetBeatsoundPitchMode(CurrentBoolValue);
 				break;
 			default:
 				Persistence.SetVolume(VolumeName, value);

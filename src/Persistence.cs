@@ -119,6 +119,8 @@ public static class Persistence
 
 	public static AccessibilityScope GetAccessibilityScope() => Get("accessibilityScope", AccessibilityScope.StoryLevelsOnly);
 	public static int GetBackgroundDimming() => Get("backgroundDimming", 0);
+	public static bool GetBeatsoundPitchMode() => Get("beatsoundPitchMode", false);
+	public static int GetBeatsoundPitchVariance() => Get("beatsoundPitchVariance", 5);
 	public static bool GetCustomButtonFlag() => Get("customButtonFlag", false);
 	public static bool GetDefaultResolution() => Get("defaultResolution", false);
 	public static bool GetDidCalibration() => Get("didCalibration", false);
@@ -136,8 +138,13 @@ public static class Persistence
 	public static bool GetInstantDialogue() => Get("instantDialogue", false);
 	public static bool GetIsFullscreen() => Get("isFullscreen", Screen.fullScreen);
 	public static SystemLanguage GetLanguage() => Get("language", SystemLanguage.English);
+	public static ReportPosition GetLevelSelectReportPosition() => Get("levelSelectReportPosition", ReportPosition.Once);
 	public static bool GetOBSFirstDetected() => Get("obsFirstDetected", false);
+	public static ReportPosition GetOtherMenusReportPosition() => Get("otherMenusReportPosition", ReportPosition.Once);
 	public static bool GetPaigeEnding() => Get("paigeEnding", false);
+	public static bool GetPanningInvert() => Get("panningInvert", false);
+	public static int GetPanningStrength() => Get("panningStrength", 100);
+	public static int GetPanningStrength2P() => Get("panningStrength2P", 80);
 	public static bool GetReducePixelFontUsage() => Get("reducePixelFontUsage", false);
 	public static int GetRenderTextureScale() => Get("renderTextureScale", GC.DefaultRoomRenderTextureScale);
 	public static int GetResolutionHeight() => Get("resolutionHeight", Screen.height);
@@ -145,6 +152,9 @@ public static class Persistence
 	public static int GetResolutionWidth() => Get("resolutionWidth", Screen.width);
 	public static bool GetSawWindowTab() => Get("sawWindowTab", false);
 	public static bool GetShowStartupWarnings() => Get("showStartupWarnings", true);
+	public static int GetSpeechRate() => Get("speechRate", 0);
+	public static int GetSpeechVolume() => Get("speechVolume", 11);
+	public static bool GetStreamerMode() => Get("streamerMode", false);
 	public static bool GetSwapP1AndP2Controls() => Get("swapP1AndP2Controls", false);
 	public static bool GetSwitchFlag() => Get("switchFlag", false);
 	public static bool GetVSync() => Get("vSync", true);
@@ -195,6 +205,8 @@ public static class Persistence
 	public static void SetSawWindowTab(bool value) => Set("sawWindowTab", value);
 	public static void SetSpeechRate(int value) => Set("speechRate", value);
 	public static void SetSpeechVolume(int value) => Set("speechVolume", value);
+	public static void SetStreamerMode(bool value) => Set("streamerMode", value);
 	public static void SetSwapP1AndP2Controls(bool value) => Set("swapP1AndP2Controls", value);
+	public static void SetVSync(bool value) => Set("vSync", value);
 	public static void SetWindowMovement(WindowMovement value) => Set("windowMovement", value);
 }

@@ -10,6 +10,6 @@ public class PlatformHelperWindows : PlatformHelper
 
 	public Resolution GetCurrentMonitorResolution(IntPtr window)
 	{
-		throw new NotImplementedException("gap");
+		return Screen.currentResolution;
 	}
 }

@@ -753,6 +753,8 @@ public class scnGame : scnBase
 		}
 		if (paused)
 		{
+			pauseMenu.dogMode = currentLevel != null && currentLevel.dogMode;
+			pauseMenu.firstModeName = pauseMenu.dogMode ? PauseModeName.DogMode : PauseModeName.Game;
 			pauseMenu.Show();
 		}
 		else

@@ -225,12 +225,12 @@ namespace Game.Tests
 			Assert.True(Persistence.GetNarration());
 			Assert.Contains("Narration: Narration On", log);
 
-			Press(KeyCode.DownArrow);
+			for (int i = 0; i < 3; i++)
+				Press(KeyCode.DownArrow);
 			Press(KeyCode.LeftArrow);
 			Assert.False(Persistence.GetNarrateSubtitles());
-			Press(KeyCode.DownArrow);
-			Press(KeyCode.DownArrow);
-			Press(KeyCode.DownArrow);
+			for (int i = 0; i < 5; i++)
+				Press(KeyCode.DownArrow);
 			Press(KeyCode.RightArrow);
 			Press(KeyCode.Space);
 			Assert.Contains("Narration (SAPI)", PlayLevelTests.Log(() => Press(KeyCode.DownArrow)));

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application, Screen (Resolution), Cursor, QualitySettings, SystemInfo, StackTraceUtility and their enums: plain values, no window.
+// Stand-in for UnityEngine.Application, Screen (Resolution), Cursor, QualitySettings, SystemInfo, StackTraceUtility and their enums: plain values, no window; the screen's size and mode are kept in the player prefs as the engine keeps them.
 using System;
 using System.IO;
 
@@ -89,6 +89,17 @@ namespace UnityEngine
 			Screen.width = width;
 			Screen.height = height;
 			fullScreenMode = fullscreenMode;
+			PlayerPrefs.SetInt("Screenmanager Resolution Width", width);
+			PlayerPrefs.SetInt("Screenmanager Resolution Height", height);
+			PlayerPrefs.SetInt("Screenmanager Fullscreen mode", (int)fullscreenMode);
+		}
+
+		// As the engine does at its start: the window size and mode the last run set.
+		internal static void Restore()
+		{
+			width = PlayerPrefs.GetInt("Screenmanager Resolution Width", 1920);
+			height = PlayerPrefs.GetInt("Screenmanager Resolution Height", 1080);
+			fullScreenMode = (FullScreenMode)PlayerPrefs.GetInt("Screenmanager Fullscreen mode", (int)FullScreenMode.Windowed);
 		}
 	}
 

@@ -71,6 +71,7 @@ namespace UnityEngine
 
 		public static void RunStartupMethods(string firstScene)
 		{
+			Screen.Restore();
 			var found = GameTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				.Select(m => (m, a: m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>())).Where(p => p.a != null).ToList();
 			foreach (var (m, a) in found.Where(p => p.a.loadType != RuntimeInitializeLoadType.AfterSceneLoad))
