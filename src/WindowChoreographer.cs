@@ -9,6 +9,9 @@ public class WindowChoreographer : MonoBehaviour
 
 	public int[] zOrder;
 
+	// The area the windows dance in: here the game's own screen, where the windows are drawn (the simulated desktop).
+	public virtual Vector2Int DanceArea => new Vector2Int(Screen.width, Screen.height);
+
 	public void Setup(int windowCount)
 	{
 		zOrder = new int[windowCount];
@@ -16,6 +19,10 @@ public class WindowChoreographer : MonoBehaviour
 		{
 			dancers.Add(new WindowDancer { window = new Window(i) });
 			zOrder[i] = i;
+			if (!(this is RealWindowChoreographer))
+			{
+				dancers[i].window.osWindow.transform.SetParent(scnGame.instance.simulateWD.transform, false);
+			}
 		}
 		dancers[0].window.shouldRenderUI = true;
 		Update();
@@ -24,7 +31,7 @@ public class WindowChoreographer : MonoBehaviour
 	// The monitor fits a window at twice the base scale, so the largest window a level can ask for stays on screen.
 	public int GetWindowScaleForDancing()
 	{
-		Vector2Int monitor = PlatformHelper.instance.WindowDanceResolution;
+		Vector2Int monitor = DanceArea;
 		return Mathf.Max(1, Mathf.Min(monitor.x / (scrVfxControl.CanvasWidth * 2), monitor.y / (scrVfxControl.CanvasHeight * 2)));
 	}
 

@@ -81,7 +81,7 @@ public class WindowDancer
 		}
 		float blend = info.easeDur <= 0f ? 1f : DOVirtual.EasedValue(0f, 1f, Mathf.Clamp01((Time.time - blendStart) / info.easeDur), info.ease);
 		position = blendFrom + (target - blendFrom) * blend;
-		Vector2Int monitor = PlatformHelper.instance.WindowDanceResolution;
+		Vector2Int monitor = scnGame.instance.windowChoreographer.DanceArea;
 		int scale = scnGame.instance.windowChoreographer.GetWindowScaleForDancing();
 		var size = new Vector2Int(Mathf.RoundToInt(scrVfxControl.CanvasWidth * scale * windowScale.x), Mathf.RoundToInt(scrVfxControl.CanvasHeight * scale * windowScale.y));
 		var os = window.osWindow;
@@ -145,7 +145,7 @@ public class WindowDancer
 				case PivotAnchorType.BottomEdge: anchor.y = 0f; break;
 				case PivotAnchorType.TopEdge: anchor.y = 1f; break;
 			}
-			Vector2Int monitor = PlatformHelper.instance.WindowDanceResolution;
+			Vector2Int monitor = scnGame.instance.windowChoreographer.DanceArea;
 			Vector2 size = (Vector2)window.osWindow.size;
 			info.pos += new Vector2((anchor.x - pivot.x) * size.x / monitor.x, (anchor.y - pivot.y) * size.y / monitor.y);
 			position = blendFrom = info.pos;

@@ -230,6 +230,14 @@ public class scnGame : scnBase
 		rowsHitOffsets = new List<HitInfo>[0];
 		if (currentLevel.data?.usesWindowDance == true)
 		{
+			// With window movement the level's windows are the operating system's own; without it they are drawn in the game's screen.
+			if (RDC.windowMovement != WindowMovement.None)
+			{
+				GameObject holder = windowChoreographer.gameObject;
+				DestroyImmediate(windowChoreographer);
+				windowChoreographer = holder.AddComponent<RealWindowChoreographer>();
+			}
+			simulateWD.gameObject.SetActive(!(windowChoreographer is RealWindowChoreographer));
 			windowChoreographer.Setup(currentLevel.data.windowCount);
 			windowDancing = true;
 		}

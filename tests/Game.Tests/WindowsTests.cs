@@ -19,6 +19,7 @@ namespace Game.Tests
 			scnGame.levelToLoadSource = LevelSource.InternalPath;
 			scnGame.levelSpeed = 1f;
 			Screen.SetResolution(1920, 1080, FullScreenMode.Windowed);
+			RDC.windowMovement = WindowMovement.None;
 		}
 
 		static void Start(string level)
@@ -67,6 +68,24 @@ namespace Game.Tests
 			Assert.Equal(72, OS(0).position.y);
 			RunTo(8.75);
 			Assert.InRange(OS(0).position.x, -64, -44);
+		}
+
+		// Without window movement the windows are drawn in the game's own screen (a 1056 x 594 window here, where a window at
+		// scale 1 is 352 x 198) and no window of the system moves; with it they are the system's windows, moving on the monitor.
+		[Theory]
+		[InlineData(WindowMovement.None, 88, 50)]
+		[InlineData(WindowMovement.Full, 128, 72)]
+		public void WindowMovementDecidesWhetherTheSystemsWindowsMoveOrTheGameDrawsThem(WindowMovement movement, int x, int y)
+		{
+			Start(Level("{ \"type\": \"NewWindowDance\", \"bar\": 2, \"beat\": 1, \"preset\": \"Move\", \"position\": [25, 75], \"easingDuration\": 0 }"));
+			RDC.windowMovement = movement;
+			Screen.SetResolution(1056, 594, FullScreenMode.Windowed);
+			RunTo(4.5);
+			bool real = movement != WindowMovement.None;
+			Assert.Equal(real, scnGame.instance.windowChoreographer is RealWindowChoreographer);
+			Assert.Equal(!real, scnGame.instance.simulateWD.gameObject.activeSelf);
+			Assert.Equal(real ? null : scnGame.instance.simulateWD.transform, OS(0).transform.parent);
+			Assert.Equal(new Vector2Int(x, y), OS(0).position);
 		}
 
 		[Fact]
