@@ -271,6 +271,7 @@ public class scnGame : scnBase
 	private new void Update()
 	{
 		base.Update();
+		UpdateFingers();
 		if (!started)
 		{
 			return;
@@ -288,6 +289,39 @@ public class scnGame : scnBase
 		{
 			currentLevel.Update();
 		}
+	}
+
+	// Each side of the screen keeps the finger of the touch that began on it until that finger lifts (-1 when none);
+	// in one-player mode both keep the first touch.
+	private void UpdateFingers()
+	{
+		Touch[] touches = Input.touches;
+		if (!GC.twoPlayerMode)
+		{
+			leftFinger = rightFinger = touches.Length > 0 ? touches[0].fingerId : -1;
+			return;
+		}
+		leftFinger = SideFinger(leftFinger, touches, true);
+		rightFinger = SideFinger(rightFinger, touches, false);
+	}
+
+	private static int SideFinger(int finger, Touch[] touches, bool left)
+	{
+		foreach (Touch touch in touches)
+		{
+			if (touch.fingerId == finger)
+			{
+				return finger;
+			}
+		}
+		foreach (Touch touch in touches)
+		{
+			if (touch.phase == TouchPhase.Began && touch.position.x < Screen.width / 2f == left)
+			{
+				return touch.fingerId;
+			}
+		}
+		return -1;
 	}
 
 	public override void OnPreBar()

@@ -54,12 +54,17 @@ namespace Game.Tests
 			Assert.Equal("scnGame", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		}
 
-		[Fact]
-		public void ATouchOnABeatsSeventhBeatIsJudgedAHit()
+		// In two-player mode each half of the screen is its player's: the game keeps the finger that touched it.
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void ATouchOnABeatsSeventhBeatIsJudgedAHit(bool twoPlayers)
 		{
 			string level = Path.Combine(Path.GetTempPath(), "input-tests-" + Guid.NewGuid().ToString("N") + ".rdlevel");
-			File.WriteAllText(level, "{ \"settings\": { \"version\": 65, \"rankLowerBounds\": [0, 20, 15, 10, 5, 0] }, \"rows\": [{ \"type\": \"MakeRow\", \"bar\": 1, \"beat\": 1, \"row\": 0, \"rowType\": \"Classic\", \"player\": \"P1\", \"character\": \"Samurai\", \"rooms\": [0] }], \"events\": ["
-				+ "{ \"type\": \"PlaySong\", \"bar\": 1, \"beat\": 1, \"song\": {\"filename\": \"none.wav\", \"offset\": 0}, \"bpm\": 120 }, { \"type\": \"AddClassicBeat\", \"bar\": 2, \"beat\": 1, \"row\": 0, \"tick\": 0.5 }] }");
+			string row = "{ \"type\": \"MakeRow\", \"bar\": 1, \"beat\": 1, \"row\": ROW, \"rowType\": \"Classic\", \"player\": \"PLAYER\", \"character\": \"Samurai\", \"rooms\": [0] }";
+			string beat = "{ \"type\": \"AddClassicBeat\", \"bar\": 2, \"beat\": 1, \"row\": ROW, \"tick\": 0.5 }";
+			File.WriteAllText(level, "{ \"settings\": { \"version\": 65, \"rankLowerBounds\": [0, 20, 15, 10, 5, 0] }, \"rows\": [" + row.Replace("ROW", "0").Replace("PLAYER", "P1") + ", " + row.Replace("ROW", "1").Replace("PLAYER", "P2") + "], \"events\": ["
+				+ "{ \"type\": \"PlaySong\", \"bar\": 1, \"beat\": 1, \"song\": {\"filename\": \"none.wav\", \"offset\": 0}, \"bpm\": 120 }, " + beat.Replace("ROW", "0") + ", " + beat.Replace("ROW", "1") + "] }");
 			scnGame.levelToLoadSource = LevelSource.ExternalPath;
 			scnGame.currentLevelPath = level;
 			TextWriter console = Console.Out;
@@ -67,12 +72,21 @@ namespace Game.Tests
 			Console.SetOut(log);
 			try
 			{
+				GC.twoPlayerMode = twoPlayers;
 				Start("scnGame", blankLevel: false);
 				for (int i = 0; i < 600 && (!scnGame.instance.started || scnGame.instance.conductor.visualPos < 5.5); i++)
 				{
 					EngineWorld.Step();
 				}
+				if (twoPlayers)
+				{
+					Input.Touch(new Vector2(1600f, 200f), TouchPhase.Began);
+				}
 				Touch(TouchPhase.Began, () => true);
+				if (twoPlayers)
+				{
+					Input.Touch(new Vector2(1600f, 200f), TouchPhase.Ended);
+				}
 				Touch(TouchPhase.Ended, () => true);
 			}
 			finally
@@ -81,6 +95,7 @@ namespace Game.Tests
 				scnGame.levelToLoadSource = LevelSource.InternalPath;
 			}
 			Assert.Contains("[Log] Row 0 bar 2 beat 1: Hit Perfect, offset +17 ms", log.ToString());
+			Assert.Contains("[Log] Row 1 bar 2 beat 1: Hit Perfect, offset +17 ms", log.ToString());
 		}
 
 		[Theory]
