@@ -1,10 +1,11 @@
 using System.IO;
+using RDLevelEditor;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Keeps the chat service's presence on the current scene: the details name the scene, and in a
-/// game the state names the level.
+/// game, the editor or the weightlifter the state names the level or the score.
 /// </summary>
 public class RDRichPresence : MonoBehaviour
 {
@@ -21,17 +22,44 @@ public class RDRichPresence : MonoBehaviour
 		handler.Setup();
 	}
 
+	// The user's setting decides what is told: Disabled tells nothing, Never no level, NoCustom no custom level and
+	// NoEditor not the level being edited.
 	private void Update()
 	{
 		handler.Update();
 		RichPresence.UserId = handler.UserId;
-		string details = SceneManager.GetActiveScene().name;
-		string state = details == GC.SceneGame ? handler.GetGameState(LevelName()) : string.Empty;
+		DiscordPresence mode = handler.Mode;
+		string details = mode == DiscordPresence.Disabled ? null : SceneManager.GetActiveScene().name;
+		string state = details == null ? null : mode == DiscordPresence.Never ? string.Empty : State(details, mode);
 		if (state != shownState || details != shownDetails)
 		{
+			if (details == null)
+			{
+				handler.ClearPresence();
+			}
+			else
+			{
+				handler.SetPresence(state, details);
+			}
 			shownState = state;
 			shownDetails = details;
-			handler.SetPresence(state, details);
+		}
+	}
+
+	private string State(string scene, DiscordPresence mode)
+	{
+		switch (scene)
+		{
+			case GC.SceneGame:
+				bool custom = scnGame.levelToLoadSource == LevelSource.ExternalPath;
+				return custom && mode == DiscordPresence.NoCustom ? string.Empty : handler.GetGameState(LevelName());
+			case GC.SceneLevelEditor:
+				string edited = Path.GetFileNameWithoutExtension(scnEditor.instance?.openedFilePath);
+				return mode == DiscordPresence.Full ? handler.GetEditorState(edited) : string.Empty;
+			case GC.SceneRhythmWeightlifter:
+				return handler.GetRWState();
+			default:
+				return string.Empty;
 		}
 	}
 
@@ -46,7 +74,10 @@ public class RDRichPresence : MonoBehaviour
 
 	private void OnApplicationQuit()
 	{
-		handler.ClearPresence();
+		if (shownDetails != null)
+		{
+			handler.ClearPresence();
+		}
 		handler.Dispose();
 	}
 }
