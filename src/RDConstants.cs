@@ -30,7 +30,7 @@ public class RDConstants : ScriptableObject
 
 	public GameObject rewiredManager;
 	public GameObject narration;
-	public GameObject errorCanvas;
+	public ErrorCanvas errorCanvas;
 	public GameObject coffeeShop;
 	public GameObject garden;
 	public GameObject rooftop;

@@ -42,6 +42,9 @@ public static class RDStartup
 			return;
 		}
 		hasInitialized = true;
+		StartupLog("ClearErrorDictionary");
+		ClearErrorDictionary();
+		Application.logMessageReceived += LogMessageReceived;
 		StartupLog("SetDebugMode");
 		SetDebugMode();
 		StartupLog("DeterminePlatform");

@@ -45,18 +45,23 @@ namespace Game.Tests
 			}
 		}
 
-		[Fact]
-		public void BootLogsEveryStepAndFillsTheTables()
+		// The startup runs again, as at the program's start.
+		static void Boot()
 		{
-			FreshUserData();
 			RDStartup.hasInitialized = false;
 			typeof(RDConstants).GetField("_data", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			RDEditorConstants.levelEventTabs.Clear();
 			RDEditorConstants.hiddenEvents.Clear();
 			RDEditorConstants.eventKeyCodes.Clear();
 			RDEditorConstants.gameSoundGroups.Clear();
+			Start("scnLogo");
+		}
 
-			string log = PlayLevelTests.Log(() => Start("scnLogo"));
+		[Fact]
+		public void BootLogsEveryStepAndFillsTheTables()
+		{
+			FreshUserData();
+			string log = PlayLevelTests.Log(Boot);
 
 			Assert.Contains("Startup: <color=green>RDStartup done!</color>", log);
 			Assert.DoesNotContain("[Exception]", log);
@@ -158,6 +163,26 @@ namespace Game.Tests
 			Assert.Equal(3, Persistence.GetVolume("Global"));
 			Assert.True(Persistence.GetDefaultResolution());
 			Assert.True(File.Exists(Path.Combine(dir, "UserData", "settings.json")));
+		}
+
+		// The startup clears the last run's error reports; then a logged error is kept in a report and shown on the error
+		// canvas, and a warning is not.
+		[Fact]
+		public void ALoggedErrorWritesItsReportAndShowsItAndAWarningDoesNot()
+		{
+			string errors = Path.Combine(FreshUserData(), "UserData", "Errors");
+			Directory.CreateDirectory(errors);
+			File.WriteAllText(Path.Combine(errors, "error1.txt"), "last run");
+			Boot();
+			Assert.False(Directory.Exists(errors));
+
+			Debug.LogWarning("a warning");
+			Assert.False(Directory.Exists(errors));
+			string message = "an error " + Guid.NewGuid();
+			Debug.LogError(message);
+			string report = File.ReadAllText(Assert.Single(Directory.GetFiles(errors)));
+			Assert.StartsWith("Error:\n" + message + "\n", report);
+			Assert.Equal(report, RDStartup.errorCanvas.text.text);
 		}
 
 		[Theory]

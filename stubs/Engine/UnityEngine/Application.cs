@@ -6,6 +6,30 @@ namespace UnityEngine
 {
 	public static class Application
 	{
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+		// Every message logged through Debug, and every exception the engine catches, as the engine sends them.
+		public static event LogCallback logMessageReceived;
+
+		static bool sendingLog;
+
+		internal static void ClearLogHandlers() => logMessageReceived = null;
+
+		internal static void SendLog(string condition, string stackTrace, LogType type)
+		{
+			if (sendingLog)
+				return;
+			sendingLog = true;
+			try
+			{
+				logMessageReceived?.Invoke(condition, stackTrace, type);
+			}
+			finally
+			{
+				sendingLog = false;
+			}
+		}
+
 		public static bool quitRequested;
 		public static bool isEditor => false;
 		public static bool isFocused = true;

@@ -65,6 +65,7 @@ namespace UnityEngine
 			Time.Reset();
 			Random.Reset();
 			Application.quitRequested = false;
+			Application.ClearLogHandlers();
 			Input.Reset();
 			FileDialogAnswers.openPath = FileDialogAnswers.savePath = null;
 		}
@@ -355,6 +356,7 @@ namespace UnityEngine
 				e = e.InnerException;
 			string where = e.StackTrace?.Split('\n')[0].Trim();
 			Console.WriteLine($"[Exception] {e.GetType().Name}: {e.Message}" + (where != null ? "\n  " + where : ""));
+			Application.SendLog($"{e.GetType().Name}: {e.Message}", e.StackTrace ?? "", LogType.Exception);
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string method)
