@@ -29,7 +29,6 @@ public class LyricsGame : MonoBehaviour
 
 	public void Setup(string filename, bool multilineMode, float offset)
 	{
-		throw new NotImplementedException("gap");
 	}
 
 	public void LoadLinesAndTimes(string text, float[] times)

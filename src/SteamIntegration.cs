@@ -1,4 +1,3 @@
-using System;
 using Steamworks;
 using UnityEngine;
 
@@ -8,7 +7,7 @@ public static class SteamIntegration
 
 	public static ulong userSteamID;
 
-	public static bool IsSteamInBigPictureMode => throw new NotImplementedException("gap");
+	public static bool IsSteamInBigPictureMode => initialized && SteamUtils.IsSteamInBigPictureMode();
 
 	public static void Setup()
 	{

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class UnityPlayerWindow
@@ -28,7 +27,7 @@ public class UnityPlayerWindow
 
 	public void SetViewSize(Vector2Int size)
 	{
-		throw new NotImplementedException("gap");
+		Screen.SetResolution(size.x, size.y, Screen.fullScreenMode);
 	}
 
 	public void SetTitle(string title)

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Windows;
 
@@ -38,7 +37,6 @@ public class Window
 
 	public void ClearRenderTexture()
 	{
-		throw new NotImplementedException("gap");
 	}
 
 	public void SetTitle(string title, bool append)

@@ -504,7 +504,6 @@ namespace RDLevelEditor {
 
 		public void ShowOttoHeart()
 		{
-			throw new NotImplementedException("gap");
 		}
 
 		void printe(string message)

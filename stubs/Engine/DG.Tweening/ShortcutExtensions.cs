@@ -224,7 +224,7 @@ namespace DG.Tweening
 
 		public static TweenerCore<Vector4, Vector4, VectorOptions> DOVector(this Material target, Vector4 endValue, int propertyID, float duration)
 		{
-			return DOTween.To(() => throw new NotImplementedException("gap: Material.GetVector"), x => target.SetVector(propertyID, x), endValue, duration).SetTarget(target);
+			return DOTween.To(() => target.GetVector(propertyID), x => target.SetVector(propertyID, x), endValue, duration).SetTarget(target);
 		}
 
 		public static TweenerCore<float, float, FloatOptions> DOFade(this AudioSource target, float endValue, float duration)

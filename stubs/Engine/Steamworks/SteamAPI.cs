@@ -1,9 +1,14 @@
-// Stand-in for Steamworks.NET (SteamAPI, SteamApps): answers as when Steam is not running.
+// Stand-in for Steamworks.NET (SteamAPI, SteamApps, SteamUtils): answers as when Steam is not running.
 namespace Steamworks
 {
 	public static class SteamAPI
 	{
 		public static bool Init() => false;
+	}
+
+	public static class SteamUtils
+	{
+		public static bool IsSteamInBigPictureMode() => false;
 	}
 
 	public static class SteamApps
