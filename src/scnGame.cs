@@ -230,6 +230,14 @@ public class scnGame : scnBase
 		rowsHitOffsets = new List<HitInfo>[0];
 		if (currentLevel.data?.usesWindowDance == true)
 		{
+			// With window movement the level's windows are the operating system's own; without it they are drawn in the game's screen.
+			if (RDC.windowMovement != WindowMovement.None)
+			{
+				GameObject holder = windowChoreographer.gameObject;
+				DestroyImmediate(windowChoreographer);
+				windowChoreographer = holder.AddComponent<RealWindowChoreographer>();
+			}
+			simulateWD.gameObject.SetActive(!(windowChoreographer is RealWindowChoreographer));
 			windowChoreographer.Setup(currentLevel.data.windowCount);
 			windowDancing = true;
 		}
@@ -263,6 +271,7 @@ public class scnGame : scnBase
 	private new void Update()
 	{
 		base.Update();
+		UpdateFingers();
 		if (!started)
 		{
 			return;
@@ -284,6 +293,39 @@ public class scnGame : scnBase
 				Restart(false);
 			}
 		}
+	}
+
+	// Each side of the screen keeps the finger of the touch that began on it until that finger lifts (-1 when none);
+	// in one-player mode both keep the first touch.
+	private void UpdateFingers()
+	{
+		Touch[] touches = Input.touches;
+		if (!GC.twoPlayerMode)
+		{
+			leftFinger = rightFinger = touches.Length > 0 ? touches[0].fingerId : -1;
+			return;
+		}
+		leftFinger = SideFinger(leftFinger, touches, true);
+		rightFinger = SideFinger(rightFinger, touches, false);
+	}
+
+	private static int SideFinger(int finger, Touch[] touches, bool left)
+	{
+		foreach (Touch touch in touches)
+		{
+			if (touch.fingerId == finger)
+			{
+				return finger;
+			}
+		}
+		foreach (Touch touch in touches)
+		{
+			if (touch.phase == TouchPhase.Began && touch.position.x < Screen.width / 2f == left)
+			{
+				return touch.fingerId;
+			}
+		}
+		return -1;
 	}
 
 	public override void OnPreBar()
@@ -757,6 +799,8 @@ public class scnGame : scnBase
 		}
 		if (paused)
 		{
+			pauseMenu.dogMode = currentLevel != null && currentLevel.dogMode;
+			pauseMenu.firstModeName = pauseMenu.dogMode ? PauseModeName.DogMode : PauseModeName.Game;
 			pauseMenu.Show();
 		}
 		else

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application, Screen (Resolution), Cursor, QualitySettings, SystemInfo, StackTraceUtility and their enums: plain values, no window.
+// Stand-in for UnityEngine.Application, Screen (Resolution), Cursor, QualitySettings, SystemInfo, StackTraceUtility and their enums: plain values, no window; the screen's size and mode are kept in the player prefs as the engine keeps them.
 using System;
 using System.IO;
 
@@ -6,6 +6,30 @@ namespace UnityEngine
 {
 	public static class Application
 	{
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+		// Every message logged through Debug, and every exception the engine catches, as the engine sends them.
+		public static event LogCallback logMessageReceived;
+
+		static bool sendingLog;
+
+		internal static void ClearLogHandlers() => logMessageReceived = null;
+
+		internal static void SendLog(string condition, string stackTrace, LogType type)
+		{
+			if (sendingLog)
+				return;
+			sendingLog = true;
+			try
+			{
+				logMessageReceived?.Invoke(condition, stackTrace, type);
+			}
+			finally
+			{
+				sendingLog = false;
+			}
+		}
+
 		public static bool quitRequested;
 		public static bool isEditor => false;
 		public static bool isFocused = true;
@@ -89,6 +113,17 @@ namespace UnityEngine
 			Screen.width = width;
 			Screen.height = height;
 			fullScreenMode = fullscreenMode;
+			PlayerPrefs.SetInt("Screenmanager Resolution Width", width);
+			PlayerPrefs.SetInt("Screenmanager Resolution Height", height);
+			PlayerPrefs.SetInt("Screenmanager Fullscreen mode", (int)fullscreenMode);
+		}
+
+		// As the engine does at its start: the window size and mode the last run set.
+		internal static void Restore()
+		{
+			width = PlayerPrefs.GetInt("Screenmanager Resolution Width", 1920);
+			height = PlayerPrefs.GetInt("Screenmanager Resolution Height", 1080);
+			fullScreenMode = (FullScreenMode)PlayerPrefs.GetInt("Screenmanager Fullscreen mode", (int)FullScreenMode.Windowed);
 		}
 	}
 

@@ -65,12 +65,14 @@ namespace UnityEngine
 			Time.Reset();
 			Random.Reset();
 			Application.quitRequested = false;
+			Application.ClearLogHandlers();
 			Input.Reset();
 			FileDialogAnswers.openPath = FileDialogAnswers.savePath = null;
 		}
 
 		public static void RunStartupMethods(string firstScene)
 		{
+			Screen.Restore();
 			var found = GameTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				.Select(m => (m, a: m.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>())).Where(p => p.a != null).ToList();
 			foreach (var (m, a) in found.Where(p => p.a.loadType != RuntimeInitializeLoadType.AfterSceneLoad))
@@ -354,6 +356,7 @@ namespace UnityEngine
 				e = e.InnerException;
 			string where = e.StackTrace?.Split('\n')[0].Trim();
 			Console.WriteLine($"[Exception] {e.GetType().Name}: {e.Message}" + (where != null ? "\n  " + where : ""));
+			Application.SendLog($"{e.GetType().Name}: {e.Message}", e.StackTrace ?? "", LogType.Exception);
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string method)
