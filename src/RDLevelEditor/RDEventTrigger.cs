@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 
 namespace RDLevelEditor
 {
-	public class RDEventTrigger : RDEditorBase, IPointerClickHandler, IPointerDownHandler, IPointerEnterHandler, IPointerExitHandler
+	public class RDEventTrigger : RDEditorBase, IPointerClickHandler, IPointerDownHandler, IPointerEnterHandler, IPointerExitHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
 	{
 		public Action<PointerEventData> onClick;
 		public Action<PointerEventData> onPointerDown;

@@ -180,6 +180,19 @@ namespace RDLevelEditor
 			}
 		}
 
+		/// <summary>
+		/// The scroll content goes to whereToGo, which keeps the playhead at the timeline's left edge while the editor plays and
+		/// the timeline follows it.
+		/// </summary>
+		void LateUpdate()
+		{
+			if (followPlayhead && editor.isPlaying && conductor.barNumberUpdateOnBar >= 1)
+			{
+				whereToGo = -GetPosXFromBarAndBeat(new BarAndBeat(conductor.barNumberUpdateOnBar, conductor.currentBeat + 1f), false);
+			}
+			scrollviewContent.LocalMoveX(whereToGo);
+		}
+
 		public void UnfollowPlayhead()
 		{
 			followPlayhead = false;

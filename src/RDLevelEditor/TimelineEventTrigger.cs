@@ -154,11 +154,12 @@ namespace RDLevelEditor
 					editor.lastUsedSprite = editor.spritesData[spriteIndex].spriteId;
 				}
 				
-				// The new control's bar and beat are set before it is added and selected, so
+				// The new control's bar, beat and lane are set before it is added and selected, so
 				// UpdateUI draws it at the clicked cell.
 				var newEventGO = editor.currentTabSection.GetNewControl();
 				LevelEventControl_Base newControl = newEventGO.GetComponent<LevelEventControl_Base>();
 				newControl.levelEvent.barAndBeat = barAndBeat2;
+				newControl.levelEvent.y = actualY;
 				if (currentTab == Tab.Sprites)
 				{
 					int spriteIndex = SpriteHeader.GetSpriteDataIndex(tlRow, spritesTab.pageIndex);
@@ -170,9 +171,8 @@ namespace RDLevelEditor
 				editor.AddNewEventControl(newControl, oldTab);
 				editor.SelectEventControl(newControl);
 				newControl.UpdateUI();
+				timeline.UpdateMaxUsedY();
 				scrConductor.PlayImmediately("sndEditorEventCreate", 1, RDUtils.GetMixerGroup("LevelEditorActive"));
-
-				newControl.levelEvent.y = actualY;
 
 				if (currentTab == Tab.Actions)
 				{

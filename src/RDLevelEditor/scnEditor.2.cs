@@ -173,7 +173,10 @@ namespace RDLevelEditor {
 		{
 			if (selectedControl != null)
 			{
-				SetLevelEventControlType(type, true);
+				using (new SaveStateScope())
+				{
+					SetLevelEventControlType(type, true);
+				}
 				return;
 			}
 			if (currentTab == Tab.Rows && lastUsedRow >= rowsData.Count || currentTab == Tab.Sprites)

@@ -54,10 +54,18 @@ namespace Player
 				Input.joystickNames = new[] { "Joy-Con (L)", "Joy-Con (R)" };
 			int next = 0;
 			KeyCode? releaseClick = null;
+			(KeyCode button, Vector3 from, Vector3 to, float start, float seconds)? drag = null;
 			return () =>
 			{
 				if (releaseClick != null) Input.Release(releaseClick.Value);
 				releaseClick = null;
+				if (drag != null)
+				{
+					var (button, from, to, start, length) = drag.Value;
+					float done = length > 0f ? (Time.unscaledTime - start) / length : 1f;
+					if (Input.mousePosition == to) { Input.Release(button); drag = null; }
+					else Input.mousePosition = done >= 1f ? to : Vector3.Lerp(from, to, done);
+				}
 				for (; next < actions.Count && actions[next].time <= Time.unscaledTime + 1e-4f; next++)
 				{
 					string verb = actions[next].words[0], rest = actions[next].words.Length > 1 ? actions[next].words[1] : "";
@@ -75,9 +83,28 @@ namespace Player
 							{
 								Input.clickedObject = GameObject.Find(rest);
 								if (Input.clickedObject == null) Console.WriteLine("[Error] click: no active object " + rest);
+								else Input.mousePosition = Centre(Input.clickedObject);
 							}
 							releaseClick = verb == "click" ? KeyCode.Mouse0 : KeyCode.Mouse1;
 							Input.Press(releaseClick.Value);
+							break;
+						case "drag":
+						case "rdrag":
+							// From x y to x y, or from an object's centre by dx dy, over the given seconds.
+							string[] d = rest.Split(' ');
+							float[] n = d.Skip(d.Length == 5 && d.All(IsNumber) ? 0 : d.Length - 3).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
+							if (n.Length == 3)
+							{
+								GameObject go = GameObject.Find(string.Join(" ", d.Take(d.Length - 3)));
+								if (go == null) { Console.WriteLine("[Error] drag: no active object " + rest); break; }
+								Input.clickedObject = go;
+								Vector3 centre = Centre(go);
+								n = new[] { centre.x, centre.y, centre.x + n[0], centre.y + n[1], n[2] };
+							}
+							KeyCode held = verb == "drag" ? KeyCode.Mouse0 : KeyCode.Mouse1;
+							Input.mousePosition = new Vector3(n[0], n[1], 0f);
+							Input.Press(held);
+							drag = (held, Input.mousePosition, new Vector3(n[2], n[3], 0f), Time.unscaledTime, n[4]);
 							break;
 						case "touch":
 							string[] t = rest.Split(' ');
@@ -92,6 +119,11 @@ namespace Player
 				}
 			};
 		}
+
+		static bool IsNumber(string word) => float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out _);
+
+		// The middle of the object's rectangle in the world, or its position.
+		static Vector3 Centre(GameObject go) => go.transform is RectTransform rect ? rect.TransformPoint(rect.rect.center) : go.transform.position;
 
 		static void PrintScene()
 		{

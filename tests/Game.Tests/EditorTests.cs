@@ -176,6 +176,75 @@ namespace Game.Tests
 			Assert.Equal(2, editor.timeline.bookmarks.Count);
 		}
 
+		// The type shortcut on a selected event and Ctrl+Z: the event is back as it was.
+		[Fact]
+		public void UndoingATypeChangeBringsTheEventBack()
+		{
+			Open(Boot());
+			editor.ShowTabSection_Actions();
+			ClickTimeline(130f, -21f);
+			Press(KeyCode.T);
+			Assert.IsType<LevelEvent_SetTheme>(editor.selectedControl.levelEvent);
+			Input.Press(KeyCode.LeftControl);
+			Press(KeyCode.Z);
+			LevelEvent_Base flash = editor.eventControls_actions.Select(c => c.levelEvent).Single(e => e.bar == 2 && e.beat == 3f);
+			Assert.Equal((typeof(LevelEvent_Flash), 1), (flash.GetType(), flash.y));
+		}
+
+		// An event clicked onto a lane is drawn there, and the lane below it opens for the next one.
+		[Fact]
+		public void AClickAddedEventIsDrawnOnItsLaneAndOpensTheNext()
+		{
+			Open(Boot());
+			editor.ShowTabSection_Windows();
+			ClickTimeline(130f, -35f);
+			LevelEventControl_Base added = editor.selectedControl;
+			Assert.Equal((2, new Vector2(120f, -28f)), (added.levelEvent.y, added.GetComponent<RectTransform>().anchoredPosition));
+			ClickTimeline(130f, -49f);
+			Assert.Equal(new[] { 3 }, editor.selectedControl.levelEvent.rooms);
+		}
+
+		// Presses the button on the target (or what is under the pointer), moves the pointer a frame to a point and lets go.
+		static void Gesture(KeyCode button, GameObject target, params Vector3[] points)
+		{
+			Input.mousePosition = points[0];
+			Input.clickedObject = target;
+			Input.Press(button);
+			EngineWorld.Step();
+			foreach (Vector3 point in points.Skip(1))
+			{
+				Input.mousePosition = point;
+				EngineWorld.Step();
+			}
+			Input.Release(button);
+			EngineWorld.Step();
+		}
+
+		// A right-drag along a lane deletes the events it passes over, as one change to undo.
+		[Fact]
+		public void ARightDragDeletesTheEventsItCrosses()
+		{
+			Open(Boot());
+			editor.ShowTabSection_Actions();
+			int count = editor.eventControls.Count;
+			Gesture(KeyCode.Mouse1, null, new Vector3(385f, -7f), new Vector3(396f, -7f), new Vector3(407f, -7f), new Vector3(430f, -7f));
+			Assert.Equal(count - 1, editor.eventControls.Count);
+			Assert.DoesNotContain(editor.eventControls, c => c.levelEvent is LevelEvent_CustomFlash);
+			editor.Undo();
+			Assert.Contains(editor.eventControls, c => c.levelEvent is LevelEvent_CustomFlash);
+		}
+
+		// A press on a slider sets its value from where along it the pointer is, and the panel saves it.
+		[Fact]
+		public void APressOnASliderSetsItsValue()
+		{
+			LevelEvent_AddClassicBeat beat = OpenRows();
+			editor.SelectEventControl(editor.eventControls_rows[0].Single(c => c.levelEvent is LevelEvent_MakeRow));
+			Slider volume = editor.inspectorPanelManager.Get<InspectorPanel_MakeRow>().volumeSlider;
+			Gesture(KeyCode.Mouse0, volume.gameObject, volume.transform.position + new Vector3(25f, 0f));
+			Assert.Equal(225, editor.rowsData[0].pulseSound.volume);
+		}
+
 		// The editor with a copy of examples/play's level and its song open.
 		static void OpenPlayExample()
 		{

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems: the event system turns the input device's clicks into pointer and selection events on UI objects.
+// Stand-in for UnityEngine.EventSystems: the event system turns the input device's presses, drags and releases into pointer, drag and selection events on UI objects.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;
@@ -39,6 +39,21 @@ namespace UnityEngine.EventSystems
 		void OnScroll(PointerEventData eventData);
 	}
 
+	public interface IBeginDragHandler : IEventSystemHandler
+	{
+		void OnBeginDrag(PointerEventData eventData);
+	}
+
+	public interface IDragHandler : IEventSystemHandler
+	{
+		void OnDrag(PointerEventData eventData);
+	}
+
+	public interface IEndDragHandler : IEventSystemHandler
+	{
+		void OnEndDrag(PointerEventData eventData);
+	}
+
 	public interface ISelectHandler : IEventSystemHandler
 	{
 		void OnSelect(BaseEventData eventData);
@@ -66,6 +81,7 @@ namespace UnityEngine.EventSystems
 		}
 
 		public Vector2 position;
+		public Vector2 pressPosition;
 		public InputButton button;
 		public int pointerId;
 		public bool dragging;
@@ -158,18 +174,25 @@ namespace UnityEngine.EventSystems
 				current = null;
 		}
 
+		// A press goes down on what is under the pointer (or the clicked object) and selects it; while the button is held, a
+		// move past the drag threshold begins a drag of the pressed object's drag handler, dragged each frame the pointer
+		// moves; the release sends up, the click when it ends over what it pressed, and the end of the drag.
 		void Update()
 		{
-			if (current != this || (!Input.GetMouseButtonDown(0) && !Input.GetMouseButtonDown(1) && Input.clickedObject == null))
+			if (current != this)
+				return;
+			if (press != null)
+			{
+				if (Input.GetMouseButton(press.button == PointerEventData.InputButton.Right ? 1 : 0))
+					Held();
+				else
+					Release();
+			}
+			if (!Input.GetMouseButtonDown(0) && !Input.GetMouseButtonDown(1) && Input.clickedObject == null)
 				return;
 			PointerEventData data = new PointerEventData(this) { position = Input.mousePosition, button = Input.GetMouseButtonDown(1) ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left };
-			GameObject target = Input.clickedObject;
-			if (target == null)
-			{
-				List<RaycastResult> hits = new List<RaycastResult>();
-				RaycastAll(data, hits);
-				target = hits.Count > 0 ? hits[0].gameObject : null;
-			}
+			data.pressPosition = data.position;
+			GameObject target = Input.clickedObject != null ? Input.clickedObject : Raycast(data);
 			if (target == null)
 			{
 				SetSelectedGameObject(null);
@@ -179,8 +202,48 @@ namespace UnityEngine.EventSystems
 			Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
 			Selectable selectable = Handler<ISelectHandler>(target)?.GetComponent<Selectable>();
 			SetSelectedGameObject(selectable != null && selectable.IsInteractable() ? selectable.gameObject : null);
-			Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
-			Send<IPointerClickHandler>(target, h => h.OnPointerClick(data));
+			press = data;
+			pressed = target;
+			dragged = Handler<IDragHandler>(target);
+		}
+
+		const float DragThreshold = 10f;
+		PointerEventData press;
+		GameObject pressed, dragged;
+
+		void Held()
+		{
+			Vector2 position = Input.mousePosition;
+			if (dragged == null || position == press.position)
+				return;
+			press.position = position;
+			if (!press.dragging && (position - press.pressPosition).sqrMagnitude >= DragThreshold * DragThreshold)
+			{
+				press.dragging = true;
+				Send<IBeginDragHandler>(dragged, h => h.OnBeginDrag(press));
+			}
+			if (press.dragging)
+				Send<IDragHandler>(dragged, h => h.OnDrag(press));
+		}
+
+		void Release()
+		{
+			PointerEventData data = press;
+			press = null;
+			data.position = Input.mousePosition;
+			Send<IPointerUpHandler>(pressed, h => h.OnPointerUp(data));
+			GameObject over = data.dragging ? Raycast(data) : pressed;
+			if (over != null && Handler<IPointerClickHandler>(over) == Handler<IPointerClickHandler>(pressed) && (!data.dragging || dragged == Handler<IPointerClickHandler>(pressed)))
+				Send<IPointerClickHandler>(pressed, h => h.OnPointerClick(data));
+			if (data.dragging)
+				Send<IEndDragHandler>(dragged, h => h.OnEndDrag(data));
+		}
+
+		GameObject Raycast(PointerEventData data)
+		{
+			List<RaycastResult> hits = new List<RaycastResult>();
+			RaycastAll(data, hits);
+			return hits.Count > 0 ? hits[0].gameObject : null;
 		}
 
 		// The pointer moves onto what it clicks: the objects it leaves get an exit and those above the new one an enter.
@@ -211,7 +274,7 @@ namespace UnityEngine.EventSystems
 
 		static GameObject Handler<T>(GameObject go)
 		{
-			for (Transform t = go.transform; t != null; t = t.parent)
+			for (Transform t = go != null ? go.transform : null; t != null; t = t.parent)
 				if (Handlers<T>(t.gameObject).Any())
 					return t.gameObject;
 			return null;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI selectables (Selectable, Button, Toggle, ToggleGroup, Slider, Scrollbar): clicks from the event system and value changes fire their events.
+// Stand-in for UnityEngine.UI selectables (Selectable, Button, Toggle, ToggleGroup, Slider, Scrollbar): clicks from the event system and value changes fire their events; a slider takes its value from a press or drag along it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -147,7 +147,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Slider : Selectable
+	public class Slider : Selectable, IPointerDownHandler, IDragHandler
 	{
 		public UnityEvent<float> onValueChanged = new UnityEvent<float>();
 		public RectTransform handleRect;
@@ -172,6 +172,27 @@ namespace UnityEngine.UI
 				m_Value = v;
 				onValueChanged.Invoke(v);
 			}
+		}
+
+		public virtual void OnPointerDown(PointerEventData eventData)
+		{
+			UpdateDrag(eventData);
+		}
+
+		public virtual void OnDrag(PointerEventData eventData)
+		{
+			UpdateDrag(eventData);
+		}
+
+		// The value goes where the pointer is along the handle's slide area, left to right from the least to the most.
+		void UpdateDrag(PointerEventData eventData)
+		{
+			if (eventData.button != PointerEventData.InputButton.Left || !IsInteractable())
+				return;
+			RectTransform area = handleRect.parent as RectTransform ?? transform as RectTransform;
+			Rect r = area.rect;
+			if (r.width > 0f)
+				value = Mathf.Lerp(minValue, maxValue, (area.InverseTransformPoint(eventData.position).x - r.x) / r.width);
 		}
 	}
 
