@@ -162,8 +162,8 @@ public class MethodAutocompleteUI : MonoBehaviour
 					if (!(showAll || method.name.Contains(referencingMethod, StringComparison.CurrentCultureIgnoreCase))) continue;
 					GameObject resultInstance = Instantiate(resultPrefab, resultsContainer);
 					resultInstance.SetActive(true);
-					Text resultText = resultInstance.GetComponentInChildren<Text>();
-					Button resultButton = resultInstance.GetComponentInChildren<Button>();
+					Text resultText = resultInstance.GetComponentInChildren<Text>(true);
+					Button resultButton = resultInstance.GetComponentInChildren<Button>(true);
 					resultText.text = string.Join('.', possibleScope.Key, method.stringified);
 					resultButton.onClick.AddListener(() =>
 					{

@@ -3,7 +3,7 @@ namespace RDLevelEditor
 	/// <summary>
 	/// No controls of its own.
 	/// </summary>
-	public class InspectorPanel_CallCustomMethod : InspectorPanel
+	public partial class InspectorPanel_CallCustomMethod : InspectorPanel
 	{
 	}
 }

@@ -623,8 +623,8 @@ namespace Player
 			Object.DestroyImmediate(gameScene.pauseMenu.levelSelect.gameObject);
 			gameScene.pauseMenu.levelSelect = null;
 			Resources.assets["scnGame"] = game;
-			MethodField(scene);
 			InspectorPanels(editor);
+			MethodAutocomplete(editor);
 			// ChangePlayersRows: a line for each of the 16 rows, with its player toggles and CPU marker picker.
 			var changePlayers = editor.inspectorPanelManager.Get<RDLevelEditor.InspectorPanel_ChangePlayersRows>();
 			GameObject rowLine = Prefab("row", typeof(RDLevelEditor.RowAndPlayer));
@@ -778,24 +778,14 @@ namespace Player
 			return prefab;
 		}
 
-		// The CallCustomMethod method field (the inspector panel builds none yet) with its autocomplete popup.
-		static void MethodField(GameObject scene)
+		// The CallCustomMethod panel's method autocomplete popup, hidden until it has results, with a result button to copy.
+		static void MethodAutocomplete(RDLevelEditor.scnEditor editor)
 		{
-			var field = new GameObject("methodField", typeof(RectTransform), typeof(UnityEngine.UI.Image)).AddComponent<UnityEngine.UI.InputField>();
-			field.transform.SetParent(scene.transform, false);
-			var popup = new GameObject("methodAutocomplete", typeof(RectTransform));
-			popup.SetActive(false);
-			popup.transform.SetParent(scene.transform, false);
-			var results = new GameObject("results", typeof(RectTransform));
-			results.transform.SetParent(popup.transform, false);
-			var result = new GameObject("result", typeof(RectTransform), typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
-			result.transform.SetParent(popup.transform, false);
-			new GameObject("Text", typeof(RectTransform), typeof(UnityEngine.UI.Text)).transform.SetParent(result.transform, false);
-			var autocomplete = popup.AddComponent<MethodAutocompleteUI>();
-			autocomplete.resultsContainer = results.GetComponent<RectTransform>();
-			autocomplete.resultPrefab = result;
-			popup.SetActive(true);
-			field.onValueChanged.AddListener(text => autocomplete.Search(field, text));
+			MethodAutocompleteUI autocomplete = editor.inspectorPanelManager.Get<RDLevelEditor.InspectorPanel_CallCustomMethod>().methodAutocomplete;
+			autocomplete.gameObject.SetActive(false);
+			autocomplete.resultPrefab.AddComponent<UnityEngine.UI.Image>();
+			autocomplete.resultPrefab.AddComponent<UnityEngine.UI.Button>();
+			new GameObject("Text", typeof(RectTransform), typeof(UnityEngine.UI.Text)).transform.SetParent(autocomplete.resultPrefab.transform, false);
 		}
 	}
 }

@@ -23,8 +23,12 @@ namespace Game.Tests
 			EngineWorld.sceneBuilt = go => typeof(Player.SceneSetup).GetMethod(go.name)?.Invoke(null, new object[] { go });
 			EngineWorld.RunStartupMethods("scnEditor");
 			EngineWorld.RunFor(0.1f);
-			var field = GameObject.Find("methodField").GetComponent<InputField>();
-			GameObject popup = GameObject.Find("methodAutocomplete");
+			RDLevelEditor.scnEditor editor = RDLevelEditor.scnEditor.instance;
+			editor.SelectEventControl(editor.CreateEventControl(new RDLevelEditor.LevelEvent_CallCustomMethod(), Tab.Actions));
+			var panel = editor.inspectorPanelManager.Get<RDLevelEditor.InspectorPanel_CallCustomMethod>();
+			var field = panel.GetComponentInChildren<InputField>();
+			GameObject popup = panel.methodAutocomplete.gameObject;
+			Assert.False(popup.activeSelf);
 			field.OnSelect(null);
 
 			Input.inputString = "Fla";
