@@ -26,5 +26,7 @@ namespace RDLevelEditor
 		}
 
 		public static explicit operator bool(FloatExpression e) => !string.IsNullOrEmpty(e.exp);
+
+		public override string ToString() => exp;
 	}
 }

@@ -70,6 +70,8 @@ namespace RDLevelEditor
 				value = propertyInfo is FloatPropertyInfo range ? Mathf.Clamp(f, range.min, range.max) : f;
 			else if (type == typeof(bool) && bool.TryParse(text, out bool b))
 				value = b;
+			else if (type == typeof(FloatExpression))
+				value = new FloatExpression { exp = text };
 			else if (type == typeof(Float2) && text.Split(' ', StringSplitOptions.RemoveEmptyEntries) is { Length: 2 } xy && TryParse(xy[0], typeof(float), out object x) && TryParse(xy[1], typeof(float), out object y))
 				value = new Float2((float)x, (float)y);
 			else if (type != typeof(string))
