@@ -666,6 +666,7 @@ namespace Player
 			data.expPositionPickerControlPrefab.GetComponent<RDLevelEditor.PropertyControl_ExpPositionPicker>().expPositionPicker.units.AddComponent<UnityEngine.UI.Button>();
 			RDLevelEditor.InspectorPanelManager manager = editor.inspectorPanelManager;
 			manager.propertyPrefab = Prefab("property", typeof(RDLevelEditor.Property)).GetComponent<RDLevelEditor.Property>();
+			manager.propertyPrefab.label.gameObject.AddComponent<UnityEngine.UI.EightSidedOutline>();
 			foreach (string type in System.Enum.GetNames(typeof(RDLevelEditor.LevelEventType)).Append("CharacterTemplateGenerator"))
 			{
 				System.Type panelType = System.Type.GetType("RDLevelEditor.InspectorPanel_" + type + ", Game") ?? System.Type.GetType("InspectorPanel_" + type + ", Game") ?? typeof(RDLevelEditor.InspectorPanel);
