@@ -245,6 +245,10 @@ public class scnGame : scnBase
 		{
 			yield return StartTheGame(levelSpeed, "");
 		}
+		else
+		{
+			editor.UpdateUI_PlayPauseButton();
+		}
 	}
 
 	private static string ReadLevelText()
@@ -356,6 +360,10 @@ public class scnGame : scnBase
 		p2HitTimes.Clear();
 		Time.timeScale = speed;
 		started = playing = true;
+		if (editor != null)
+		{
+			editor.UpdateUI_PlayPauseButton();
+		}
 		currentLevel.OnLevelStartedBase();
 		conductor.StartConductor(speed, 0.5f);
 	}
@@ -709,6 +717,10 @@ public class scnGame : scnBase
 	public void WinLevel()
 	{
 		playing = false;
+		if (editor != null)
+		{
+			editor.UpdateUI_PlayPauseButton();
+		}
 	}
 
 	public void SkipLevel()
