@@ -625,6 +625,7 @@ namespace Player
 			Resources.assets["scnGame"] = game;
 			InspectorPanels(editor);
 			MethodAutocomplete(editor);
+			CalibrationPanel(editor);
 			// ChangePlayersRows: a line for each of the 16 rows, with its player toggles and CPU marker picker.
 			var changePlayers = editor.inspectorPanelManager.Get<RDLevelEditor.InspectorPanel_ChangePlayersRows>();
 			GameObject rowLine = Prefab("row", typeof(RDLevelEditor.RowAndPlayer));
@@ -777,6 +778,27 @@ namespace Player
 			EngineWorld.Blanks(prefab);
 			prefab.SetActive(true);
 			return prefab;
+		}
+
+		// The calibration panel (latency, input and visual offsets, the players' hand colours) under the panel manager, hidden,
+		// and the editor's button that shows it.
+		static void CalibrationPanel(RDLevelEditor.scnEditor editor)
+		{
+			GameObject prefab = Prefab("Calibration", typeof(RDLevelEditor.InspectorPanel_Calibration));
+			prefab.SetActive(false);
+			var panel = Object.Instantiate(prefab, editor.inspectorPanelManager.transform).GetComponent<RDLevelEditor.InspectorPanel_Calibration>();
+			panel.name = "Calibration";
+			panel.p1HandColor = new Color(0.3f, 0.6f, 1f);
+			panel.p1BgColor = new Color(0.1f, 0.2f, 0.4f);
+			panel.p2HandColor = new Color(1f, 0.4f, 0.4f);
+			panel.p2BgColor = new Color(0.4f, 0.1f, 0.1f);
+			var button = new GameObject("calibrationButton", typeof(RectTransform), typeof(UnityEngine.UI.Image)).AddComponent<UnityEngine.UI.Button>();
+			button.transform.SetParent(editor.transform, false);
+			button.onClick.AddListener(() =>
+			{
+				RDLevelEditor.InspectorPanel.ShowPanel(panel.transform, RDString.Get("editor.Calibration"), editor.currentTab);
+				panel.UpdateUI();
+			});
 		}
 
 		// The CallCustomMethod panel's method autocomplete popup, hidden until it has results, with a result button to copy.
