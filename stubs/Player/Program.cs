@@ -83,7 +83,6 @@ namespace Player
 							{
 								Input.clickedObject = GameObject.Find(rest);
 								if (Input.clickedObject == null) Console.WriteLine("[Error] click: no active object " + rest);
-								else Input.mousePosition = Centre(Input.clickedObject);
 							}
 							releaseClick = verb == "click" ? KeyCode.Mouse0 : KeyCode.Mouse1;
 							Input.Press(releaseClick.Value);
