@@ -152,6 +152,9 @@ namespace UnityEngine.EventSystems
 		public GameObject currentSelectedGameObject { get; private set; }
 
 		GameObject hovered;
+		const float DragThreshold = 10f;
+		PointerEventData press;
+		GameObject pressed, dragged;
 
 		internal static void Ensure()
 		{
@@ -206,10 +209,6 @@ namespace UnityEngine.EventSystems
 			pressed = target;
 			dragged = Handler<IDragHandler>(target);
 		}
-
-		const float DragThreshold = 10f;
-		PointerEventData press;
-		GameObject pressed, dragged;
 
 		void Held()
 		{
