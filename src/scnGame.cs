@@ -253,6 +253,10 @@ public class scnGame : scnBase
 		{
 			yield return StartTheGame(levelSpeed, "");
 		}
+		else
+		{
+			editor.UpdateUI_PlayPauseButton();
+		}
 	}
 
 	private static string ReadLevelText()
@@ -402,6 +406,10 @@ public class scnGame : scnBase
 		p2HitTimes.Clear();
 		Time.timeScale = speed;
 		started = playing = true;
+		if (editor != null)
+		{
+			editor.UpdateUI_PlayPauseButton();
+		}
 		currentLevel.OnLevelStartedBase();
 		conductor.StartConductor(speed, 0.5f);
 	}
@@ -755,6 +763,10 @@ public class scnGame : scnBase
 	public void WinLevel()
 	{
 		playing = false;
+		if (editor != null)
+		{
+			editor.UpdateUI_PlayPauseButton();
+		}
 	}
 
 	public void SkipLevel()

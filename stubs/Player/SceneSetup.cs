@@ -810,8 +810,9 @@ namespace Player
 			Object.DestroyImmediate(gameScene.pauseMenu.levelSelect.gameObject);
 			gameScene.pauseMenu.levelSelect = null;
 			Resources.assets["scnGame"] = game;
-			MethodField(scene);
 			InspectorPanels(editor);
+			MethodAutocomplete(editor);
+			CalibrationPanel(editor);
 			// ChangePlayersRows: a line for each of the 16 rows, with its player toggles and CPU marker picker.
 			var changePlayers = editor.inspectorPanelManager.Get<RDLevelEditor.InspectorPanel_ChangePlayersRows>();
 			GameObject rowLine = Prefab("row", typeof(RDLevelEditor.RowAndPlayer));
@@ -853,6 +854,7 @@ namespace Player
 			data.expPositionPickerControlPrefab.GetComponent<RDLevelEditor.PropertyControl_ExpPositionPicker>().expPositionPicker.units.AddComponent<UnityEngine.UI.Button>();
 			RDLevelEditor.InspectorPanelManager manager = editor.inspectorPanelManager;
 			manager.propertyPrefab = Prefab("property", typeof(RDLevelEditor.Property)).GetComponent<RDLevelEditor.Property>();
+			manager.propertyPrefab.label.gameObject.AddComponent<UnityEngine.UI.EightSidedOutline>();
 			foreach (string type in System.Enum.GetNames(typeof(RDLevelEditor.LevelEventType)).Append("CharacterTemplateGenerator"))
 			{
 				System.Type panelType = System.Type.GetType("RDLevelEditor.InspectorPanel_" + type + ", Game") ?? System.Type.GetType("InspectorPanel_" + type + ", Game") ?? typeof(RDLevelEditor.InspectorPanel);
@@ -965,24 +967,35 @@ namespace Player
 			return prefab;
 		}
 
-		// The CallCustomMethod method field (the inspector panel builds none yet) with its autocomplete popup.
-		static void MethodField(GameObject scene)
+		// The calibration panel (latency, input and visual offsets, the players' hand colours) under the panel manager, hidden,
+		// and the editor's button that shows it.
+		static void CalibrationPanel(RDLevelEditor.scnEditor editor)
 		{
-			var field = new GameObject("methodField", typeof(RectTransform), typeof(UnityEngine.UI.Image)).AddComponent<UnityEngine.UI.InputField>();
-			field.transform.SetParent(scene.transform, false);
-			var popup = new GameObject("methodAutocomplete", typeof(RectTransform));
-			popup.SetActive(false);
-			popup.transform.SetParent(scene.transform, false);
-			var results = new GameObject("results", typeof(RectTransform));
-			results.transform.SetParent(popup.transform, false);
-			var result = new GameObject("result", typeof(RectTransform), typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
-			result.transform.SetParent(popup.transform, false);
-			new GameObject("Text", typeof(RectTransform), typeof(UnityEngine.UI.Text)).transform.SetParent(result.transform, false);
-			var autocomplete = popup.AddComponent<MethodAutocompleteUI>();
-			autocomplete.resultsContainer = results.GetComponent<RectTransform>();
-			autocomplete.resultPrefab = result;
-			popup.SetActive(true);
-			field.onValueChanged.AddListener(text => autocomplete.Search(field, text));
+			GameObject prefab = Prefab("Calibration", typeof(RDLevelEditor.InspectorPanel_Calibration));
+			prefab.SetActive(false);
+			var panel = Object.Instantiate(prefab, editor.inspectorPanelManager.transform).GetComponent<RDLevelEditor.InspectorPanel_Calibration>();
+			panel.name = "Calibration";
+			panel.p1HandColor = new Color(0.3f, 0.6f, 1f);
+			panel.p1BgColor = new Color(0.1f, 0.2f, 0.4f);
+			panel.p2HandColor = new Color(1f, 0.4f, 0.4f);
+			panel.p2BgColor = new Color(0.4f, 0.1f, 0.1f);
+			var button = new GameObject("calibrationButton", typeof(RectTransform), typeof(UnityEngine.UI.Image)).AddComponent<UnityEngine.UI.Button>();
+			button.transform.SetParent(editor.transform, false);
+			button.onClick.AddListener(() =>
+			{
+				RDLevelEditor.InspectorPanel.ShowPanel(panel.transform, RDString.Get("editor.Calibration"), editor.currentTab);
+				panel.UpdateUI();
+			});
+		}
+
+		// The CallCustomMethod panel's method autocomplete popup, hidden until it has results, with a result button to copy.
+		static void MethodAutocomplete(RDLevelEditor.scnEditor editor)
+		{
+			MethodAutocompleteUI autocomplete = editor.inspectorPanelManager.Get<RDLevelEditor.InspectorPanel_CallCustomMethod>().methodAutocomplete;
+			autocomplete.gameObject.SetActive(false);
+			autocomplete.resultPrefab.AddComponent<UnityEngine.UI.Image>();
+			autocomplete.resultPrefab.AddComponent<UnityEngine.UI.Button>();
+			new GameObject("Text", typeof(RectTransform), typeof(UnityEngine.UI.Text)).transform.SetParent(autocomplete.resultPrefab.transform, false);
 		}
 	}
 }
