@@ -221,6 +221,7 @@ namespace RDLevelEditor {
 
 		void DecodeData(string data)
 		{
+			DeleteAllData();
 			scnGame.levelToLoadSource = LevelSource.ExternalPath;
 			scnGame.currentLevelPath = openedFilePath;
 			RDLevelData levelData = new RDLevelData(Json.Deserialize(data) as Dictionary<string, object>, false);

@@ -89,6 +89,20 @@ namespace Game.Tests
 			Assert.False(editor.dialog.gameObject.activeSelf);
 		}
 
+		// Opening a level while one is open replaces it: saved, it is the same as after one opening.
+		[Fact]
+		public void OpeningAgainReplacesTheOpenLevel()
+		{
+			string level = Boot();
+			Open(level);
+			editor.SaveFile();
+			string once = File.ReadAllText(level);
+			Open(level);
+			editor.SaveFile();
+			Assert.Equal(once, File.ReadAllText(level));
+			Assert.Equal(23, editor.eventControls.Count);
+		}
+
 		[Fact]
 		public void SaveSaveAsBackupAndUnsavedCheck()
 		{
