@@ -36,6 +36,7 @@ namespace RDLevelEditor
 		{
 			Enum.TryParse(GetType().Name.Replace("LevelEvent_", ""), out type);
 			executionTime = (Attribute.GetCustomAttribute(GetType(), typeof(LevelEventInfoAttribute)) as LevelEventInfoAttribute)?.executionTime ?? LevelEventExecutionTime.OnBar;
+			Init();
 		}
 
 		public static LevelBase level => (scnBase.instance as scnGame)?.currentLevel;

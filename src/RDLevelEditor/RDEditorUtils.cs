@@ -225,7 +225,15 @@ namespace RDLevelEditor
 		/// </summary>
 		public static IEnumerator AudioClipFromFilename(string filename, bool padSilence = false, bool enforceSimfileWhitelist = true, string subfolder = "")
 		{
-			string path = System.IO.Path.Combine(GetCurrentLevelFolderPath(), subfolder, filename);
+			string folder = GetCurrentLevelFolderPath();
+			if (folder == null)
+			{
+				// A new level has no folder until its save path is set, so none of its files can be loaded yet.
+				Debug.LogWarning($"Could not load the audio file {filename}: the level has no folder yet");
+				yield return new RDAudioLoadResult { type = RDAudioLoadType.New };
+				yield break;
+			}
+			string path = System.IO.Path.Combine(folder, subfolder, filename);
 			using UnityEngine.Networking.UnityWebRequest request = UnityEngine.Networking.UnityWebRequestMultimedia.GetAudioClip("file://" + path, AudioType.UNKNOWN);
 			yield return request.SendWebRequest();
 			AudioClip clip = request.result == UnityEngine.Networking.UnityWebRequest.Result.Success ? UnityEngine.Networking.DownloadHandlerAudioClip.GetContent(request) : null;

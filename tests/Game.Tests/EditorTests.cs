@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using RDLevelEditor;
 using UnityEngine;
@@ -38,6 +39,15 @@ namespace Game.Tests
 			EngineWorld.RunStartupMethods("scnEditor");
 			EngineWorld.RunFor(0.1f);
 			return level;
+		}
+
+		// The template file a new level starts from, under the given home folder.
+		static string Template(string home)
+		{
+			Environment.SetEnvironmentVariable("HOME", home);
+			string path = (string)typeof(scnEditor).GetProperty("DefaultLevelPath", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			return path;
 		}
 
 		static void Open(string path)
@@ -198,6 +208,22 @@ namespace Game.Tests
 			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "level.rdlevel"), level);
 			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "silence.wav"), Path.Combine(dir, "silence.wav"));
 			Open(level);
+		}
+
+		// A new level (here from a template with its own rank bounds and song) is written at the chosen path and plays.
+		[Fact]
+		public void ANewLevelIsSavedAndPlays()
+		{
+			Boot();
+			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "level.rdlevel"), Template(dir), true);
+			FileDialogAnswers.savePath = Path.Combine(dir, "new.rdlevel");
+			editor.NewFile();
+			EngineWorld.RunFor(0.1f);
+			Assert.Contains("\"methodName\": \"i0++\"", File.ReadAllText(FileDialogAnswers.savePath));
+			Assert.Equal(FileDialogAnswers.savePath, editor.openedFilePath);
+			editor.StartPlaying();
+			EngineWorld.RunFor(2f);
+			Assert.Equal(1, editor.game.currentLevel.i0);
 		}
 
 		// Bars before the start bar run at once while scrubbing, with their events; play goes on from the start bar's time.
