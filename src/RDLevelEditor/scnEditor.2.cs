@@ -90,7 +90,7 @@ namespace RDLevelEditor {
 
 		void Start()
 		{
-			ShowUIAsNewFile();
+			LoadDefaultLevel();
 		}
 
 		void OnDestroy()

@@ -33,6 +33,7 @@ namespace Game.Tests
 			File.WriteAllText(Path.Combine(dir, "level", "song.ogg"), "OggS");
 			File.WriteAllText(Path.Combine(dir, "level", "lamp.png"), "png");
 			File.WriteAllText(Path.Combine(dir, "level", "notes.txt"), "not used by the level");
+			StartFromTemplate(dir);
 			Persistence.Load();
 			EngineWorld.Reset();
 			EngineWorld.sceneBuilt = go => typeof(Player.SceneSetup).GetMethod(go.name)?.Invoke(null, new object[] { go });
@@ -49,6 +50,9 @@ namespace Game.Tests
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			return path;
 		}
+
+		// Until a new level's settings have default rank bounds, the editor starts from a template with its own.
+		internal static void StartFromTemplate(string home) => File.WriteAllText(Template(home), "{ \"settings\": { \"version\": 65, \"rankLowerBounds\": [0, 20, 15, 10, 5, 0] }, \"rows\": [], \"events\": [] }");
 
 		static void Open(string path)
 		{
