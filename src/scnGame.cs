@@ -222,6 +222,11 @@ public class scnGame : scnBase
 				yield break;
 			}
 		}
+		// The editor's stand-in for a level it could not read has no data to load.
+		if (!currentLevel.loadingSuccessful)
+		{
+			yield break;
+		}
 		rows = new Row[currentLevel.data?.rows.Count ?? 0];
 		for (int i = 0; i < rows.Length; i++)
 		{

@@ -53,7 +53,7 @@ namespace RDLevelEditor {
 		public List<LevelEvent_MakeRow> rowsData = new List<LevelEvent_MakeRow>();
 		public List<LevelEvent_MakeSprite> spritesData = new List<LevelEvent_MakeSprite>();
 		public List<Conditional> conditionals = new List<Conditional>();
-		public string[] colorPalette = new string[21];
+		public string[] colorPalette = RDEditorConstants.defaultColorPalette;
 		public Dictionary<string, CustomAnimationData> customCharacterData = new Dictionary<string, CustomAnimationData>();
 
 		public List<LevelEventControl_Base> eventControls = new List<LevelEventControl_Base>();
