@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
 using RDLevelEditor;
 
 public static class LevelValidation
@@ -13,5 +16,20 @@ public static class LevelValidation
 	public static void ForceSettingsValidation(string levelFolder, ref RDLevelSettings settings)
 	{
 		settings ??= new RDLevelSettings(RDLevelData.currentVersion);
+	}
+
+	/// <summary>
+	/// Unpacks a level package into its own folder under the temp levels folder (cleared at startup) and gives the
+	/// path of the level file inside, null when it holds none.
+	/// </summary>
+	public static string UnzipLevelPackage(string packagePath)
+	{
+		string folder = Path.Combine(TempLevelsFolder, Path.GetFileNameWithoutExtension(packagePath));
+		if (Directory.Exists(folder))
+		{
+			Directory.Delete(folder, true);
+		}
+		ZipFile.ExtractToDirectory(packagePath, folder);
+		return Directory.GetFiles(folder, "*." + GC.LevelFileExtension, SearchOption.AllDirectories).FirstOrDefault();
 	}
 }

@@ -257,6 +257,10 @@ public class scnGame : scnBase
 		switch (levelToLoadSource)
 		{
 			case LevelSource.ExternalPath:
+				if (currentLevelPath.EndsWith("." + GC.RDZipFileExtension))
+				{
+					currentLevelPath = LevelValidation.UnzipLevelPackage(currentLevelPath);
+				}
 				return File.Exists(currentLevelPath) ? File.ReadAllText(currentLevelPath) : null;
 			case LevelSource.CutscenesPath:
 				return Resources.Load<TextAsset>(PathForCutscene(internalIdentifier))?.text;

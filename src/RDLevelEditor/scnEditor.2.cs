@@ -461,7 +461,8 @@ namespace RDLevelEditor {
 
 		IEnumerator OpenLevelPackage(string path)
 		{
-			throw new NotImplementedException("gap");
+			OpenFileWithPath(LevelValidation.UnzipLevelPackage(path));
+			yield break;
 		}
 
 		/// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -114,6 +115,18 @@ namespace Game.Tests
 			Open(level);
 			editor.SaveFile();
 			Assert.Equal(once, File.ReadAllText(level));
+			Assert.Equal(23, editor.eventControls.Count);
+		}
+
+		// A level package is unpacked into the temp levels folder and the level inside opens.
+		[Fact]
+		public void OpensTheLevelInAPackage()
+		{
+			string level = Boot();
+			string package = Path.Combine(dir, "level.rdzip");
+			ZipFile.CreateFromDirectory(Path.GetDirectoryName(level), package);
+			Open(package);
+			Assert.Equal(Path.Combine(LevelValidation.TempLevelsFolder, "level", "level.rdlevel"), editor.openedFilePath);
 			Assert.Equal(23, editor.eventControls.Count);
 		}
 
