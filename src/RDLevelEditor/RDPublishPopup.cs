@@ -46,7 +46,11 @@ namespace RDLevelEditor
 						break;
 				}
 			}
-			Walk(Json.Deserialize(File.ReadAllText(levelPath)));
+			// A level not saved yet has no file, so it names no other files.
+			if (File.Exists(levelPath))
+			{
+				Walk(Json.Deserialize(File.ReadAllText(levelPath)));
+			}
 			return files.ToArray();
 		}
 	}
