@@ -733,6 +733,13 @@ public class scnGame : scnBase
 
 	public void Quit()
 	{
+		// In the editor, leaving asks about unsaved changes first, as the pause menu's other exits do.
+		if (editor != null)
+		{
+			pauseMenu.Hide();
+			editor.CheckIfNeedsToSaveFile(() => editor.DoSceneChange(GoToLevelSelect));
+			return;
+		}
 		GoToLevelSelect();
 	}
 
