@@ -116,7 +116,9 @@ namespace RDLevelEditor {
 			bool shift = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
 			if (control)
 			{
-				if (Input.GetKeyDown(KeyCode.O))
+				if (Input.GetKeyDown(KeyCode.O) && shift)
+					OpenMostRecentFile(true);
+				else if (Input.GetKeyDown(KeyCode.O))
 					OpenFile();
 				else if (Input.GetKeyDown(KeyCode.S) && shift)
 					SaveFileAs();
