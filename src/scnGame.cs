@@ -222,6 +222,11 @@ public class scnGame : scnBase
 				yield break;
 			}
 		}
+		// The editor's stand-in for a level it could not read has no data to load.
+		if (!currentLevel.loadingSuccessful)
+		{
+			yield break;
+		}
 		rows = new Row[currentLevel.data?.rows.Count ?? 0];
 		for (int i = 0; i < rows.Length; i++)
 		{
@@ -264,6 +269,10 @@ public class scnGame : scnBase
 		switch (levelToLoadSource)
 		{
 			case LevelSource.ExternalPath:
+				if (currentLevelPath.EndsWith("." + GC.RDZipFileExtension))
+				{
+					currentLevelPath = LevelValidation.UnzipLevelPackage(currentLevelPath);
+				}
 				return File.Exists(currentLevelPath) ? File.ReadAllText(currentLevelPath) : null;
 			case LevelSource.CutscenesPath:
 				return Resources.Load<TextAsset>(PathForCutscene(internalIdentifier))?.text;
@@ -782,6 +791,13 @@ public class scnGame : scnBase
 
 	public void Quit()
 	{
+		// In the editor, leaving asks about unsaved changes first, as the pause menu's other exits do.
+		if (editor != null)
+		{
+			pauseMenu.Hide();
+			editor.CheckIfNeedsToSaveFile(() => editor.DoSceneChange(GoToLevelSelect));
+			return;
+		}
 		GoToLevelSelect();
 	}
 

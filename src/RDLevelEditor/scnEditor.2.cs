@@ -53,7 +53,7 @@ namespace RDLevelEditor {
 		public List<LevelEvent_MakeRow> rowsData = new List<LevelEvent_MakeRow>();
 		public List<LevelEvent_MakeSprite> spritesData = new List<LevelEvent_MakeSprite>();
 		public List<Conditional> conditionals = new List<Conditional>();
-		public string[] colorPalette = new string[21];
+		public string[] colorPalette = RDEditorConstants.defaultColorPalette;
 		public Dictionary<string, CustomAnimationData> customCharacterData = new Dictionary<string, CustomAnimationData>();
 
 		public List<LevelEventControl_Base> eventControls = new List<LevelEventControl_Base>();
@@ -90,7 +90,7 @@ namespace RDLevelEditor {
 
 		void Start()
 		{
-			ShowUIAsNewFile();
+			LoadDefaultLevel();
 		}
 
 		void OnDestroy()
@@ -116,7 +116,9 @@ namespace RDLevelEditor {
 			bool shift = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
 			if (control)
 			{
-				if (Input.GetKeyDown(KeyCode.O))
+				if (Input.GetKeyDown(KeyCode.O) && shift)
+					OpenMostRecentFile(true);
+				else if (Input.GetKeyDown(KeyCode.O))
 					OpenFile();
 				else if (Input.GetKeyDown(KeyCode.S) && shift)
 					SaveFileAs();
@@ -224,6 +226,7 @@ namespace RDLevelEditor {
 
 		void DecodeData(string data)
 		{
+			DeleteAllData();
 			scnGame.levelToLoadSource = LevelSource.ExternalPath;
 			scnGame.currentLevelPath = openedFilePath;
 			RDLevelData levelData = new RDLevelData(Json.Deserialize(data) as Dictionary<string, object>, false);
@@ -463,7 +466,8 @@ namespace RDLevelEditor {
 
 		IEnumerator OpenLevelPackage(string path)
 		{
-			throw new NotImplementedException("gap");
+			OpenFileWithPath(LevelValidation.UnzipLevelPackage(path));
+			yield break;
 		}
 
 		/// <summary>

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using RDLevelEditor;
 using UnityEngine;
@@ -32,6 +34,7 @@ namespace Game.Tests
 			File.WriteAllText(Path.Combine(dir, "level", "song.ogg"), "OggS");
 			File.WriteAllText(Path.Combine(dir, "level", "lamp.png"), "png");
 			File.WriteAllText(Path.Combine(dir, "level", "notes.txt"), "not used by the level");
+			StartFromTemplate(dir);
 			Persistence.Load();
 			EngineWorld.Reset();
 			EngineWorld.sceneBuilt = go => typeof(Player.SceneSetup).GetMethod(go.name)?.Invoke(null, new object[] { go });
@@ -39,6 +42,18 @@ namespace Game.Tests
 			EngineWorld.RunFor(0.1f);
 			return level;
 		}
+
+		// The template file a new level starts from, under the given home folder.
+		static string Template(string home)
+		{
+			Environment.SetEnvironmentVariable("HOME", home);
+			string path = (string)typeof(scnEditor).GetProperty("DefaultLevelPath", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			return path;
+		}
+
+		// Until a new level's settings have default rank bounds, the editor starts from a template with its own.
+		internal static void StartFromTemplate(string home) => File.WriteAllText(Template(home), "{ \"settings\": { \"version\": 65, \"rankLowerBounds\": [0, 20, 15, 10, 5, 0] }, \"rows\": [], \"events\": [] }");
 
 		static void Open(string path)
 		{
@@ -87,6 +102,32 @@ namespace Game.Tests
 			Assert.Empty(editor.eventControls);
 			ClickDialogOption(0);
 			Assert.False(editor.dialog.gameObject.activeSelf);
+		}
+
+		// Opening a level while one is open replaces it: saved, it is the same as after one opening.
+		[Fact]
+		public void OpeningAgainReplacesTheOpenLevel()
+		{
+			string level = Boot();
+			Open(level);
+			editor.SaveFile();
+			string once = File.ReadAllText(level);
+			Open(level);
+			editor.SaveFile();
+			Assert.Equal(once, File.ReadAllText(level));
+			Assert.Equal(23, editor.eventControls.Count);
+		}
+
+		// A level package is unpacked into the temp levels folder and the level inside opens.
+		[Fact]
+		public void OpensTheLevelInAPackage()
+		{
+			string level = Boot();
+			string package = Path.Combine(dir, "level.rdzip");
+			ZipFile.CreateFromDirectory(Path.GetDirectoryName(level), package);
+			Open(package);
+			Assert.Equal(Path.Combine(LevelValidation.TempLevelsFolder, "level", "level.rdlevel"), editor.openedFilePath);
+			Assert.Equal(23, editor.eventControls.Count);
 		}
 
 		[Fact]
@@ -253,6 +294,22 @@ namespace Game.Tests
 			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "level.rdlevel"), level);
 			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "silence.wav"), Path.Combine(dir, "silence.wav"));
 			Open(level);
+		}
+
+		// A new level (here from a template with its own rank bounds and song) is written at the chosen path and plays.
+		[Fact]
+		public void ANewLevelIsSavedAndPlays()
+		{
+			Boot();
+			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "level.rdlevel"), Template(dir), true);
+			FileDialogAnswers.savePath = Path.Combine(dir, "new.rdlevel");
+			editor.NewFile();
+			EngineWorld.RunFor(0.1f);
+			Assert.Contains("\"methodName\": \"i0++\"", File.ReadAllText(FileDialogAnswers.savePath));
+			Assert.Equal(FileDialogAnswers.savePath, editor.openedFilePath);
+			editor.StartPlaying();
+			EngineWorld.RunFor(2f);
+			Assert.Equal(1, editor.game.currentLevel.i0);
 		}
 
 		// Bars before the start bar run at once while scrubbing, with their events; play goes on from the start bar's time.
