@@ -25,7 +25,7 @@ namespace Game.Tests
 			Directory.SetCurrentDirectory(dir);
 			level = Path.Combine(dir, "level", "panels.rdlevel");
 			File.Copy(Example(), level);
-			EditorTests.StartFromTemplate(dir);
+			Environment.SetEnvironmentVariable("HOME", dir);
 			Persistence.Load();
 			EngineWorld.Reset();
 			EngineWorld.sceneBuilt = go => typeof(Player.SceneSetup).GetMethod(go.name)?.Invoke(null, new object[] { go });

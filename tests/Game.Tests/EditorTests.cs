@@ -34,7 +34,7 @@ namespace Game.Tests
 			File.WriteAllText(Path.Combine(dir, "level", "song.ogg"), "OggS");
 			File.WriteAllText(Path.Combine(dir, "level", "lamp.png"), "png");
 			File.WriteAllText(Path.Combine(dir, "level", "notes.txt"), "not used by the level");
-			StartFromTemplate(dir);
+			Environment.SetEnvironmentVariable("HOME", dir);
 			Persistence.Load();
 			EngineWorld.Reset();
 			EngineWorld.sceneBuilt = go => typeof(Player.SceneSetup).GetMethod(go.name)?.Invoke(null, new object[] { go });
@@ -42,18 +42,6 @@ namespace Game.Tests
 			EngineWorld.RunFor(0.1f);
 			return level;
 		}
-
-		// The template file a new level starts from, under the given home folder.
-		static string Template(string home)
-		{
-			Environment.SetEnvironmentVariable("HOME", home);
-			string path = (string)typeof(scnEditor).GetProperty("DefaultLevelPath", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			return path;
-		}
-
-		// Until a new level's settings have default rank bounds, the editor starts from a template with its own.
-		internal static void StartFromTemplate(string home) => File.WriteAllText(Template(home), "{ \"settings\": { \"version\": 65, \"rankLowerBounds\": [0, 20, 15, 10, 5, 0] }, \"rows\": [], \"events\": [] }");
 
 		static void Open(string path)
 		{
@@ -296,20 +284,22 @@ namespace Game.Tests
 			Open(level);
 		}
 
-		// A new level (here from a template with its own rank bounds and song) is written at the chosen path and plays.
+		// A new level with no template (a row, its song, a classic beat and a theme) is written at the chosen path and plays.
 		[Fact]
 		public void ANewLevelIsSavedAndPlays()
 		{
 			Boot();
-			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "level.rdlevel"), Template(dir), true);
 			FileDialogAnswers.savePath = Path.Combine(dir, "new.rdlevel");
 			editor.NewFile();
 			EngineWorld.RunFor(0.1f);
-			Assert.Contains("\"methodName\": \"i0++\"", File.ReadAllText(FileDialogAnswers.savePath));
+			string saved = File.ReadAllText(FileDialogAnswers.savePath);
+			Assert.Contains("\"pulseSound\"", saved);
+			Assert.Contains("\"type\": \"AddClassicBeat\"", saved);
 			Assert.Equal(FileDialogAnswers.savePath, editor.openedFilePath);
 			editor.StartPlaying();
 			EngineWorld.RunFor(2f);
-			Assert.Equal(1, editor.game.currentLevel.i0);
+			Assert.True(editor.isPlaying);
+			Assert.Single(editor.game.rows);
 		}
 
 		// Bars before the start bar run at once while scrubbing, with their events; play goes on from the start bar's time.
