@@ -65,6 +65,8 @@ public class scrConductor : MonoBehaviour
 
 	private List<BPMChange> playingBpms = new List<BPMChange> { new BPMChange(0, 0f, LevelBase.DefaultBPM, 0f) };
 
+	private List<BPMChange> nextBarBpms;
+
 	private double dspSongZero;
 
 	private double songDsp;
@@ -241,12 +243,41 @@ public class scrConductor : MonoBehaviour
 		return change.beat + (float)((time - change.time) * change.bpm / 60.0);
 	}
 
+	public (double start, List<BPMChange> bpms) Bar(bool onBar)
+	{
+		return onBar ? (startOfNextBarRefreshOnlyOnBar, playingBpms) : (startOfNextBar, barBpms);
+	}
+
+	/// <summary>
+	/// Runs an action with its own bar as the bar being prepared, as when it was scheduled, though the next bar's prebar
+	/// may have run; a tempo set meanwhile carries on into the bar being prepared.
+	/// </summary>
+	public void RunInBar(Action action, double barStart, List<BPMChange> bpms)
+	{
+		if (bpms == barBpms)
+		{
+			action();
+			return;
+		}
+		(double start, List<BPMChange> prepared, bool started) = (startOfNextBar, barBpms, barStarted);
+		(startOfNextBar, barBpms, barStarted, nextBarBpms) = (barStart, bpms, true, prepared);
+		try
+		{
+			action();
+		}
+		finally
+		{
+			(startOfNextBar, barBpms, barStarted, nextBarBpms) = (start, prepared, started, null);
+		}
+	}
+
 	/// <summary>
 	/// The song time of a beat counted from the start of the bar being prepared, or with onBar of the bar playing.
 	/// </summary>
 	public double SongTime(float beat, bool onBar)
 	{
-		return onBar ? startOfNextBarRefreshOnlyOnBar + TimeAtBeat(playingBpms, beat) : startOfNextBar + TimeAtBeat(barBpms, beat);
+		(double start, List<BPMChange> bpms) = Bar(onBar);
+		return start + TimeAtBeat(bpms, beat);
 	}
 
 	public double DspTime(double songTime)
@@ -383,6 +414,10 @@ public class scrConductor : MonoBehaviour
 		bpm = newBpm;
 		crotchet = unscaledCrotchet = 60f / bpm;
 		PutBpm(barBpms, barNumber, barStarted && running ? BeatAtTime(barBpms, visualPos - startOfNextBar) : 0f, newBpm);
+		if (nextBarBpms != null)
+		{
+			PutBpm(nextBarBpms, barNumber, 0f, newBpm);
+		}
 	}
 
 	public void AddBPMChange(float beat, float newBpm)

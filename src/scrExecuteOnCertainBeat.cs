@@ -14,8 +14,13 @@ public class scrExecuteOnCertainBeat : MonoBehaviour
 
 	public double time;
 
+	public double barStart;
+
+	public List<BPMChange> barBpms;
+
 	/// <summary>
 	/// The beat counts from 0 at the start of the bar being prepared, or with onBar of the bar playing; a negative beat runs at once.
+	/// The action runs with that bar as the bar being prepared.
 	/// </summary>
 	public static scrExecuteOnCertainBeat Add(Action action, float beat, string group = null, bool flag = false, bool onBar = false, LevelEventType eventType = LevelEventType.None)
 	{
@@ -23,6 +28,7 @@ public class scrExecuteOnCertainBeat : MonoBehaviour
 		scrExecuteOnCertainBeat entry = conductor.gameObject.AddComponent<scrExecuteOnCertainBeat>();
 		entry.action = action;
 		entry.time = beat < 0f ? double.NegativeInfinity : conductor.SongTime(beat, onBar);
+		(entry.barStart, entry.barBpms) = conductor.Bar(onBar);
 		queue.Add(entry);
 		return entry;
 	}
@@ -52,7 +58,7 @@ public class scrExecuteOnCertainBeat : MonoBehaviour
 		entry.Remove();
 		try
 		{
-			entry.action();
+			scrConductor.instance.RunInBar(entry.action, entry.barStart, entry.barBpms);
 		}
 		catch (Exception e)
 		{

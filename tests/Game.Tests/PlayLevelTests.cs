@@ -172,6 +172,19 @@ namespace Game.Tests
 			Assert.Equal(10f, conductor.currentSong.clip.length);
 		}
 
+		static LevelEvent_PlaySound Sound(int bar, float beat, string tag = null) =>
+			new LevelEvent_PlaySound { bar = bar, beat = beat, sound = new SoundDataStruct("song.wav"), isCustom = true, tag = tag };
+
+		static double[] SoundTimes() => AudioSource.played.Where(s => s.clip?.name == "song").Select(s => Math.Round(s.scheduledTime - scrConductor.instance.DspTime(0), 3)).ToArray();
+
+		[Fact]
+		public void ASoundOnABarsLastBeatPlaysInThatBarThoughTheNextBarIsPrepared()
+		{
+			AudioSource.played.Clear();
+			Play(6f, Sound(1, 7), Sound(1, 8), Sound(1, 8.5f), Sound(2, 1));
+			Assert.Equal(new[] { 3.6, 4.2, 4.5, 4.8 }, SoundTimes());
+		}
+
 		[Fact]
 		public void TaggedEventsRunOnlyFromTheirTagKeepingTheirSpacing()
 		{
