@@ -367,7 +367,8 @@ public class scrConductor : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Starts a song so that its offset (from the level's song data) falls on the song time now.
+	/// Starts a song so that its offset (from the level's song data) falls on the song time now, or in a prebar on the start
+	/// of the bar being prepared.
 	/// </summary>
 	public AudioSource PlaySong(string song, AudioMixerGroup group, float pitch = 1f, float pan = 0f, bool loop = false, float volume = 1f)
 	{
@@ -378,7 +379,7 @@ public class scrConductor : MonoBehaviour
 		AudioSource source = MakeSource(song, "Music/", volume * GlobalSongVolume, group, pitch, pan);
 		source.loop = loop;
 		float offset = externalSoundData != null && externalSoundData.TryGetValue(song, out SongOffset songOffset) ? songOffset.offset : 0f;
-		songDsp = DspTime(visualPos) - offset / source.pitch;
+		songDsp = DspTime(Math.Max(visualPos, startOfNextBar)) - offset / source.pitch;
 		source.PlayScheduled(songDsp);
 		Debug.Log(FormattableString.Invariant($"Song {song} ({(source.clip != null ? source.clip.length : 0f):0.###} s) from {offset:0.###} s"));
 		return source;
