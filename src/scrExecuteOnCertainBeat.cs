@@ -12,11 +12,16 @@ public class scrExecuteOnCertainBeat : MonoBehaviour
 
 	public Action action;
 
-	public double time;
+	public float beat;
 
 	public double barStart;
 
 	public List<BPMChange> barBpms;
+
+	/// <summary>
+	/// The song time of the beat at the tempo in force in its bar, so a tempo change before the beat moves it.
+	/// </summary>
+	public double time => beat < 0f ? double.NegativeInfinity : barStart + scrConductor.TimeAtBeat(barBpms, beat);
 
 	/// <summary>
 	/// The beat counts from 0 at the start of the bar being prepared, or with onBar of the bar playing; a negative beat runs at once.
@@ -27,7 +32,7 @@ public class scrExecuteOnCertainBeat : MonoBehaviour
 		scrConductor conductor = scrConductor.instance;
 		scrExecuteOnCertainBeat entry = conductor.gameObject.AddComponent<scrExecuteOnCertainBeat>();
 		entry.action = action;
-		entry.time = beat < 0f ? double.NegativeInfinity : conductor.SongTime(beat, onBar);
+		entry.beat = beat;
 		(entry.barStart, entry.barBpms) = conductor.Bar(onBar);
 		queue.Add(entry);
 		return entry;

@@ -13,7 +13,7 @@ public class scrExecuteOnPeriodicBeat : MonoBehaviour
 	private scrExecuteOnCertainBeat next;
 
 	/// <summary>
-	/// Runs the action from startBeat of the bar being prepared, then every intervalBeats at the tempo of the moment.
+	/// Runs the action from startBeat of the bar being prepared, then every intervalBeats at the tempo in force.
 	/// </summary>
 	public static scrExecuteOnPeriodicBeat Add(Action action, float intervalBeats, float startBeat)
 	{
@@ -27,9 +27,8 @@ public class scrExecuteOnPeriodicBeat : MonoBehaviour
 
 	private void Tick()
 	{
-		double time = next.time + intervalBeats * scrConductor.instance.crotchet;
-		next = scrExecuteOnCertainBeat.Add(Tick, 0f);
-		next.time = time;
+		scrConductor conductor = scrConductor.instance;
+		next = scrExecuteOnCertainBeat.Add(Tick, conductor.TimeToBeatRefreshOnBar(next.time - conductor.startOfNextBarRefreshOnlyOnBar) + intervalBeats, onBar: true);
 		action();
 	}
 

@@ -186,6 +186,13 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BeatActionsFollowATempoSetBeforeTheirBeat()
+		{
+			RecordingLevel level = Play(10f, new LevelEvent_CallCustomMethod { bar = 1, beat = 2, methodName = "SetBPM(50.0)" }, Count(1, 4), Count(2, 1));
+			Assert.Equal(new[] { (1, 2f), (1, 4f), (2, 1f) }, level.runs);
+		}
+
+		[Fact]
 		public void TaggedEventsRunOnlyFromTheirTagKeepingTheirSpacing()
 		{
 			RecordingLevel level = Play(13f,
