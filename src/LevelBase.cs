@@ -949,7 +949,7 @@ public class LevelBase : RDClass {
                     }
                 }
 
-                if (evt.executionTime == LevelEventExecutionTime.OnPrebar) {
+                if (evt.executionTime == LevelEventExecutionTime.OnPrebar && (RDUtils.IsNullOrEmpty(evt.tag) || evt.tagRunNormally || runTaggedEventsWhileScrubbing)) {
                     evt.Run();
                 }
             }

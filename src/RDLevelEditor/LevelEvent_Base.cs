@@ -207,7 +207,8 @@ namespace RDLevelEditor
 
 		/// <summary>
 		/// Runs the action on the event's beat (or on beat, counted from 0) of the bar being prepared, at once when runAtStart
-		/// or when run from a tag, and only if its conditionals hold then.
+		/// or when run from a tag (then the event's own tagged variant instead, where it has one), and only if its conditionals
+		/// hold then.
 		/// </summary>
 		public void RunOnBeat(Action action, bool runAtStart = false, float? overrideOffset = null, float beat = -1f, bool runIf = false, bool holdStill = false, bool enableForMobile = false)
 		{
@@ -224,6 +225,10 @@ namespace RDLevelEditor
 			}
 			if (runAtStart || level.runningFromTag)
 			{
+				if (level.runningFromTag && GetType().GetMethod(nameof(TaggedActionVariant)).DeclaringType != typeof(LevelEvent_Base))
+				{
+					action = TaggedActionVariant;
+				}
 				RunNow();
 			}
 			else

@@ -202,6 +202,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATaggedSoundPlaysOnlyFromItsTagAtOnce()
+		{
+			AudioSource.played.Clear();
+			Play(7f, Sound(1, 3, "t"), new LevelEvent_TagAction { bar = 2, beat = 2, action = TagAction.Run, tagName = "t" });
+			Assert.Equal(new[] { 5.4 }, SoundTimes());
+		}
+
+		[Fact]
 		public void AnEventWithAConditionalRunsOnlyWhenItHolds()
 		{
 			var conditionals = new List<Conditional> { new Conditional_Custom(1) { expression = "i0 = 1" }, new Conditional_TimesExecuted(2) { maxTimes = 1 } };
