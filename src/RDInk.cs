@@ -74,13 +74,18 @@ public class RDInk : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Plays a knot of the loaded file, its {names} replaced by inkParams; the callback runs when it ends.
+	/// Plays a knot of the loaded file, its {names} replaced by inkParams; the callback runs when it ends. A missing knot
+	/// ends at once.
 	/// </summary>
 	public RDInk Run(string knot, RDInkCallback callback, Dictionary<string, object> inkParams = null)
 	{
 		if (!knots.TryGetValue(knot, out string text))
 		{
 			Debug.LogWarning("Dialogue knot not found: " + knot);
+			Stop(true);
+			gameObject.SetActive(true);
+			running = StartCoroutine(ShowPages(new string[0]));
+			onEnd = callback;
 			return this;
 		}
 		foreach (KeyValuePair<string, object> param in inkParams ?? new Dictionary<string, object>())
@@ -191,11 +196,16 @@ public class RDInk : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each line is a page, "Speaker: text" or only text; the dialogue ends after the last page.
+	/// Each line is a page, "Speaker: text" or only text; the dialogue ends after the last page, one without pages on the
+	/// next frame, once its caller has set how the level goes on after it.
 	/// </summary>
 	IEnumerator ShowPages(string[] pages)
 	{
 		isPlaying = true;
+		if (pages.Length == 0)
+		{
+			yield return null;
+		}
 		foreach (string page in pages)
 		{
 			int colon = page.IndexOf(':');
