@@ -776,8 +776,14 @@ public class scnGame : scnBase
 		visualSpeed = speed;
 	}
 
+	/// <summary>
+	/// Puts the top camera, with the top objects that ride with it, over a room's place in world space (rooms lie
+	/// RoomsXOffset apart on X); the top layer (-1) has room 0's place, as its backgrounds do.
+	/// </summary>
 	public void MoveWorldSpaceToRoom(int room)
 	{
-		throw new NotImplementedException("gap");
+		Transform hud = Vfx.hudCamera.transform;
+		hud.localPosition = new Vector3(Vfx.RDWidth * 0.5f + RDRoom.RoomsXOffset * Math.Max(room, 0), hud.localPosition.y, hud.localPosition.z);
+		Vfx.topObjects.localPosition = hud.localPosition;
 	}
 }
