@@ -161,7 +161,8 @@ namespace Player
 		}
 
 		// The hands: a controller in each room (and one on top) with its left arm (P2's) and right arm (P1's) at the bottom of the
-		// screen; an arm's hand, button and button effect are sprites, and the button effect takes no outline.
+		// screen; an arm's hand, button and button effect are sprites, and the button effect takes no outline; the hand has a sprite
+		// animator (its clips named "hand_" and the animation; the scene holds none).
 		static void Hands(global::scnGame game)
 		{
 			scrHandController[] controllers = { game.handController0, game.handController1, game.handController2, game.handController3, game.handControllerOnTop };
@@ -183,6 +184,8 @@ namespace Player
 						sprite.shaderDataSource = null;
 						sprite.gameObject.AddComponent<SpriteRenderer>();
 					}
+					arm.hand.animator = arm.hand.gameObject.AddComponent<tk2dSpriteAnimator>();
+					arm.hand.animPrefixName = "hand";
 				}
 			}
 		}
