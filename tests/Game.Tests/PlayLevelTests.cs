@@ -172,6 +172,26 @@ namespace Game.Tests
 			Assert.Equal(10f, conductor.currentSong.clip.length);
 		}
 
+		static LevelEvent_PlaySound Sound(int bar, float beat, string tag = null) =>
+			new LevelEvent_PlaySound { bar = bar, beat = beat, sound = new SoundDataStruct("song.wav"), isCustom = true, tag = tag };
+
+		static double[] SoundTimes() => AudioSource.played.Where(s => s.clip?.name == "song").Select(s => Math.Round(s.scheduledTime - scrConductor.instance.DspTime(0), 3)).ToArray();
+
+		[Fact]
+		public void ASoundOnABarsLastBeatPlaysInThatBarThoughTheNextBarIsPrepared()
+		{
+			AudioSource.played.Clear();
+			Play(6f, Sound(1, 7), Sound(1, 8), Sound(1, 8.5f), Sound(2, 1));
+			Assert.Equal(new[] { 3.6, 4.2, 4.5, 4.8 }, SoundTimes());
+		}
+
+		[Fact]
+		public void BeatActionsFollowATempoSetBeforeTheirBeat()
+		{
+			RecordingLevel level = Play(10f, new LevelEvent_CallCustomMethod { bar = 1, beat = 2, methodName = "SetBPM(50.0)" }, Count(1, 4), Count(2, 1));
+			Assert.Equal(new[] { (1, 2f), (1, 4f), (2, 1f) }, level.runs);
+		}
+
 		[Fact]
 		public void TaggedEventsRunOnlyFromTheirTagKeepingTheirSpacing()
 		{
@@ -179,6 +199,14 @@ namespace Game.Tests
 				Count(1, 3, "t"), Count(1, 5, "t"), Count(2, 2),
 				new LevelEvent_TagAction { bar = 3, beat = 2, action = TagAction.Run, tagName = "t" });
 			Assert.Equal(new[] { (2, 2f), (3, 2f), (3, 4f) }, level.runs);
+		}
+
+		[Fact]
+		public void ATaggedSoundPlaysOnlyFromItsTagAtOnce()
+		{
+			AudioSource.played.Clear();
+			Play(7f, Sound(1, 3, "t"), new LevelEvent_TagAction { bar = 2, beat = 2, action = TagAction.Run, tagName = "t" });
+			Assert.Equal(new[] { 5.4 }, SoundTimes());
 		}
 
 		[Fact]
