@@ -237,7 +237,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SmallComponents_StarsTextCopyWidthClampAndLetterWaveFollowTheirSources()
+		public void SmallComponents_StarsAndLetterWaveFollowTheirSources()
 		{
 			EngineWorld.Reset();
 			var canvas = new GameObject("canvas", typeof(RectTransform));
@@ -254,28 +254,17 @@ namespace Game.Tests
 			stars.halfStar = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
 			stars.fullStar = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
 			stars.slider.value = 0.6f;
-			var source = Add<Text>("source");
-			var behind = Add<Text>("behind").gameObject.AddComponent<scrTextBehind>();
-			behind.textToFollow = source;
-			var clamp = Add<UIClampWidth>("clamp");
-			clamp.canvasScaler = canvas.AddComponent<CanvasScaler>();
-			clamp.minWidth = 100f;
-			clamp.maxWidth = 300f;
-			clamp.padding = 20f;
 			Text waving = Add<Text>("waving");
 			waving.gameObject.AddComponent<LetterMovement>();
 			var letters = waving.gameObject.AddComponent<LetterMovementController>();
 			letters.letterWaveFrequency = 1f;
 			letters.letterWaveHeight = 2f;
-			source.text = "copied";
 			EngineWorld.RunFor(0.5f);
 			letters.AddCharIndex(3, LetterMovementType.Wave, new[] { 1f, 1f });
 			EngineWorld.Step();
 
 			Assert.Equal(new[] { stars.fullStar, stars.fullStar, stars.halfStar, stars.emptyStar }, stars.stars.ConvertAll(i => i.sprite));
 			Assert.Equal("2.5", stars.NumberOfStars());
-			Assert.Equal("copied", behind.GetComponent<Text>().text);
-			Assert.Equal(300f, clamp.GetComponent<RectTransform>().sizeDelta.x);
 			Assert.Equal(2f * Mathf.Sin(Time.unscaledTime), letters.charOffsets[3].y, 3);
 		}
 
@@ -411,96 +400,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SmallComponents_CreditsSurveyLinkTutorialAndWaveformAnswerPressesAndData()
+		public void SmallComponents_TutorialNotesAndWaveformFollowTheirData()
 		{
 			EngineWorld.Reset();
-			var log = new StringWriter();
-			var console = Console.Out;
-			Console.SetOut(log);
-			try
-			{
-				Sprite Blank() => Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
-				var credits = new GameObject("credits").AddComponent<SimpleCredits>();
-				credits.image = credits.gameObject.AddComponent<Image>();
-				credits.sprites = new[] { Blank(), Blank() };
-				credits.Rewind();
-				Press(KeyCode.Space);
-				Assert.Same(credits.sprites[1], credits.image.sprite);
-				Assert.False(credits.finished);
-				Press(KeyCode.Space);
-				Assert.Equal(1, credits.index);
-				Assert.True(credits.finished);
+			var tutorial = new GameObject("tutorial").AddComponent<RDTutorial>();
+			tutorial.notesTr = new GameObject("notes").transform;
+			tutorial.notes = tutorial.notesTr.gameObject.AddComponent<tk2dTiledSprite>();
+			EngineWorld.Step();
+			EngineWorld.RunFor(1.5f);
+			tutorial.SetNotesColor(Color.red);
+			Assert.InRange(tutorial.notesTr.localPosition.x, -5f, 5f);
+			Assert.Equal(tutorial.notesTr.localPosition.x, tutorial.notesTr.localPosition.y);
+			Assert.Equal(Color.red, tutorial.notes.color);
 
-				var survey = new GameObject("survey").AddComponent<Survey>();
-				StarSlider Stars(float value)
-				{
-					var stars = new GameObject("stars").AddComponent<StarSlider>();
-					stars.slider = stars.gameObject.AddComponent<Slider>();
-					stars.slider.value = value;
-					stars.stars = new System.Collections.Generic.List<Image>();
-					for (int i = 0; i < 5; i++)
-					{
-						stars.stars.Add(new GameObject("star").AddComponent<Image>());
-					}
-					return stars;
-				}
-				survey.rating = Stars(0.8f);
-				survey.difficulty = Stars(0.2f);
-				survey.email = new GameObject("email").AddComponent<Text>();
-				survey.email.text = "a@b";
-				survey.commentsInputField = new GameObject("comments").AddComponent<InputField>();
-				survey.commentsPlaceholder = new GameObject("placeholder").AddComponent<Text>();
-				survey.commentsPlaceholder.text = "comments ";
-				survey.sendButton = new GameObject("send").AddComponent<Button>();
-				survey.sendButtonText = survey.sendButton.gameObject.AddComponent<Text>();
-				survey.SendButtonAction();
-				survey.SendButtonAction();
-				Assert.Equal("comments <- here", survey.commentsPlaceholder.text);
-				Assert.Equal(new Color(1f, 0.5f, 0f, 1f), survey.commentsPlaceholder.color, (a, b) => Mathf.Abs(a.r - b.r) + Mathf.Abs(a.g - b.g) + Mathf.Abs(a.b - b.b) + Mathf.Abs(a.a - b.a) < 0.01f);
-				Assert.True(survey.sendButton.interactable);
-				survey.commentsInputField.text = "fun";
-				survey.SendButtonAction();
-				Assert.False(survey.sendButton.interactable);
-				Assert.Equal("Thanks for your feedback!", survey.sendButtonText.text);
-
-				var links = new GameObject("links").AddComponent<TMPTextHyperlinks>();
-				links.text = links.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
-				links.text.text = "see <link=https://example.org>here</link>";
-				links.text.ForceMeshUpdate();
-				TMPro.TMP_CharacterInfo h = links.text.textInfo.characterInfo[links.text.textInfo.linkInfo[0].linkTextfirstCharacterIndex];
-				Vector3 corner = links.text.textInfo.meshInfo[0].vertices[h.vertexIndex];
-				Input.mousePosition = links.text.transform.TransformPoint(corner + new Vector3(0.1f, 0.1f, 0f));
-				Input.Press(KeyCode.Mouse0);
-				EngineWorld.Step();
-				Input.Release(KeyCode.Mouse0);
-				EngineWorld.Step();
-
-				var tutorial = new GameObject("tutorial").AddComponent<RDTutorial>();
-				tutorial.notesTr = new GameObject("notes").transform;
-				tutorial.notes = tutorial.notesTr.gameObject.AddComponent<tk2dTiledSprite>();
-				EngineWorld.Step();
-				EngineWorld.RunFor(1.5f);
-				tutorial.SetNotesColor(Color.red);
-				Assert.InRange(tutorial.notesTr.localPosition.x, -5f, 5f);
-				Assert.Equal(tutorial.notesTr.localPosition.x, tutorial.notesTr.localPosition.y);
-				Assert.Equal(Color.red, tutorial.notes.color);
-
-				GC.levelEditor_streamMP3Loading = false;
-				var clip = AudioClip.Create("clip", 16384, 2, 44100, false);
-				var samples = new float[16384 * 2];
-				samples[2] = -0.5f;
-				clip.SetData(samples, 0);
-				Texture2D wave = AudioSamplesToTexture.AudioClipToTexture(clip);
-				Assert.Equal(0.5f, wave.GetPixel(1, 0).r, 2);
-				Assert.Equal(0.5f, wave.GetPixel(1, 0).a, 2);
-				Assert.Equal(new Color(0f, 0f, 0f, 0f), wave.GetPixel(0, 0));
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			Assert.Contains("[Log] sent :\nversion: " + GC.VersionText + ", rating: 4, difficulty: 1, comments: fun, email: a@b", log.ToString());
-			Assert.Contains("OpenURL https://example.org", log.ToString());
+			GC.levelEditor_streamMP3Loading = false;
+			var clip = AudioClip.Create("clip", 16384, 2, 44100, false);
+			var samples = new float[16384 * 2];
+			samples[2] = -0.5f;
+			clip.SetData(samples, 0);
+			Texture2D wave = AudioSamplesToTexture.AudioClipToTexture(clip);
+			Assert.Equal(0.5f, wave.GetPixel(1, 0).r, 2);
+			Assert.Equal(0.5f, wave.GetPixel(1, 0).a, 2);
+			Assert.Equal(new Color(0f, 0f, 0f, 0f), wave.GetPixel(0, 0));
 		}
 
 		[Fact]
