@@ -342,7 +342,7 @@ public static class RDUtils
 	}
 
 	/// <summary>
-	/// In two-player mode a sound keeps its pan's size on its player's side: P1 left, P2 right.
+	/// In two-player mode a sound keeps its pan's size on its player's side: P1 right (GC.PanP1), P2 left (GC.PanP2).
 	/// </summary>
 	public static float OverridePanFor2P(RDPlayer player, float pan)
 	{
@@ -350,7 +350,7 @@ public static class RDUtils
 		{
 			return pan;
 		}
-		return player == RDPlayer.P1 ? -Math.Abs(pan) : Math.Abs(pan);
+		return player == RDPlayer.P1 ? Math.Abs(pan) : -Math.Abs(pan);
 	}
 
 	public static bool IsInAccessibilityScope()

@@ -223,6 +223,10 @@ public class RowEntity : InvisibleEntity
 	public void CrackAdvance(float weight, bool playSound = true)
 	{
 		rowMisses += weight;
+		if (!playSound)
+		{
+			heart.misses = rowMisses;
+		}
 		heart.SetMisses(rowMisses);
 	}
 

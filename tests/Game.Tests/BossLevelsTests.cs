@@ -112,6 +112,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Boss2BoothCracksBothHeartsWithNoExplosionOnComingBackFromItsCheckpoint()
+		{
+			Play(Booth, 0.5f);
+			Level_Boss2Booth.passedCheckpoint = true;
+			string log = PlayLevelTests.Log(() =>
+			{
+				scnGame.instance.Restart(true);
+				EngineWorld.RunFor(1f);
+			});
+			Assert.Equal((5.5f, 5.5f), (scnGame.instance.rows[0].ent.heart.misses, scnGame.instance.rows[1].ent.heart.misses));
+			Assert.DoesNotContain("Heart of row", log);
+		}
+
+		[Fact]
 		public void PaigesReckoningMovesItsEyesAndFailsOnlyPastItsMistakeAllowance()
 		{
 			string log = Play("PaigesReckoning", 16f);

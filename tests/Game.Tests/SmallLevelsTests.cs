@@ -155,6 +155,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SteinwayInTwoPlayerModePansPlayerOnesRowsToPlayerOnesSide()
+		{
+			Play("Steinway", 0);
+			GC.twoPlayerMode = true;
+			RunTo(5.5);
+			Assert.Equal(new[] { "pan 0.9" }, Lines(output.ToString(), "Audio: Shaker").Select(l => l.Split(", ")[3]).Distinct());
+		}
+
+		[Fact]
 		public void SteinwayGivesIanAndTheCpuTheLeftHandsOnBarTwoAndTogglesIanByRoom()
 		{
 			Play("Steinway", 2.5);
