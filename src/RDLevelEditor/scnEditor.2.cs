@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -139,6 +140,11 @@ namespace RDLevelEditor {
 				return;
 			}
 			if (isPlaying)
+			{
+				return;
+			}
+			GameObject selected = EventSystem.current.currentSelectedGameObject;
+			if (selected != null && selected.GetComponent<InputField>() != null && selected.GetComponent<InputField>().isFocused)
 			{
 				return;
 			}
@@ -370,17 +376,33 @@ namespace RDLevelEditor {
 		}
 
 		/// <summary>
-		/// Remembers the level as it is before a change, for Undo; any change makes the level unsaved.
+		/// Remembers the level as it is before a change, for Undo; any change makes the level unsaved (in a selection scope,
+		/// only once MarkChangesSinceState finds the level changed).
 		/// </summary>
-		public void SaveState()
+		public void SaveState(bool selection = false)
 		{
 			string state = EncodeData();
 			if (undoStates.Count == 0 || undoStates[undoStates.Count - 1] != state)
 			{
 				undoStates.Add(state);
 			}
-			theresChangesToSave = true;
-			UpdateUnsavedIndicator(true);
+			if (!selection)
+			{
+				theresChangesToSave = true;
+				UpdateUnsavedIndicator(true);
+			}
+		}
+
+		/// <summary>
+		/// At the end of a selection scope: the level is unsaved if it differs from the state saved when the scope opened.
+		/// </summary>
+		public void MarkChangesSinceState()
+		{
+			if (EncodeData() != undoStates[undoStates.Count - 1])
+			{
+				theresChangesToSave = true;
+				UpdateUnsavedIndicator(true);
+			}
 		}
 
 		public void Undo()

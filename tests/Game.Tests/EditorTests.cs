@@ -123,6 +123,8 @@ namespace Game.Tests
 		{
 			string level = Boot();
 			Open(level);
+			editor.ShowTabSection_Actions();
+			Assert.False(editor.hamburgerAsterisk.activeSelf);
 			var flash = new LevelEvent_Flash { bar = 3, beat = 2 };
 			editor.CreateEventControl(flash, Tab.Actions);
 			Assert.True(editor.hamburgerAsterisk.activeSelf);
@@ -218,6 +220,26 @@ namespace Game.Tests
 			Press(KeyCode.Z);
 			LevelEvent_Base flash = editor.eventControls_actions.Select(c => c.levelEvent).Single(e => e.bar == 2 && e.beat == 3f);
 			Assert.Equal((typeof(LevelEvent_Flash), 1), (flash.GetType(), flash.y));
+		}
+
+		// While an inspector field is typed in, the keys go to it alone: T and Backspace leave the selected Comment as it is.
+		[Fact]
+		public void KeysTypedInAFieldGoToTheFieldAlone()
+		{
+			Open(Boot());
+			editor.ShowTabSection_Actions();
+			var comment = new LevelEvent_Comment();
+			editor.SelectEventControl(editor.CreateEventControl(comment, Tab.Actions));
+			InputField text = ((PropertyControl_InputField)comment.inspectorPanel.properties.Single(p => p.name == "text").control).inputField;
+			Gesture(KeyCode.Mouse0, text.gameObject, Vector3.zero);
+			Input.inputString = "t";
+			Press(KeyCode.T);
+			Assert.Equal("t", text.text);
+			Input.inputString = "\b";
+			Press(KeyCode.Backspace);
+			Assert.Equal("", text.text);
+			Assert.Same(comment, editor.selectedControl.levelEvent);
+			Assert.Contains(editor.eventControls, c => c.levelEvent == comment);
 		}
 
 		// An event clicked onto a lane is drawn there, and the lane below it opens for the next one.
