@@ -32,6 +32,8 @@ public class scnGame : scnBase
 
 	public static int lastBarDiedAt;
 
+	public static int checkpointBarToStartAt;
+
 	public static DefibMode p1DefibMode;
 
 	public static DefibMode p2DefibMode;
@@ -256,6 +258,8 @@ public class scnGame : scnBase
 		levelFinishedLoading = true;
 		if (editor == null)
 		{
+			(barToScrubTo, checkpointBarToStartAt) = (checkpointBarToStartAt, 0);
+			conductor.isScrubbing = barToScrubTo > 1;
 			yield return StartTheGame(levelSpeed, "");
 		}
 		else
@@ -786,6 +790,8 @@ public class scnGame : scnBase
 
 	public void Restart(bool fromCheckpoint)
 	{
+		// From a checkpoint, the level starts again at the latest checkpoint bar passed.
+		checkpointBarToStartAt = fromCheckpoint ? Array.Find(currentLevel.checkpointBarsDesc, bar => bar < conductor.barNumber) : 0;
 		GoToScene(Scenes.scnGame);
 	}
 

@@ -21,13 +21,33 @@ namespace Game.Tests
 			}
 			""";
 
+		// Montage2 with its checkpoints at bars 286 and 213: fast up to bar 213, then a bar of 4 s.
+		const string CheckpointLevel = """
+			{
+				"settings": { "version": 65, "customClass": "Montage2", "rankLowerBounds": [0, 20, 15, 10, 5, 0] },
+				"rows": [
+					{ "type": "MakeRow", "bar": 1, "beat": 1, "row": 0, "rowType": "Classic", "player": "CPU", "character": "Paige", "rooms": [0] },
+					{ "type": "MakeRow", "bar": 1, "beat": 1, "row": 1, "rowType": "Classic", "player": "CPU", "character": "Paige", "rooms": [0] },
+					{ "type": "MakeRow", "bar": 1, "beat": 1, "row": 2, "rowType": "Classic", "player": "CPU", "character": "Paige", "rooms": [0] },
+					{ "type": "MakeRow", "bar": 1, "beat": 1, "row": 3, "rowType": "Classic", "player": "CPU", "character": "Paige", "rooms": [0] },
+					{ "type": "MakeRow", "bar": 1, "beat": 1, "row": 4, "rowType": "Classic", "player": "CPU", "character": "Paige", "rooms": [0] },
+					{ "type": "MakeRow", "bar": 1, "beat": 1, "row": 5, "rowType": "Classic", "player": "P1", "character": "Paige", "rooms": [0] }
+				],
+				"events": [
+					{ "type": "SetBeatsPerMinute", "bar": 1, "beat": 1, "beatsPerMinute": 12000 },
+					{ "type": "SetCrotchetsPerBar", "bar": 1, "beat": 1, "crotchetsPerBar": 4 },
+					{ "type": "SetBeatsPerMinute", "bar": 213, "beat": 1, "beatsPerMinute": 60 }
+				]
+			}
+			""";
+
 		// A level with a 20 s silent song (8-bit mono WAV, 1000 samples a second) in a fresh folder, played for 2 s.
-		static scnGame PlayLevel(string settings = "{\"didCalibration\": true}")
+		static scnGame PlayLevel(string settings = "{\"didCalibration\": true}", string level = Level)
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "pause-tests-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(dir, "UserData"));
 			File.WriteAllText(Path.Combine(dir, "UserData", "settings.json"), settings);
-			File.WriteAllText(Path.Combine(dir, "level.rdlevel"), Level);
+			File.WriteAllText(Path.Combine(dir, "level.rdlevel"), level);
 			PlayLevelTests.WriteWav(Path.Combine(dir, "song.wav"), 20f);
 			Directory.SetCurrentDirectory(dir);
 			scnGame.levelSpeed = 1f;
@@ -126,6 +146,21 @@ namespace Game.Tests
 			Assert.True(game == null);
 			Assert.False(scnGame.instance.paused);
 			Assert.InRange(scnGame.instance.conductor.currentSong.time, 0.1, 1.0);
+		}
+
+		[Fact]
+		public void RestartFromCheckpointStartsAgainAtTheLastCheckpointPassed()
+		{
+			scnGame game = PlayLevel(level: CheckpointLevel);
+			EngineWorld.RunFor(7f);
+			Assert.Equal(214, game.conductor.barNumber);
+			Press(KeyCode.Escape);
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.Space);
+			EngineWorld.RunFor(1f);
+			Assert.True(game == null);
+			Assert.Equal(213, scnGame.instance.conductor.barNumber);
 		}
 
 		[Fact]
