@@ -366,9 +366,11 @@ namespace Player
 		}
 
 		// The title's first-time setup menu belongs to no level select: the blank one would run as a second scene.
+		// The constants' error canvas prefab (a canvas with its text a child), from the first scene on.
 		public static void scnLogo(GameObject scene)
 		{
 			PauseMenu(scene.GetComponent<global::scnLogo>().firstTimeSetupMenu, PauseModeName.FirstTimeSetup);
+			RDConstants.data.errorCanvas = Prefab("errorCanvas", typeof(Canvas), typeof(ErrorCanvas)).GetComponent<ErrorCanvas>();
 		}
 
 		// The main menu's settings are the pause menu opened on its main menu settings; it belongs to no level select.

@@ -182,7 +182,7 @@ namespace Game.Tests
 			Debug.LogError(message);
 			string report = File.ReadAllText(Assert.Single(Directory.GetFiles(errors)));
 			Assert.StartsWith("Error:\n" + message + "\n", report);
-			Assert.Equal(report, RDStartup.errorCanvas.text.text);
+			Assert.Equal(report, GameObject.Find("errorCanvas(Clone)").GetComponentInChildren<UnityEngine.UI.Text>().text);
 		}
 
 		[Theory]
