@@ -38,13 +38,14 @@ namespace RDLevelEditor
 
 		/// <summary>
 		/// The fields that are set, as "key": value pairs one level deeper than the current indentation, one to a line
-		/// with newLine or else all on one line, ending with a line break.
+		/// with newLine or else all on one line, ending with a line break. The version written is the current one,
+		/// since the events were read into the current format.
 		/// </summary>
 		public string Encode(bool newLine)
 		{
 			string indentation = new string('\t', RDEditorUtils.IndentationLevel + 1);
 			IEnumerable<string> pairs = from field in GetType().GetFields()
-				let value = field.GetValue(this)
+				let value = field.Name == nameof(version) ? RDLevelData.currentVersion : field.GetValue(this)
 				where value != null
 				select RDEditorUtils.EncodeKeyValue(field.Name, RDEditorUtils.EncodeValue(value), true);
 			return indentation + string.Join(newLine ? "," + Environment.NewLine + indentation : ", ", pairs) + Environment.NewLine;

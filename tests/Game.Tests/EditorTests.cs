@@ -106,6 +106,23 @@ namespace Game.Tests
 			Assert.Equal(23, editor.eventControls.Count);
 		}
 
+		// An old level is read into the current format and saved as the current version, so its old song volume rule runs once.
+		[Fact]
+		public void AnOldLevelSavedTwiceKeepsItsSongVolume()
+		{
+			Boot();
+			string level = Path.Combine(dir, "old.rdlevel");
+			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "silence.wav"), Path.Combine(dir, "silence.wav"));
+			File.WriteAllText(level, "{ \"settings\": { \"version\": 20 }, \"rows\": [], \"events\": [ { \"type\": \"PlaySong\", \"bar\": 1, \"beat\": 1, \"filename\": \"silence.wav\", \"volume\": 84 } ] }");
+			for (int i = 0; i < 2; i++)
+			{
+				Open(level);
+				editor.SaveFile();
+				Assert.Contains("\"version\": 65,", File.ReadAllText(level));
+				Assert.Contains("\"volume\": 50}", File.ReadAllText(level));
+			}
+		}
+
 		// A level package is unpacked into the temp levels folder and the level inside opens.
 		[Fact]
 		public void OpensTheLevelInAPackage()
