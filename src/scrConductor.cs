@@ -168,7 +168,7 @@ public class scrConductor : MonoBehaviour
 		}
 		visualPos = Math.Max(visualPos, t);
 		Refresh();
-		if (actionTime < barTime)
+		if (actionTime < barTime || barStarted && actionTime < barTime + 1e-9)
 		{
 			scrExecuteOnCertainBeat.RunNext();
 		}

@@ -193,6 +193,13 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATempoSetOnABarsLastCrotchetMovesTheNextBar()
+		{
+			RecordingLevel level = Play(7f, new LevelEvent_CallCustomMethod { bar = 1, beat = 8, methodName = "SetBPM(50.0)" });
+			Assert.Equal(new[] { (1, 0.0), (2, 5.4) }, level.bars.Select(b => (b.bar, Math.Round(b.time, 3))));
+		}
+
+		[Fact]
 		public void TaggedEventsRunOnlyFromTheirTagKeepingTheirSpacing()
 		{
 			RecordingLevel level = Play(13f,
