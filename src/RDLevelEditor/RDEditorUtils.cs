@@ -230,6 +230,10 @@ namespace RDLevelEditor
 			{
 				// A new level has no folder until its save path is set, so none of its files can be loaded yet.
 				Debug.LogWarning($"Could not load the audio file {filename}: the level has no folder yet");
+				if (LevelEvent_Base.level != null)
+				{
+					LevelEvent_Base.level.preparedAudioClips[filename] = null;
+				}
 				yield return new RDAudioLoadResult { type = RDAudioLoadType.New };
 				yield break;
 			}

@@ -74,6 +74,7 @@ namespace RDLevelEditor {
 		public bool changingFile;
 		public int changingState;
 		public bool skipPreviewReloadUpdate;
+		public bool previewNeedsReload;
 		public float timeSinceLastBackup;
 
 		public scnGame game => gameInstance;
@@ -165,6 +166,23 @@ namespace RDLevelEditor {
 					CreateOrChangeEventWithShortcut(RDEditorConstants.levelEventTabs[currentTab][i]);
 					return;
 				}
+			}
+		}
+
+		/// <summary>
+		/// After a change (once no change is going on and the game is not playing), the game scene inside the editor is rebuilt
+		/// from the level as it stands; not the frame after an open or a new level, which rebuild it themselves.
+		/// </summary>
+		void LateUpdate()
+		{
+			if (skipPreviewReloadUpdate)
+			{
+				skipPreviewReloadUpdate = previewNeedsReload = false;
+			}
+			else if (previewNeedsReload && changingState == 0 && !isPlaying)
+			{
+				previewNeedsReload = false;
+				ReloadGameScene(true, false);
 			}
 		}
 
@@ -374,6 +392,7 @@ namespace RDLevelEditor {
 		/// </summary>
 		public void SaveState()
 		{
+			previewNeedsReload = true;
 			string state = EncodeData();
 			if (undoStates.Count == 0 || undoStates[undoStates.Count - 1] != state)
 			{

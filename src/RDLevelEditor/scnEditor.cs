@@ -861,6 +861,7 @@ namespace RDLevelEditor {
 			lastSavedData = encodedLevelData;
 			RDFile.WriteAllText(filePath, encodedLevelData, RDEditorConstants.DefaultLevelEncoding);
 			openedFilePath = filePath;
+			ReloadGameScene(true, false);
 			timeSinceLastBackup = Time.realtimeSinceStartup;
 			SaveLastUsedFile(openedFilePath);
 			return true;

@@ -302,6 +302,34 @@ namespace Game.Tests
 			Assert.Single(editor.game.rows);
 		}
 
+		// A new level from a template with its own song, saved into the song's folder: Space plays the song.
+		[Fact]
+		public void ANewLevelFromATemplatePlaysItsSong()
+		{
+			Boot();
+			string template = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Rhythm Doctor", "template.rdlevel");
+			Directory.CreateDirectory(Path.GetDirectoryName(template));
+			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "level.rdlevel"), template);
+			File.Copy(Path.Combine(Path.GetDirectoryName(ExampleLevel), "..", "play", "silence.wav"), Path.Combine(dir, "silence.wav"));
+			FileDialogAnswers.savePath = Path.Combine(dir, "new.rdlevel");
+			editor.NewFile();
+			EngineWorld.RunFor(0.1f);
+			editor.StartPlaying();
+			EngineWorld.RunFor(1f);
+			Assert.NotNull(editor.game.currentLevel.preparedAudioClips["silence.wav"]);
+		}
+
+		// An edit is in the game that Space plays at once: the game scene is built again after the change.
+		[Fact]
+		public void AnEditIsPlayedWithoutStopping()
+		{
+			Open(Boot());
+			editor.ShowTabSection_Actions();
+			ClickTimeline(130f, -21f);
+			EngineWorld.Step();
+			Assert.Contains(editor.game.currentLevel.levelEvents, e => e is LevelEvent_Flash && e.bar == 2 && e.beat == 3f);
+		}
+
 		// Bars before the start bar run at once while scrubbing, with their events; play goes on from the start bar's time.
 		[Fact]
 		public void PlaysFromTheStartBar()
