@@ -399,7 +399,6 @@ namespace RDLevelEditor {
 		/// </summary>
 		public void SaveState(bool selection = false)
 		{
-			previewNeedsReload = true;
 			string state = EncodeData();
 			if (undoStates.Count == 0 || undoStates[undoStates.Count - 1] != state)
 			{
@@ -407,6 +406,7 @@ namespace RDLevelEditor {
 			}
 			if (!selection)
 			{
+				previewNeedsReload = true;
 				theresChangesToSave = true;
 				UpdateUnsavedIndicator(true);
 			}
@@ -419,6 +419,7 @@ namespace RDLevelEditor {
 		{
 			if (EncodeData() != undoStates[undoStates.Count - 1])
 			{
+				previewNeedsReload = true;
 				theresChangesToSave = true;
 				UpdateUnsavedIndicator(true);
 			}

@@ -798,6 +798,7 @@ namespace RDLevelEditor {
 			lastSavedData = data;
 			RDFile.WriteAllText(filePath, data, RDEditorConstants.DefaultLevelEncoding);
 			openedFilePath = filePath;
+			ReloadGameScene(true, false);
 			SaveLastUsedFile(openedFilePath);
 			theresChangesToSave = false;
 		}
