@@ -115,10 +115,11 @@ namespace RDLevelEditor
 		}
 
 		/// <summary>
-		/// Redraws every event control and puts each bookmark's line under it.
+		/// Sizes the grid to rowCellCount lanes under the bar numbers, redraws every event control and puts each bookmark's line under it.
 		/// </summary>
 		public void UpdateUI(bool updateRows)
 		{
+			RDUtils.SizeDeltaY((RectTransform)scrollviewContent.GetComponentInChildren<TimelineEventTrigger>().transform, cellHeight * (rowCellCount + 1));
 			foreach (LevelEventControl_Base control in editor.eventControls)
 			{
 				control.UpdateUI();

@@ -739,8 +739,15 @@ namespace Player
 		{
 			var editor = scene.GetComponent<RDLevelEditor.scnEditor>();
 			RDLevelEditor.Timeline timeline = editor.timeline;
-			editor.playPauseButton.AddComponent<UnityEngine.UI.Image>();
-			editor.playPauseButton.AddComponent<UnityEngine.UI.Button>();
+			// The play/pause button above the timeline, off the grid: a click plays or stops as Space does.
+			editor.playPauseButton.AddComponent<UnityEngine.UI.Image>().rectTransform.anchoredPosition = new Vector2(120f, 120f);
+			editor.playPauseButton.AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
+			{
+				if (editor.isPlaying)
+					editor.StopPlaying();
+				else
+					editor.StartPlaying();
+			});
 			timeline.cellWidth = 20;
 			timeline.cellHeight = 14f;
 			timeline.rowCellCount = 8;
@@ -752,7 +759,14 @@ namespace Player
 			gridRect.anchoredPosition = new Vector2(0f, timeline.cellHeight);
 			gridRect.sizeDelta = new Vector2(4000f, timeline.cellHeight * (timeline.rowCellCount + 1));
 			timeline.bookmarksContainer.SetParent(content, false);
-			new GameObject("heightHandle", typeof(RectTransform), typeof(UnityEngine.UI.Image), typeof(RDLevelEditor.TimelineHeightEventTrigger)).transform.SetParent(timeline.transform, false);
+			// The tab panels and their background on the timeline's left, off the grid.
+			editor.tabPanels.anchoredPosition = editor.tabPanelsBackground.rectTransform.anchoredPosition = new Vector2(-60f, 0f);
+			// The height handle: a strip on the grid's top edge, above the bar numbers.
+			var handle = new GameObject("heightHandle", typeof(RectTransform), typeof(UnityEngine.UI.Image), typeof(RDLevelEditor.TimelineHeightEventTrigger)).GetComponent<RectTransform>();
+			handle.SetParent(timeline.transform, false);
+			handle.pivot = Vector2.zero;
+			handle.anchoredPosition = new Vector2(0f, timeline.cellHeight);
+			handle.sizeDelta = new Vector2(100f, 10f);
 			Tab[] tabs = (Tab[])System.Enum.GetValues(typeof(Tab));
 			RDLevelEditor.LevelEventType[] defaults = { RDLevelEditor.LevelEventType.PlaySong, RDLevelEditor.LevelEventType.AddClassicBeat, RDLevelEditor.LevelEventType.Flash, RDLevelEditor.LevelEventType.ShowRooms, RDLevelEditor.LevelEventType.Move, RDLevelEditor.LevelEventType.NewWindowDance };
 			editor.tabSections = new RDLevelEditor.TabSection[tabs.Length];
@@ -984,6 +998,7 @@ namespace Player
 			panel.p2BgColor = new Color(0.4f, 0.1f, 0.1f);
 			var button = new GameObject("calibrationButton", typeof(RectTransform), typeof(UnityEngine.UI.Image)).AddComponent<UnityEngine.UI.Button>();
 			button.transform.SetParent(editor.transform, false);
+			((RectTransform)button.transform).anchoredPosition = new Vector2(0f, 120f);
 			button.onClick.AddListener(() =>
 			{
 				RDLevelEditor.InspectorPanel.ShowPanel(panel.transform, RDString.Get("editor.Calibration"), editor.currentTab);

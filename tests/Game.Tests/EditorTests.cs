@@ -390,6 +390,19 @@ namespace Game.Tests
 			Assert.Equal(8, editor.timeline.rowCellCount);
 		}
 
+		// Dragging the height handle two rows up makes the grid two lanes taller.
+		[Fact]
+		public void DraggingTheTimelineHeightHandleSizesTheGrid()
+		{
+			Boot();
+			var handle = editor.timeline.GetComponentInChildren<TimelineHeightEventTrigger>();
+			Input.mousePosition = Vector3.zero;
+			handle.OnPointerDown(new PointerEventData(EventSystem.current));
+			Input.mousePosition = new Vector3(0f, 28f, 0f);
+			handle.OnDrag(new PointerEventData(EventSystem.current));
+			Assert.Equal(154f, ((RectTransform)editor.timeline.scrollviewContent.GetComponentInChildren<TimelineEventTrigger>().transform).sizeDelta.y);
+		}
+
 		static void Press(KeyCode key)
 		{
 			Input.Press(key);
