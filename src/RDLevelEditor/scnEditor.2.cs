@@ -532,6 +532,8 @@ namespace RDLevelEditor {
 			if (gameInstance != null)
 			{
 				Time.timeScale = 1f;
+				// The games played here share the editor scene's pause menu, so it goes down with the game.
+				gameInstance.pauseMenu.Hide();
 				DestroyImmediate(gameInstance.gameObject);
 			}
 			gameInstance = null;

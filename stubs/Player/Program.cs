@@ -82,7 +82,7 @@ namespace Player
 							else
 							{
 								Input.clickedObject = GameObject.Find(rest);
-								if (Input.clickedObject == null) Console.WriteLine("[Error] click: no active object " + rest);
+								if (Input.clickedObject == null) { Console.WriteLine("[Error] click: no active object " + rest); break; }
 							}
 							releaseClick = verb == "click" ? KeyCode.Mouse0 : KeyCode.Mouse1;
 							Input.Press(releaseClick.Value);
