@@ -155,12 +155,13 @@ namespace RDLevelEditor
 
 		public static T[] GetAllValuesFromEnum<T>() where T : struct, Enum => Enum.GetValues<T>();
 		/// <summary>
-		/// Splits "(a, b(c, d), "e,f")" at its top-level commas; null when the brackets hold nothing.
+		/// Splits "(a, b(c, d), "e,f")" at its top-level commas, to the end when no bracket closes; null when the brackets hold nothing.
 		/// </summary>
 		public static string[] GetParameters(string methodArgs)
 		{
 			string inner = methodArgs.Trim();
-			inner = inner.Substring(1, inner.LastIndexOf(')') - 1);
+			int end = inner.LastIndexOf(')');
+			inner = end < 0 ? inner.Substring(1) : inner.Substring(1, end - 1);
 			if (inner.Trim().Length == 0)
 				return null;
 			var args = new List<string>();

@@ -132,6 +132,11 @@ namespace RDLevelEditor {
 					Undo();
 				return;
 			}
+			GameObject selected = EventSystem.current.currentSelectedGameObject;
+			if (selected != null && selected.GetComponent<InputField>() != null && selected.GetComponent<InputField>().isFocused)
+			{
+				return;
+			}
 			if (Input.GetKeyDown(KeyCode.Space))
 			{
 				if (isPlaying)
@@ -141,11 +146,6 @@ namespace RDLevelEditor {
 				return;
 			}
 			if (isPlaying)
-			{
-				return;
-			}
-			GameObject selected = EventSystem.current.currentSelectedGameObject;
-			if (selected != null && selected.GetComponent<InputField>() != null && selected.GetComponent<InputField>().isFocused)
 			{
 				return;
 			}

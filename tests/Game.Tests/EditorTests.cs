@@ -239,7 +239,7 @@ namespace Game.Tests
 			Assert.Equal((typeof(LevelEvent_Flash), 1), (flash.GetType(), flash.y));
 		}
 
-		// While an inspector field is typed in, the keys go to it alone: T and Backspace leave the selected Comment as it is.
+		// While an inspector field is typed in, the keys go to it alone: T, Backspace and Space leave the level stopped and the selected Comment as it is.
 		[Fact]
 		public void KeysTypedInAFieldGoToTheFieldAlone()
 		{
@@ -255,6 +255,9 @@ namespace Game.Tests
 			Input.inputString = "\b";
 			Press(KeyCode.Backspace);
 			Assert.Equal("", text.text);
+			Input.inputString = " ";
+			Press(KeyCode.Space);
+			Assert.Equal((" ", false), (text.text, editor.isPlaying));
 			Assert.Same(comment, editor.selectedControl.levelEvent);
 			Assert.Contains(editor.eventControls, c => c.levelEvent == comment);
 		}

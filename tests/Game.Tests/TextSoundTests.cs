@@ -71,12 +71,14 @@ namespace Game.Tests
 				"{ \"type\": \"CallCustomMethod\", \"bar\": 1, \"beat\": 3, \"methodName\": \"vfx.backgroundDimming = f0 / 3\" }",
 				"{ \"type\": \"CallCustomMethod\", \"bar\": 1, \"beat\": 3, \"methodName\": \"room[1].SetUsingMask(true)\" }",
 				"{ \"type\": \"CallCustomMethod\", \"bar\": 1, \"beat\": 4, \"methodName\": \"level.SetBPM(150.0)\" }",
-				"{ \"type\": \"CallCustomMethod\", \"bar\": 1, \"beat\": 4, \"methodName\": \"NoSuchMethod(1)\" }");
+				"{ \"type\": \"CallCustomMethod\", \"bar\": 1, \"beat\": 4, \"methodName\": \"NoSuchMethod(1)\" }",
+				"{ \"type\": \"CallCustomMethod\", \"bar\": 1, \"beat\": 4, \"methodName\": \"a(b(c\" }");
 			Assert.Equal((2, 6f), (level.i0, level.f0));
 			Assert.Equal(2f, scrVfxControl.instance.backgroundDimming);
 			Assert.Equal(1f, scnGame.instance.rooms[1].quadMaterial.GetFloat("_UsingMask"));
 			Assert.Equal(150f, scrConductor.instance.bpm);
 			Assert.Contains("[Warning] CallCustomMethod: Method NoSuchMethod(1) doesn't exist", log);
+			Assert.Contains("[Warning] CallCustomMethod: Method a(b(c doesn't exist", log);
 			Assert.DoesNotContain("[Exception]", log.Split('\n').Where(l => l.Contains("CallCustomMethod")));
 		}
 
