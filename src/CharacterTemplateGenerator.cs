@@ -254,7 +254,19 @@ public class CharacterTemplateGenerator
 	{
 		foreach (KeyValuePair<string, byte[]> pair in filesToWrite)
 		{
-			yield return File.WriteAllBytesAsync(Path.Combine(destinationPath, pair.Key), pair.Value);
+			var writeTask = File.WriteAllBytesAsync(Path.Combine(destinationPath, pair.Key), pair.Value);
+			yield return writeTask;
+			// The engine resumes a coroutine a frame after it yields a task, not when the task ends,
+			// so the write is waited for here.
+			while (!writeTask.IsCompleted)
+				yield return null;
+			if (writeTask.IsFaulted || writeTask.IsCanceled)
+			{
+				if (writeTask.Exception != null)
+					Debug.LogException(writeTask.Exception);
+				shouldSave = false;
+				yield break;
+			}
 		}
 		filesToWrite.Clear();
 	}
