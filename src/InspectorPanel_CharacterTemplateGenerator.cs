@@ -75,7 +75,7 @@ public class InspectorPanel_CharacterTemplateGenerator : InspectorPanel
 			editor.lastUsedRow = generator.targetRow;
 			// The target row is checked against the row count before it is used, since targetRow
 			// starts at -1.
-			if (generator.targetRow < editor.rowsData.Count)
+			if (generator.targetRow >= 0 && generator.targetRow < editor.rowsData.Count)
 			{
 				window.currentLevelEvent = editor.rowsData[generator.targetRow];
 				window.UpdateUI(window.currentLevelEvent);
@@ -123,9 +123,10 @@ public class InspectorPanel_CharacterTemplateGenerator : InspectorPanel
 		if (blockSave) return;
 		generator.character = character.character;
 		generator.name = ccName.text;
-		// int.Parse throws on empty or non-numeric text.
-		generator.resolution = new Vector2Int(int.Parse(sizeX.text), int.Parse(sizeY.text));
-		generator.frameCount = int.Parse(frameCount.text);
+		// Empty or non-numeric text keeps the previous value.
+		int x, y, frames;
+		generator.resolution = new Vector2Int(int.TryParse(sizeX.text, out x) ? x : generator.resolution.x, int.TryParse(sizeY.text, out y) ? y : generator.resolution.y);
+		generator.frameCount = int.TryParse(frameCount.text, out frames) ? frames : generator.frameCount;
 		generator.ValidateValues();
 		UpdateUI();
 	}
