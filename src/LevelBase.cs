@@ -571,7 +571,7 @@ public class LevelBase : RDClass {
     public void EnableTag(string tag) {
         foreach (KeyValuePair<string, List<LevelEvent_Base>> kvp in taggedEvents) {
             List<LevelEvent_Base> events = kvp.Value;
-            if (kvp.Key == tag || kvp.Key == RDUtils.ExcludeSquareBracketed(tag)) {
+            if (kvp.Key == tag || RDUtils.ExcludeSquareBracketed(kvp.Key) == tag) {
                 foreach (LevelEvent_Base evt in events) {
                     evt.tagActive = true;
                 }
@@ -1442,7 +1442,7 @@ public class LevelBase : RDClass {
     }
 
     public bool IsPassingRank(Rank rank) {
-        return game.mistakesManager.mistakes > rankLowerBounds[3];
+        return game.mistakesManager.mistakes <= rankLowerBounds[(int)rank];
     }
 
     public void SetRankMargin(string rankStr, int margin) {
