@@ -1458,6 +1458,10 @@ public class PauseMenuMode : RDBase
         {
             foreach (Transform content in CurrentCategory.container)
             {
+                foreach (Text text in content.GetComponentsInChildren<Text>(true))
+                {
+                    textsKeysDict.Remove(text);
+                }
                 content.gameObject.SetActive(false);
                 // The row is deactivated first so that counts taken before Destroy completes at
                 // the end of the frame already leave it out.
