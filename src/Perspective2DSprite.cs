@@ -26,7 +26,9 @@ public class Perspective2DSprite : MonoBehaviour {
 		shadowRenderer = shadow?.GetComponent<Renderer>();
 		// The shadow is moved to the sprite's parent so it is positioned independently and not
 		// carried by the sprite's scale.
-		shadow.transform.parent = transform.parent;
+		if (shadow) {
+			shadow.transform.parent = transform.parent;
+		}
 	}
 
 	// control sprite visuals
