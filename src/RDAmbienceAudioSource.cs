@@ -187,6 +187,7 @@ public class RDAmbienceAudioSource : RDBase
 		// Kills any running fade, including FadeOut's Stop callback, so it cannot override the new
 		// volume.
 		amb.DOKill();
+		StopAllCoroutines();
 		if (isStopped)
 		{
 			// After FadeOut the volume is at 0, so it fades back in.
