@@ -101,11 +101,11 @@ public class RDGameTransition : RDBase
 
 		// The duration is set by the longest distance from the core tile to a grid edge in layers
 		// times the delay per layer.
-		if (yCorePos > xCorePos && yCorePos > middleToUp && yCorePos > middleToRight) {
+		if (yCorePos >= xCorePos && yCorePos >= middleToUp && yCorePos >= middleToRight) {
 			transitionDuration = yCorePos  * layerTimeDelay;
-		} else if (xCorePos > yCorePos && xCorePos > middleToUp && xCorePos > middleToRight) {
+		} else if (xCorePos >= yCorePos && xCorePos >= middleToUp && xCorePos >= middleToRight) {
 			transitionDuration = xCorePos  * layerTimeDelay;
-		} else if (middleToUp > xCorePos && middleToUp > yCorePos && middleToUp > middleToRight) {
+		} else if (middleToUp >= xCorePos && middleToUp >= yCorePos && middleToUp >= middleToRight) {
 			transitionDuration = middleToUp  * layerTimeDelay;
 		} else {
 			transitionDuration = middleToRight  * layerTimeDelay;
