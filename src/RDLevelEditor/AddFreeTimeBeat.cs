@@ -51,6 +51,7 @@ namespace RDLevelEditor
 						pulseEvents.Add(pulseEvent);
 						if (pulseEvent.action == PulseAction.Remove)
 						{
+							pulse = DestroyPulse;
 							pulsesToPlay.Add(DestroyPulse);
 						}
 						else
