@@ -382,7 +382,10 @@ namespace RDLevelEditor
 			{
 				data.pulseSound.filename = RDEditorUtils.GetCurrentSound(this.pulseSound, RDEditorConstants.BeatSounds);
 			}
-			data.pulseSound.offset = Convert.ToInt32(this.offset.text);
+			if (int.TryParse(this.offset.text, out int offsetValue))
+			{
+				data.pulseSound.offset = offsetValue;
+			}
 			data.pulseSound.volume = this.GetNewValue(data.pulseSound.volume, this.volume, this.volumeSlider);
 			data.pulseSound.pitch = this.GetNewValue(data.pulseSound.pitch, this.pitch, this.pitchSlider);
 			data.pulseSound.pan = this.GetNewValue(data.pulseSound.pan, this.pan, this.panSlider);
