@@ -363,6 +363,10 @@ public class InspectorPanel_SetGameSound : InspectorPanel
 		else
 		{
 			levelEvent_SetGameSound.soundType = availableGameSounds[gameSound.value];
+			for (int k = 0; k < levelEvent_SetGameSound.sounds.Length; k++)
+			{
+				levelEvent_SetGameSound.sounds[k].filename = fileLoaders[k].filename.text;
+			}
 			if (editor.soundSettingsPopup.gameObject.activeSelf)
 			{
 				// Whole-group edits apply only volume, pitch and pan; filename and offset stay per
