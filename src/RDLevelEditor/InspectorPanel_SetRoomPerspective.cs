@@ -4,15 +4,15 @@ namespace RDLevelEditor
     {
         public override void UpdateUIProperties(LevelEvent_Base levelEvent)
         {
-            // The cornerPositions control records which corner pickers were set, and that is
-            // copied onto the event.
+            // The event records which corner pickers were set, and that is
+            // copied onto the cornerPositions control.
             LevelEvent_SetRoomPerspective eventCasted = (LevelEvent_SetRoomPerspective)levelEvent;
             foreach (Property property in properties)
             {
                 if (property.name == nameof(eventCasted.cornerPositions))
                 {
                     PropertyControl_SetRoomPerspective control = (PropertyControl_SetRoomPerspective)property.control;
-                    eventCasted.cornerPositionsUsed = control.positionPickersUsed;
+                    control.positionPickersUsed = eventCasted.cornerPositionsUsed;
                 }
                 // The used flags are copied before the property refreshes so the refresh sees
                 // them.
