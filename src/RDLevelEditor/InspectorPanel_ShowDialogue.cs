@@ -131,7 +131,7 @@ namespace RDLevelEditor {
 
             dialogue.text = text.Insert(posJumpLine, characterText);
 
-            (currentLevelEvent as LevelEvent_ShowDialogue).text = dialogue.text;
+            SaveInternal(currentLevelEvent);
 
             isUpdatingUI = false;
         }
@@ -170,7 +170,7 @@ namespace RDLevelEditor {
 
             dialogue.text = text.Insert(posJumpLine, characterText);
 
-            (currentLevelEvent as LevelEvent_ShowDialogue).text = dialogue.text;
+            SaveInternal(currentLevelEvent);
 
             isUpdatingUI = false;
         }
@@ -192,7 +192,7 @@ namespace RDLevelEditor {
                 .Insert(start, $"<{tagName}>")
                 ;
 
-            (currentLevelEvent as LevelEvent_ShowDialogue).text = dialogue.text;
+            SaveInternal(currentLevelEvent);
 
             isUpdatingUI = false;
         }
