@@ -157,16 +157,15 @@ namespace RDLevelEditor
 						continue;
 
 					// The custom sound only belongs to this event's own row; other rows that get
-					// the beat fall back to the default sound, and soundData stays null
-					// afterwards.
-					if (this.row != row) soundData = null;
+					// the beat fall back to the default sound.
+					var rowSoundData = this.row == row ? soundData : null;
 					var length = GetLength();
 
 					if (hold != 0)
 					{
 						// Held beats skip the swing logic entirely, which matches EnableSwingIf
 						// hiding swing whenever hold is nonzero.
-						game.AddBeatHold(row, beat - 1, tick, hold, length, soundData);
+						game.AddBeatHold(row, beat - 1, tick, hold, length, rowSoundData);
 						continue;
 					}
 
@@ -175,7 +174,7 @@ namespace RDLevelEditor
 					// 4: free-flow (ver. 29+) swing
 					var swingMode = swing == 0 ? SwingBeatType.Default : this.legacy ? SwingBeatType.LegacySwinging : SwingBeatType.Swinging;
 
-					game.AddBeat(row, beat - 1, tick, swingMode, swing, length: length, sound: soundData);
+					game.AddBeat(row, beat - 1, tick, swingMode, swing, length: length, sound: rowSoundData);
 				}
 			});
 		}
