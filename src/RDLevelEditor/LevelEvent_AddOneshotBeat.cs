@@ -440,7 +440,7 @@ namespace RDLevelEditor
 								scrExecuteOnCertainBeat.Add(delegate()
 								{
 									ent.targetCharacterRowEnt.subdivisionSpotlightController.AdvanceSubdiv(this.bar, this.beat, 0);
-								}, this.actualDelay + this.tick + this.boomOffset, null, false, false, LevelEventType.None);
+								}, this.beat - 1f + this.actualDelay + this.tick + this.boomOffset, null, false, false, LevelEventType.None);
 							}
 						}
 						if (this.skipshot)
