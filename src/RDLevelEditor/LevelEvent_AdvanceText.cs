@@ -27,7 +27,7 @@ namespace RDLevelEditor
 				}
 				if (this.fadeOutDuration == null)
 				{
-					return this.floatingText.fadeOutDuration;
+					return this.floatingText?.fadeOutDuration ?? float.NaN;
 				}
 				return this.fadeOutDuration.GetValueOrDefault();
 			}
