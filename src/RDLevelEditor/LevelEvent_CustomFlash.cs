@@ -128,6 +128,7 @@ public class LevelEvent_DesktopColor : LevelEvent_Base, IDurationHaver
         RunOnBeat(() =>
         {
             Image background = game.simulateWD?.background;
+            if (background == null) return;
             // Null colors fall back to the desktop background's current color.
             Color start = startColor != null ? startColor.Value.ToColor() : background.color;
             Color end = endColor != null ? endColor.Value.ToColor() : background.color;
