@@ -546,17 +546,18 @@ public class LevelEvent_FloatingText : LevelEvent_Base, IDurationHaver
 
     /// <summary>
     /// Returns the lowest id not used by any floating text event or existing lyric. The list is
-    /// static, so it is built once and then only grows.
+    /// static and is refilled from the current level on every call.
     /// </summary>
     private int GenerateNewTempId()
     {
         if (allIds == null)
         {
             allIds = new List<int>();
-            foreach (var evt in RDLevelData.current.levelEvents)
-            {
-                if (evt is LevelEvent_FloatingText) { allIds.Add((evt as LevelEvent_FloatingText).id); }
-            }
+        }
+        allIds.Clear();
+        foreach (var evt in RDLevelData.current.levelEvents)
+        {
+            if (evt is LevelEvent_FloatingText) { allIds.Add((evt as LevelEvent_FloatingText).id); }
         }
         // if id already exists, check next number
         foreach (var thisId in vfx.allLyrics.Keys)
