@@ -606,7 +606,7 @@ namespace RDLevelEditor
                         OneshotPhraseToSay.JustSayRea, 
                         OneshotPhraseToSay.JustSayDy, 
                         OneshotPhraseToSay.JustSayGet, 
-                        OneshotPhraseToSay.SayReaDyGetSetGoNew, 
+                        OneshotPhraseToSay.JustSaySet, 
                         OneshotPhraseToSay.JustSayGo
                     };
                 case OneshotPhraseToSay.SayReadyGetSetGo:
