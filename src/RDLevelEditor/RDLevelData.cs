@@ -403,14 +403,16 @@ namespace RDLevelEditor
                 if (!levelEvent_Base.isBaseEvent && !(levelEvent_Base is LevelEvent_MakeRow) && !(levelEvent_Base is LevelEvent_MakeSprite))
                 {
                     RDEditorUtils.IndentationLevel = 2;
+                    int eventStart = encode.Length;
                     encode.Append(RDEditorUtils.Indentation + "{ ");
                     RDEditorUtils.IndentationLevel = 0;
                     // A null event would throw on this call before the null check below is
-                    // reached. An empty result has already written "{ " with no closing, and it is
-                    // not counted.
+                    // reached. An empty result has its "{ " removed again, and it is not
+                    // counted.
                     string text = levelEvent_Base.Encode();
                     if (levelEvent_Base == null || string.IsNullOrEmpty(text))
                     {
+                        encode.Length = eventStart;
                         Debug.Log("Error encoding event.");
                     }
                     else
