@@ -165,9 +165,9 @@ namespace RDLevelEditor {
 
 			windowTabButton.SetActive(true);
 			ShowTabSection_Windows();
-			// With nothing selected, switching to the Windows tab is all that happens and no
-			// control is deleted or created.
-			if (!selectedControl) return;
+			// With nothing selected, or no window dance asked for, switching to the Windows tab
+			// is all that happens and no control is deleted or created.
+			if (!selectedControl || !createWindowDance) return;
 
 			BarAndBeat barAndBeat = selectedControl.levelEvent.barAndBeat;
 
@@ -508,14 +508,15 @@ namespace RDLevelEditor {
 			catch(Exception e)
 			{
 				Debug.LogError("Error opening file " + filePath + ":\n" + e.Message + "\n" + e.StackTrace);
+				openedFilePath = string.Empty;
+				didNotSaveCustomLevelOnce = false;
 				dialog.Show(RDString.Get("editor.openFailed"), new string[] { RDString.Get("editor.PublishLevel.dialogOK") }, (option) =>
 				{
 					editor.dialog.Hide();
 				});
 			}
 
-			// These steps run even when loading failed, so the path is still remembered and the
-			// scene still reloads.
+			// These steps run even when loading failed, so the scene still reloads.
 			SaveLastUsedFile(openedFilePath);
 			ReloadGameScene(false, true);  // Do open level
 			timeSinceLastBackup = Time.realtimeSinceStartup;
