@@ -16,7 +16,7 @@ public class RDParticle : Entity {
 
 	public void Setup(string animSheetName, RDParticleSystem system) {
 		// An empty name keeps the animator's current library.
-		if (animSheetName != "") {
+		if (!string.IsNullOrEmpty(animSheetName)) {
 			tk2dSpriteAnimation library = Resources.Load(animSheetName, typeof(tk2dSpriteAnimation)) as tk2dSpriteAnimation;
 			animator.Library = library;
 		}
