@@ -466,7 +466,7 @@ public partial class RDRoom : RDBase {
 	public void MakeShockwave(Vector3 position, RowEntity rowEnt = null) {
 		if (!Vfx.hiResShockwaves) return;
 		// Sits 10 units in front of the row's heart on Z so it draws over the row.
-		Vector3 p = new Vector3(position.x, position.y, rowEnt.heart.transform.position.z + -10);
+		Vector3 p = new Vector3(position.x, position.y, rowEnt != null ? rowEnt.heart.transform.position.z + -10 : position.z);
 		// Reuses the first finished shockwave from the pool; if all are still playing, no heatwave
 		// is fired this time.
 		foreach (var shockwave in mShockwaves) {
