@@ -855,6 +855,7 @@ public partial class RDRoom : RDBase
 			}
 			yield return null;
 		}
+		mQuadAnimation = null;
 		FinishAnimation();
 	}
 
@@ -914,6 +915,7 @@ public partial class RDRoom : RDBase
 		if (mQuadAnimation != null)
 		{
 			StopCoroutine(mQuadAnimation);
+			mQuadAnimation = null;
 			// Only a running animation is snapped to its end. If nothing was running, the room is
 			// left as it is.
 			if (finish)
