@@ -81,9 +81,8 @@ public class RDSamuraiWard : RDBase
 
 			landscape.SetActive(!isEmpty);
 
-			// This always waits on the non-empty doors animator, even when the empty one was the
-			// one played.
-			yield return new WaitUntil(() => !backgroundDoors.Playing);
+			// This waits on whichever doors animator was played.
+			yield return new WaitUntil(() => !bgDoors.Playing);
 		} 
 		else
 		{
@@ -98,7 +97,7 @@ public class RDSamuraiWard : RDBase
 					lanternGlow.color = lanternGlowColor;
 			}
 
-			landscape.SetActive(true);
+			landscape.SetActive(!isEmpty);
 		}
 
 		if (lightLanterns)
