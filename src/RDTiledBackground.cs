@@ -129,6 +129,7 @@ public class RDTiledBackground : RDBase
             // run at once.
             pulseTween?.Kill();
             pulseEvent?.Remove();
+            DOTween.Kill(this);
             switch (contentMode)
             {
                 case ContentMode.ScaleToFill:
@@ -167,8 +168,8 @@ public class RDTiledBackground : RDBase
                         }
                         // Speed is tweened in texture units per second, which is pixel speed
                         // divided by texture size.
-                        DOTween.To(() => speed.x, s => speed.x = s, scrollingSpeed.x / texture.width, duration).SetEase(ease);
-                        DOTween.To(() => speed.y, s => speed.y = s, scrollingSpeed.y / texture.height, duration).SetEase(ease);
+                        DOTween.To(() => speed.x, s => speed.x = s, scrollingSpeed.x / texture.width, duration).SetEase(ease).SetTarget(this);
+                        DOTween.To(() => speed.y, s => speed.y = s, scrollingSpeed.y / texture.height, duration).SetEase(ease).SetTarget(this);
                     }
                     else
                     {

@@ -73,7 +73,7 @@ namespace DG.Tweening
 			return t;
 		}
 
-		internal static T SetTarget<T>(this T t, object target) where T : Tween
+		public static T SetTarget<T>(this T t, object target) where T : Tween
 		{
 			if (t != null)
 			{
