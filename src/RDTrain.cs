@@ -304,12 +304,17 @@ public class RDTrain : RDEnvironment
 
 	/// <summary>
 	/// Starts a new row tween synced to the train's bump phase, or stops bouncing. A new tween is
-	/// made on each call, and the earlier one is not killed first.
+	/// made on each call, and the earlier one is rewound and killed first.
 	/// </summary>
 	public void CheckForBumpyRows()
 	{
 		if (trainTween != null && trainActive && isDay && rowContainer != null)
 		{
+			if (rowTween != null)
+			{
+				rowTween.Rewind();
+				rowTween.Kill(false);
+			}
 			float y = rowContainer.localPosition.y - trainYDistance;
 			rowTween = rowContainer.DOLocalMoveY(y, 0.3f, true).SetLoops(-1);
 			rowTween.Goto(trainTween.position, true);

@@ -246,6 +246,16 @@ namespace DG.Tweening
 			}
 		}
 
+		public static void Rewind(this Tween t)
+		{
+			if (t != null && t.active)
+			{
+				t.elapsedDelay = 0;
+				t.Render(0, false);
+				t.isPlaying = false;
+			}
+		}
+
 		public static void Goto(this Tween t, float to, bool andPlay = false)
 		{
 			if (t != null && t.active)
