@@ -26,8 +26,8 @@ public class RDTransitionPiece : RDBase
         string gameEventName = sprite.CurrentSprite.name.Remove(sprite.CurrentSprite.name.LastIndexOf('/'));
         int i = sheetStartPos + 1;
         // The do-while moves i forward before the first check, so the frame at start+1 is never
-        // tested. The search has no bounds check at the end of the collection.
-        do { i++; } while (sprite.Collection.spriteDefinitions[i].name.Contains(gameEventName));
+        // tested. The search stops at the end of the collection.
+        do { i++; } while (i < sprite.Collection.spriteDefinitions.Length && sprite.Collection.spriteDefinitions[i].name.Contains(gameEventName));
         sheetEndPos = i - 1;
     }
 
