@@ -136,6 +136,15 @@ public class SleevePaintCrosshair : RDBase {
 			currentEventTrigger = result.gameObject.GetComponent<EventTrigger>();
 			if (currentEventTrigger != null) {
 				overInteractable = true;
+				if (currentButton != null) {
+					if (currentButton.transition == Selectable.Transition.SpriteSwap) {
+						(currentButton.targetGraphic as Image).sprite = currentButton.spriteState.selectedSprite;
+					}
+					else {
+						eventSystem.SetSelectedGameObject(null);
+					}
+					currentButton = null;
+				}
 				break;
 			}
 		}
