@@ -99,7 +99,7 @@ namespace UnityEngine.UI
 
             // Precompute some values
             Color32 color32 = color;
-            byte graphicAlpha = (byte)(m_UseGraphicAlpha ? 1 : 0);
+            byte graphicAlpha = (byte)(m_UseGraphicAlpha ? 0 : 255);
 
             // We know the position ranges of each copy,
             // so we can select the ranges and apply the color+position changes.
