@@ -248,9 +248,9 @@ public partial class RDRoom : RDBase
 					tblBackAlley.Add(ptBackAlleyCafeSignOn);
 					tblBackAlley.Add(ptBackAlleyClubSignOn);
 
-					// Both calls target the cafe sign; the club "on" sign keeps its default alpha.
+					// Both "on" signs start hidden.
 					ptBackAlleyCafeSignOn.SetAlpha(0);
-					ptBackAlleyCafeSignOn.SetAlpha(0);
+					ptBackAlleyClubSignOn.SetAlpha(0);
 
 				}
 				break;
