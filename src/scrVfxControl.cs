@@ -595,7 +595,7 @@ public class scrVfxControl : RDBase
 
             // The room background is restored after 0.1 seconds; a second shout within that window
             // captures the temporary colour as the one to restore.
-            DOVirtual.DelayedCall(0.1f, () => BgColor(oldBackgroundColor));
+            DOVirtual.DelayedCall(0.1f, () => rooms[0].camera.backgroundColor = oldBackgroundColor);
         }
         else
         {
@@ -1531,7 +1531,7 @@ public class scrVfxControl : RDBase
                 randomScale: 0f,
                 randomColors: false,
                 color: color,
-                roomIndex: 0).Run();
+                roomIndex: roomIndex).Run();
         }, beat);
     }
 
