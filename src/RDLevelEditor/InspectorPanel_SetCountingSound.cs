@@ -362,7 +362,7 @@ namespace RDLevelEditor
 						GetNewValue(oldSoundData.volume, volume, volumeSlider),
 						GetNewValue(oldSoundData.pitch, pitch, pitchSlider),
 						GetNewValue(oldSoundData.pan, pan, panSlider),
-						Convert.ToInt32(offset.text)
+						int.TryParse(offset.text, out int offsetValue) ? offsetValue : oldSoundData.offset
 						).Validated();
 				}				
 			}

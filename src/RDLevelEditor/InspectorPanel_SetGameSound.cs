@@ -386,8 +386,10 @@ public class InspectorPanel_SetGameSound : InspectorPanel
 				{
 					SoundData sound = levelEvent_SetGameSound.sounds[currentSoundIndex];
 					sound.filename = fileLoaders[currentSoundIndex].filename.text;
-					// Convert.ToInt32 throws if the offset text is not a whole number.
-					sound.offset = System.Convert.ToInt32(offset.text);
+					if (int.TryParse(offset.text, out int offsetValue))
+					{
+						sound.offset = offsetValue;
+					}
 					sound.volume = GetNewValue(sound.volume, this.volume, volumeSlider);
 					sound.pitch = GetNewValue(sound.pitch, pitch, pitchSlider);
 					sound.pan = GetNewValue(sound.pan, pan, panSlider);
