@@ -112,6 +112,13 @@ namespace Game.Tests
 			panel = Select<LevelEvent_MoveRoom>();
 			Type(Control<PropertyControl_PositionPicker>(panel, "roomPosition").positionPicker.x, "25");
 
+			// A game sound's file typed with its settings closed; an emptied pulse offset keeps its value and the row's length is still saved.
+			panel = Select<LevelEvent_SetGameSound>();
+			Type(panel.transform.Find("soundField(Clone)/filename").GetComponent<InputField>(), "knock.wav");
+			var makeRow = (InspectorPanel_MakeRow)Select<LevelEvent_MakeRow>();
+			Type(makeRow.offset, "\b");
+			Type(makeRow.length, "5");
+
 			// The break button shows only for a phrase said over several ticks.
 			panel = Select<LevelEvent_SayReadyGetSetGo>();
 			Assert.True(Shown(panel, "breakButton"));
@@ -126,6 +133,8 @@ namespace Game.Tests
 			Assert.Contains("\"sound\": {\"filename\": \"beep.wav\", \"volume\": 50}", saved);
 			Assert.Contains("\"roomPosition\": [25, 50]", saved);
 			Assert.Contains("\"phraseToSay\": \"JustSayGo\"", saved);
+			Assert.Contains("\"filename\": \"knock.wav\"", saved);
+			Assert.Contains("\"length\": 5", saved);
 
 			// The break button splits the phrase into its words, one a tick; Undo takes that back.
 			Control<PropertyControl_Dropdown>(panel, "phraseToSay").dropdown.value = 25;

@@ -90,6 +90,9 @@ namespace Game.Tests
 			Assert.Empty(editor.eventControls);
 			ClickDialogOption(0);
 			Assert.False(editor.dialog.gameObject.activeSelf);
+			// The file that failed is not taken as the open level, so saving asks for a path and leaves it as it was.
+			editor.SaveFile();
+			Assert.Equal("just some notes", File.ReadAllText(notLevel));
 		}
 
 		// Opening a level while one is open replaces it: saved, it is the same as after one opening.

@@ -149,11 +149,14 @@ namespace Game.Tests
 			Play(4f,
 				"{ \"type\": \"PlaySound\", \"bar\": 1, \"beat\": 3, \"sound\": {\"filename\": \"beep.wav\", \"volume\": 80, \"pitch\": 120, \"pan\": -50}, \"customSoundType\": \"BeatSound\" }",
 				"{ \"type\": \"SayReadyGetSetGo\", \"bar\": 1, \"beat\": 4, \"phraseToSay\": \"SayGetSetGo\", \"voiceSource\": \"Nurse\", \"tick\": 0.5, \"volume\": 70 }",
+				"{ \"type\": \"SayReadyGetSetGo\", \"bar\": 1, \"beat\": 2, \"phraseToSay\": \"SayReaDyGetSetGoNew\", \"voiceSource\": \"IanCalm\", \"tick\": 0.25 }",
 				"{ \"type\": \"SetGameSound\", \"bar\": 1, \"beat\": 2, \"soundType\": \"SmallMistake\", \"filename\": \"beep.wav\", \"volume\": 50, \"pitch\": 90, \"pan\": 20 }",
 				"{ \"type\": \"SetClapSounds\", \"bar\": 1, \"beat\": 2, \"rowType\": \"Classic\", \"p1Sound\": {\"filename\": \"ClapHit\", \"volume\": 90}, \"p2Sound\": {\"filename\": \"beep.wav\", \"pan\": 30} }");
 			Assert.Equal(new[] { "1 0.8 1.2 -0.5 CustomBeatSound" }, Audio("beep"));
 			Assert.Equal(new[] { "1.5 0.7 1 0 RDGSVoice", "1.75 0.7 1 0 RDGSVoice", "2 0.7 1 0 RDGSVoice" },
 				new[] { "Get", "Set", "Go" }.SelectMany(w => Audio("sndJyi - RDGS_" + w)));
+			Assert.Equal(new[] { "0.5", "0.625", "0.75", "0.875", "1" },
+				new[] { "Rea", "Dy", "Get", "Set", "Go" }.SelectMany(w => Audio("sndIanCalm - RDGS_" + w)).Select(a => a.Split(' ')[0]));
 			Assert.Equal(("beep.wav", 0.5f, 0.9f, 0.2f), Sound(GameSoundType.SmallMistake));
 			Assert.Equal(("ClapHit", 0.9f, 1f, 0f), Sound(GameSoundType.PlayerHit));
 			Assert.Equal(("beep.wav", 1f, 1f, 0.3f), Sound(GameSoundType.HitP2));
