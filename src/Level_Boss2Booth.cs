@@ -58,17 +58,17 @@ public class Level_Boss2Booth : LevelBase
         coffeeShopBg = LoadLevelAsset<RDCoffeeShop>();
         // Two 3000 steps put the background two screens right; the foreground below is placed
         // relative to the background's new x, one more screen over.
-        coffeeShopBg.transform.MoveX(coffeeShopBg.transform.position.x + 3000 + 3000);
+        coffeeShopBg.transform.MoveX(coffeeShopBg.transform.position.x + RDRoom.RoomsXOffset + RDRoom.RoomsXOffset);
         coffeeShopBg.OnlyBackground();
         
         coffeeShopFg = LoadLevelAsset<RDCoffeeShop>();
-        coffeeShopFg.transform.MoveX(coffeeShopBg.transform.position.x + 3000);
+        coffeeShopFg.transform.MoveX(coffeeShopBg.transform.position.x + RDRoom.RoomsXOffset);
         coffeeShopFg.OnlyForeground();
         DisableRoom3CoffeeShop(); // hidden until needed
         
         // intro coffee shop
         coffeeShopIntro = LoadLevelAsset<RDCoffeeShop>();
-        coffeeShopIntro.transform.MoveX(coffeeShopIntro.transform.position.x + 3000);
+        coffeeShopIntro.transform.MoveX(coffeeShopIntro.transform.position.x + RDRoom.RoomsXOffset);
         
         videoBloom = RDClass.Vfx.hudCamera.GetComponent<VideoBloom>();
         

@@ -291,7 +291,7 @@ public class Level_PaigesReckoning : LevelBase
 	{
 		if (conductor.isScrubbing) return;
 		bossText.gameObject.SetActive(true);
-		var x = 3000f * room + (RDClass.Vfx.RDWidth * (xPerc / 100f));
+		var x = RDRoom.RoomsXOffset * room + (RDClass.Vfx.RDWidth * (xPerc / 100f));
 		var y = RDClass.Vfx.RDHeight * (yPerc / 100f);
 		
 		bossText.transform.localPosition = new Vector3(x, y, 20);

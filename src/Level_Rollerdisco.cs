@@ -18,7 +18,7 @@ public class Level_Rollerdisco : LevelBase
 	{
 		train = LoadLevelAsset<RDTrain>();
 		// Room 1 train sits at x 3000, one room's width along.
-		train.transform.LocalMoveX(3000f);
+		train.transform.LocalMoveX(RDRoom.RoomsXOffset);
 		train.transform.LocalMoveY(130);
 		room1.SetRowContainerY(amount: -30f);
 		train.SetNightMode(true);

@@ -94,11 +94,11 @@ public class Level_Smokin : LevelBase
 	// Called when this level is selected in the level select, for you to load big assets.
 	public override IEnumerator LoadBigAssets() {
 		coffeeShopBg = LoadLevelAsset<RDCoffeeShop>();
-		coffeeShopBg.transform.MoveX(coffeeShopBg.transform.position.x + 3000f);
+		coffeeShopBg.transform.MoveX(coffeeShopBg.transform.position.x + RDRoom.RoomsXOffset);
 		coffeeShopBg.OnlyBackground();
 		
 		coffeeShopFg = LoadLevelAsset<RDCoffeeShop>();
-		coffeeShopFg.transform.MoveX(coffeeShopBg.transform.position.x + 3000f);
+		coffeeShopFg.transform.MoveX(coffeeShopBg.transform.position.x + RDRoom.RoomsXOffset);
 		coffeeShopFg.OnlyForeground();
 		coffeeShopFg.SetLights(0);
 

@@ -559,7 +559,7 @@ public partial class RDRoom : RDBase
 		}
 		// Rooms sit side by side in world space, 3000 units apart on X, so each room's camera sees
 		// only its own content; room 2 sits at x = 6000.
-		base.transform.localPosition = new Vector3(3000f * (float)number, 0f, 0f);
+		base.transform.localPosition = new Vector3(RoomsXOffset * (float)number, 0f, 0f);
 		((Component)camera).transform.localPosition = RDUtils.CameraCenterWithZ(RDBase.Vfx.hudCamera, -200f);
 		camera.backgroundColor = Color.black;
 		rdCamera.room = this;

@@ -58,7 +58,7 @@ public class RDScrollyText: RDBase
         }
         
         // Each room sits 3000 units further along x, so room 2 starts at x = 6000.
-        xOffset = roomIndex * 3000f;
+        xOffset = roomIndex * RDRoom.RoomsXOffset;
         var size = new Vector2(Vfx.RDWidth, Vfx.RDHeight);
 
         textMesh.transform.localScale = new Vector3(scaleValue * smallScaleFactor, scaleValue * smallScaleFactor, 1);

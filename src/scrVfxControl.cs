@@ -346,7 +346,7 @@ public class scrVfxControl : RDBase
         {
             flashText[i] = GameObject.Find("FlashText" + i).GetComponent<TextMesh>();
             flashText[i].gameObject.SetActive(false);
-            float offsetX = 3000 * i;
+            float offsetX = RDRoom.RoomsXOffset * i;
             // Each flash text sits at its room's centre, with rooms spaced 3000 units apart on x.
             flashText[i].transform.LocalMoveX(RDWidth / 2 + offsetX);
             flashText[i].text = "";
