@@ -513,7 +513,7 @@ public partial class RDRoom : RDBase
 
 	private const int perspectiveSegmentCount = 16;
 
-	private VideoBloom camBloom => ((Component)camera).GetComponent<VideoBloom>();
+	private VideoBloom camBloom => camera.GetComponent<VideoBloom>();
 
 	public RowEntity firstRow
 	{
@@ -522,7 +522,7 @@ public partial class RDRoom : RDBase
 			foreach (Row row in game.rows)
 			{
 				RowEntity ent = row.ent;
-				if (row.room == index && (UnityEngine.Object)(object)ent != (UnityEngine.Object)null && ((Component)ent).gameObject.activeSelf)
+				if (row.room == index && ent != null && ent.gameObject.activeSelf)
 				{
 					return ent;
 				}
@@ -533,10 +533,10 @@ public partial class RDRoom : RDBase
 
 	private void OnDestroy()
 	{
-		if ((UnityEngine.Object)(object)renderTexture != (UnityEngine.Object)null)
+		if (renderTexture != null)
 		{
 			renderTexture.Release();
-			UnityEngine.Object.Destroy((UnityEngine.Object)(object)renderTexture);
+			UnityEngine.Object.Destroy(renderTexture);
 		}
 	}
 
@@ -544,7 +544,7 @@ public partial class RDRoom : RDBase
 	{
 		this.index = index;
 		int number = index;
-		((UnityEngine.Object)base.gameObject).name = "Room " + number;
+		base.gameObject.name = "Room " + number;
 		foreach (Transform child in base.transform)
 		{
 			child.name = child.name + " " + number;
@@ -560,15 +560,15 @@ public partial class RDRoom : RDBase
 		// Rooms sit side by side in world space, 3000 units apart on X, so each room's camera sees
 		// only its own content; room 2 sits at x = 6000.
 		base.transform.localPosition = new Vector3(RoomsXOffset * (float)number, 0f, 0f);
-		((Component)camera).transform.localPosition = RDUtils.CameraCenterWithZ(RDBase.Vfx.hudCamera, -200f);
+		camera.transform.localPosition = RDUtils.CameraCenterWithZ(RDBase.Vfx.hudCamera, -200f);
 		camera.backgroundColor = Color.black;
 		rdCamera.room = this;
 		game.rooms[index] = this;
 		if (useRenderTextures)
 		{
 			renderTexture = RDBase.Vfx.CreateRenderTexture(game.roomScale, "Debug", 16);
-			((UnityEngine.Object)(object)renderTexture).name = $"Room {number} -> HUDCamera";
-			renderTextureBaseSize = new Vector2Int(((Texture)renderTexture).width, ((Texture)renderTexture).height);
+			renderTexture.name = $"Room {number} -> HUDCamera";
+			renderTextureBaseSize = new Vector2Int(renderTexture.width, renderTexture.height);
 			camera.targetTexture = renderTexture;
 			Vector2 resolution = RDUtils.RDFullNativeResolution(RDBase.Vfx.hudCamera);
 			renderQuadPivot = new GameObject("Pivot " + number).transform;
@@ -578,7 +578,7 @@ public partial class RDRoom : RDBase
 			quad.transform.parent = renderQuadPivot;
 			quad.transform.localPosition = Vector3.zero;
 			quad.transform.localScale = new Vector3(resolution.x, resolution.y, 1f);
-			((UnityEngine.Object)quad).name = "RenderTextureQuad " + number;
+			quad.name = "RenderTextureQuad " + number;
 			quad.layer = GC.GameHUDLayer;
 			quadRenderer = quad.GetComponent<Renderer>();
 			quadMaterial = quadRenderer.material;
@@ -641,14 +641,14 @@ public partial class RDRoom : RDBase
 		int overlayBottom = (int)((float)(-overlayHeight) * 0.5f);
 		overlay.SetSquare(overlayLeft, overlayBottom, Mathf.CeilToInt(overlayWidth + overlayLeft), Mathf.CeilToInt(overlayHeight + overlayBottom), 201);
 		overlay.SetSortingLayerName(RDSortingLayer.Foreground.ToString());
-		((Component)overlay).GetComponent<Renderer>().material.renderQueue = 3000;
-		((tk2dBaseSprite)overlay.sprite).color = Color.clear;
+		overlay.GetComponent<Renderer>().material.renderQueue = 3000;
+		overlay.sprite.color = Color.clear;
 		backgroundOverlay.SetSquare(overlayLeft, overlayBottom, overlayWidth + overlayLeft, overlayHeight + overlayBottom, 50);
 		backgroundOverlay.SetSortingLayerName(RDSortingLayer.Background.ToString());
-		((tk2dBaseSprite)backgroundOverlay.sprite).color = Color.clear;
+		backgroundOverlay.sprite.color = Color.clear;
 		vignette = RDBase.Vfx.InitializeVignette(camera);
-		stutter = ((Component)camera).GetComponent<scrStutter>();
-		renderTexPaster = ((Component)camera).GetComponent<scrPasteToRenderTex>();
+		stutter = camera.GetComponent<scrStutter>();
+		renderTexPaster = camera.GetComponent<scrPasteToRenderTex>();
 		// Only tutorial levels pool shockwave objects. Elsewhere mShockwaves stays empty.
 		if (currentWorld != World.Tutorial)
 		{
@@ -697,7 +697,7 @@ public partial class RDRoom : RDBase
 				StopCoroutine(rotateCoroutine);
 			}
 			angle = moveRoomAngle;
-			((Component)renderQuadPivot).transform.localEulerAngles = Vector3.forward * moveRoomAngle;
+			renderQuadPivot.transform.localEulerAngles = Vector3.forward * moveRoomAngle;
 		}
 		if (moveRoomPivotUsed)
 		{
@@ -733,7 +733,7 @@ public partial class RDRoom : RDBase
 			StopCoroutine(rotateCoroutine);
 		}
 		angle = 0f;
-		((Component)renderQuadPivot).transform.localEulerAngles = Vector3.zero;
+		renderQuadPivot.transform.localEulerAngles = Vector3.zero;
 		renderQuad.transform.localPosition = Vector3.zero;
 		FinishAnimation();
 		if (customTransform)
@@ -753,8 +753,8 @@ public partial class RDRoom : RDBase
 		float height = rect.height;
 		float x = (rect.width * 0.5f - 0.5f + rect.x) * RDBase.Vfx.RDWidth;
 		float y = (rect.height * 0.5f - 0.5f + rect.y) * RDBase.Vfx.RDHeight;
-		((Component)renderQuadPivot).transform.localScale = new Vector3(width, height + 0f, 1f);
-		((Component)renderQuadPivot).transform.localPosition = new Vector3(x, y, ((Component)renderQuadPivot).transform.localPosition.z);
+		renderQuadPivot.transform.localScale = new Vector3(width, height + 0f, 1f);
+		renderQuadPivot.transform.localPosition = new Vector3(x, y, renderQuadPivot.transform.localPosition.z);
 	}
 
 	/// <summary>
@@ -784,7 +784,7 @@ public partial class RDRoom : RDBase
 		// A previous animation is finished to its own end rect before the new one starts. Its
 		// fields were already overwritten above, though, so it snaps to the new rect.
 		KillAnimation();
-		((Component)this).gameObject.SetActive(true);
+		base.gameObject.SetActive(true);
 		// A zero duration jumps straight to the final rect without starting a coroutine.
 		if (mAnimationDuration == 0f)
 		{
@@ -809,7 +809,7 @@ public partial class RDRoom : RDBase
 
 	private void SetRenderingEnabled(bool enabled, bool leaveCameraOn = false)
 	{
-		((Behaviour)camera).enabled = enabled || leaveCameraOn;
+		camera.enabled = enabled || leaveCameraOn;
 		quadRenderer.enabled = enabled;
 	}
 
@@ -824,9 +824,9 @@ public partial class RDRoom : RDBase
 		// The vertical offset only applies when the target rect is shorter than 40% of the screen
 		// height; otherwise the offset eases back to 0.
 		yOffsetTarget = ((yOffset != 0f && to.height < 0.4f) ? yOffset : 0f);
-		if ((UnityEngine.Object)(object)lyrics != (UnityEngine.Object)null)
+		if (lyrics != null)
 		{
-			lyricsTransform = ((Component)lyrics).GetComponent<RectTransform>();
+			lyricsTransform = lyrics.GetComponent<RectTransform>();
 			lyricsPositionYFrom = lyricsTransform.anchoredPosition.y;
 			// Lyrics drop by 10 pixels for short rooms and also move by the offset in pixels. The
 			// end value is floored so the final snap lands on a whole pixel.
@@ -848,9 +848,9 @@ public partial class RDRoom : RDBase
 			{
 				RepositionRowsAndStrips(true);
 			}
-			if ((UnityEngine.Object)(object)lyrics != (UnityEngine.Object)null)
+			if (lyrics != null)
 			{
-				lyricsTransform = ((Component)lyrics).GetComponent<RectTransform>();
+				lyricsTransform = lyrics.GetComponent<RectTransform>();
 				lyricsTransform.anchoredPosition = new Vector2(lyricsTransform.anchoredPosition.x, Mathf.Lerp(lyricsPositionYFrom, lyricsPositionYTo, progress));
 			}
 			yield return null;
@@ -869,11 +869,11 @@ public partial class RDRoom : RDBase
 		if (duration == 0f)
 		{
 			angle = finalAngle;
-			((Component)renderQuadPivot).transform.localEulerAngles = Vector3.forward * finalAngle;
+			renderQuadPivot.transform.localEulerAngles = Vector3.forward * finalAngle;
 		}
 		else
 		{
-			((Component)this).gameObject.SetActive(true);
+			base.gameObject.SetActive(true);
 			// The rotation starts from the current angle, so interrupting one rotation with
 			// another continues smoothly from where the first one stopped.
 			rotateCoroutine = StartCoroutine(RotateCoroutine(duration, ease, Time.timeSinceLevelLoad, angle));
@@ -891,7 +891,7 @@ public partial class RDRoom : RDBase
 			t = Mathf.Clamp01((Time.timeSinceLevelLoad - t0) / duration);
 			float currentAngle = DOVirtual.EasedValue(initialAngle, finalAngle, t, ease);
 			angle = currentAngle;
-			((Component)renderQuadPivot).transform.localEulerAngles = Vector3.forward * currentAngle;
+			renderQuadPivot.transform.localEulerAngles = Vector3.forward * currentAngle;
 			yield return null;
 		}
 		while (t < 1f);
@@ -899,10 +899,10 @@ public partial class RDRoom : RDBase
 
 	public void FinishAnimation()
 	{
-		if ((UnityEngine.Object)(object)lyrics != (UnityEngine.Object)null)
+		if (lyrics != null)
 		{
-			RectTransform component = ((Component)lyrics).GetComponent<RectTransform>();
-			component.anchoredPosition = new Vector2(component.anchoredPosition.x, mLyricsPositionYTo);
+			RectTransform lyricsTransform = lyrics.GetComponent<RectTransform>();
+			lyricsTransform.anchoredPosition = new Vector2(lyricsTransform.anchoredPosition.x, mLyricsPositionYTo);
 		}
 		SetNormalizedRectToQuad(mFinalRect);
 		// Turns the camera and quad off when the final rect has almost no area, for example when a
@@ -932,7 +932,7 @@ public partial class RDRoom : RDBase
 			wavyRowsTimeElapsed += Time.deltaTime;
 			SetRowContainerY(Mathf.Sin(wavyRowsTimeElapsed * wavyRowsFrequency * customWavyRowsFrequencyMult) * wavyRowsAmplitude * customWavyRowsAmplitudeMult, -1f);
 		}
-		if (!((UnityEngine.Object)(object)renderQuad == (UnityEngine.Object)null))
+		if (renderQuad != null)
 		{
 			// The quad shader is given the camera's clear colour every frame, so background colour
 			// changes show up.
@@ -943,7 +943,7 @@ public partial class RDRoom : RDBase
 
 	public void UpdateVertices()
 	{
-		if (!((UnityEngine.Object)(object)renderQuad == (UnityEngine.Object)null))
+		if (renderQuad != null)
 		{
 			Vector3 bottomLeft = currentVertexPositions[0];
 			Vector3 bottomRight = currentVertexPositions[1];
@@ -967,7 +967,7 @@ public partial class RDRoom : RDBase
 
 	private void InitializePerspectiveMesh()
 	{
-		if (!((UnityEngine.Object)(object)renderQuad == (UnityEngine.Object)null))
+		if (renderQuad != null)
 		{
 			MakePerspectiveMesh(quadMesh);
 			quadMaterial.SetInt("_UsingPerspective", 1);
@@ -994,7 +994,7 @@ public partial class RDRoom : RDBase
 			}
 			else if (peekWindow_setup)
 			{
-				RDUtils.MoveXY(((Component)camera).transform, peekWindow_initialCameraPosition);
+				RDUtils.MoveXY(camera.transform, peekWindow_initialCameraPosition);
 			}
 			_peekWindowMode = value;
 		}
@@ -1008,9 +1008,9 @@ public partial class RDRoom : RDBase
 		}
 		UpdateHitStripPosition();
 		UpdateRenderTextureQuadUVs();
-		if (((Component)vignette).gameObject.activeSelf)
+		if (vignette.gameObject.activeSelf)
 		{
-			((Component)vignette).transform.localScale = VectorExtensions.WithZ(Vector3.one * (1f / rdCamera.zoom), 1f);
+			vignette.transform.localScale = VectorExtensions.WithZ(Vector3.one * (1f / rdCamera.zoom), 1f);
 		}
 	}
 
@@ -1032,7 +1032,7 @@ public partial class RDRoom : RDBase
 		{
 			peekWindow_setup = true;
 			peekWindow_initialWindowCenter = center;
-			peekWindow_initialCameraPosition = ((Component)camera).transform.position;
+			peekWindow_initialCameraPosition = camera.transform.position;
 		}
 		float scale = windowChoreographer.GetWindowScaleForDancing();
 		if (windowChoreographer is RealWindowChoreographer && platformHelper != null)
@@ -1044,7 +1044,7 @@ public partial class RDRoom : RDBase
 		// down. Here the raw offset is divided by the scale and multiplied by customPeekScale. For
 		// example, a 100 pixel move at scale 2 with multiplier 1 moves the camera 50 units.
 		Vector2 cameraPosition = peekWindow_initialCameraPosition + windowOffset / scale * customPeekScale;
-		RDUtils.MoveXY(((Component)camera).transform, cameraPosition);
+		RDUtils.MoveXY(camera.transform, cameraPosition);
 	}
 
 	public void ManualCalibratePeek(Vector2Int targetWindowPos)
@@ -1056,7 +1056,7 @@ public partial class RDRoom : RDBase
 			// setter only clears calibration when it was not set by hand.
 			manually_setup = true;
 			peekWindow_initialWindowCenter = targetWindowPos;
-			peekWindow_initialCameraPosition = ((Component)camera).transform.position;
+			peekWindow_initialCameraPosition = camera.transform.position;
 		}
 	}
 }
