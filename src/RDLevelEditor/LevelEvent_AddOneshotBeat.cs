@@ -112,29 +112,28 @@ namespace RDLevelEditor
 		{
 			// Validate first so the offset math below sees clamped tick, interval and delay.
 			this.Validate();
-			float num = this.BarAndBeatToAbsoluteBeat(this.barAndBeat);
-			bool flag = this.freezeBurnMode == FreezeBurnMode.Freezeshot;
-			bool flag2 = this.freezeBurnMode == FreezeBurnMode.Burnshot;
-			float num2;
+			float startBeat = this.BarAndBeatToAbsoluteBeat(this.barAndBeat);
+			bool isFreezeshot = this.freezeBurnMode == FreezeBurnMode.Freezeshot;
+			bool isBurnshot = this.freezeBurnMode == FreezeBurnMode.Burnshot;
+			float freezeBurnOffset;
 			// Freezeshot and an early hold cue start the cue interval minus tick earlier; burnshot
 			// starts a full interval earlier. Example: interval 2, tick 1 gives a freeze offset of
 			// 1 beat.
-			if (flag || (this.hold && this.holdCue != HoldCueType.Late))
+			if (isFreezeshot || (this.hold && this.holdCue != HoldCueType.Late))
 			{
-				num2 = this.interval - this.tick;
+				freezeBurnOffset = this.interval - this.tick;
 			}
-			else if (flag2)
+			else if (isBurnshot)
 			{
-				num2 = this.interval;
+				freezeBurnOffset = this.interval;
 			}
 			else
 			{
-				num2 = 0f;
+				freezeBurnOffset = 0f;
 			}
-			float freezeBurnOffset = num2;
 			// Clamped at zero so a cue near the level start is never placed before beat zero.
-			num = Mathf.Max(num - freezeBurnOffset, 0f);
-			this.barAndBeat = Timeline.GetBarAndBeatWithColumn(num, LevelEvent_Base.level.cpbEvents);
+			startBeat = Mathf.Max(startBeat - freezeBurnOffset, 0f);
+			this.barAndBeat = Timeline.GetBarAndBeatWithColumn(startBeat, LevelEvent_Base.level.cpbEvents);
 			// boomOffset keeps the shift so the clap still lands at its authored time.
 			this.boomOffset = freezeBurnOffset;
 			if (this.sound != null)
@@ -155,8 +154,8 @@ namespace RDLevelEditor
 			// start. Example: start 4, interval 2, loops 2 gives copies at 6 and 8.
 			for (int i = 0; i < this.loops; i++)
 			{
-				BarAndBeat barAndBeat = Timeline.GetBarAndBeatWithColumn(num + this.interval * (float)(i + 1), LevelEvent_Base.level.cpbEvents);
-				LevelEvent_AddOneshotBeat levelEvent_AddOneshotBeat = new LevelEvent_AddOneshotBeat
+				BarAndBeat barAndBeat = Timeline.GetBarAndBeatWithColumn(startBeat + this.interval * (float)(i + 1), LevelEvent_Base.level.cpbEvents);
+				LevelEvent_AddOneshotBeat loopEvent = new LevelEvent_AddOneshotBeat
 				{
 					prepared = true,
 					barAndBeat = barAndBeat,
@@ -173,7 +172,7 @@ namespace RDLevelEditor
 					boomOffset = freezeBurnOffset,
 					hold = this.hold
 				};
-				LevelEvent_Base.level.dynamicallyAddedEvents.Add(levelEvent_AddOneshotBeat);
+				LevelEvent_Base.level.dynamicallyAddedEvents.Add(loopEvent);
 			}
 			this.prepared = true;
 			yield return null;
@@ -181,10 +180,10 @@ namespace RDLevelEditor
 
 		public void Validate()
 		{
-			bool flag = this.freezeBurnMode == FreezeBurnMode.Freezeshot;
+			bool isFreezeshot = this.freezeBurnMode == FreezeBurnMode.Freezeshot;
 			// Negative loop counts become zero.
 			this.loops = Mathf.Max(0, this.loops);
-			if (flag)
+			if (isFreezeshot)
 			{
 				// Freezeshot needs a positive delay; 0.5 beats is the fallback.
 				if (this.delay <= 0f)
@@ -366,61 +365,61 @@ namespace RDLevelEditor
 					if (LevelEvent_Base.level.RowGetsBeat(this.row, i, this.tag) && !LevelEvent_Base.level.data.rows[i].muted)
 					{
 						RowEntity ent = this.game.rows[i].ent;
-						string text = this.soundData?.filename ?? string.Empty;
+						string hitSound = this.soundData?.filename ?? string.Empty;
 						if (this.pulseType == OneshotPulseType.Square && this.subdivSound)
 						{
-							text = "sndSquareshot";
+							hitSound = "sndSquareshot";
 						}
-						bool flag = this.pulseType == OneshotPulseType.Triangle;
-						bool flag2 = this.freezeBurnMode == FreezeBurnMode.Burnshot;
-						float num3 = 0f;
+						bool isTriangle = this.pulseType == OneshotPulseType.Triangle;
+						bool isBurnshot = this.freezeBurnMode == FreezeBurnMode.Burnshot;
+						float holdCueOffset = 0f;
 						// Early cue, or Auto when the tick lasts 0.666 seconds or less, moves the
 						// hold cue forward by the lead time.
 						if (this.holdCue == HoldCueType.Early || (this.holdCue == HoldCueType.Auto && this.conductor.DurationBeatsToTime(this.beat - 1f, this.tick, false) <= 0.666f))
 						{
-							num3 = (flag2 ? this.interval : (this.interval - this.tick));
+							holdCueOffset = (isBurnshot ? this.interval : (this.interval - this.tick));
 						}
-						if (flag)
+						if (isTriangle)
 						{
-							float num4 = this.beat - 1f;
-							float num5 = this.tick;
-							if (flag2)
+							float startBeat = this.beat - 1f;
+							float subdivTick = this.tick;
+							if (isBurnshot)
 							{
 								if (this.subdivTickOverride > 0f)
 								{
-									num5 = this.subdivTickOverride;
+									subdivTick = this.subdivTickOverride;
 								}
 								else
 								{
-									num5 = this.interval / 2f;
+									subdivTick = this.interval / 2f;
 								}
 							}
 							// Each triangle subdivision is an equal slice of the tick. Example:
 							// tick 1, 4 subdivisions gives 0.25 beats.
-							float num6 = num5 / (float)this.subdivisions;
-							num3 += num6 * (float)(this.subdivisions - 1);
-							float num7 = num4 + this.tick;
-							List<BeatOneshot> oldList = new List<BeatOneshot>();
-							List<BeatOneshot> oldList2 = new List<BeatOneshot>();
+							float subdivLength = subdivTick / (float)this.subdivisions;
+							holdCueOffset += subdivLength * (float)(this.subdivisions - 1);
+							float visualFreezeBeat = startBeat + this.tick;
+							List<BeatOneshot> subdivBuddies = new List<BeatOneshot>();
+							List<BeatOneshot> shadowSubdivBuddies = new List<BeatOneshot>();
 							for (int j = 0; j < this.subdivisions; j++)
 							{
-								bool flag3 = j == this.subdivisions - 1;
+								bool isLastSubdiv = j == this.subdivisions - 1;
 								// Only the last subdivision carries the hold length, reduced by
 								// where that subdivision starts.
-								float addSec = (this.hold & flag3) ? (this.interval - (this.tick + this.delay + num6 * (float)j)) : 0f;
-								float beatOffset = num4 + num6 * (float)j;
-								string newElem = this.subdivSound ? string.Format("sndTriangleshot{0}", j + 1) : text;
-								ValueTuple<BeatOneshot, BeatOneshot> valueTuple = LevelEvent_Base.level.AddBeatOneshot(i, beatOffset, this.tick, this.pulseType, newElem, this.actualDelay, this.boomOffset, num7, this.subdivisions, j, flag2, addSec, num3);
-								if (valueTuple.Item1 != null)
+								float holdDuration = (this.hold & isLastSubdiv) ? (this.interval - (this.tick + this.delay + subdivLength * (float)j)) : 0f;
+								float beatOffset = startBeat + subdivLength * (float)j;
+								string subdivHitSound = this.subdivSound ? string.Format("sndTriangleshot{0}", j + 1) : hitSound;
+								ValueTuple<BeatOneshot, BeatOneshot> oneshots = LevelEvent_Base.level.AddBeatOneshot(i, beatOffset, this.tick, this.pulseType, subdivHitSound, this.actualDelay, this.boomOffset, visualFreezeBeat, this.subdivisions, j, isBurnshot, holdDuration, holdCueOffset);
+								if (oneshots.Item1 != null)
 								{
-									oldList.Add(valueTuple.Item1);
+									subdivBuddies.Add(oneshots.Item1);
 									// All subdivision beats of this row share one list, so each
 									// sees the whole group.
-									valueTuple.Item1.subdivBuddies = oldList;
-									if (valueTuple.Item2 != null)
+									oneshots.Item1.subdivBuddies = subdivBuddies;
+									if (oneshots.Item2 != null)
 									{
-										oldList2.Add(valueTuple.Item2);
-										valueTuple.Item2.subdivBuddies = oldList2;
+										shadowSubdivBuddies.Add(oneshots.Item2);
+										oneshots.Item2.subdivBuddies = shadowSubdivBuddies;
 									}
 									// Copied per iteration so each callback keeps its own index.
 									int subdivIndex = j;
@@ -433,8 +432,8 @@ namespace RDLevelEditor
 						}
 						else
 						{
-							float addSec2 = this.hold ? (this.interval - (this.tick + this.delay)) : 0f;
-							LevelEvent_Base.level.AddBeatOneshot(i, this.beat - 1f, this.tick, this.pulseType, text, this.actualDelay, this.boomOffset, 0f, 1, 0, flag2, addSec2, num3);
+							float holdDuration = this.hold ? (this.interval - (this.tick + this.delay)) : 0f;
+							LevelEvent_Base.level.AddBeatOneshot(i, this.beat - 1f, this.tick, this.pulseType, hitSound, this.actualDelay, this.boomOffset, 0f, 1, 0, isBurnshot, holdDuration, holdCueOffset);
 							if (this.pulseType == OneshotPulseType.Square)
 							{
 								scrExecuteOnCertainBeat.Add(delegate()
@@ -445,12 +444,11 @@ namespace RDLevelEditor
 						}
 						if (this.skipshot)
 						{
-							float num8 = flag ? (this.tick * (1f - 1f / (float)this.subdivisions)) : 0f;
+							float skipshotOffset = isTriangle ? (this.tick * (1f - 1f / (float)this.subdivisions)) : 0f;
 							scrExecuteOnCertainBeat.Add(delegate()
 							{
-								float num9 = this.conductor.DurationBeatsToTime(this.beat, this.interval - num8, false);
-								ent.oneshotRowController.PlaySkipshotAnimation(num9);
-							}, this.beat - 1f + this.clapPosition + num8, null, false, false, LevelEventType.None);
+								ent.oneshotRowController.PlaySkipshotAnimation(this.conductor.DurationBeatsToTime(this.beat, this.interval - skipshotOffset, false));
+							}, this.beat - 1f + this.clapPosition + skipshotOffset, null, false, false, LevelEventType.None);
 						}
 					}
 				}
@@ -465,10 +463,10 @@ namespace RDLevelEditor
 			}
 			// Freeze and burn cues start earlier than their marker, so the marker is pushed right
 			// until that start is not before zero.
-			float num = (this.freezeBurnMode == FreezeBurnMode.Freezeshot) ? (this.interval - this.tick) : this.interval;
+			float freezeBurnOffset = (this.freezeBurnMode == FreezeBurnMode.Freezeshot) ? (this.interval - this.tick) : this.interval;
 			Timeline timeline = this.editor.timeline;
 			float posXFromBarAndBeat = timeline.GetPosXFromBarAndBeat(this.barAndBeat, false);
-			this.barAndBeat = timeline.GetBarAndBeatWithPosX(posXFromBarAndBeat, null, num * timeline.cellWidth);
+			this.barAndBeat = timeline.GetBarAndBeatWithPosX(posXFromBarAndBeat, null, freezeBurnOffset * timeline.cellWidth);
 		}
 
 		public override string CustomControlName()
