@@ -66,13 +66,10 @@ namespace RDLevelEditor
 			this.RunOnBeat(delegate()
 			{
 				float? duration = null;
-				float? fadeOutDuration = this.fadeOutDuration;
-				if (fadeOutDuration != null)
+				if (this.fadeOutDuration != null)
 				{
-					float? fadeOutDuration2 = this.fadeOutDuration;
 					// Fade-out is given in beats and turned into seconds from this event's beat.
-					float? num = new float?(this.conductor.DurationBeatsToTime(this.beat - 1f, fadeOutDuration2.GetValueOrDefault(), false));
-					duration = num;
+					duration = new float?(this.conductor.DurationBeatsToTime(this.beat - 1f, this.fadeOutDuration.GetValueOrDefault(), false));
 				}
 				foreach (LevelEvent_Base levelEvent_Base in RDLevelData.current.levelEvents)
 				{
@@ -85,13 +82,13 @@ namespace RDLevelEditor
 						{
 							break;
 						}
-						using (IEnumerator<int> enumerator2 = ((IEnumerable<int>)levelEvent_FloatingText.currentIds).GetEnumerator())
+						using (IEnumerator<int> idEnumerator = ((IEnumerable<int>)levelEvent_FloatingText.currentIds).GetEnumerator())
 						{
-							while (enumerator2.MoveNext())
+							while (idEnumerator.MoveNext())
 							{
-								int num2 = enumerator2.Current;
+								int currentId = idEnumerator.Current;
 								LyricsGame lyricsGame;
-								if (this.vfx.allLyrics.TryGetValue(num2, out lyricsGame))
+								if (this.vfx.allLyrics.TryGetValue(currentId, out lyricsGame))
 								{
 									lyricsGame.AdvanceText(duration);
 								}
@@ -111,19 +108,19 @@ namespace RDLevelEditor
 				return null;
 			}
 			// Same line counting as the inspector panel: start at 1, add earlier active advances.
-			int num = 1;
+			int lineIndex = 1;
 			foreach (LevelEventControl_Base levelEventControl_Base in this.editor.eventControls)
 			{
 				LevelEvent_AdvanceText levelEvent_AdvanceText = levelEventControl_Base.levelEvent as LevelEvent_AdvanceText;
 				if (levelEvent_AdvanceText != null && levelEventControl_Base.levelEvent.active && this.id == levelEvent_AdvanceText.id && levelEvent_AdvanceText.sortOrder < this.sortOrder && levelEvent_AdvanceText.sortOrder > floatingText.sortOrder)
 				{
-					num++;
+					lineIndex++;
 				}
 			}
-			string[] array = LyricsGame.SplitLyricsLines(floatingText.GetLocalizedText(), true);
-			if (num < array.Length)
+			string[] lyricLines = LyricsGame.SplitLyricsLines(floatingText.GetLocalizedText(), true);
+			if (lineIndex < lyricLines.Length)
 			{
-				return array[num].Trim();
+				return lyricLines[lineIndex].Trim();
 			}
 			return null;
 		}
