@@ -30,19 +30,19 @@ namespace RDLevelEditor
 			this.fragment.text = "";
 			if (levelEvent_AdvanceText.active)
 			{
-				int num = -1;
+				int floatingTextSortOrder = -1;
 				LevelEvent_FloatingText levelEvent_FloatingText = null;
 				using (List<LevelEventControl_Base>.Enumerator enumerator = this.editor.eventControls.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
 						LevelEventControl_Base levelEventControl_Base = enumerator.Current;
-						LevelEvent_FloatingText levelEvent_FloatingText2 = levelEventControl_Base.levelEvent as LevelEvent_FloatingText;
+						LevelEvent_FloatingText candidateText = levelEventControl_Base.levelEvent as LevelEvent_FloatingText;
 						// With duplicate ids the last matching FloatingText in the list wins.
-						if (levelEvent_FloatingText2 != null && levelEvent_FloatingText2.id == levelEvent_AdvanceText.id)
+						if (candidateText != null && candidateText.id == levelEvent_AdvanceText.id)
 						{
-							levelEvent_FloatingText = levelEvent_FloatingText2;
-							num = levelEvent_FloatingText2.sortOrder;
+							levelEvent_FloatingText = candidateText;
+							floatingTextSortOrder = candidateText.sortOrder;
 						}
 					}
 				}
@@ -54,21 +54,21 @@ namespace RDLevelEditor
 				this.fadeOutDuration.placeholder.GetComponent<Text>().text = levelEvent_FloatingText.fadeOutDuration.ToString();
 				// Line 0 is shown by the FloatingText itself, so counting starts at 1 and adds
 				// each earlier active AdvanceText with this id after that FloatingText.
-				int num3 = 1;
-				foreach (LevelEventControl_Base levelEventControl_Base2 in this.editor.eventControls)
+				int lineIndex = 1;
+				foreach (LevelEventControl_Base otherControl in this.editor.eventControls)
 				{
-					LevelEvent_AdvanceText levelEvent_AdvanceText2 = levelEventControl_Base2.levelEvent as LevelEvent_AdvanceText;
-					if (levelEvent_AdvanceText2 != null && levelEventControl_Base2.levelEvent.active && levelEvent_AdvanceText.id == levelEvent_AdvanceText2.id && levelEvent_AdvanceText2.sortOrder < levelEvent_AdvanceText.sortOrder && levelEvent_AdvanceText2.sortOrder > num)
+					LevelEvent_AdvanceText otherAdvanceText = otherControl.levelEvent as LevelEvent_AdvanceText;
+					if (otherAdvanceText != null && otherControl.levelEvent.active && levelEvent_AdvanceText.id == otherAdvanceText.id && otherAdvanceText.sortOrder < levelEvent_AdvanceText.sortOrder && otherAdvanceText.sortOrder > floatingTextSortOrder)
 					{
-						num3++;
+						lineIndex++;
 					}
 				}
-				string[] array = LyricsGame.SplitLyricsLines(levelEvent_FloatingText.GetLocalizedText(), true);
+				string[] lyricLines = LyricsGame.SplitLyricsLines(levelEvent_FloatingText.GetLocalizedText(), true);
 				// Past the last line, this event has nothing left to advance.
-				if (num3 < array.Length)
+				if (lineIndex < lyricLines.Length)
 				{
 					this.fragment.color = Color.white;
-					this.fragment.text = array[num3];
+					this.fragment.text = lyricLines[lineIndex];
 				}
 				else
 				{
