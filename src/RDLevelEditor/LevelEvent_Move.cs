@@ -38,12 +38,11 @@ namespace RDLevelEditor
         public override void Decode(Dictionary<string, object> dict)
         {
             base.Decode(dict);
-            Float2? @float;
-            if ((@float = pivot) == null)
+            if (pivot == null)
             {
                 return;
             }
-            Float2 value = @float.GetValueOrDefault();
+            Float2 value = pivot.GetValueOrDefault();
             // With no linked MakeSprite the character can't be checked, so the stored pivot is
             // kept as it is.
             if (makeSprite == null)
@@ -87,60 +86,56 @@ namespace RDLevelEditor
                 }
                 // Turns the beat span into seconds, starting from this event's beat. Every tween
                 // below uses the same length so all properties finish together.
-                float num = conductor.DurationBeatsToTime(beat - 1f, duration, false);
+                float durationSeconds = conductor.DurationBeatsToTime(beat - 1f, duration, false);
                 FloatExpression2? floatExpression = spritePosition;
-                FloatExpression2 @float;
-                float? num2;
+                FloatExpression2 positionExpression;
+                float? unboxedValue;
                 if (floatExpression != null)
                 {
-                    @float = floatExpression.GetValueOrDefault();
-                    ValueTuple<float?, float?> valueTuple = @float.Unbox(level);
-                    num2 = valueTuple.Item1;
-                    if (num2 != null)
+                    positionExpression = floatExpression.GetValueOrDefault();
+                    ValueTuple<float?, float?> unboxedPosition = positionExpression.Unbox(level);
+                    unboxedValue = unboxedPosition.Item1;
+                    if (unboxedValue != null)
                     {
-                        float valueOrDefault = num2.GetValueOrDefault();
-                        Tween tween = entity.positionTweenX;
+                        float xPercent = unboxedValue.GetValueOrDefault();
                         // The old tween is killed before the new one is stored. Otherwise two
                         // tweens would drive the same axis and fight.
-                        tween?.Kill(false);
+                        entity.positionTweenX?.Kill(false);
                         // Position is a percent of the screen, so 50 puts the sprite at half of
                         // RDWidth in local units.
-                        entity.positionTweenX = ((Component)entity).transform.DOLocalMoveX(vfx.RDWidth * valueOrDefault / 100f, num, false)
+                        entity.positionTweenX = entity.transform.DOLocalMoveX(vfx.RDWidth * xPercent / 100f, durationSeconds, false)
                             .SetEase(ease).Done();
                     }
-                    num2 = valueTuple.Item2;
-                    if (num2 != null)
+                    unboxedValue = unboxedPosition.Item2;
+                    if (unboxedValue != null)
                     {
-                        float valueOrDefault2 = num2.GetValueOrDefault();
-                        Tween tween2 = entity.positionTweenY;
-                        tween2?.Kill(false);
-                        entity.positionTweenY = ((Component)entity).transform.DOLocalMoveY(vfx.RDHeight * valueOrDefault2 / 100f, num, false)
+                        float yPercent = unboxedValue.GetValueOrDefault();
+                        entity.positionTweenY?.Kill(false);
+                        entity.positionTweenY = entity.transform.DOLocalMoveY(vfx.RDHeight * yPercent / 100f, durationSeconds, false)
                             .SetEase(ease).Done();
                     }
                 }
                 floatExpression = scale;
-                FloatExpression2 float2;
+                FloatExpression2 scaleExpression;
                 if (floatExpression != null)
                 {
-                    float2 = floatExpression.GetValueOrDefault();
-                    ValueTuple<float?, float?> valueTuple2 = float2.Unbox(level);
-                    Transform transform = ((Component)entity).transform;
-                    num2 = valueTuple2.Item1;
-                    if (num2 != null)
+                    scaleExpression = floatExpression.GetValueOrDefault();
+                    ValueTuple<float?, float?> unboxedScale = scaleExpression.Unbox(level);
+                    Transform transform = entity.transform;
+                    unboxedValue = unboxedScale.Item1;
+                    if (unboxedValue != null)
                     {
-                        float valueOrDefault3 = num2.GetValueOrDefault();
-                        Tween tween3 = entity.scaleTweenX;
-                        tween3?.Kill(false);
-                        entity.scaleTweenX = transform.DOScaleX(valueOrDefault3, num)
+                        float scaleX = unboxedValue.GetValueOrDefault();
+                        entity.scaleTweenX?.Kill(false);
+                        entity.scaleTweenX = transform.DOScaleX(scaleX, durationSeconds)
                             .SetEase(ease).Done();
                     }
-                    num2 = valueTuple2.Item2;
-                    if (num2 != null)
+                    unboxedValue = unboxedScale.Item2;
+                    if (unboxedValue != null)
                     {
-                        float valueOrDefault4 = num2.GetValueOrDefault();
-                        Tween tween4 = entity.scaleTweenY;
-                        tween4?.Kill(false);
-                        entity.scaleTweenY = transform.DOScaleY(valueOrDefault4, num)
+                        float scaleY = unboxedValue.GetValueOrDefault();
+                        entity.scaleTweenY?.Kill(false);
+                        entity.scaleTweenY = transform.DOScaleY(scaleY, durationSeconds)
                             .SetEase(ease).Done();
                     }
                 }
@@ -148,30 +143,29 @@ namespace RDLevelEditor
                 if (angleExpression != null)
                 {
                     FloatExpression angleValue = angleExpression.GetValueOrDefault();
-                    num2 = angleValue.Unbox(level);
-                    if (num2 != null)
+                    unboxedValue = angleValue.Unbox(level);
+                    if (unboxedValue != null)
                     {
-                        float valueOrDefault5 = num2.GetValueOrDefault();
-                        entity.Rotate(valueOrDefault5, num, ease);
+                        float degrees = unboxedValue.GetValueOrDefault();
+                        entity.Rotate(degrees, durationSeconds, ease);
                     }
                 }
                 Float2? pivotValue = pivot;
-                Float2 float3;
+                Float2 pivotPercent;
                 if (pivotValue != null)
                 {
-                    float3 = pivotValue.GetValueOrDefault();
-                    if (float3.xUsed)
+                    pivotPercent = pivotValue.GetValueOrDefault();
+                    if (pivotPercent.xUsed)
                     {
                         // The pivot is stored as a percent but used as a 0..1 fraction, so 50
                         // becomes 0.5.
-                        float end = float3.x / 100f;
+                        float endPivotX = pivotPercent.x / 100f;
                         CustomAnimation customAnimation = entity.customAnimation;
-                        Tween tween5 = entity.pivotTweenX;
-                        tween5?.Kill(false);
+                        entity.pivotTweenX?.Kill(false);
                         entity.pivotTweenX = DOTween.To(() => customAnimation.pivotX, delegate(float s)
                             {
                                 customAnimation.pivotX = s;
-                            }, end, num).OnUpdate(delegate()
+                            }, endPivotX, durationSeconds).OnUpdate(delegate()
                             {
                                 // Changing the pivot fields does not redraw anything by itself, so
                                 // the mesh is rebuilt on every tween step.
@@ -179,16 +173,15 @@ namespace RDLevelEditor
                             })
                             .SetEase(ease).Done();
                     }
-                    if (float3.yUsed)
+                    if (pivotPercent.yUsed)
                     {
-                        float end2 = float3.y / 100f;
+                        float endPivotY = pivotPercent.y / 100f;
                         CustomAnimation customAnimation = entity.customAnimation;
-                        Tween tween6 = entity.pivotTweenY;
-                        tween6?.Kill(false);
+                        entity.pivotTweenY?.Kill(false);
                         entity.pivotTweenY = DOTween.To(() => customAnimation.pivotY, delegate(float s)
                             {
                                 customAnimation.pivotY = s;
-                            }, end2, num).OnUpdate(delegate()
+                            }, endPivotY, durationSeconds).OnUpdate(delegate()
                             {
                                 entity.customAnimation.UpdateMesh();
                             })
@@ -202,27 +195,23 @@ namespace RDLevelEditor
         {
             // One line per set property, joined by newlines. It is empty if nothing is set.
             List<string> list = new List<string>();
-            FloatExpression2? floatExpression = spritePosition;
-            if (floatExpression != null && (bool)floatExpression.GetValueOrDefault())
+            if (spritePosition != null && (bool)spritePosition.GetValueOrDefault())
             {
                 list.Add(string.Format("{0} {1}", RDString.Get("editor.Move.spritePosition"), spritePosition));
             }
-            floatExpression = scale;
-            if (floatExpression != null && (bool)floatExpression.GetValueOrDefault())
+            if (scale != null && (bool)scale.GetValueOrDefault())
             {
                 list.Add(string.Format("{0} {1}", RDString.Get("editor.Move.scale"), scale));
             }
-            FloatExpression? floatExpression2 = angle;
-            if (floatExpression2 != null && (bool)floatExpression2.GetValueOrDefault())
+            if (angle != null && (bool)angle.GetValueOrDefault())
             {
                 list.Add(string.Format("{0} {1}", RDString.Get("editor.Move.angle"), angle));
             }
-            Float2? @float = pivot;
-            if (@float != null && (bool)@float.GetValueOrDefault())
+            if (pivot != null && (bool)pivot.GetValueOrDefault())
             {
                 list.Add(string.Format("{0} {1}", RDString.Get("editor.Move.pivot"), pivot));
             }
-            return String.Join<string>('\n' ,(IEnumerable<string>)list);
+            return String.Join<string>('\n' ,list);
         }
     }
 }
