@@ -99,30 +99,23 @@ namespace RDLevelEditor
         /// </summary>
         public void Validate()
         {
-            int value;
-            int? num = zoom;
-            if (num.HasValue)
+            if (zoom.HasValue)
             {
-                value = num.GetValueOrDefault();
-                zoom = new int?(RDUtils.Clamp(value, 1, 9999));
+                zoom = new int?(RDUtils.Clamp(zoom.GetValueOrDefault(), 1, 9999));
             }
-            Float2? @float = cameraPosition;
-            if (@float != null)
+            if (cameraPosition != null)
             {
-                Float2 value2 = @float.GetValueOrDefault();
+                Float2 position = cameraPosition.GetValueOrDefault();
                 if (!realMovement)
                 {
-                    value2.x = Mathf.Clamp(value2.x, -100f, 200f);
-                    value2.y = Mathf.Clamp(value2.y, -100f, 200f);
-                    cameraPosition = new Float2?(value2);
+                    position.x = Mathf.Clamp(position.x, -100f, 200f);
+                    position.y = Mathf.Clamp(position.y, -100f, 200f);
+                    cameraPosition = new Float2?(position);
                 }
             }
-            float valueOrDefault;
-            float? num2 = angle;
-            if (num2 != null)
+            if (angle != null)
             {
-                valueOrDefault = num2.GetValueOrDefault();
-                angle = new float?(Mathf.Clamp(valueOrDefault, -9999f, 9999f));
+                angle = new float?(Mathf.Clamp(angle.GetValueOrDefault(), -9999f, 9999f));
             }
         }
 
@@ -153,32 +146,28 @@ namespace RDLevelEditor
                     // window. Every other case animates shader values instead.
                     if (rooms[i] == -1 || (realMovement && window == -1))
                     {
-                        Float2? floatExpression = cameraPosition;
-                        Float2 float2;
-                        if (floatExpression != null)
+                        if (cameraPosition != null)
                         {
-                            float2 = floatExpression.GetValueOrDefault();
+                            Float2 position = cameraPosition.GetValueOrDefault();
                             // The percent position is mapped to world units. Z is kept so the
                             // camera's depth does not change.
-                            Vector3 v = new Vector3(vfx.RDWidth * float2.x / 100f, vfx.RDHeight * float2.y / 100f, ((Component)camera).transform.localPosition.z);
+                            Vector3 worldPosition = new Vector3(vfx.RDWidth * position.x / 100f, vfx.RDHeight * position.y / 100f, camera.transform.localPosition.z);
                             if (legacyOnTopMovement)
                             {
                                 // Legacy behaviour: every tween on the transform is stopped,
                                 // including ones this event does not replace.
-                                ShortcutExtensions.DOKill(((Component)((Component)camera).transform), false);
+                                camera.transform.DOKill(false);
                             }
-                            if (float2.xUsed)
+                            if (position.xUsed)
                             {
-                                Tween quad_MoveXTween = camera.quad_MoveXTween;
-                                quad_MoveXTween?.Kill(false);
-                                camera.quad_MoveXTween = ((Component)camera).transform.DOLocalMoveX(v.x, t, false)
+                                camera.quad_MoveXTween?.Kill(false);
+                                camera.quad_MoveXTween = camera.transform.DOLocalMoveX(worldPosition.x, t, false)
                                     .SetEase(ease).Done();
                             }
-                            if (float2.yUsed)
+                            if (position.yUsed)
                             {
-                                Tween quad_MoveYTween = camera.quad_MoveYTween;
-                                quad_MoveYTween?.Kill(false);
-                                camera.quad_MoveYTween = ((Component)camera).transform.DOLocalMoveY(v.y, t, false)
+                                camera.quad_MoveYTween?.Kill(false);
+                                camera.quad_MoveYTween = camera.transform.DOLocalMoveY(worldPosition.y, t, false)
                                     .SetEase(ease).Done();
                             }
                         }
@@ -191,37 +180,33 @@ namespace RDLevelEditor
                         int? zoomValue = zoom;
                         if (zoomValue != null)
                         {
-                            int valueOrDefault = zoomValue.GetValueOrDefault();
+                            int zoomPercent = zoomValue.GetValueOrDefault();
                             // Zoom is a percent, so 100 gives a scale of 1 and 200 gives 2.
-                            float zoomScale = (float)valueOrDefault / 100f;
+                            float zoomScale = (float)zoomPercent / 100f;
                             camera.Zoom(zoomScale, t, ease);
                         }
                     }
                     else
                     {
                         Material material = (window == -1) ? vfx.rooms[rooms[i]].renderQuad.GetComponent<Renderer>().material : game.windowChoreographer.dancers[window].window.material;
-                        Float2? floatExpression = cameraPosition;
-                        Float2 float2;
-                        if (floatExpression != null)
+                        if (cameraPosition != null)
                         {
-                            float2 = floatExpression.GetValueOrDefault();
-                            if (float2.xUsed)
+                            Float2 position = cameraPosition.GetValueOrDefault();
+                            if (position.xUsed)
                             {
-                                Tween quad_MoveXTween = camera.quad_MoveXTween;
-                                quad_MoveXTween?.Kill(false);
+                                camera.quad_MoveXTween?.Kill(false);
                                 // The shader offset is measured from the centre, so 50% gives 0
                                 // and 100% gives 0.5.
-                                float endValue = float2.x / 100f - 0.5f;
+                                float endValue = position.x / 100f - 0.5f;
                                 // The camera's tween slots are reused here so that a later move,
                                 // of either kind, kills this one.
                                 camera.quad_MoveXTween = material.DOFloat(endValue, "_PosX", t)
                                     .SetEase(ease).Done();
                             }
-                            if (float2.yUsed)
+                            if (position.yUsed)
                             {
-                                Tween quad_MoveYTween = camera.quad_MoveYTween;
-                                quad_MoveYTween?.Kill(false);
-                                float endValue = float2.y / 100f - 0.5f;
+                                camera.quad_MoveYTween?.Kill(false);
+                                float endValue = position.y / 100f - 0.5f;
                                 camera.quad_MoveYTween = material.DOFloat(endValue, "_PosY", t)
                                     .SetEase(ease).Done();
                             }
@@ -229,21 +214,19 @@ namespace RDLevelEditor
                         float? angleValue = angle;
                         if (angleValue != null)
                         {
-                            float valueOrDefault2 = angleValue.GetValueOrDefault();
-                            Tween quad_AngleTween = camera.quad_AngleTween;
-                            quad_AngleTween?.Kill(false);
+                            float angleDegrees = angleValue.GetValueOrDefault();
+                            camera.quad_AngleTween?.Kill(false);
                             // Degrees become radians for the shader, so 180 gives about 3.1416.
-                            float endValue = valueOrDefault2 * 3.1415927f / 180f;
+                            float endValue = angleDegrees * 3.1415927f / 180f;
                             camera.quad_AngleTween = material.DOFloat(endValue, "_Angle", t)
                                 .SetEase(ease).Done();
                         }
                         int? zoomValue = zoom;
                         if (zoomValue != null)
                         {
-                            int valueOrDefault3 = zoomValue.GetValueOrDefault();
-                            float endValue = (float)valueOrDefault3 / 100f;
-                            Tween quad_ZoomTween = camera.quad_ZoomTween;
-                            quad_ZoomTween?.Kill(false);
+                            int zoomPercent = zoomValue.GetValueOrDefault();
+                            float endValue = (float)zoomPercent / 100f;
+                            camera.quad_ZoomTween?.Kill(false);
                             camera.quad_ZoomTween = material.DOFloat(endValue, "_Scale", t)
                                 .SetEase(ease).Done();
                         }
@@ -259,8 +242,7 @@ namespace RDLevelEditor
             {
                 list.Add(RDString.Get("editor.MoveCamera.realMovement"));
             }
-            Float2? @float = cameraPosition;
-            if (@float != null && (bool)@float.GetValueOrDefault())
+            if (cameraPosition != null && (bool)cameraPosition.GetValueOrDefault())
             {
                 list.Add(string.Format("{0} {1}", RDString.Get("editor.MoveCamera.cameraPosition"), cameraPosition));
             }
@@ -273,7 +255,7 @@ namespace RDLevelEditor
             {
                 list.Add(string.Format("{0} {1}", RDString.Get("editor.MoveCamera.angle"), angle));
             }
-            return string.Join<string>('\n', (IEnumerable<string>)list);
+            return string.Join<string>('\n', list);
         }
     }
 }
