@@ -61,7 +61,7 @@ namespace RDLevelEditor
         /// </summary>
         public RDLevelData(Dictionary<string, object> rootDict, bool onlyActiveEvents, bool onlySettings = false) : this()
         {
-            object val;
+            object conditionalsValue;
 
             errorName = LevelErrorName.None;
             // current points at this level even if decoding later returns early.
@@ -89,19 +89,19 @@ namespace RDLevelEditor
             // "rows" and "events" must be present; a missing key throws, because only settings,
             // decorations, conditionals, bookmarks and colorPalette are checked first. Row and
             // decoration events go into levelEvents as well as their own lists.
-            foreach (Dictionary<string, object> dictionary in (rootDict["rows"] as List<object>))
+            foreach (Dictionary<string, object> rowDict in (rootDict["rows"] as List<object>))
             {
                 LevelEvent_MakeRow levelEvent_MakeRow = new LevelEvent_MakeRow();
-                levelEvent_MakeRow.Decode(dictionary);
+                levelEvent_MakeRow.Decode(rowDict);
                 levelEvents.Add(levelEvent_MakeRow);
                 rows.Add(levelEvent_MakeRow);
             }
             if (rootDict.ContainsKey("decorations"))
             {
-                foreach (Dictionary<string, object> dictionary2 in (rootDict["decorations"] as List<object>))
+                foreach (Dictionary<string, object> decorationDict in (rootDict["decorations"] as List<object>))
                 {
                     LevelEvent_MakeSprite levelEvent_MakeSprite = new LevelEvent_MakeSprite();
-                    levelEvent_MakeSprite.Decode(dictionary2);
+                    levelEvent_MakeSprite.Decode(decorationDict);
                     levelEvents.Add(levelEvent_MakeSprite);
                     sprites.Add(levelEvent_MakeSprite);
                 }
@@ -109,16 +109,16 @@ namespace RDLevelEditor
             // Cleared before the events are decoded, which may add legacy presets to this list
             // again.
             InspectorPanel_SetVFXPreset.legacyPresetsInLevel.Clear();
-            foreach (Dictionary<string, object> dictionary3 in (rootDict["events"] as List<object>))
+            foreach (Dictionary<string, object> eventDict in (rootDict["events"] as List<object>))
             {
                 string debugOut = "";
-                foreach (string key in dictionary3.Keys)
-                    debugOut += $"{key}: {dictionary3[key]} | ";
+                foreach (string key in eventDict.Keys)
+                    debugOut += $"{key}: {eventDict[key]} | ";
                 LevelEvent_Base levelEvent_Base = null;
                 //Hide experimental events
                 if ((levelEvent_Base is LevelEvent_WindowResize) && scnGame.levelToLoadSource == LevelSource.ExternalPath && !RDBase.isDev)
                     continue;
-                string typeName = dictionary3["type"] as string;
+                string typeName = eventDict["type"] as string;
                 string typeString = "RDLevelEditor.LevelEvent_" + typeName;
                 Type type = Type.GetType(typeString);
                 // Unknown or non-event type names are logged and skipped, and the load carries on.
@@ -129,7 +129,7 @@ namespace RDLevelEditor
                 else
                 {
                     levelEvent_Base = (LevelEvent_Base)Activator.CreateInstance(type);
-                    levelEvent_Base.Decode(dictionary3);
+                    levelEvent_Base.Decode(eventDict);
                     if (levelEvent_Base.usesWindowDance && levelEvent_Base.active)
                     {
                         int thisWindow = 0;
@@ -166,11 +166,11 @@ namespace RDLevelEditor
                     }
                 }
             }
-            if (rootDict.TryGetValue("conditionals", out val))
+            if (rootDict.TryGetValue("conditionals", out conditionalsValue))
             {
-                List<object> list2 = val as List<object>;
+                List<object> conditionalDicts = conditionalsValue as List<object>;
                 var conditionalsInfo = GC.conditionalsInfo;
-                foreach (Dictionary<string, object> conditional in list2)
+                foreach (Dictionary<string, object> conditional in conditionalDicts)
                 {
                     try
                     {
@@ -196,8 +196,7 @@ namespace RDLevelEditor
                         // numeric type throws and aborts the load. Beat goes through Convert and
                         // accepts any numeric type.
                         BarAndBeat barAndBeat = new BarAndBeat((int)bookmark["bar"], Convert.ToSingle(bookmark["beat"]));
-                        BookmarkData item = new BookmarkData(barAndBeat, (int)bookmark["color"]);
-                        bookmarks.Add(item);
+                        bookmarks.Add(new BookmarkData(barAndBeat, (int)bookmark["color"]));
                     }
                     catch (Exception ex2)
                     {
@@ -210,18 +209,18 @@ namespace RDLevelEditor
             }
             if (rootDict.ContainsKey("colorPalette"))
             {
-                List<object> list6 = rootDict["colorPalette"] as List<object>;
-                int num = 0;
-                foreach (string text2 in list6)
+                List<object> paletteEntries = rootDict["colorPalette"] as List<object>;
+                int paletteIndex = 0;
+                foreach (string colorText in paletteEntries)
                 {
                     try
                     {
                         // At most 21 entries are read. Slots the list does not fill stay null. A
                         // bad color aborts the whole load, and earlier slots keep the values they
                         // already got.
-                        colorPalette[num] = RDEditorUtils.DecodeColor(text2, true);
-                        num++;
-                        if (num >= 21)
+                        colorPalette[paletteIndex] = RDEditorUtils.DecodeColor(colorText, true);
+                        paletteIndex++;
+                        if (paletteIndex >= 21)
                         {
                             break;
                         }
@@ -243,24 +242,24 @@ namespace RDLevelEditor
             }
             RDBaseDllDummy.printes("version is " + settings.version);
             string[] mods = settings.mods;
-            List<string> list7 = ((mods != null) ? mods.ToList<string>() : new List<string>());
+            List<string> modList = ((mods != null) ? mods.ToList<string>() : new List<string>());
             // Compatibility mods are added by version threshold. For example, a version 48 level
             // gets classicHitParticles but not booleansDefaultToTrue. A mod already listed in
             // settings.mods is added again, so duplicates are possible.
             if (settings.version < 47)
-                list7.Add("booleansDefaultToTrue");
+                modList.Add("booleansDefaultToTrue");
             if (settings.version < 49)
-                list7.Add("classicHitParticles");
+                modList.Add("classicHitParticles");
             // The tagged-event mods are added only when at least one event has a non-blank tag.
             // Null events are treated as untagged.
             if (levelEvents.Any((LevelEvent_Base x) => !string.IsNullOrWhiteSpace((x != null) ? x.tag : null)))
             {
                 if (settings.version < 53)
-                    list7.Add("legacyTaggedEvents");
+                    modList.Add("legacyTaggedEvents");
                 if (settings.version < 62)
-                    list7.Add("runTaggedEventsWhileScrubbing");
+                    modList.Add("runTaggedEventsWhileScrubbing");
             }
-            settings.mods = list7.ToArray();
+            settings.mods = modList.ToArray();
             // Sorting happens after the mods are built and after all events, rows and decorations
             // are added. OrderBy is a stable sort, so events with the same sortOrder keep their
             // load order.
@@ -271,72 +270,72 @@ namespace RDLevelEditor
         /// <summary>
         /// Removes AdvanceText events whose id matches no FloatingText. Then it gives each repeated
         /// FloatingText id, after its first use, the smallest non-negative id that none of the
-        /// FloatingTexts had at the start. That id comes from list5, which is never updated, so two
+        /// FloatingTexts had at the start. That id comes from uniqueFloatingIds, which is never updated, so two
         /// duplicates can get the same new id. For example, ids {0, 0, 0} become 0, 1, 1.
         /// </summary>
         private void FixFloatingAndAdvanceLevelEvents()
         {
-            List<int> list = new List<int>();
-            List<int> list2 = new List<int>();
-            List<LevelEvent_FloatingText> list3 = new List<LevelEvent_FloatingText>();
-            List<LevelEvent_AdvanceText> list4 = new List<LevelEvent_AdvanceText>();
+            List<int> floatingIds = new List<int>();
+            List<int> advanceIds = new List<int>();
+            List<LevelEvent_FloatingText> floatingTexts = new List<LevelEvent_FloatingText>();
+            List<LevelEvent_AdvanceText> advanceTexts = new List<LevelEvent_AdvanceText>();
             foreach (LevelEvent_Base levelEvent_Base in levelEvents)
             {
                 LevelEvent_FloatingText levelEvent_FloatingText = levelEvent_Base as LevelEvent_FloatingText;
                 if (levelEvent_FloatingText != null)
                 {
-                    list3.Add(levelEvent_FloatingText);
-                    list.Add(levelEvent_FloatingText.id);
+                    floatingTexts.Add(levelEvent_FloatingText);
+                    floatingIds.Add(levelEvent_FloatingText.id);
                 }
                 LevelEvent_AdvanceText levelEvent_AdvanceText = levelEvent_Base as LevelEvent_AdvanceText;
                 if (levelEvent_AdvanceText != null)
                 {
-                    list4.Add(levelEvent_AdvanceText);
-                    list2.Add(levelEvent_AdvanceText.id);
+                    advanceTexts.Add(levelEvent_AdvanceText);
+                    advanceIds.Add(levelEvent_AdvanceText.id);
                 }
             }
-            List<int> list5 = list.Distinct<int>().ToList<int>();
-            List<int> list6 = list2.Distinct<int>().ToList<int>();
-            List<int> list7 = new List<int>();
-            foreach (int num in list6)
+            List<int> uniqueFloatingIds = floatingIds.Distinct<int>().ToList<int>();
+            List<int> uniqueAdvanceIds = advanceIds.Distinct<int>().ToList<int>();
+            List<int> orphanAdvanceIds = new List<int>();
+            foreach (int advanceId in uniqueAdvanceIds)
             {
-                if (!list5.Contains(num))
+                if (!uniqueFloatingIds.Contains(advanceId))
                 {
-                    list7.Add(num);
+                    orphanAdvanceIds.Add(advanceId);
                 }
             }
-            foreach (LevelEvent_AdvanceText item in list4)
+            foreach (LevelEvent_AdvanceText advanceText in advanceTexts)
             {
-                if (list7.Contains(item.id))
+                if (orphanAdvanceIds.Contains(advanceText.id))
                 {
-                    RDBaseDllDummy.printes("advanceTextToDelete: " + item.id);
-                    // Removing from levelEvents is allowed here because the loop runs over list4,
+                    RDBaseDllDummy.printes("advanceTextToDelete: " + advanceText.id);
+                    // Removing from levelEvents is allowed here because the loop runs over advanceTexts,
                     // not levelEvents.
-                    levelEvents.Remove(item);
+                    levelEvents.Remove(advanceText);
                 }
             }
-            if (list5.Count != list.Count)
+            if (uniqueFloatingIds.Count != floatingIds.Count)
             {
                 RDBaseDllDummy.printes("All FloatingTexts id's are not unique");
-                List<int> list8 = new List<int>();
-                foreach (LevelEvent_FloatingText levelEvent_FloatingText2 in list3)
+                List<int> seenFloatingIds = new List<int>();
+                foreach (LevelEvent_FloatingText levelEvent_FloatingText2 in floatingTexts)
                 {
                     RDBaseDllDummy.printes("fe.id = " + levelEvent_FloatingText2.id);
-                    if (list8.Contains(levelEvent_FloatingText2.id))
+                    if (seenFloatingIds.Contains(levelEvent_FloatingText2.id))
                     {
-                        int num2 = -1;
+                        int newId = -1;
                         for (; ; )
                         {
-                            num2++;
-                            if (!list5.Contains(num2))
+                            newId++;
+                            if (!uniqueFloatingIds.Contains(newId))
                             {
                                 break;
                             }
                         }
-                        RDBaseDllDummy.printes("reassigning to: " + num2);
-                        levelEvent_FloatingText2.id = num2;
+                        RDBaseDllDummy.printes("reassigning to: " + newId);
+                        levelEvent_FloatingText2.id = newId;
                     }
-                    list8.Add(levelEvent_FloatingText2.id);
+                    seenFloatingIds.Add(levelEvent_FloatingText2.id);
                 }
             }
         }
@@ -359,15 +358,15 @@ namespace RDLevelEditor
             encode.Append(settings.Encode(false));
             encode.Append(RDEditorUtils.CloseDictionary(false));
             encode.Append(RDEditorUtils.OpenArray("rows", false));
-            int num = 0;
+            int rowIndex = 0;
             foreach (LevelEvent_MakeRow levelEvent_MakeRow in rows)
             {
                 RDEditorUtils.IndentationLevel = 2;
-                levelEvent_MakeRow.row = num;
+                levelEvent_MakeRow.row = rowIndex;
                 encode.Append(RDEditorUtils.Indentation + "{ " + levelEvent_MakeRow.Encode() + " }," + Environment.NewLine);
-                num++;
+                rowIndex++;
             }
-            if (num > 0)
+            if (rowIndex > 0)
             {
                 // Drops the trailing comma together with the newline after it, so the last row
                 // entry has no comma; then the newline goes back. This only runs when at least one
@@ -378,15 +377,15 @@ namespace RDLevelEditor
             RDEditorUtils.IndentationLevel = 1;
             encode.Append(RDEditorUtils.CloseArray(false));
             encode.Append(RDEditorUtils.OpenArray("decorations", false));
-            int num2 = 0;
+            int decorationIndex = 0;
             foreach (LevelEvent_MakeSprite levelEvent_MakeSprite in sprites)
             {
                 RDEditorUtils.IndentationLevel = 2;
-                levelEvent_MakeSprite.row = num2;
+                levelEvent_MakeSprite.row = decorationIndex;
                 encode.Append(RDEditorUtils.Indentation + "{ " + levelEvent_MakeSprite.Encode() + " }," + Environment.NewLine);
-                num2++;
+                decorationIndex++;
             }
-            if (num2 > 0)
+            if (decorationIndex > 0)
             {
                 encode.Length -= Environment.NewLine.Length + 1;
                 encode.Append(Environment.NewLine);
@@ -395,7 +394,7 @@ namespace RDLevelEditor
             encode.Append(RDEditorUtils.CloseArray(false));
             encodingLevelEvents = true;
             encode.Append(RDEditorUtils.OpenArray("events", false));
-            int num3 = 0;
+            int eventCount = 0;
             foreach (LevelEvent_Base levelEvent_Base in levelEvents)
             {
                 // Rows and decorations were already written in their own arrays, so they are left
@@ -409,23 +408,23 @@ namespace RDLevelEditor
                     // A null event would throw on this call before the null check below is
                     // reached. An empty result has its "{ " removed again, and it is not
                     // counted.
-                    string text = levelEvent_Base.Encode();
-                    if (levelEvent_Base == null || string.IsNullOrEmpty(text))
+                    string eventText = levelEvent_Base.Encode();
+                    if (levelEvent_Base == null || string.IsNullOrEmpty(eventText))
                     {
                         encode.Length = eventStart;
                         Debug.Log("Error encoding event.");
                     }
                     else
                     {
-                        encode.Append(text);
+                        encode.Append(eventText);
                         RDEditorUtils.IndentationLevel = 2;
                         encode.Append(" },");
                         encode.Append(Environment.NewLine);
-                        num3++;
+                        eventCount++;
                     }
                 }
             }
-            if (num3 > 0)
+            if (eventCount > 0)
             {
                 encode.Length -= Environment.NewLine.Length + 1;
                 encode.Append(Environment.NewLine);
@@ -434,25 +433,25 @@ namespace RDLevelEditor
             encode.Append(RDEditorUtils.CloseArray(false));
             encodingLevelEvents = false;
             encode.Append(RDEditorUtils.OpenArray("conditionals", false));
-            bool flag = false;
+            bool anyConditionals = false;
             foreach (Conditional conditional in conditionals)
             {
                 RDEditorUtils.IndentationLevel = 2;
                 encode.Append(RDEditorUtils.Indentation + "{ ");
                 RDEditorUtils.IndentationLevel = 0;
-                string text2 = conditional.Encode();
-                if (!string.IsNullOrEmpty(text2))
+                string conditionalText = conditional.Encode();
+                if (!string.IsNullOrEmpty(conditionalText))
                 {
-                    encode.Append(text2);
+                    encode.Append(conditionalText);
                 }
                 RDEditorUtils.IndentationLevel = 2;
                 // Here the closing brace has no leading space, unlike rows and events. The trim
                 // below still removes only the comma.
                 encode.Append("},");
                 encode.Append(Environment.NewLine);
-                flag = true;
+                anyConditionals = true;
             }
-            if (flag)
+            if (anyConditionals)
             {
                 encode.Length -= Environment.NewLine.Length + 1;
                 encode.Append(Environment.NewLine);
@@ -460,38 +459,37 @@ namespace RDLevelEditor
             RDEditorUtils.IndentationLevel = 1;
             encode.Append(RDEditorUtils.CloseArray(false));
             encode.Append(RDEditorUtils.OpenArray("bookmarks", false));
-            bool flag2 = false;
+            bool anyBookmarks = false;
             foreach (BookmarkData bookmarkData in bookmarks)
             {
                 RDEditorUtils.IndentationLevel = 2;
                 encode.Append(RDEditorUtils.Indentation + "{ ");
                 RDEditorUtils.IndentationLevel = 0;
-                string text3 = RDEditorUtils.EncodeInt("bar", bookmarkData.barAndBeat.bar, false) + RDEditorUtils.EncodeFloat("beat", bookmarkData.barAndBeat.beat, false) + RDEditorUtils.EncodeInt("color", bookmarkData.colorIndex, false);
-                if (!string.IsNullOrEmpty(text3))
+                string bookmarkText = RDEditorUtils.EncodeInt("bar", bookmarkData.barAndBeat.bar, false) + RDEditorUtils.EncodeFloat("beat", bookmarkData.barAndBeat.beat, false) + RDEditorUtils.EncodeInt("color", bookmarkData.colorIndex, false);
+                if (!string.IsNullOrEmpty(bookmarkText))
                 {
-                    encode.Append(text3);
+                    encode.Append(bookmarkText);
                 }
                 RDEditorUtils.IndentationLevel = 2;
                 encode.Append("},");
                 encode.Append(Environment.NewLine);
-                flag2 = true;
+                anyBookmarks = true;
             }
-            if (flag2)
+            if (anyBookmarks)
             {
                 encode.Length -= Environment.NewLine.Length + 1;
                 encode.Append(Environment.NewLine);
             }
             RDEditorUtils.IndentationLevel = 1;
             encode.Append(RDEditorUtils.CloseArray(false));
-            string text4 = Environment.NewLine;
             encode.Append(RDEditorUtils.OpenArray("colorPalette", false));
             RDEditorUtils.IndentationLevel = 2;
             // All 21 slots are always written. The comma is left off only after index 20. A null
             // slot is written as an empty quoted string.
             for (int i = 0; i < 21; i++)
             {
-                string text5 = (i != 20) ? "," : "";
-                encode.Append(RDEditorUtils.Indentation + "\"" + colorPalette[i] + "\"" + text5 + text4);
+                string comma = (i != 20) ? "," : "";
+                encode.Append(RDEditorUtils.Indentation + "\"" + colorPalette[i] + "\"" + comma + newLine);
             }
             RDEditorUtils.IndentationLevel = 1;
             encode.Append(RDEditorUtils.CloseArray(true));
