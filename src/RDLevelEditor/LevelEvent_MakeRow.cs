@@ -147,16 +147,16 @@ namespace RDLevelEditor
 			{
 				game.rows[row].ent.character.happyAnimName = "happySimple";
 			}
-			string text = "";
+			string pulseFilename = "";
 			if (pulseSound.externalClip || pulseSound.filename != "None")
 			{
-				text = pulseSound.conductorFilename;
+				pulseFilename = pulseSound.conductorFilename;
 			}
 			// Fixing min and max pitch at the set pitch removes any random pitch range.
 			pulseSound.minPitch = (pulseSound.maxPitch = pulseSound.pitch);
 			// The sound's filename is replaced with the conductor filename, so this event's data
 			// changes once the row is created.
-			pulseSound.filename = text;
+			pulseSound.filename = pulseFilename;
 			game.rows[row].SetPulseSounds(pulseSound);
 			game.rows[row].ent.SetRowLength(length ?? 7, 0f);
 		}
@@ -179,24 +179,24 @@ namespace RDLevelEditor
 				return null;
 			}
 			RDEditorUtils.IndentationLevel = 0;
-			string text = base.Encode();
+			string encoded = base.Encode();
 			if (character == Character.Custom)
 			{
-				text = text.Replace(character.ToString(), "custom:" + customCharacterName);
+				encoded = encoded.Replace(character.ToString(), "custom:" + customCharacterName);
 			}
-			text = text + ", " + pulseSound.Encode(true);
-			return text;
+			encoded = encoded + ", " + pulseSound.Encode(true);
+			return encoded;
 		}
 
 		public override void Decode(Dictionary<string, object> dict)
 		{
 			// The "custom:" prefix is turned back into the Custom enum name before base.Decode
 			// parses it.
-			string text = dict["character"] as string;
-			if (text.StartsWith("custom:"))
+			string characterValue = dict["character"] as string;
+			if (characterValue.StartsWith("custom:"))
 			{
 				dict["character"] = Character.Custom.ToString();
-				customCharacterName = text.Replace("custom:", "");
+				customCharacterName = characterValue.Replace("custom:", "");
 				if (editorMode)
 				{
 					UpdateCustomCharacter(true, false);
@@ -223,24 +223,24 @@ namespace RDLevelEditor
 			string path = currentLevelFolderPath + Path.DirectorySeparatorChar + customCharacterName;
 			// An empty folder name means the files are looked up next to the level rather than in
 			// a subfolder.
-			string text = (RDDirectory.Exists(path) ? customCharacterName : "");
-			List<string> animationNames = RDEditorUtils.AnimationClipNamesFromCustomCharacterName(customCharacterName, text);
-			List<string> list = new List<string> { customCharacterName };
+			string folderName = (RDDirectory.Exists(path) ? customCharacterName : "");
+			List<string> animationNames = RDEditorUtils.AnimationClipNamesFromCustomCharacterName(customCharacterName, folderName);
+			List<string> clipNames = new List<string> { customCharacterName };
 			foreach (string animationName in animationNames)
 			{
-				list.Add(customCharacterName + "_" + animationName);
+				clipNames.Add(customCharacterName + "_" + animationName);
 			}
-			foreach (string item in list)
+			foreach (string clipName in clipNames)
 			{
-				string text2 = item + ".wav";
-				string text3 = item + ".ogg";
-				if (RDEditorUtils.FindClip(text2, false, true, text) == RDAudioLoadType.New)
+				string wavName = clipName + ".wav";
+				string oggName = clipName + ".ogg";
+				if (RDEditorUtils.FindClip(wavName, false, true, folderName) == RDAudioLoadType.New)
 				{
-					yield return RDEditorUtils.AudioClipFromFilename(text2, false, true, text);
+					yield return RDEditorUtils.AudioClipFromFilename(wavName, false, true, folderName);
 				}
-				else if (RDEditorUtils.FindClip(text3, false, true, text) == RDAudioLoadType.New)
+				else if (RDEditorUtils.FindClip(oggName, false, true, folderName) == RDAudioLoadType.New)
 				{
-					yield return RDEditorUtils.AudioClipFromFilename(text3, false, true, text);
+					yield return RDEditorUtils.AudioClipFromFilename(oggName, false, true, folderName);
 				}
 			}
 			yield break;
@@ -289,34 +289,34 @@ namespace RDLevelEditor
 				return false;
 			}
 			string currentLevelFolderPath = RDEditorUtils.GetCurrentLevelFolderPath();
-			string text = currentLevelFolderPath + Path.DirectorySeparatorChar + customCharacterName;
-			string text2 = ((fromCustomCharactersFolder || RDDirectory.Exists(text)) ? customCharacterName : "");
-			Texture2D texture2D = RDEditorUtils.LoadLevelTexture(scnGame.levelToLoadSource, customCharacterName + ".png", text2, fromCustomCharactersFolder, false);
-			string text3 = RDEditorUtils.LoadLevelText(scnGame.levelToLoadSource, customCharacterName + ".json", text2, fromCustomCharactersFolder);
-			if (texture2D == null || string.IsNullOrEmpty(text3))
+			string characterFolderPath = currentLevelFolderPath + Path.DirectorySeparatorChar + customCharacterName;
+			string folderName = ((fromCustomCharactersFolder || RDDirectory.Exists(characterFolderPath)) ? customCharacterName : "");
+			Texture2D texture2D = RDEditorUtils.LoadLevelTexture(scnGame.levelToLoadSource, customCharacterName + ".png", folderName, fromCustomCharactersFolder, false);
+			string jsonText = RDEditorUtils.LoadLevelText(scnGame.levelToLoadSource, customCharacterName + ".json", folderName, fromCustomCharactersFolder);
+			if (texture2D == null || string.IsNullOrEmpty(jsonText))
 			{
-				RDBaseDllDummy.printes($"Custom character {customCharacterName} has files missing: png exists = {texture2D != null}, json exists = {!string.IsNullOrEmpty(text3)}");
+				RDBaseDllDummy.printes($"Custom character {customCharacterName} has files missing: png exists = {texture2D != null}, json exists = {!string.IsNullOrEmpty(jsonText)}");
 				return false;
 			}
-			Texture2D outlineTex = RDEditorUtils.LoadLevelTexture(scnGame.levelToLoadSource, customCharacterName + "_outline.png", text2, fromCustomCharactersFolder, true);
-			Texture2D glowTex = RDEditorUtils.LoadLevelTexture(scnGame.levelToLoadSource, customCharacterName + "_glow.png", text2, fromCustomCharactersFolder, true);
-			Texture2D hurtTex = RDEditorUtils.LoadLevelTexture(scnGame.levelToLoadSource, customCharacterName + "_freeze.png", text2, fromCustomCharactersFolder, true);
+			Texture2D outlineTex = RDEditorUtils.LoadLevelTexture(scnGame.levelToLoadSource, customCharacterName + "_outline.png", folderName, fromCustomCharactersFolder, true);
+			Texture2D glowTex = RDEditorUtils.LoadLevelTexture(scnGame.levelToLoadSource, customCharacterName + "_glow.png", folderName, fromCustomCharactersFolder, true);
+			Texture2D hurtTex = RDEditorUtils.LoadLevelTexture(scnGame.levelToLoadSource, customCharacterName + "_freeze.png", folderName, fromCustomCharactersFolder, true);
 			// Point filtering and clamping keep the pixel-art edges sharp and stop texture
 			// bleeding at the borders.
 			texture2D.filterMode = FilterMode.Point;
 			texture2D.wrapMode = TextureWrapMode.Clamp;
-			List<CustomAnimationData.JsonError> list = null;
+			List<CustomAnimationData.JsonError> jsonErrors = null;
 			if (justReturnErrors)
 			{
 				CustomAnimationData customAnimationData = default(CustomAnimationData);
-				customAnimationData.LoadFromJson(text3);
-				list = customAnimationData.jsonErrors;
+				customAnimationData.LoadFromJson(jsonText);
+				jsonErrors = customAnimationData.jsonErrors;
 			}
 			else
 			{
-				list = LevelBase.LoadCustomCharacter(useEditorData ? scnEditor.instance.customCharacterData : scnGame.instance.currentLevel.customCharacterData, customCharacterName, text3, texture2D, outlineTex, glowTex, hurtTex);
+				jsonErrors = LevelBase.LoadCustomCharacter(useEditorData ? scnEditor.instance.customCharacterData : scnGame.instance.currentLevel.customCharacterData, customCharacterName, jsonText, texture2D, outlineTex, glowTex, hurtTex);
 			}
-			if (list.Count > 0)
+			if (jsonErrors.Count > 0)
 			{
 				RDBaseDllDummy.printes("Failed loading custom character");
 				return false;
@@ -341,9 +341,9 @@ namespace RDLevelEditor
 			{
 				return string.Empty;
 			}
-			string text = ((character == Character.Custom) ? customCharacterName : (shortName ? RDString.Get($"enum.Character.{character}.short") : RDString.GetEnumValue(character)));
+			string characterName = ((character == Character.Custom) ? customCharacterName : (shortName ? RDString.Get($"enum.Character.{character}.short") : RDString.GetEnumValue(character)));
 			// Rows are shown numbered from 1.
-			return $"{row + 1}. {text}";
+			return $"{row + 1}. {characterName}";
 		}
 	}
 }
