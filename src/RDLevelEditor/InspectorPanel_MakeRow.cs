@@ -137,10 +137,10 @@ namespace RDLevelEditor
 			// height so no gap is left.
 			if (!RDBase.isDev)
 			{
-				GameObject gameObject = this.length.transform.parent.gameObject;
-				RectTransform component = base.GetComponent<RectTransform>();
-				RDUtils.SizeDeltaY(component, component.sizeDelta.y - gameObject.GetComponent<RectTransform>().sizeDelta.y);
-				gameObject.SetActive(false);
+				GameObject lengthField = this.length.transform.parent.gameObject;
+				RectTransform panelRect = base.GetComponent<RectTransform>();
+				RDUtils.SizeDeltaY(panelRect, panelRect.sizeDelta.y - lengthField.GetComponent<RectTransform>().sizeDelta.y);
+				lengthField.SetActive(false);
 			}
 		}
 
@@ -150,11 +150,11 @@ namespace RDLevelEditor
 		/// </summary>
 		private void LoadCustomCharacterFromCharactersFolder(string customCharName)
 		{
-			string text = Path.Combine(LevelValidation.CustomCharactersPath, customCharName);
-			if (RDDirectory.Exists(text))
+			string folderPath = Path.Combine(LevelValidation.CustomCharactersPath, customCharName);
+			if (RDDirectory.Exists(folderPath))
 			{
-				string text2 = Path.Combine(text, customCharName + ".json");
-				this.LoadCustomCharacterFromPath(text2, true, true);
+				string jsonPath = Path.Combine(folderPath, customCharName + ".json");
+				this.LoadCustomCharacterFromPath(jsonPath, true, true);
 			}
 		}
 
@@ -170,15 +170,15 @@ namespace RDLevelEditor
 			{
 				using (new SaveStateScope(true, false, false))
 				{
-					int num = 0;
+					int rowsInRoom = 0;
 					foreach (LevelEvent_MakeRow levelEvent_MakeRow in this.editor.rowsData)
 					{
 						if (levelEvent_MakeRow.room == value)
 						{
-							num++;
+							rowsInRoom++;
 						}
 					}
-					if (num >= 4)
+					if (rowsInRoom >= 4)
 					{
 						this.room.value = room;
 						this.printe("room is full");
@@ -189,9 +189,9 @@ namespace RDLevelEditor
 						int index = this.editor.rowsData.IndexOf(levelEvent_MakeRow2);
 						// The row's event controls are looked up by the row's index in rowsData,
 						// so the two lists must stay parallel.
-						List<LevelEventControl_Base> list = this.editor.eventControls_rows[index];
+						List<LevelEventControl_Base> movedRowControls = this.editor.eventControls_rows[index];
 						this.currentLevelEvent.room = value;
-						foreach (LevelEventControl_Base levelEventControl_Base in list)
+						foreach (LevelEventControl_Base levelEventControl_Base in movedRowControls)
 						{
 							levelEventControl_Base.levelEvent.room = value;
 							levelEventControl_Base.transform.SetParent(this.tabSection_rows.container[value].transform, false);
@@ -203,9 +203,9 @@ namespace RDLevelEditor
 						}
 						// Every control is refreshed, not only the moved row's, because moving can
 						// shift the other rows' positions.
-						foreach (List<LevelEventControl_Base> list2 in this.editor.eventControls_rows)
+						foreach (List<LevelEventControl_Base> rowControls in this.editor.eventControls_rows)
 						{
-							foreach (LevelEventControl_Base levelEventControl_Base2 in list2)
+							foreach (LevelEventControl_Base levelEventControl_Base2 in rowControls)
 							{
 								levelEventControl_Base2.UpdateUI();
 							}
@@ -226,23 +226,23 @@ namespace RDLevelEditor
 		{
 			this.room.ClearOptions();
 			int room = this.currentLevelEvent.room;
-			int[] array = new int[4];
+			int[] rowCounts = new int[4];
 			foreach (LevelEvent_MakeRow levelEvent_MakeRow in this.editor.rowsData)
 			{
-				array[levelEvent_MakeRow.room]++;
+				rowCounts[levelEvent_MakeRow.room]++;
 			}
-			List<string> list = new List<string>();
+			List<string> options = new List<string>();
 			for (int i = 0; i < 4; i++)
 			{
-				string text = "";
-				if (array[i] == 4)
+				string fullSuffix = "";
+				if (rowCounts[i] == 4)
 				{
-					text = RDString.Get("editor.MakeRow.fullRoomSuffix");
+					fullSuffix = RDString.Get("editor.MakeRow.fullRoomSuffix");
 				}
-				string text2 = RDString.Get("editor.roomIndex").Replace("[index]", (i + 1).ToString());
-				list.Add(text2 + " " + text);
+				string roomName = RDString.Get("editor.roomIndex").Replace("[index]", (i + 1).ToString());
+				options.Add(roomName + " " + fullSuffix);
 			}
-			this.room.AddOptions(list);
+			this.room.AddOptions(options);
 			// The value is set after AddOptions; before that the dropdown has no option to select.
 			this.room.value = room;
 		}
@@ -273,9 +273,9 @@ namespace RDLevelEditor
 			this.editor.soundSettingsPopup.ToggleOffset(levelEvent_MakeRow.pulseSound.IsExternalClip());
 			this.pitch.text = levelEvent_MakeRow.pulseSound.pitch.ToString();
 			this.pan.text = levelEvent_MakeRow.pulseSound.pan.ToString();
-			this.volumeSlider.value = (float)levelEvent_MakeRow.pulseSound.volume;
-			this.pitchSlider.value = (float)levelEvent_MakeRow.pulseSound.pitch;
-			this.panSlider.value = (float)levelEvent_MakeRow.pulseSound.pan;
+			this.volumeSlider.value = levelEvent_MakeRow.pulseSound.volume;
+			this.pitchSlider.value = levelEvent_MakeRow.pulseSound.pitch;
+			this.panSlider.value = levelEvent_MakeRow.pulseSound.pan;
 			RDEditorUtils.SetValueForEnumArray<SoundEffect>(this.pulseSound, RDEditorConstants.BeatSounds, levelEvent_MakeRow.pulseSound.filename);
 			this.pulseSoundStatus.text = string.Empty;
 			// SaveInternal clears this flag, so a save-triggered refresh keeps the dropdown as it
@@ -404,10 +404,10 @@ namespace RDLevelEditor
 
 		public void ShowSelectorForPulseSound()
 		{
-			string text = RDEditorUtils.ShowFileSelectorForAudio(RDString.Get("editor.dialog.selectBeatSound"), -1L, false);
-			if (!string.IsNullOrEmpty(text))
+			string soundPath = RDEditorUtils.ShowFileSelectorForAudio(RDString.Get("editor.dialog.selectBeatSound"), -1L, false);
+			if (!string.IsNullOrEmpty(soundPath))
 			{
-				(this.currentLevelEvent as LevelEvent_MakeRow).pulseSound.filename = text;
+				(this.currentLevelEvent as LevelEvent_MakeRow).pulseSound.filename = soundPath;
 				this.UpdateUI(this.currentLevelEvent);
 			}
 		}
@@ -424,11 +424,11 @@ namespace RDLevelEditor
 			{
 				new ExtensionFilter(RDString.Get("editor.dialog.jsonFileFormat"), GC.SupportedJSONFiles)
 			};
-			string[] array = StandaloneFileBrowser.OpenFilePanel(RDString.Get("editor.dialog.selectCustomCharacter"), scnEditor.GetLastUsedFolder(), extensions, false);
+			string[] selectedPaths = StandaloneFileBrowser.OpenFilePanel(RDString.Get("editor.dialog.selectCustomCharacter"), scnEditor.GetLastUsedFolder(), extensions, false);
 			// A cancelled dialog gives null, and that null is passed to
 			// LoadCustomCharacterFromPath.
-			string text = (array == null || array.Length == 0) ? null : array[0];
-			this.LoadCustomCharacterFromPath(text, false, false);
+			string jsonPath = (selectedPaths == null || selectedPaths.Length == 0) ? null : selectedPaths[0];
+			this.LoadCustomCharacterFromPath(jsonPath, false, false);
 		}
 
 		public void UpdateCPUMarkerImage()
@@ -436,14 +436,14 @@ namespace RDLevelEditor
 			Dictionary<string, Sprite> markersDict = RowEntity.markersDict;
 			// Marker sprites are keyed by character name with "1" appended. A missing key leaves
 			// the old sprite.
-			string text = this.cpuMarker.character.ToString() + "1";
-			if (markersDict.ContainsKey(text))
+			string markerKey = this.cpuMarker.character.ToString() + "1";
+			if (markersDict.ContainsKey(markerKey))
 			{
-				this.cpuMarkerImage.sprite = markersDict[text];
+				this.cpuMarkerImage.sprite = markersDict[markerKey];
 				this.cpuMarkerImage.rectTransform.sizeDelta = this.cpuMarkerImage.sprite.rect.size;
 			}
 			// Every marker except BlankCPU pulls the label 20 units left.
-			this.cpuLabelTrans.offsetMax = this.cpuLabelTrans.offsetMax.WithX((float)((this.cpuMarker.character != Character.BlankCPU) ? -20 : 0));
+			this.cpuLabelTrans.offsetMax = this.cpuLabelTrans.offsetMax.WithX((this.cpuMarker.character != Character.BlankCPU) ? -20 : 0);
 		}
 
 		/// <summary>
