@@ -84,9 +84,9 @@ public static class RDStartup
 			Persistence.SetWindowMovement(WindowMovement.OneScreen);
 			windowMovement = WindowMovement.OneScreen;
 		}
-		int num = Array.IndexOf(PauseMenuContentData.WindowMovements, windowMovement);
-		num = Mathf.Clamp(num, 0, PauseMenuContentData.WindowMovements.Length);
-		RDC.windowMovement = PauseMenuContentData.WindowMovements[num];
+		int windowMovementIndex = Array.IndexOf(PauseMenuContentData.WindowMovements, windowMovement);
+		windowMovementIndex = Mathf.Clamp(windowMovementIndex, 0, PauseMenuContentData.WindowMovements.Length);
+		RDC.windowMovement = PauseMenuContentData.WindowMovements[windowMovementIndex];
 		StartupLog("LoadNarration");
 		Narration.LoadNarration(false);
 		StartupLog("LoadPlatformHelpers");
@@ -306,13 +306,13 @@ public static class RDStartup
 
 	private static void DeleteTempUnzippingFolder()
 	{
-		string text = TempLevelsFolder;
-		if (Directory.Exists(text))
+		string tempFolder = TempLevelsFolder;
+		if (Directory.Exists(tempFolder))
 		{
-			RDUtils.SetDirectoryAttributes(text);
+			RDUtils.SetDirectoryAttributes(tempFolder);
 			Task.Factory.StartNew(async delegate
 			{
-				if (!RDUtils.IsNullOrEmpty(await RDUtils.TryDeleteDirectory(text, 10, 30)))
+				if (!RDUtils.IsNullOrEmpty(await RDUtils.TryDeleteDirectory(tempFolder, 10, 30)))
 				{
 					Debug.LogWarning("Error deleting temps folder");
 				}
@@ -339,7 +339,7 @@ public static class RDStartup
 
 	public static void DetermineAppLocation()
 	{
-		bool flag = false;
+		bool isInSteamLibrary = false;
 		StartupLog("Platform: " + Application.platform.ToString());
 		DirectoryInfo directoryInfo = new DirectoryInfo(Application.dataPath)?.Parent;
 		if (Application.platform == RuntimePlatform.OSXPlayer)
@@ -348,10 +348,10 @@ public static class RDStartup
 		}
 		if (directoryInfo != null && directoryInfo.Parent?.Name == "common" && directoryInfo.Parent?.Parent?.Name == "steamapps")
 		{
-			flag = true;
+			isInSteamLibrary = true;
 		}
-		StartupLog("isInSteamLibrary: " + flag);
-		RDBase.appIsInSteamLibrary = flag;
+		StartupLog("isInSteamLibrary: " + isInSteamLibrary);
+		RDBase.appIsInSteamLibrary = isInSteamLibrary;
 	}
 
 	private static void InitResolution()
@@ -374,8 +374,8 @@ public static class RDStartup
 			vector2Int2.y = Mathf.RoundToInt((float)vector2Int2.x / 1.7777778f);
 			StartupLog($"InitResolution: Window aspect ratio is not 16:9, chanding to that ({vector2Int2}).");
 		}
-		bool flag = vector2Int != vector2Int2;
-		if (flag)
+		bool sizeChanged = vector2Int != vector2Int2;
+		if (sizeChanged)
 		{
 			if (Application.isEditor && PlatformHelper.instance?.playerWindow != null)
 			{
@@ -399,7 +399,7 @@ public static class RDStartup
 				if (position.x + vector2Int2.x <= 100 || position.y + vector2Int2.y <= 100 || windowDanceResolution.x - position.x <= 100 || windowDanceResolution.y - position.y <= 100)
 				{
 					StartupLog("InitResolution: Resetting position because it's out of bounds.");
-					DOVirtual.DelayedCall(flag ? 0.5f : 0.1f, delegate
+					DOVirtual.DelayedCall(sizeChanged ? 0.5f : 0.1f, delegate
 					{
 						unityPlayerWindow.ResetPosition(null);
 					}).SetUpdate(isIndependentUpdate: true).Done()
@@ -421,21 +421,21 @@ public static class RDStartup
 			Array values = Enum.GetValues(e.GetType());
 			foreach (object item in values)
 			{
-				string text2 = item.ToString();
-				Sprite sprite = Resources.Load<Sprite>("CPUIcons/" + text2);
+				string markerName = item.ToString();
+				Sprite sprite = Resources.Load<Sprite>("CPUIcons/" + markerName);
 				if (sprite != null)
 				{
-					RowEntity.markersDict.Add(text2, sprite);
+					RowEntity.markersDict.Add(markerName, sprite);
 					continue;
 				}
-				int num = 1;
+				int frame = 1;
 				do
 				{
-					sprite = Resources.Load<Sprite>(string.Format("CPUIcons/Animations/{0}_marker_{1}", text2, num));
+					sprite = Resources.Load<Sprite>(string.Format("CPUIcons/Animations/{0}_marker_{1}", markerName, frame));
 					if (sprite != null)
 					{
-						RowEntity.markersDict.Add(text2 + num, sprite);
-						num++;
+						RowEntity.markersDict.Add(markerName + frame, sprite);
+						frame++;
 					}
 				}
 				while (sprite != null);
@@ -530,9 +530,9 @@ public static class RDStartup
 		{
 			errorCanvas = UnityEngine.Object.Instantiate(RDConstants.data.errorCanvas).GetComponent<ErrorCanvas>();
 		}
-		string text = $"{type}:\n{logString}\n{stackTrace}";
-		errorCanvas.StartErrorProcess(text);
-		RDBaseDllDummy.printes(text);
+		string errorMessage = $"{type}:\n{logString}\n{stackTrace}";
+		errorCanvas.StartErrorProcess(errorMessage);
+		RDBaseDllDummy.printes(errorMessage);
 	}
 
 	private static void SetupFileURLHandler()
