@@ -62,6 +62,8 @@ public class RDParticle : Entity {
 	public void Kill() {
 		isDead = true;
 		gameObject.SetActive(false);
+		mSystem.mParticles.Remove(this);
+		Destroy(gameObject);
 	}
 
 	public void SetColor(Color color) {

@@ -4,7 +4,7 @@ using RDLevelEditor;
 
 /// <summary>
 /// Spawns sprite particles that drift across a room camera, either as a timed stream or in bursts,
-/// and keeps every spawned particle in mParticles so they can be killed together.
+/// and keeps every spawned particle in mParticles until it dies, so they can be killed together.
 /// </summary>
 public class RDParticleSystem : RDBase {
 	private void Awake() {
@@ -153,7 +153,7 @@ public class RDParticleSystem : RDBase {
 	}
 
 	public void KillAllParticles() {
-		foreach (RDParticle particle in mParticles) particle.Kill();
+		foreach (RDParticle particle in mParticles.ToArray()) particle.Kill();
 	}
 
 	public RDParticle particlePrefab;

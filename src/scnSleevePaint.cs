@@ -227,6 +227,9 @@ public class scnSleevePaint : scnBase
     private void Show(RDPlayer player)
     {
 		printe("showshow " + player.ToString());
+		if (inputBlocked) return;
+		// Blocked until ShowCo's 8-bit effect ends, so a second click runs no second setup.
+		inputBlocked = true;
 		StartCoroutine(ShowCo(player));
     }
 
@@ -570,6 +573,7 @@ public class scnSleevePaint : scnBase
 
             this.texture = new Texture2D(width, height);
             this.texture.SetPixels(clearColors);
+            this.texture.Apply();
         }
 
         // Stored colours are mapped to the nearest palette entry, so the result is always a valid

@@ -123,7 +123,7 @@ namespace Game.Tests
 			var paint = Start<scnSleevePaint>("scnSleevePaint");
 			EngineWorld.RunFor(1f);
 			Click(paint.loadPlayer1Button);
-			EngineWorld.RunFor(1.5f);
+			EngineWorld.RunFor(2f);
 			return paint;
 		}
 
@@ -193,6 +193,24 @@ namespace Game.Tests
 			Press(KeyCode.Z);
 			Assert.Equal(Color.black, paint.texture.GetPixel(10, 20));
 			Assert.Equal(Color.red, paint.texture.GetPixel(16, 18));
+		}
+
+		[Fact]
+		public void SleevePaint_ALoadClickDuringTheFadeInIsIgnoredAndASecondClickAddsNoSecondUndoListener()
+		{
+			FreshUserData();
+			var paint = Start<scnSleevePaint>("scnSleevePaint");
+			Click(paint.loadPlayer1Button);
+			EngineWorld.RunFor(1.5f);
+			Assert.True(paint.splash.activeSelf);
+			Click(paint.loadPlayer1Button);
+			Click(paint.loadPlayer1Button);
+			EngineWorld.RunFor(2f);
+			MoveCrosshairTo(180f, 98f);
+			PaintLine(KeyCode.RightArrow, 0.25f);
+			MoveCrosshairTo(180f, 190f);
+			Click(paint.undoRedo);
+			Assert.Equal(0f, paint.texture.GetPixel(10, 20).a);
 		}
 
 		[Fact]
